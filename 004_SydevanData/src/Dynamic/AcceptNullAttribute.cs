@@ -1,0 +1,9 @@
+using System;
+
+namespace Sydevan.Data.Dynamic
+{
+    /// <summary>
+    /// Marker attribute with no data; only its presence matters.
+    /// </summary>
+    public class AcceptNullAttribute : Attribute { }
+}

@@ -1,0 +1,13 @@
+namespace Sydevan.Data
+{
+    /// <summary>
+    /// Kinds of message shown to the user, with Question asking for an answer.
+    /// </summary>
+    public enum UserMessageType
+    {
+        OK,
+        Warning,
+        Error,
+        Question
+    }
+}

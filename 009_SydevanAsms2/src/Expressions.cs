@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Linq.Expressions;
+using Sydevan.Asms2.Production;
+using Sydevan.Asms2.Reporting;
+using Sydevan.Data;
+using Sydevan.Data.Diagnostics;
+using Sydevan.Data.Dynamic;
+using Sydevan.Data.Business;
+using Sydevan.Data.Criteria;
+using Sydevan.Data.Criteria.Dynamic;
+using Newtonsoft.Json;
+using ASMS2.Common.Inbox_Common.Helpers;
+using Sydevan.Asms2.NCExpressions;
+using Sydevan.Asms2.DataModelling;
+using System.Collections.Concurrent;
+using System.Xml.Serialization;
+using Sydevan.Asms2.Production.CLOE;
+using Sydevan.Data.Cache;
+
+namespace Sydevan.Asms2
+{
+    public static class Expressions
+    {
+        public static Expression MakeSetAccess<T>(this Expression expr) where T : BusinessEntity
+        {
+            var ptype2 = typeof(IEnumerable<T>);
+            // Exactly one property of the type must accept IEnumerable<T>; if none or several do,
+            // Single throws.
+            var prop = expr.Type.GetProperties().Single(x => ptype2.Accepts(x.PropertyType));
+            return Expression.MakeMemberAccess(expr, prop);
+        }
+        /// <summary>
+        /// Ignores expr and returns the lambda unchanged.
+        /// </summary>
+        public static Expression Eval<T, V>(this Expression expr, Expression<Func<T, V>> expression) where T : BusinessEntity
+        {
+            return expression;
+        }
+        public static Expression MemberAccess<T>(this Expression expr, Expression<Func<T, object>> member) where T : BusinessEntity
+        {
+            return Expression.MakeMemberAccess(expr, member.GetLastProperty());
+        }
+        public static Expression MemberAccess(this Expression expr, string name)
+        {
+            return Expression.MakeMemberAccess(expr, expr.Type.FindProperty(name));
+        }
+        public static Expression Count(this Expression expr)
+        {
+            // The type of expr must have exactly one generic argument, as IEnumerable<T> does.
+            var underlyingType = expr.Type.GetGenericArguments().Single();
+            var mi = typeof(Enumerable).GetMember("Count").OfType<MethodInfo>().Single(x => x.GetParameters().Length == 1).MakeGenericMethod(underlyingType);
+            return Expression.Call(null, mi, new Expression[] { expr });
+        }
+        public static Expression Sum(this Expression expr)
+        {
+            var underlyingType = expr.Type.GetGenericArguments().Single();
+            // Picks the single one-parameter Enumerable.Sum that is generic. The Sum overloads for
+            // int, decimal and other numbers are not generic, so MakeGenericMethod is likely to
+            // fail for them.
+            var mi = typeof(Enumerable).GetMember("Sum").OfType<MethodInfo>().Single(x => x.GetParameters().Length == 1).MakeGenericMethod(underlyingType);
+            return Expression.Call(null, mi, new Expression[] { expr });
+        }
+    }
+    
+}

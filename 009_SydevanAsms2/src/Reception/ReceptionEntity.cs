@@ -1,0 +1,44 @@
+using ASMS2;
+using ASMS2.Extensions;
+using ASMS2.BO;
+using ASMS2.BO.Entities;
+using ASMS2.BO.Generic;
+using ASMS2.Persistence;
+using System.ComponentModel;
+using ASMS2.Common;
+using ASMS2.Scripting;
+using Newtonsoft.Json;
+using ASMS2.Printing.Core;
+using Sydevan.Asms2.ItemLocation;
+using Sydevan.Asms2.Production;
+using Sydevan.Data.Business;
+using Sydevan.Data.Cache;
+using Sydevan.Asms2.Stock;
+using Sydevan.Data.Metadata;
+using System.ComponentModel.DataAnnotations;
+
+namespace Sydevan.Asms2.Reception
+{
+    /// <summary>
+    /// Saving a reception moves Quantity of the product into LocationId under the configured user
+    /// name, and Save returns the result of that move.
+    /// </summary>
+    public class ReceptionEntity : BusinessEntity
+    {
+        [Browsable(false)]
+        [Key]
+        public int Id { get; set; }
+        public int LocationId { get; set; }
+        public int ProductId { get; set; }
+        public int Quantity { get; set; }
+        public string PurchaseOrder { get; set; }
+
+        public override int Save()
+        {
+            // The source location is null, so the goods enter stock at the target instead of
+            // leaving another location.
+            return Sydevan.Asms2.ItemLocation.ItemLocationView.Move(null, ItemView.FindByProductId(ProductId), Quantity, LocationId, ASMS2.Common.ConfigManager.UserName);
+        }
+    }
+
+}

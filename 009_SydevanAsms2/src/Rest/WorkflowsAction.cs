@@ -1,0 +1,17 @@
+using Sydevan.Data.Dynamic;
+using Sydevan.Asms2.Workflows;
+using ASMS2.BO.Common;
+using ASMS2.BU.Common.Workflow;
+using Sydevan.Data.Interfaces;
+using Sydevan.Asms2.Rest;
+
+namespace Sydevan.Asms2.Rest
+{
+	public class WorkflowsAction : RestAction
+	{
+		public WorkflowsAction() { }
+
+		public override void Execute()
+			=> Result = Workflow.All.Keys;
+	}
+}

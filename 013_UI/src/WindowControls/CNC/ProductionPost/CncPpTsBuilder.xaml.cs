@@ -1,0 +1,115 @@
+using System;
+using DevExpress.Xpf.Editors;
+using System.Windows;
+using System.Windows.Controls;
+using Serilog;
+using UI.COMMON;
+using UI.customControls;
+using DevExpress.Xpf.Grid;
+using Sydevan.CAM.CommonExport.Common.Factories;
+using Sydevan.CAM.Common.Entities.Project;
+using Sydevan.CAM.Common.Entities;
+using Sydevan.CAM.CommonExport.Entities;
+using Sydevan.CAM.CommonExport.Common;
+using Sydevan.CAM.CommonExport.Entities.Operations;
+using Sydevan.CAM.CommonExport.Entities.ProductionPosts.PreCalculation;
+using Sydevan.CAM.Common.Entities.Common.CustomData;
+using Sydevan.CAM.CommonExport.Common.Extensions;
+using SDK;
+using DevExpress.ClipboardSource.SpreadsheetML;
+using UI.MNLS;
+using UI.Services;
+using UI.windows;
+using Sydevan.CAM.CommonExport.Entities.ProductionPosts;
+using Sydevan.CAM.CommonExport.Entities.TrueShape;
+using Sydevan.CAM.CommonExport.Entities.ProductionPosts.Groups;
+
+namespace UI.WindowControls.CNC.ProductionPost
+{
+    /// <summary>
+    /// Interaction logic for CncPpTsBuilder.xaml
+    /// </summary>
+    public partial class CncPpTsBuilder : UserControl, ICncPpBuilder
+    {
+        /// <summary>
+        /// Null whenever the DataContext is not a true-shape post, so every caller has to handle
+        /// null.
+        /// </summary>
+        private InfoProductionPostTrueShape currentPost => this.DataContext as InfoProductionPostTrueShape;
+        public CncPpTsBuilder(InfoProductionPostTrueShape context = null)
+        {
+            InitializeComponent();
+            this.DataContext = context;
+            CG_ThroughMaterial_Steps.EditClick += CG_ThroughMaterial_Steps_EditClick;
+
+
+            // Subscribes before the first call, so later edits in the through-material splitter
+            // also refresh the column visibility.
+            PGCS_production_post_precalc_ThroughMaterial.CellValueChanged += this.FilterColumns;
+
+            // When context is null this call does nothing, and columns keep their default
+            // visibility until the splitter raises a change.
+            FilterColumns(this, null);
+
+        }
+        /// <summary>
+        /// Same rule as the nesting control, but without a scrap-cut column. A renamed
+        /// EnableForOnionSkinning or EnableForStayDown field throws.
+        /// </summary>
+        private void FilterColumns(object sender, RoutedEventArgs e)
+        {
+            InfoProductionPostTrueShape info = this.DataContext as InfoProductionPostTrueShape;
+            if (info != null && info.ThroughMaterial != null)
+            {
+                GridColumn columnByFieldName = this.CG_ThroughMaterial_Steps.GC_Grid.Columns?.GetColumnByFieldName("EnableForOnionSkinning");
+                GridColumn columnByFieldName2 = this.CG_ThroughMaterial_Steps.GC_Grid.Columns?.GetColumnByFieldName("EnableForStayDown");
+                if (columnByFieldName == null || columnByFieldName2 == null)
+                {
+                    throw new Exception("Column is probably renamed.");
+                }
+                else
+                {
+                    ((BaseColumn)columnByFieldName).Visible = info.ThroughMaterial.OnionSkinning.Enabled;
+                    ((BaseColumn)columnByFieldName2).Visible = info.ThroughMaterial.StayDownNesting.Enabled;
+                }
+            }
+        }
+
+        private void CG_ThroughMaterial_Steps_EditClick(object sender, RoutedEventArgs e)
+        {
+            // The editor gets the post's ThroughMaterial settings next to the selected step. When
+            // there is no current post it passes null.
+            SimplePropertyEditor editor = new SimplePropertyEditor(this.CG_ThroughMaterial_Steps.SelectedObject, true, true, this.currentPost?.ThroughMaterial);
+            editor.ShowDialog();
+        }
+
+        public void SetCurrent(InfoGeneralProductionPost info)
+        {
+            this.DataContext = info;
+        }
+
+        public InfoGeneralProductionPost GetCurrent()
+        {
+            return this.currentPost;
+        }
+
+        internal ProductionPostTrueShape GetCurrentPost()
+        {
+            return this.currentPost?.ProductionPost;
+        }
+
+        /// <summary>
+        /// Accepts only true-shape posts. It returns false without touching the DataContext for
+        /// null or any other post type, so callers can try another builder.
+        /// </summary>
+        public bool TrySet(InfoGeneralProductionPost post)
+        {
+            if (post != null && post is InfoProductionPostTrueShape info)
+            {
+                SetCurrent(post);
+                return true;
+            }
+            return false;
+        }
+    }
+}

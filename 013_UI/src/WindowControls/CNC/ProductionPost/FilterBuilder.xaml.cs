@@ -1,0 +1,41 @@
+using DevExpress.Xpf.Editors;
+using DevExpress.Xpf.LayoutControl;
+using System.Windows;
+using System.Windows.Controls;
+using UI.COMMON;
+using UI.customControls;
+using DevExpress.Xpf.Grid;
+using Sydevan.CAM.CommonExport.Common.Factories;
+using Sydevan.CAM.Common.Entities.Project;
+using Sydevan.CAM.Common.Entities;
+using Sydevan.CAM.CommonExport.Entities;
+using Sydevan.CAM.CommonExport.Common;
+using Sydevan.CAM.CommonExport.Entities.Operations;
+using Sydevan.CAM.CommonExport.Entities.ProductionPosts.PreCalculation;
+using Sydevan.CAM.Common.Entities.Common.CustomData;
+using Sydevan.CAM.CommonExport.Common.Extensions;
+using SDK;
+using Sydevan.CAM.Common.Utilities;
+
+using Sydevan.CAM.CommonExport.Entities.ProductionPosts.Filtering;
+using UI.ViewModels;
+using UI.Services;
+
+namespace UI.WindowControls.CNC.ProductionPost
+{
+    /// <summary>
+    /// Interaction logic for FilterBuilder.xaml
+    /// </summary>
+    public partial class FilterBuilder : UserControl
+    {
+       
+        /// <summary>
+        /// Filter tab that holds the layout, part and operation grids. It has no code-behind logic,
+        /// so all behaviour comes from the grids and their bindings.
+        /// </summary>
+        public FilterBuilder()
+        {
+            InitializeComponent();
+        }
+    }
+}
