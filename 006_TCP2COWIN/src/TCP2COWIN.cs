@@ -44,7 +44,7 @@ namespace TCP2COWIN {
 			Close();
 		}
 		public void Close() {
-			readthread?.Abort();
+			// Closing the socket ends the reader thread's blocking read and its loop.
 			client.Close();
 		}
 		public bool Open() {
