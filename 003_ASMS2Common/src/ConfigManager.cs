@@ -531,9 +531,10 @@ namespace ASMS2.Common
                 }
 
                 exeConfigurationFileMap.ExeConfigFilename = AppConfigPath;
-                // The user file is mapped as the roaming user config, so
-                // OpenMappedExeConfiguration merges it over the application config.
+                // The user file is mapped as the roaming and the local user config, so
+                // OpenMappedExeConfiguration merges it over the application config at either level.
                 exeConfigurationFileMap.RoamingUserConfigFilename = configPath;
+                exeConfigurationFileMap.LocalUserConfigFilename = configPath;
 
                 Configuration config = ConfigurationManager.OpenMappedExeConfiguration(exeConfigurationFileMap, userLevel);
                 bool configHasFile = config.HasFile;
@@ -569,8 +570,8 @@ namespace ASMS2.Common
 
         private static string GetAppConfigPath()
         {
-            // A "/ini=path" argument replaces the per-user file for both reads and template
-            // generation, but SaveUserSetting ignores it.
+            // A "/ini=path" argument replaces the per-user file for reads, template generation
+            // and SaveUserSetting.
             string configPathFromCmdLine = System.Environment.GetCommandLineArgs().FirstOrDefault(x => x.StartsWith("/ini=", StringComparison.OrdinalIgnoreCase));
             if (!string.IsNullOrWhiteSpace(configPathFromCmdLine))
             {
@@ -664,11 +665,11 @@ namespace ASMS2.Common
             groupSectionNode.AppendChild(settingNode7);
 
             // Every setting gets an empty value element, so SaveUserSetting finds it and
-            // overwrites the text instead of appending.
+            // overwrites the text instead of appending. It holds no text node, which the indented
+            // save would write as a line break that reads back as the value.
             foreach (XmlElement childNode in groupSectionNode.ChildNodes)
             {
                 XmlNode valueNode = document.CreateNode(XmlNodeType.Element, "value", null);
-                valueNode.InnerText = "";
                 childNode.AppendChild(valueNode);
             }
 
@@ -676,7 +677,7 @@ namespace ASMS2.Common
         }
 
         /// <summary>
-        /// Always writes the AppData STOCK.config file, even when reads use a /ini= file. The file
+        /// Writes the file that reads use: the /ini= file or the AppData STOCK.config file. The file
         /// must already exist with the group section, or loading or SelectSingleNode fails.
         /// </summary>
         public static void SaveUserSetting(string key, string v)
@@ -694,7 +695,7 @@ namespace ASMS2.Common
                     File.Move(oldPath, newPath);
                 }
 
-                string configPath = newPath;
+                string configPath = GetAppConfigPath();
 
 
                 XmlDocument document = new XmlDocument();
