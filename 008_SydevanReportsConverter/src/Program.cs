@@ -33,7 +33,7 @@ namespace Sydevan.Reports.Converter
                                                                                 {
                                                                                   string comment = x.Trim();
                                                                                   return comment[3..comment.Length];
-                                                                                }) + "</XRTypeInfo>"))
+                                                                                })) + "</XRTypeInfo>")
                                         .Descendants("Resource").Select(x => x.Value.Replace("\r", "").Replace("\n", "").Replace(" ", ""))
                                         .FirstOrDefault();
         source = string.Join('\n', source.Split("\n", StringSplitOptions.None).Where(x => !x.Trim().StartsWith("//")));

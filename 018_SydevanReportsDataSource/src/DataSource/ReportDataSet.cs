@@ -1,0 +1,6 @@
+namespace Sydevan.Reports.DataSource
+{
+  public class ReportDataSet
+  {
+  }
+}
