@@ -1,0 +1,13 @@
+// Stand-in for the DevExpress WPF DXMessageBox, which no registry serves: shows the plain WPF message box.
+using System.Windows;
+
+namespace DevExpress.Xpf.Core
+{
+    public static class DXMessageBox
+    {
+        public static MessageBoxResult Show(string messageBoxText)
+        {
+            return MessageBox.Show(messageBoxText);
+        }
+    }
+}
