@@ -137,9 +137,9 @@ namespace CI_RestServer
                     IpAddress = CustomSettings.Settings.IpAddress
                 });
 
-                // Settings are re-initialised with the changed file path after the licence is
+                // Settings are re-initialised from the settings file after the licence is
                 // reloaded.
-                CustomSettings.Settings.init(args.FullPath);
+                CustomSettings.Settings.init(CustomSettings.Settings.pathToSettings);
 
             };
             _alxWatcher.Error += (_, args) =>

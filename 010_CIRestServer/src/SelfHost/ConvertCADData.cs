@@ -29,7 +29,7 @@ namespace SelfHost
         {
             errors = new List<string>();
             if (Directory.Exists(Path.GetDirectoryName(destFolder)) && !string.IsNullOrEmpty(pathXML)
-                                                                    && ExportType == ExportType.cam_center_cnc)
+                                                                    && ExportType == ExportType.XYZ)
             {
                 try
                 {

@@ -1,5 +1,4 @@
 using Sydevan.ASF.Manufacturing;
-using Sydevan.ASF.Manufacturing.Entities;
 using Sydevan.CAM.Common;
 using Sydevan.CAM.Common.Entities;
 using Sydevan.CAM.Common.Entities.Custom;

@@ -1,4 +1,3 @@
-using Sydevan.ASF.Manufacturing.Entities;
 using Sydevan.CAM.BTLX;
 using Sydevan.CAM.Common;
 using Sydevan.CAM.Common.Entities;
@@ -285,12 +284,14 @@ namespace SelfHost
                 }
                 catch (Exception e)
                 {
+                    errors = e?.Message;
                     var error = $"Error when importing CAD: {e.InnerException?.Message ?? e.Message}";
                     Log.Error(e, error);
                 }
             }
             else
             {
+                errors = "Invalid arguments";
                 var error = "Invalid arguments when importing CAD";
                 Log.Error(error);
             }

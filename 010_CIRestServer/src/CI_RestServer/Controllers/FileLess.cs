@@ -43,7 +43,7 @@ namespace CI_RestServer.Controllers
                 // The file type of the first remaining upload decides the converter for every
                 // file, so mixed uploads are read as that one type.
                 var fileType = Import.GetFileType(firstFile.FileName, firstFile.OpenReadStream()).GetValueOrDefault();
-                if (fileType != ImportFileType.unknown)
+                if (fileType != ImportFileType.None)
                 {
                     optimizers = files?.Select(x => new Tuple<string, Stream>(x.FileName, x.OpenReadStream()))?.ToList().ConvertBulkFileContent<STKXfile>(stkxFile?.OpenReadStream(), fileType.ToString(), Registry.currentRegistry);
                 }

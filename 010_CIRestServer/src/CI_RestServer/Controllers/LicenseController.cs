@@ -121,7 +121,7 @@ namespace CI_RestServer.Controllers
         {
             if (Sydevan.CAM.Licensing.Registry.currentRegistry.Alx_Content.ModuleInfo.TryGetValue(licType, out var modules))
             {
-                var toOut = modules?.Where(x => !"WOODDDEVELOP".Equals(x.FileExtension ?? string.Empty)).ToList();
+                var toOut = modules?.Where(x => !"WOODDEVELOP".Equals(x.FileExtension ?? string.Empty)).ToList();
                 toOut.Where(x => x.FileExtension?.StartsWith("XML_") ?? false)?.ToList()?.ForEach(x => { x.FileExtension = "XML"; });
                 return toOut;
             }
