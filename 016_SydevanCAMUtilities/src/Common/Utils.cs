@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+using Sydevan.CAM.Utilities.Processing;
+
+namespace Sydevan.Common.helper
+{
+    public static class Utils
+    {
+        /// <summary>
+        /// A new collection of type C holding a clone of each item. A null source gives null.
+        /// </summary>
+        public static C CloneCollection<C, T>(C source)
+            where C : ICollection<T>, new()
+            where T : ICloneable
+        {
+            return ProcHelper.CloneCollection<C, T>(source);
+        }
+    }
+}
