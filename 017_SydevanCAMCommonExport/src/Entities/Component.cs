@@ -6,7 +6,7 @@ namespace Sydevan.CAM.CommonExport.Entities
     /// <summary>
     /// A component file of the export side (machine, production post, edge bander …), stored as JSON.
     /// </summary>
-    public abstract class Component
+    public abstract partial class Component
     {
         public string Name { get; set; }
 

@@ -5,7 +5,7 @@ namespace Sydevan.CAM.CommonExport.Entities.EdgeBanders
     /// <summary>
     /// An edge bander (.ebj).
     /// </summary>
-    public class EdgeBander : Component
+    public partial class EdgeBander : Component
     {
         public static EdgeBander Read(StreamReader reader)
         {

@@ -3,7 +3,7 @@ namespace Sydevan.CAM.CommonExport.Entities.Machines
     /// <summary>
     /// A CNC machine (.mj).
     /// </summary>
-    public class Machine : Component
+    public partial class Machine : Component
     {
     }
 }
