@@ -5,7 +5,6 @@ namespace Sydevan.CAM.Common
     using Sydevan.CAM.Common.Interfaces;
     using Sydevan.CAM.Common.Entities.Tooling;
     using Sydevan.CAM.Parser;
-    using Sydevan.CAM.Parser.Entities;
     using System;
     using System.Collections.Concurrent;
     using System.Collections.Generic;

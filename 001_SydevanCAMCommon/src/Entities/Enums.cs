@@ -1,9 +1,6 @@
 using Sydevan.CAM.Common.Entities.Custom;
 using Sydevan.CAM.Common.Extensions;
 using Sydevan.CAM.Common.Properties;
-using Sydevan.CAM.Common.Structs;
-using Sydevan.CAM.Utilities.Extensions;
-using Sydevan.XML.Serializer;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.Text.Json;

@@ -21,7 +21,7 @@ namespace Sydevan.CAM.Common.Extensions
         {
             // Nothing to reorder with fewer than two elements, so the milling is returned
             // unchanged as the only list entry.
-            if (splitMethod==SplitMethods.None || (IMilling.PathElements?.Count() ?? 0) < 2)
+            if (splitMethod==SplitMethods.Standard || (IMilling.PathElements?.Count() ?? 0) < 2)
                 return new List<M>() { IMilling };
 
             // Moving the start point is only meaningful on a closed contour; an open path would
@@ -286,7 +286,7 @@ namespace Sydevan.CAM.Common.Extensions
             // from the first element (StartDepth, then Depth, then 0) and its end depth from the
             // last element.
             if (!mill.IsClosed)
-                (mill as IBasicMill<G>).AddGeo(mill.EndPoint, mill.StartPoint, bulge: bulge, depth: mill.PathElements?.First()?.StartDepth ?? mill.PathElements?.First()?.Depth ?? 0, endDepth: mill.PathElements?.Last()?.Depth);
+                (mill as IBasicMill<G>).AddGeo(mill.EndPoint, mill.StartPoint, bulge: bulge, startDepth: mill.PathElements?.First()?.StartDepth ?? mill.PathElements?.First()?.Depth ?? 0, endDepth: mill.PathElements?.Last()?.Depth ?? 0);
             return mill;
         }
 

@@ -2,7 +2,6 @@ using Sydevan.CAM.Utilities.Algebra;
 
 namespace Sydevan.CAM.Common.Interfaces
 {
-    using Sydevan.CAM.Common.Extentions;
 
     public interface IArc : IGeo
     {

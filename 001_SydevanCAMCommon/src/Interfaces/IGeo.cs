@@ -48,6 +48,11 @@ namespace Sydevan.CAM.Common.Interfaces
         double? StartDepth { get; set; }
 
         /// <summary>
+        /// The mill depth (Z) at the end point.
+        /// </summary>
+        double Depth { get; }
+
+        /// <summary>
         /// Moves geometry operation by its startPoint defined horizontal distance.
         /// </summary>
         void MoveStartPoint(IVector2D newStart);

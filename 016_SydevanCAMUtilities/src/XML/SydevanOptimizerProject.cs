@@ -14,6 +14,9 @@ namespace Sydevan.XML
     [XmlRoot("SydevanOptimizerProject")]
     public class SydevanOptimizerProject
     {
+        [XmlAttribute]
+        public string ID { get; set; }
+
         [XmlArray("PartCollection")]
         [XmlArrayItem("PartFile")]
         public SydevanOptimizerProjectPartFile[] PartCollection { get; set; }
@@ -67,6 +70,12 @@ namespace Sydevan.XML
         public SydevanOptimizerProject Project { get; set; }
 
         [XmlAttribute]
+        public double PartL { get; set; }
+
+        [XmlAttribute]
+        public double PartW { get; set; }
+
+        [XmlAttribute]
         public int PartFNo { get; set; }
 
         [XmlAttribute]
@@ -87,6 +96,8 @@ namespace Sydevan.XML
     [Serializable]
     public class SydevanOptimizerProjectResultLayout
     {
+        [XmlAttribute]
+        public int LayNo { get; set; }
     }
 
     [Serializable]
@@ -100,13 +111,19 @@ namespace Sydevan.XML
     }
 
     /// <summary>
-    /// A sheet of the optimizer result; SheetL is its length.
+    /// A sheet of the optimizer result: its length, width and thickness.
     /// </summary>
     [Serializable]
     public class SydevanOptimizerProjectResultSheet
     {
         [XmlAttribute]
         public double SheetL { get; set; }
+
+        [XmlAttribute]
+        public double SheetW { get; set; }
+
+        [XmlAttribute]
+        public double SheetThick { get; set; }
     }
 
     [Serializable]

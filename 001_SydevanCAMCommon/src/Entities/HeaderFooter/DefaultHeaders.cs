@@ -90,7 +90,7 @@ NAME=Sauger$
 [SWKOMT01]
 BEZB=---------------------------------------------
             " },
-			{ExportFileType.THERMWOOD.ToString(),
+			{ExportFileType.Thermwood.ToString(),
 @"(**Thermwood Control Nesting version 6.04**)
 %JOB INFO START
 %Job Name: {{input.project.ID}}
@@ -149,7 +149,7 @@ AFB=1
 BEZB=#Programm-Ende#
 PP=5
              " },
-			{ExportFileType.THERMWOOD.ToString(),
+			{ExportFileType.Thermwood.ToString(),
 @"(INFO: END PROGRAM)
 G990 (Complete system reset - delete any offsets)
 G00 Z0 (Rapid traverse the vertical axes to machine home)

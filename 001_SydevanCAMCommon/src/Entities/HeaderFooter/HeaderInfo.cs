@@ -128,7 +128,7 @@ namespace Sydevan.CAM.Common.Entities.HeaderFooter
 		{
 			if (section == Sections.Footer)
 				return DefaultHeaders.DefaultFooter.TryGetValue(Type, out string value) ? value : "";
-			return DefaultHeaders.DefaultHeader.TryGetValue(Type, out string value) ? value : "";
+			return DefaultHeaders.DefaultHeader.TryGetValue(Type, out string header) ? header : "";
 
 		}
 	}
