@@ -2,7 +2,6 @@ using Sydevan.CAM.Common.Entities;
 using Sydevan.CAM.CommonExport.Entities.Machines;
 using Sydevan.CAM.CommonExport.Entities.Machines.Edge;
 using Sydevan.CAM.CommonExport.Entities.Machines.MachSettings;
-using Sydevan.CAM.ConvertGCODE.Generic.FormatSpecific;
 
 namespace Sydevan.CAM.CommonExport.Interfaces
 {
