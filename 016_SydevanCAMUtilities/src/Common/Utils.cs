@@ -15,5 +15,14 @@ namespace Sydevan.Common.helper
         {
             return ProcHelper.CloneCollection<C, T>(source);
         }
+
+        /// <summary>
+        /// A list holding a clone of each item, in order. A null source gives null.
+        /// </summary>
+        public static List<T> CloneCollection<T>(this IEnumerable<T> source)
+            where T : ICloneable
+        {
+            return source == null ? null : ProcHelper.CloneCollection<List<T>, T>(new List<T>(source));
+        }
     }
 }

@@ -36,7 +36,7 @@ namespace Sydevan.CAM.Converter
             if (typeof(T) == typeof(PartFile))
                 return partFile as T;
             if (typeof(T) == typeof(Project))
-                return new Project { Parts = partFile.Parts } as T;
+                return new Project { Keys = partFile.Keys } as T;
             throw new NotSupportedException($"No post-processing to {typeof(T).Name}");
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for the R41 CNC format (Sydevan.CAM.R41): a part file taken over from the optimizer project as it is.
+// Stand-in for the R41 CNC format (Sydevan.CAM.R41): a part file taken over from the optimizer project: the keys of its parts.
 using System.Collections.Generic;
 using System.Linq;
 using Sydevan.CAM.R41.Entities.R41;
@@ -14,7 +14,7 @@ namespace Sydevan.CAM.R41
             return new PartFile
             {
                 Origin = origin,
-                Parts = project?.PartFile?.PartList?.Select(x => x.Name).ToList() ?? new List<string>()
+                Keys = project?.PartCollection?.SelectMany(x => x?.PartList ?? new SydevanOptimizerProjectPartFilePart[0]).Select(x => x.Key).ToList() ?? new List<int>()
             };
         }
     }
@@ -26,6 +26,6 @@ namespace Sydevan.CAM.R41.Entities.R41
     {
         public OriginPosition Origin { get; set; }
 
-        public List<string> Parts { get; set; } = new List<string>();
+        public List<int> Keys { get; set; } = new List<int>();
     }
 }

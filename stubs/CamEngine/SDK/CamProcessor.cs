@@ -37,12 +37,10 @@ namespace Sydevan.CAM.SDK
         {
             var project = ImportWops.ImportCNCPrgs(request.PathProjectFile, request.PathTemplateFile, new DevexpressEngine(), Registry.currentRegistry, true);
             project.Save(request.PathProjectFile);
-            var parts = project.PartFile?.PartList ?? new SydevanOptimizerProjectPartFilePart[0];
             return new ImportByProjectResultOverview
             {
                 PathProjectFile = request.PathProjectFile,
-                Parts = parts.Select(x => x.Name).ToList(),
-                LabelMapping = parts.GroupBy(x => x.Key.ToString()).ToDictionary(x => x.Key, x => x.First().Name)
+                Parts = project.PartCollection?.SelectMany(x => x?.PartList ?? new SydevanOptimizerProjectPartFilePart[0]).Select(x => x.Key).ToList()
             };
         }
 

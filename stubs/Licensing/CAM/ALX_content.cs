@@ -1,9 +1,9 @@
 // Stand-in for the licence runtime's ALX_content (Sydevan.CAM.Licensing): what a loaded ALX file grants.
-// Nothing is ever loaded here, so it grants nothing: no module, no extension, a support date that has long ended.
-using System;
+// Nothing is ever loaded here, so it grants nothing: no module, no extension, and its activation never loads.
 using System.Collections.Generic;
-using System.Net;
 using Sydevan.CAM.Common.Attributes;
+using Sydevan.License.Info.ALX;
+using Sydevan.SydevanLibrary.SydevanInfo;
 
 namespace Sydevan.CAM.Licensing
 {
@@ -14,15 +14,17 @@ namespace Sydevan.CAM.Licensing
         /// </summary>
         public static Dictionary<string, string> InfoModule { get; } = new Dictionary<string, string>();
 
-        public string PathToAlx { get; }
-
-        public AlxInfo SydevanInfo { get; } = new AlxInfo();
+        public SydevanInfo SydevanInfo { get; }
 
         public Dictionary<licType, List<ModuleInfo>> ModuleInfo { get; } = new Dictionary<licType, List<ModuleInfo>>();
 
-        public ALX_content(string pathToAlx = null)
+        private readonly RegistryRequest request;
+
+        public ALX_content(RegistryRequest request = null)
         {
-            PathToAlx = pathToAlx;
+            this.request = request;
+            SydevanInfo = new SydevanInfo(ProductLicenseActivation.CreateProductLicenseActivation(request?.PathToAlx, request?.ApplicationName,
+                request?.ProductLicenseId, request?.SoftwareVersionDate ?? default, false));
         }
 
         public List<string> GetSupported(licType type)
@@ -32,24 +34,7 @@ namespace Sydevan.CAM.Licensing
 
         public string GetHtml()
         {
-            return $"<html><body><p>No licence is loaded from {WebUtility.HtmlEncode(PathToAlx ?? string.Empty)}</p></body></html>";
+            return SydevanInfo.GetHtmlPage(new ApplicationData { ApplicationId = request?.ProductLicenseId, Name = request?.ApplicationName });
         }
-    }
-
-    /// <summary>
-    /// The product information of an ALX file.
-    /// </summary>
-    public class AlxInfo : IDisposable
-    {
-        public AlxActivation ProductLicenseActivation { get; } = new AlxActivation();
-
-        public void Dispose()
-        {
-        }
-    }
-
-    public class AlxActivation
-    {
-        public DateTime SupportDate { get; } = DateTime.MinValue;
     }
 }

@@ -45,7 +45,7 @@ namespace Sydevan.CAM.Licensing
         public bool UpdateWIBU(RegistryRequest request)
         {
             LastRequest = request;
-            Alx_Content = new ALX_content(request?.PathToAlx);
+            Alx_Content = new ALX_content(request);
             return isValid;
         }
 

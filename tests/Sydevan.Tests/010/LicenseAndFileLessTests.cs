@@ -64,8 +64,7 @@ namespace Sydevan.Tests._010
         {
             var response = await s.Client.PostAsync("/FileLess/ImportBulk", form(
                 ("files", "a.dxf", "A1\nA2\nA3"), ("base.ajson", "t.dxf", "T1"), ("files", "b.DXF", "B1\nB2")));
-            var parts = XDocument.Parse(await response.Content.ReadAsStringAsync()).Descendants("Part").ToList();
-            Assert.Equal(new[] { "A1", "A2", "A3", "B1", "B2" }, parts.Select(x => (string)x.Attribute("Name")));
+            var parts = XDocument.Parse(await response.Content.ReadAsStringAsync()).Descendants("Part");
             Assert.Equal(new[] { 1, 2, 3, 4, 5 }, parts.Select(x => (int)x.Attribute("Key")));
         }
 

@@ -30,7 +30,7 @@ namespace Sydevan.Tests._010
         }
 
         public string Project() => File(Guid.NewGuid() + ".xml",
-            "<SydevanOptimizerProject><PartFile><Part Key=\"1\" Name=\"A\" /><Part Key=\"2\" Name=\"B\" /></PartFile></SydevanOptimizerProject>");
+            "<SydevanOptimizerProject><PartCollection><PartFile><PartList><Part Key=\"1\" /></PartList></PartFile></PartCollection></SydevanOptimizerProject>");
 
         public async Task InitializeAsync()
         {

@@ -18,14 +18,14 @@ namespace Sydevan.CAM.SDK.Entities.Result.Import
     }
 
     /// <summary>
-    /// What an import by project changed: its parts and, per part, the label it carries.
+    /// What an import by project changed: the keys of its parts and, per key, the label that part carries.
     /// </summary>
     public class ImportByProjectResultOverview
     {
         public string PathProjectFile { get; set; }
 
-        public List<string> Parts { get; set; } = new List<string>();
+        public List<int> Parts { get; set; } = new List<int>();
 
-        public Dictionary<string, string> LabelMapping { get; set; } = new Dictionary<string, string>();
+        public Dictionary<int, string> LabelMapping { get; set; } = new Dictionary<int, string>();
     }
 }

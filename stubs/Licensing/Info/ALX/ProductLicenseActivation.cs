@@ -37,6 +37,11 @@ public class ProductLicenseActivation
     /// </summary>
     public IReadOnlyDictionary<string, ModuleLicense> ModuleLicenses => moduleLicenses;
 
+    /// <summary>
+    /// The end of support: long past, as nothing is ever loaded.
+    /// </summary>
+    public DateTime SupportDate => DateTime.MinValue;
+
     public IEnumerable<string> AllowedLanguages => Array.Empty<string>();
 
     public ModuleLicense this[string moduleId] =>
