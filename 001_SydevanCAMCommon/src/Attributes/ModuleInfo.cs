@@ -1,11 +1,9 @@
-using System;
-
 namespace Sydevan.CAM.Common.Attributes
 {
     /// <summary>
-    /// Describes a module that a licence can grant; FileExtension names the file format it handles.
+    /// A licensed import or export module, by the file extension it handles.
     /// </summary>
-    public class ModuleInfo : Attribute
+    public class ModuleInfo
     {
         public string FileExtension { get; set; }
     }
