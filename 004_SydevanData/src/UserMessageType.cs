@@ -5,6 +5,7 @@ namespace Sydevan.Data
     /// </summary>
     public enum UserMessageType
     {
+        Message,
         OK,
         Warning,
         Error,

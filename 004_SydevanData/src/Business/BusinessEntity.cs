@@ -1,6 +1,7 @@
 using ASMS2.Common;
 using Sydevan.Data.Cache;
 using Sydevan.Data.Dynamic;
+using TypeExtensions = Sydevan.Data.Dynamic.TypeExtensions;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

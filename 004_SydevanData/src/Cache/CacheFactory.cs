@@ -1,6 +1,5 @@
 using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
-using EntityFramework.Dynamic;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;

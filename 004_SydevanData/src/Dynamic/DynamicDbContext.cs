@@ -94,6 +94,22 @@ namespace Sydevan.Data.Dynamic
 			yield break;
 		}
 
+		/// <summary>
+		/// The type a view type is projected into; a subclass may build one at run time.
+		/// </summary>
+		public virtual Type GetDerivedType(Type type)
+		{
+			return type;
+		}
+
+		/// <summary>
+		/// Items put before the table's own in every lookup list; none by default.
+		/// </summary>
+		public virtual IQueryable<LookupItem> GetCustomLookupItem()
+		{
+			return Enumerable.Empty<LookupItem>().AsQueryable();
+		}
+
 		public virtual string GetViewsStatement()
 		{
 			return null;

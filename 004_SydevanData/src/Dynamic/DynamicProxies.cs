@@ -232,7 +232,7 @@ namespace Sydevan.Data.Dynamic
             return GetBusinessEntityProxyType(typeof(T));
         }
 
-        public static Type GetBusinessEntityProxyType(Type baseType)
+        public static Type GetBusinessEntityProxyType(this Type baseType)
         {
             // The proxy cache uses the same null-claim pattern as m_dictionaries, keyed by the
             // base type.

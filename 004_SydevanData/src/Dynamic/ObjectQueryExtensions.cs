@@ -1,10 +1,8 @@
 using Sydevan.Data.Business;
 using Sydevan.Data.Editing;
-using DevExpress.Data;
 using DevExpress.Data.Linq;
 using DevExpress.Data.Linq.Helpers;
 using DevExpress.Data.Filtering;
-using DevExpress.Data.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -102,7 +100,7 @@ namespace Sydevan.Data.Dynamic
             var headerLambda = ((q as MethodCallExpression).Arguments[1] as UnaryExpression).Operand as LambdaExpression;
             // The converter creates its own parameter; swapping it for p makes the body valid
             // inside the caller's lambda.
-            return headerLambda.Body.ReplaceParameter(headerLambda.Parameters.First(), p);
+            return EFExpressionVisitor.ReplaceParameter(headerLambda.Body, headerLambda.Parameters.First(), p);
         }
 
         /// <summary>

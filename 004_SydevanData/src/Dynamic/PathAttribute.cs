@@ -1,5 +1,4 @@
 using Sydevan.Data.Business;
-using EntityFramework.Dynamic;
 using System;
 using System.Linq;
 using System.Linq.Expressions;

@@ -1,4 +1,3 @@
-using EntityFramework.Dynamic;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -173,7 +172,7 @@ namespace Sydevan.Data.Dynamic
             return me.Member as PropertyInfo;
         }
 
-        public static HashSet<string> GetMemberNames(params Expression[] expressions)
+        public static HashSet<string> GetMemberNames(this Expression[] expressions)
         {
             var mv = new MemberVisitor();
             foreach (var expression in expressions)

@@ -15,7 +15,9 @@ namespace Sydevan.Data.Metadata
     /// </summary>
     public enum PropertyEditor
     {
-        Default, LookUp, OpenFile, NewFile, MultilineText, Expression, ServerFilter, ServerExpression, Base64BinaryFile, ColorPicker, EMF, OpenFolder, Filter, Workflow, ConnectionString
+        Default, LookUp, OpenFile, NewFile, MultilineText, Expression, ServerFilter, ServerExpression, Base64BinaryFile, ColorPicker, EMF, OpenFolder, Filter, Workflow, ConnectionString,
+        // Names the editors of the UI and the stock side ask for.
+        AdvancedExpression, AdvancedUnboundAggregate, AdvancedUnboundCriteria, AdvancedUnboundExpression, Base64, CSCodeEditor, Color, Combo, ComboBox, CrystalExpression, EMFPreview, EditText, ExpressionBuilder, ExpressionEditor, ExpressionMemo, File, FileExtension, FileOpenSelector, Folder, FolderPicker, ForeignKeyProperty, FormulaEditor, FreeText, HexColorPicker, Image, LabelType, Lookup, LookupCombo, MemoEditor, Multiline, MultilineEditor, MultilineTextPicker, OpenFilePicker, OpenFolderPicker, Option, QueryBuilder, RuleExpression, SaveFile, Set, SimpleCrystalExpression, Source, SqlConnectionStringBuilder, TextExpression, Variable, XmlEditor
 
     }
 
