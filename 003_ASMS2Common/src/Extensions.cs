@@ -19,5 +19,13 @@ namespace ASMS2.Common
             }
             return false;
         }
+
+        /// <summary>
+        /// True when the list holds the value (default equality, so strings match case-sensitively).
+        /// </summary>
+        public static bool In<T>(this T value, params T[] list)
+        {
+            return list != null && System.Array.IndexOf(list, value) >= 0;
+        }
     }
 }

@@ -111,7 +111,7 @@ namespace ASMS2.Common
 		{ return s.Replace("'", "''"); }
 
 
-		public static string Concat(string s, string prefix, string s2)
+		public static string Concat(this string s, string prefix, string s2)
 		{
 			if (!string.IsNullOrEmpty(s2))
 			{
@@ -133,7 +133,7 @@ namespace ASMS2.Common
 			return s;
 		}
 
-		public static object Default(object v, object defv)
+		public static object Default(this object v, object defv)
 		{
 			if (IsNullOrDBNull(v))
 			{
@@ -145,7 +145,7 @@ namespace ASMS2.Common
 		/// <summary>
 		/// Zero String
 		/// </summary>
-		public static string NZ(string v)
+		public static string NZ(this string v)
 		{
 			if (!string.IsNullOrEmpty(v))
 			{
@@ -158,7 +158,7 @@ namespace ASMS2.Common
 		/// <summary>
 		/// Zero String
 		/// </summary>
-		public static string NZ(object v)
+		public static string NZ(this object v)
 		{
 			if (IsNullOrDBNull(v))
 			{
@@ -168,7 +168,7 @@ namespace ASMS2.Common
 			return Convert.ToString(v);
 		}
 
-		public static object ReplaceDBNull(object obj)
+		public static object ReplaceDBNull(this object obj)
 		{
 			if (IsNullOrDBNull(obj))
 				return null;
@@ -177,7 +177,7 @@ namespace ASMS2.Common
 		}
 
 
-		public static string NullableString(object v)
+		public static string NullableString(this object v)
 		{
 			if (IsNullOrDBNull(v))
 			{
@@ -212,7 +212,7 @@ namespace ASMS2.Common
 		}
 
 
-		public static string PrefixNE(string prefix, string v)
+		public static string PrefixNE(this string prefix, string v)
 		{
 			if (!string.IsNullOrEmpty(v))
 			{
@@ -302,7 +302,7 @@ namespace ASMS2.Common
 		/// </summary>
 		/// <param name="v"></param>
 		/// <returns></returns>
-		public static bool Bool(object v)
+		public static bool Bool(this object v)
 		{
 			bool result = false;
 			if (!IsNullOrDBNull(v))
@@ -323,7 +323,7 @@ namespace ASMS2.Common
 		/// </summary>
 		/// <param name="v"></param>
 		/// <returns></returns>
-		public static int Int(object v)
+		public static int Int(this object v)
 		{
 			return (int)Int(v, 0);
 		}
@@ -487,7 +487,7 @@ namespace ASMS2.Common
 			return data.TrimEnd(null);
 		}
 
-		public static bool IsInteger(string data)
+		public static bool IsInteger(this string data)
 		{
 			if (string.IsNullOrEmpty(data))
 			{
@@ -509,7 +509,7 @@ namespace ASMS2.Common
 			return s1 != null && s2 != null && s1.EndsWith(s2, StringComparison.CurrentCultureIgnoreCase);
 		}
 
-		public static bool EqualsNoCase(string s1, string s2)
+		public static bool EqualsNoCase(this string s1, string s2)
 		{
 			if (s1 != null)
 			{

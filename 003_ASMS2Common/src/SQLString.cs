@@ -593,7 +593,7 @@ namespace ASMS2.Common
     /// </summary>
     public class SQLStringAnd : SQLString
     {
-        public SQLStringAnd(bool includeNullFields)
+        public SQLStringAnd(bool includeNullFields = true)
             : base(includeNullFields)
         {
             delim = SQLString.AND;

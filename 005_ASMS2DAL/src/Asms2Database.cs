@@ -9,8 +9,6 @@ using ASMS2.BO;
 using ASMS2.Common;
 using ASMS2.BO.EF;
 using System.Data.Entity;
-using STOCK.DAL;
-using Sydevan.STOCK.Common;
 using ASMS2.BO.Generic;
 
 

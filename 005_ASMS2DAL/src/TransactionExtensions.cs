@@ -1,7 +1,6 @@
 using ASMS2.BO;
 using ASMS2.BO.Generic;
 using ASMS2.Common;
-using ASMS2DAL.Model;
 using Sydevan.Asms2;
 using System;
 using System.Collections.Concurrent;

@@ -3,11 +3,7 @@ using ASMS2.BO.EF;
 using ASMS2.Common;
 using ASMS2.DAL;
 using static ASMS2.DAL.DAL_Audit;
-using static ASMS2.DAL.DAL_SKU;
-using static ASMS2.DAL.DAL_StockForm;
 using static ASMS2.DAL.ASMS2DAL;
-using static ASMS2.DAL.DAL_Location;
-using static ASMS2.DAL.DAL_StockSheet;
 
 namespace ASMS2.BL
 {

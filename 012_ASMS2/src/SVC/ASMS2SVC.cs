@@ -7,19 +7,15 @@ using System.Collections.ObjectModel;
 using ASMS2.Common;
 using ASMS2.BL;
 using ASMS2.DAL;
-using ASMS2.SVC.Security;
 using ASMS2.BO;
 using ASMS2.BO.EF;
 using ASMS2.BO.Generic;
 using System.Collections;
 using System.Linq;
-using System.ServiceModel;
 using Sydevan.Data.Business;
 using ASMS2.BL.BarcodeScanning;
 using ASMS2.Licensing;
 using Sydevan.Asms2.Localization;
-using Sydevan.Data.Sql;
-using SecurityOperation = ASMS2.SVC.Security.SecurityOperation;
 
 namespace ASMS2.SVC {
   public class ASMS2SVC : IDisposable {
