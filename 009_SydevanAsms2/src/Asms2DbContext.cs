@@ -19,7 +19,6 @@ using Sydevan.Data.Cache;
 using Sydevan.Data.Dynamic;
 using Sydevan.Data.Metadata;
 using Sydevan.Data.Migrations;
-using Sydevan.Data.Reporting.Expressions;
 using Sydevan.Asms2.ImportExport;
 using Sydevan.Asms2.LookupTables;
 using Sydevan.Asms2.Audit;

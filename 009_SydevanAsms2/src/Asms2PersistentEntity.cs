@@ -12,13 +12,9 @@ using System.Data.Entity;
 using Sydevan;
 using Sydevan.Data;
 using Sydevan.Data.Business;
-using Sydevan.Data.Objects;
 using Sydevan.Data.Dynamic;
 using Sydevan.Data.Cache;
-using Sydevan.Data.Extensions;
 using Sydevan.Asms2;
-using Sydevan.Asms.Containers;
-using Sydevan.Asms2.EFModels.Asms;
 
 namespace Sydevan.Asms2
 {

@@ -5,18 +5,11 @@ using System.Data.Common;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows;
-using Sydevan.Asms.Dialogs;
 using Sydevan.Asms2.DataModelling;
-using Sydevan.Asms2.EFModels.Asms;
 using Sydevan.Asms2.Localization;
-using Sydevan.Asms2.WPF.UserControls;
-using Sydevan.ConditionalOperators;
 using Sydevan.Data;
 using Sydevan.Data.Cache;
-using Sydevan.Data.Conditions;
 using Sydevan.Data.Dynamic;
-using Sydevan.Data.Objects;
-using Sydevan.Data.Rest;
 
 namespace Sydevan.Asms2
 {

@@ -4,7 +4,6 @@ using Sydevan.Data;
 using Sydevan.Data.Business;
 using Sydevan.Data.Cache;
 using Sydevan.Data.Dynamic;
-using ASMS2.Reporting;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

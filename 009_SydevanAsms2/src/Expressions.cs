@@ -4,20 +4,13 @@ using System.Linq;
 using System.Reflection;
 using System.Linq.Expressions;
 using Sydevan.Asms2.Production;
-using Sydevan.Asms2.Reporting;
 using Sydevan.Data;
-using Sydevan.Data.Diagnostics;
 using Sydevan.Data.Dynamic;
 using Sydevan.Data.Business;
-using Sydevan.Data.Criteria;
-using Sydevan.Data.Criteria.Dynamic;
 using Newtonsoft.Json;
-using ASMS2.Common.Inbox_Common.Helpers;
-using Sydevan.Asms2.NCExpressions;
 using Sydevan.Asms2.DataModelling;
 using System.Collections.Concurrent;
 using System.Xml.Serialization;
-using Sydevan.Asms2.Production.CLOE;
 using Sydevan.Data.Cache;
 
 namespace Sydevan.Asms2
@@ -38,6 +31,15 @@ namespace Sydevan.Asms2
         public static Expression Eval<T, V>(this Expression expr, Expression<Func<T, V>> expression) where T : BusinessEntity
         {
             return expression;
+        }
+        /// <summary>
+        /// The lambda's body with the parameter of that name replaced by value, seen as type.
+        /// </summary>
+        public static Expression Partial(this LambdaExpression lambda, string name, Expression value, Type type)
+        {
+            if (!type.IsAssignableFrom(value.Type))
+                value = Expression.Convert(value, type);
+            return EFExpressionVisitor.ReplaceParameter(lambda.Body, lambda.Parameters.Single(x => x.Name == name), value);
         }
         public static Expression MemberAccess<T>(this Expression expr, Expression<Func<T, object>> member) where T : BusinessEntity
         {

@@ -4,8 +4,6 @@ using Sydevan.Data.Business;
 using Sydevan.Data.Cache;
 using Sydevan.Data.Dynamic;
 using Sydevan.Data.Metadata;
-using Sydevan.Data.Schema;
-using Sydevan.Reporting;
 using System;
 using System.IO;
 using System.Text;
@@ -16,7 +14,6 @@ using System.Collections.Concurrent;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq.Expressions;
-using Sydevan.Data.Schema.Attributes;
 using Newtonsoft.Json;
 
 namespace Sydevan.Asms2

@@ -1,6 +1,5 @@
 using System;
 using System.Linq.Expressions;
-using Sydevan.Data.Schema;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
 using Sydevan.Data.Metadata;

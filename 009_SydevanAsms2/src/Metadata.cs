@@ -5,12 +5,8 @@ using System.Data.Entity;
 using System.Text.RegularExpressions;
 using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
-using Sydevan.Data.Fluent;
 using Sydevan.Asms2.Production;
-using Sydevan.Asms2.Reads;
-using Sydevan.Asms2.Common;
 using Asms2Reception = Sydevan.Asms2.Reception;
-using Sydevan.Asms2.Serializers;
 using Sydevan.Data.Cache;
 
 namespace Sydevan.Asms2

@@ -8,7 +8,6 @@ using System.Security.Cryptography;
 using System.Text;
 using Sydevan.Data.Business;
 using Newtonsoft.Json;
-using STOCK.BO;
 
 namespace Sydevan.Asms2
 {

@@ -1,7 +1,6 @@
 using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
 using Sydevan.Data.Metadata;
-using Sydevan.Asms2.Langs;
 using Sydevan.Asms2.Views;
 using Newtonsoft.Json;
 using Sydevan.Asms2.Localization;

@@ -9,7 +9,6 @@ using Sydevan.Asms2.ImportExport;
 using Sydevan.Asms2.Optimizer;
 using Sydevan.Asms2.Production;
 using Sydevan.Asms2.Reservations;
-using Sydevan.Asms2.Statistics;
 using Sydevan.Asms2.Sync;
 using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;

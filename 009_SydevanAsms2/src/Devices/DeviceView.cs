@@ -7,7 +7,6 @@ using Sydevan.Data;
 using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
 using Sydevan.Asms2.Devices;
-using Sydevan.Asms2.Client;
 
 namespace Sydevan.Asms2.Devices
 {

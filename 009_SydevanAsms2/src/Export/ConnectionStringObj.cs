@@ -1,6 +1,4 @@
-using Sydevan.Asms2.Customer;
 using Sydevan.Data.Business;
-using Sydevan.Data.Rest;
 using System;
 using System.Data.SqlClient;
 

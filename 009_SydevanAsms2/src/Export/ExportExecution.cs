@@ -1,16 +1,11 @@
-using Sydevan.Asms2.Attachment;
-using Sydevan.Asms2.Customer;
 using Sydevan.Asms2.ImportExport;
 using Sydevan.Asms2.Sync;
-using Sydevan.Collections;
 using Sydevan.Data;
 using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
 using Sydevan.Data.Formats;
 using Sydevan.Data.Metadata;
 using ASMS2.Common;
-using ASMS2.ViewModels;
-using DevExpress.Xpf.Editors.Settings;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -6,7 +6,6 @@ using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
 using Sydevan.Data.Metadata;
 using Sydevan.Data.Migrations;
-using STOCK.BO;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using Sydevan.Asms2.ImportExport;
 using Sydevan.Data;
 using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
-using Sydevan.Data.Messages;
 using Sydevan.Data.Metadata;
 using System;
 using System.ComponentModel;

@@ -1,11 +1,9 @@
 using Sydevan.Data.Business;
-using Sydevan.Data.Helpers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using Sydevan.Asms2.Production;
-using Sydevan.Asms2.Products;
 using System.Collections.ObjectModel;
 using Sydevan.Asms2.ImportExport;
 using ComponentModel = System.ComponentModel;

@@ -1,5 +1,4 @@
 using Sydevan.Data.Business;
-using Sydevan.Data.Helpers;
 using System;
 using System.ComponentModel.DataAnnotations;
 

@@ -1,9 +1,7 @@
 using Sydevan.Asms2.ImportExport;
-using Sydevan.Asms2.Products;
 using Sydevan.Asms2.Production;
 using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
-using Sydevan.Data.Helpers;
 using Newtonsoft.Json;
 using System;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using Sydevan.Asms2.ImportExport;
 using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
-using Sydevan.Data.Helpers;
 using Sydevan.Data.Metadata;
 using System;
 using System.Collections;

@@ -10,7 +10,6 @@ using System.Linq.Expressions;
 using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
-using Sydevan.Common.Extensions;
 using Sydevan.Data;
 using Sydevan.Data.Business;
 using Sydevan.Data.Cache;

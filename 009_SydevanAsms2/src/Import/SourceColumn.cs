@@ -5,7 +5,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Text.RegularExpressions;
-using Sydevan.Common.Extensions;
 using Sydevan.Data;
 using Sydevan.Data.Business;
 using Sydevan.Data.Cache;

@@ -12,8 +12,6 @@ using Sydevan.Data.Dynamic;
 using Sydevan.Asms2.Localization;
 using ASMS2.Common;
 using Sydevan.Asms2.DataModelling;
-using Sydevan.Asms2.STOCK;
-using Sydevan.Data.QueryOptimization;
 
 
 

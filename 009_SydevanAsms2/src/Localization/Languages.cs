@@ -1,7 +1,6 @@
 using Sydevan.Asms2.DataModelling;
 using ASMS2.Common;
 using Sydevan.Data.Cache;
-using Sydevan.Data.Settings;
 using System;
 using System.Collections.Generic;
 using System.Collections.Concurrent;

@@ -1,4 +1,3 @@
-using Sydevan.Data.EntityFramework;
 using System.Collections.ObjectModel;
 using System.Linq;
 

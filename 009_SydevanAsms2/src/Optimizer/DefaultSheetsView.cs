@@ -1,6 +1,5 @@
 using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
-using Sydevan.Data.EntityFramework;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;

@@ -10,7 +10,6 @@ using System.Data.Entity.Migrations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.ComponentModel.DataAnnotations;
 using ASMS2.Common;
-using Sydevan.Asms2.Stock;
 using System.ComponentModel;
 using Sydevan.Data;
 

@@ -9,7 +9,6 @@ using System.Data.Entity.Migrations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.ComponentModel.DataAnnotations;
 using ASMS2.Common;
-using Sydevan.Asms2.Stock;
 using System.ComponentModel;
 
 namespace Sydevan.Asms2.Production

@@ -7,7 +7,6 @@ using Sydevan.Data.Dynamic;
 using Sydevan.Data.Cache;
 using System.Data.Entity.Migrations;
 using System.ComponentModel.DataAnnotations.Schema;
-using Sydevan.Asms2.Stock;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 

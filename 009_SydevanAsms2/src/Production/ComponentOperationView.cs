@@ -1,5 +1,3 @@
-using ASMS2.BO.Generic;
-using ASMS2.Persistence;
 using Sydevan.Data.Dynamic;
 using System;
 using System.Collections.Generic;

@@ -1,19 +1,12 @@
 using ASMS2;
-using ASMS2.Extensions;
 using ASMS2.BO;
-using ASMS2.BO.Entities;
-using ASMS2.BO.Generic;
-using ASMS2.Persistence;
 using System.ComponentModel;
 using ASMS2.Common;
-using ASMS2.Scripting;
 using Newtonsoft.Json;
-using ASMS2.Printing.Core;
 using Sydevan.Asms2.ItemLocation;
 using Sydevan.Asms2.Production;
 using Sydevan.Data.Business;
 using Sydevan.Data.Cache;
-using Sydevan.Asms2.Stock;
 using Sydevan.Data.Metadata;
 using System.ComponentModel.DataAnnotations;
 

@@ -1,4 +1,3 @@
-using SydevanModel001;
 using Sydevan.Data.Business;
 using System;
 using System.ComponentModel.DataAnnotations;

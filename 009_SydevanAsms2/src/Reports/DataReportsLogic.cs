@@ -2,7 +2,6 @@ using ASMS2;
 using ASMS2.Common;
 using ASMS2.BO;
 using ASMS2.Licensing;
-using ASMS2.Printing.Core;
 using ASMS2.BO.Generic;
 using Sydevan.Asms2.Production;
 using Newtonsoft.Json;
@@ -11,9 +10,6 @@ using System.IO.Ports;
 using System.Linq;
 using System.Net.Sockets;
 using System.Runtime;
-using ASMS2.Native;
-using ASMS2.BO.Entities;
-using ASMS2.Persistence;
 using System.Diagnostics.CodeAnalysis;
 using Sydevan.Data.Cache;
 

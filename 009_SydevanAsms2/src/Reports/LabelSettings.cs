@@ -1,4 +1,3 @@
-using SydevanModel001;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;

@@ -1,4 +1,3 @@
-using SydevanModel001;
 using System.Linq;
 using Sydevan.Asms2.Views;
 using Sydevan.Data.Business;

@@ -1,5 +1,4 @@
 using Sydevan.Data.Dynamic;
-using SydevanModel001;
 using System;
 
 namespace Sydevan.Asms2.Reservations

@@ -1,7 +1,6 @@
 using Sydevan.Data;
 using Sydevan.Data.Dynamic;
 using Sydevan.Data.Metadata;
-using SydevanModel001;
 using System;
 
 namespace Sydevan.Asms2.Reservations

@@ -13,9 +13,6 @@ using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Threading;
-using Sydevan.Asms2.Packaging.Model;
-using Sydevan.Asms2.Types;
-using Sydevan.Asms2.Uom;
 using Sydevan.Data.Migrations;
 using Sydevan.Data.Formats;
 using Sydevan.Asms2.ImportExport;
@@ -23,13 +20,9 @@ using Sydevan.Data.Business;
 using Sydevan.Data.Interfaces;
 using System.IO;
 using Sydevan.Data.Dynamic;
-using ASMS2.Lockings.Model;
 using Sydevan.Asms2.Settings;
-using Sydevan.Asms2.Lockings.Importing;
 using Sydevan.Asms2.Production;
-using Sydevan.Asms2.Lockings.MiddleWare;
 using System.ComponentModel.DataAnnotations;
-using Sydevan.Data.Formats.Office;
 using Sydevan.Asms2.Migrations;
 
 namespace Sydevan.Asms2.Rest

@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using Sydevan.Data.Dynamic;
-using Sydevan.Asms2.Company;
-using Sydevan.Asms2.DynamicExport;
 using Sydevan.Asms2.ImportExport;
 using Sydevan.Asms2.Optimizer;
 using ASMS2.Common;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 using System.Transactions;
-using Sydevan.Asms2.Catalog;
 
 namespace Sydevan.Asms2.Rest
 {

@@ -3,9 +3,7 @@ using Sydevan.Asms2.Workflows;
 using ASMS2.Common;
 using Sydevan.Data.Business;
 using Newtonsoft.Json;
-using Sydevan.Asms2.PropertyGrid;
 using Sydevan.Asms2.Rest;
-using Sydevan.Data.Security;
 using Sydevan.Data.Interfaces;
 
 namespace Sydevan.Asms2.Rest

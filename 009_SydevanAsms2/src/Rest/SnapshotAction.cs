@@ -1,8 +1,6 @@
 using Sydevan.Asms2.Workflows;
-using Sydevan.Data.Dynamic.Metadata;
 using Sydevan.Data.Interfaces;
 using Sydevan.Data.Migrations;
-using Sydevan.Data.Security;
 using System.Collections.Generic;
 using ASMS2.Common;
 using Newtonsoft.Json;

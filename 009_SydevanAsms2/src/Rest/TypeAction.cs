@@ -1,13 +1,8 @@
 using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
 using Sydevan.Asms2.Import;
-using Sydevan.Asms2.ImplodeExplode;
 using Sydevan.Asms2.ImportExport;
 using Sydevan.Data.Interfaces;
-using Sydevan.Data.Queries;
-using Sydevan.Data.Security;
-using Sydevan.Asms2.ServiceEndpoint;
-using Sydevan.Data.Dynamic.Metadata;
 using System;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;

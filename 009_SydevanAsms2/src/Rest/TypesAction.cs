@@ -1,11 +1,7 @@
 using Sydevan.Data.Business;
 using Sydevan.Asms2.Import;
-using Sydevan.Asms2.ImplodeExplode;
 using Sydevan.Asms2.ImportExport;
 using Sydevan.Data.Interfaces;
-using Sydevan.Data.Security;
-using Sydevan.Asms2.ServiceEndpoint;
-using Sydevan.Data.Dynamic.Metadata;
 using System.Linq;
 
 namespace Sydevan.Asms2.Rest

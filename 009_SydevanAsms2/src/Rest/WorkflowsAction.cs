@@ -1,7 +1,5 @@
 using Sydevan.Data.Dynamic;
 using Sydevan.Asms2.Workflows;
-using ASMS2.BO.Common;
-using ASMS2.BU.Common.Workflow;
 using Sydevan.Data.Interfaces;
 using Sydevan.Asms2.Rest;
 

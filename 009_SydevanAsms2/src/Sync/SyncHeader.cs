@@ -2,7 +2,6 @@ using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
 using Sydevan.Data.Formats;
 using Sydevan.Data.Metadata;
-using DevExpress.Xpf.CodeView;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;

@@ -1,7 +1,6 @@
 using Sydevan.Data;
 using Sydevan.Data.Business;
 using Sydevan.Data.Cache;
-using Sydevan.Data.Model;
 using Sydevan.Data.Dynamic;
 using ASMS2.Common;
 using Sydevan.Asms2.Import;
@@ -15,7 +14,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Diagnostics;
 using System.Linq;
 using static ASMS2.Common.Logger;
-using Sydevan.Data.Events;
 using System.Collections.Concurrent;
 using System.Threading;
 using System.Threading.Tasks;

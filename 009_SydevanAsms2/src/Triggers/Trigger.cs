@@ -1,6 +1,5 @@
 using ASMS2.Common;
 using Sydevan.Asms2.Sync;
-using Sydevan.Asms2.Utilities;
 using Sydevan.Data;
 using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;

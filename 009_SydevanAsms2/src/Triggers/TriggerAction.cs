@@ -4,7 +4,6 @@ using Sydevan.Asms2.Production;
 using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
 using Sydevan.Data.Metadata;
-using DevExpress.Xpf.ProgressIndication;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;

@@ -6,15 +6,11 @@ using System.Dynamic;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
-using Sydevan.ERP;
-using Sydevan.ERP.Data;
 using Newtonsoft.Json;
 using System.Data;
 using System.Data.SqlClient;
 using System.Collections.Concurrent;
-using Sydevan.Data.SqlIP;
 using System.Text.Json;
-using Sydevan.ERP.Data.Model;
 
 namespace Sydevan.Data.Migrations
 {
