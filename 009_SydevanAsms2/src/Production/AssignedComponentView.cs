@@ -40,7 +40,7 @@ namespace Sydevan.Asms2.Production
 
         [Path("IdComponent.IdProject.Name")]
         [Display(Name = "SalesOrder",
-                        ResourceType = typeof(Stock.SalesOrder.Metadata))]
+                        ResourceType = typeof(SalesOrder.Metadata))]
         public string SalesOrder { get; set; }
 
         [Path("IdComponent.IdProject.Customer")]

@@ -50,17 +50,17 @@ namespace Sydevan.Asms2.Production
 		public virtual string IdRef { get; set; }
 
 		[ReadOnly(true)]
-		[Display(Name = "SalesOrder", Order = 2, ResourceType = typeof(Sydevan.Asms2.Stock.SalesOrder.Metadata))]
+		[Display(Name = "SalesOrder", Order = 2, ResourceType = typeof(Sydevan.Asms2.Production.SalesOrder.Metadata))]
 		public virtual int IdProject { get; set; }
 
 		[Browsable(false)]
 		[System.ComponentModel.DataAnnotations.Schema.NotMapped]
 		[IncludeParent(nameof(IdProject))]
-		public virtual Sydevan.Asms2.Stock.SalesOrder SalesOrder
+		public virtual Sydevan.Asms2.Production.SalesOrder SalesOrder
 		{
 			get
 			{
-				return (Sydevan.Asms2.Stock.SalesOrder)this.GetEntityReference(nameof(IdProject));
+				return (Sydevan.Asms2.Production.SalesOrder)this.GetEntityReference(nameof(IdProject));
 			}
 		}
 
@@ -219,7 +219,7 @@ namespace Sydevan.Asms2.Production
 		{
 			if(IdProject == 0)
 			{
-				var entity = this.GetEntityReference<Sydevan.Asms2.Stock.SalesOrder>();
+				var entity = this.GetEntityReference<Sydevan.Asms2.Production.SalesOrder>();
 				if (entity != null)
 				{
 					entity.Save();
@@ -262,7 +262,7 @@ namespace Sydevan.Asms2.Production
 
 			// Imported sales order changes are saved before the component so that the parent row
 			// is current.
-			if(SalesOrder is Sydevan.Asms2.Stock.SalesOrder o && !o.IsNew && o.HasChanges && o._FromImport)
+			if(SalesOrder is Sydevan.Asms2.Production.SalesOrder o && !o.IsNew && o.HasChanges && o._FromImport)
 			{
 				o.Save();
 			}

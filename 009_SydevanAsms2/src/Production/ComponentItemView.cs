@@ -37,7 +37,7 @@ namespace Sydevan.Asms2.Production
         public virtual string ProductionOrder { get; set; }
 
         [Display(Name = "SalesOrder",
-                                ResourceType = typeof(Stock.SalesOrder.Metadata))]
+                                ResourceType = typeof(SalesOrder.Metadata))]
         [Sydevan.Data.Dynamic.Path("IdComponent.IdProject.Name")]
         public virtual string SalesOrder { get; set; }
 

@@ -9,5 +9,10 @@ namespace DevExpress.Xpf.Core
         {
             return MessageBox.Show(messageBoxText);
         }
+
+        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)
+        {
+            return MessageBox.Show(messageBoxText, caption, button, icon);
+        }
     }
 }
