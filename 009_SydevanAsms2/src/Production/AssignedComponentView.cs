@@ -10,7 +10,6 @@ using System.Data.Entity.Migrations;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.ComponentModel.DataAnnotations;
 using ASMS2.Common;
-using Sydevan.Asms2.Stock;
 using System.ComponentModel;
 using Sydevan.Data;
 
@@ -41,7 +40,7 @@ namespace Sydevan.Asms2.Production
 
         [Path("IdComponent.IdProject.Name")]
         [Display(Name = "SalesOrder",
-                        ResourceType = typeof(Stock.SalesOrder.Metadata))]
+                        ResourceType = typeof(SalesOrder.Metadata))]
         public string SalesOrder { get; set; }
 
         [Path("IdComponent.IdProject.Customer")]
