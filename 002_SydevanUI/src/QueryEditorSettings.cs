@@ -1,7 +1,6 @@
 using Sydevan.Collections;
 using Sydevan.Data;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Helpers;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Grid.LookUp;
 using System;

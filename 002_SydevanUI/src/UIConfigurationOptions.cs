@@ -7,7 +7,6 @@ using DevExpress.Xpf.Bars;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
-using DevExpress.Xpf.Layout.Core;
 using Sydevan.Asms2;
 using Sydevan.Asms2.ItemLocation;
 using Sydevan.Asms2.Localization;

@@ -148,7 +148,7 @@ namespace Sydevan.UI.Modal
 
             panelJavaScript.Content = new TextEditor()
             {
-                SyntaxHighlighting = new ICSharpCode.AvalonEdit.Highlighting.HighlightingDefinitionTypeConverter().ConvertFromString("JavaScript"),
+                SyntaxHighlighting = new ICSharpCode.AvalonEdit.Highlighting.HighlightingDefinitionTypeConverter().ConvertFromString("JavaScript") as ICSharpCode.AvalonEdit.Highlighting.IHighlightingDefinition,
                 Text = edit.EditValue as string
             };
 

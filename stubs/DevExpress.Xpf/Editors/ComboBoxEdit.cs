@@ -4,7 +4,7 @@ using System.Windows.Controls;
 
 namespace DevExpress.Xpf.Editors
 {
-    public class ComboBoxEdit : ComboBox
+    public partial class ComboBoxEdit : ComboBox
     {
         public ComboBoxEdit()
         {

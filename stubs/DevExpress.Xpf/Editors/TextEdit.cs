@@ -3,7 +3,7 @@ using System.Windows.Controls;
 
 namespace DevExpress.Xpf.Editors
 {
-    public class TextEdit : TextBox
+    public partial class TextEdit : BaseEdit
     {
     }
 }

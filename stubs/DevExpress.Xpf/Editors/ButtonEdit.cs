@@ -1,0 +1,82 @@
+// Stand-in for the DevExpress WPF ButtonEdit and its buttons (ButtonInfo, GlyphKind), which no registry
+// serves: a text editor with a list of buttons beside it; its default button raises DefaultButtonClick.
+using System.Collections.ObjectModel;
+using System.Windows;
+using System.Windows.Markup;
+
+namespace DevExpress.Xpf.Editors
+{
+    public enum GlyphKind
+    {
+        None,
+        User,
+        Regular,
+        Right,
+        Left,
+        Up,
+        Down,
+        Cancel,
+        Apply,
+        Plus,
+        Minus,
+        Redo,
+        Undo,
+        Refresh,
+        Search,
+        NextPage,
+        PrevPage,
+        Last,
+        First,
+        Edit,
+        DropDown,
+        Ellipsis,
+        Navigation
+    }
+
+    public class ButtonInfoBase : FrameworkContentElement
+    {
+        public static readonly DependencyProperty VisibilityProperty = DependencyProperty.Register(
+            nameof(Visibility), typeof(Visibility), typeof(ButtonInfoBase), new PropertyMetadata(Visibility.Visible));
+
+        public Visibility Visibility
+        {
+            get { return (Visibility)GetValue(VisibilityProperty); }
+            set { SetValue(VisibilityProperty, value); }
+        }
+    }
+
+    public class ButtonInfo : ButtonInfoBase
+    {
+        public GlyphKind GlyphKind { get; set; }
+
+        public event RoutedEventHandler Click;
+
+        public void RaiseClick()
+        {
+            Click?.Invoke(this, new RoutedEventArgs());
+        }
+    }
+
+    [ContentProperty(nameof(Buttons))]
+    public class ButtonEdit : TextEdit
+    {
+        public ObservableCollection<ButtonInfoBase> Buttons { get; } = new ObservableCollection<ButtonInfoBase>();
+        public bool AllowDefaultButton { get; set; } = true;
+        public EditorPlacement NullValueButtonPlacement { get; set; }
+
+        public event RoutedEventHandler DefaultButtonClick;
+
+        /// <summary>What clicking the default button does.</summary>
+        public void PerformDefaultButtonClick()
+        {
+            if (AllowDefaultButton)
+            {
+                DefaultButtonClick?.Invoke(this, new RoutedEventArgs());
+            }
+        }
+    }
+
+    public class SpinEdit : TextEdit
+    {
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for the DevExpress.Data summary kinds, which no registry serves.
+namespace DevExpress.Data
+{
+    public enum SummaryItemType
+    {
+        Sum,
+        Min,
+        Max,
+        Count,
+        Average,
+        Custom,
+        None
+    }
+}
