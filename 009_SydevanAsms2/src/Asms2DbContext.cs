@@ -70,7 +70,7 @@ namespace Sydevan.Asms2
         /// Audit failures never reach the caller. The innermost exception is logged instead. A
         /// string payload is stored as the error message, and any other payload is stored as JSON.
         /// </summary>
-        public static void AddAudit(string source, string tableName, string entrytype, int primaryKey, object payload)
+        public static void AddAudit(string source, string tableName, string entrytype, int primaryKey, object payload = null)
         {
             try
             {
@@ -1151,7 +1151,7 @@ end", tableName, columnName, dataType);
                     // created on each pass is only disposed. Unchanged names are not saved.
                     using (var cx = CreateContext())
                     {
-                        var product = context.Set<Product>().Find(productId);
+                        var product = context.Find<Product>(productId);
                         product.SaveState();
                         var old = product.Name;
                         product.Name = ((string)Context.Evaluator(newNameFormula, product) ?? "").Trim();

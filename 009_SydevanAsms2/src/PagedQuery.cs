@@ -56,7 +56,7 @@ namespace Sydevan.Asms2
                         blackList.AddRange(m_IncludeColumns.Select(x => nativeQuery.ElementType.GetProperty(x)));
 
                         m_EntityType = nativeQuery.ElementType;
-                        var projegt = nativeQuery.Select(blackList.ToDictionary(x => x.Name, x => x.Name));
+                        var projegt = nativeQuery.Select(blackList.ToDictionary(x => x.Name, x => x.Name), null);
                         nameMapping = blackList.ToDictionary(x => projegt.ElementType.GetProperty(x.Name), x => x);
                         nativeQuery = projegt;
                     }

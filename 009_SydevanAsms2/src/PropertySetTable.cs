@@ -393,7 +393,7 @@ namespace Sydevan.Asms2
         public static PropertyEdit GetCustomProperty(int propertyId)
         {
             // Each property edit is fetched once per id and reused until ClearCache.
-            return m_Properties.GetOrAdd(propertyId, x => PropertyEdit.Get(x));
+            return m_Properties.GetOrAdd(propertyId, x => PropertyEdit.Get(x, 0));
         }
 
         /// <summary>

@@ -100,7 +100,7 @@ namespace Sydevan.Asms2.Audit
             // stops audits auditing themselves.
             foreach (var entity in context.ChangeTracker.Entries())
             {
-                if (!(entity.Entity is ASMS2.BO.ConfigurationSetting) && 
+                if (!(entity.Entity is Sydevan.Asms2.Settings.ConfigurationSetting) && 
                     !(entity.Entity is Sydevan.Asms2.Sync.SyncAlias) && 
                     !(entity.Entity is DBEdit) && 
                     !(entity.Entity is AuditItem) && 

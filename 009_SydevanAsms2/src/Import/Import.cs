@@ -162,7 +162,7 @@ public abstract class ImportExecution : BusinessEntity {
 							// This first pass only works out whether the record targets an
 							// existing entity; the second pass re-imports onto that entity with
 							// SkipNullMappings applied.
-							Context.Import(entity, item, Mappings, profile.AllowUpdate, strict: false);
+							Context.Import(entity, item, Mappings, profile.AllowUpdate);
 							if(profile.AllowUpdate) {
 								if(!entity.IsNew || entity.Exists()) {
 									// Cleared before the second pass so the existing entity is
@@ -215,7 +215,7 @@ public abstract class ImportExecution : BusinessEntity {
 				var entity = ImportSource.CreateEntity(profile.EntityType);
 				try {
 					((ImportSource)Parameters).Existing = null;
-					Context.Import(entity, Parameters, Mappings, profile.AllowUpdate, strict: false);
+					Context.Import(entity, Parameters, Mappings, profile.AllowUpdate);
 					if(profile.AllowUpdate) {
 						if(!entity.IsNew || entity.Exists()) {
 							entity.ExistingId = null;

@@ -51,11 +51,11 @@ namespace Sydevan.Asms2.Import
         {
             get
             {
-                if (Header.EntityType.StartsWith(typeof(Product).FullName) || Header.EntityType.StartsWith(typeof(Sydevan.Asms2.Production.Location).FullName))
+                if (Header.EntityType.StartsWith(typeof(Product).FullName) || Header.EntityType.StartsWith(typeof(Sydevan.Asms2.Location).FullName))
                 {
-                    yield return nameof(Product.PrototypeId);
-                    yield return nameof(Product.PrintLabel);
-                    yield return nameof(Product.LabelCount);
+                    yield return ImportExecution.PrototypeIdColumnName;
+                    yield return ImportExecution.PrintLabelColumnName;
+                    yield return ImportExecution.LabelCountColumnName;
                 }
             }
         }

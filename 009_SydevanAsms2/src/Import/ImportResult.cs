@@ -13,7 +13,7 @@ namespace Sydevan.Asms2.Import
             Context.AddValidationRule<ImportResult>(x => x.ErrorMessage, x => String.IsNullOrWhiteSpace(x.ErrorMessage), "This row was not imported");
         }
 
-        public static ImportResult Create(BusinessEntity entity, bool exists)
+        public static ImportResult Create(BusinessEntity entity, bool exists = false)
         {
             ImportResult result = Context.Create<ImportResult>();
             // Rows that match existing data get an error up front, so Save skips them.

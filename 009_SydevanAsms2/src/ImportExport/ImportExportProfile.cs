@@ -320,7 +320,7 @@ namespace Sydevan.Asms2.ImportExport
                     rules.SetPropertyMetadata(c.Name, new PropertyMetadataAttribute
                     {
                         Editor = PropertyEditor.File,
-                        Filter = c.DataType.GetFilterFromType()
+                        Filter = DataTypes.GetFilterFromType(c.DataType)
                     });
                 }
 
@@ -443,6 +443,19 @@ namespace Sydevan.Asms2.ImportExport
 
                 return imp.Save(writer, profile.GetExportItems());
             }
+        }
+
+        /// <summary>
+        /// Import profiles run through ImportExecution on the given file, as the automatic
+        /// importer does. Returns the value from ImportResults.Save.
+        /// </summary>
+        internal static int Import(int id, string filename)
+        {
+            var execution = Context.Create<Sydevan.Asms2.Import.ImportExecution>();
+            execution.ImportProfileId = id;
+            execution.Parameters = Asms2DbContext.GetThreadContext().Find<ImportExportProfile>(id).CreateSource();
+            execution.Parameters.SetValue(Sydevan.Asms2.Import.ImportExecution.SourceFileColumnName, filename);
+            return execution.Preview().Save();
         }
 
         /// <summary>

@@ -47,7 +47,7 @@ namespace Sydevan.Asms2.ItemLocation
 			var reserved = Asms2DbContext.GetThreadContext()
 				.Set<Reservation>()
 				.Where(x => x.ProductId == productId)
-				.Sum(x => x.ReservedQuantity - x.UsedQuantity) ?? 0;
+				.Sum(x => (int?)(x.ReservedQuantity - x.UsedQuantity)) ?? 0;
 
 			return new ProductAvailability {Total = (int) total, Reserved = (int) reserved};
 		}
@@ -98,7 +98,7 @@ namespace Sydevan.Asms2.ItemLocation
 						context.Set<Reservation>()
 							.Where(x => x.ProjectId == projectId.Value && 
 								x.ProductId == productId && 
-								x.ReservationDate < DbFunctions.AddDays(DateTime.Now, 1)).Rewrite().Sum(x => x.ReservedQuantity - x.UsedQuantity) ??
+								x.ReservationDate < DbFunctions.AddDays(DateTime.Now, 1)).Rewrite().Sum(x => (int?)(x.ReservedQuantity - x.UsedQuantity)) ??
 						0;
 
 					if (projectReservation >= quantity)
@@ -116,7 +116,7 @@ namespace Sydevan.Asms2.ItemLocation
 				// withdrawing 4 gives -1 and fails.
 				var allReserved =
 					context.Set<Reservation>().Where(
-						x => x.ProjectId != (projectId ?? 0) && x.ProductId == productId && x.ReservationDate < DbFunctions.AddDays(DateTime.Now, 1)).Rewrite().Sum(x => x.ReservedQuantity-x.UsedQuantity)??0;
+						x => x.ProjectId != (projectId ?? 0) && x.ProductId == productId && x.ReservationDate < DbFunctions.AddDays(DateTime.Now, 1)).Rewrite().Sum(x => (int?)(x.ReservedQuantity-x.UsedQuantity))??0;
 
 				if(allStock - allReserved - quantity < 0)
 					throw new InvalidOperationException(Sydevan.Asms2.Localization.Languages.GetLocalizedString("itemsReserved", ""));
@@ -199,7 +199,7 @@ namespace Sydevan.Asms2.ItemLocation
         /// destination alone adds, both move. Quantity must be positive and the locations must
         /// differ. Always returns 1 or throws.
         /// </summary>
-        public static int Move(int? srcLocationId, ItemView item, int quantity, int? destLocationId, string userId, int? projectId, bool acceptLockedLocation, bool ignoreReservations, bool fromSync)
+        public static int Move(int? srcLocationId, ItemView item, int quantity, int? destLocationId, string userId, int? projectId = null, bool acceptLockedLocation = false, bool ignoreReservations = false, bool fromSync = false)
 		{
 			if (item == null)
 			{
@@ -309,7 +309,7 @@ namespace Sydevan.Asms2.ItemLocation
 								if (quantityToCheck > reservation.ReservedQuantity)
 								{
 									reservation.ReservedQuantity = quantityToCheck;
-                                    if (Sydevan.Asms2.ASMS2.Common.ConfigManager.DisableAutomaticReservations)
+                                    if (ASMS2.Common.ConfigManager.DisableAutomaticReservations)
                                         throw new InvalidOperationException("Reservation exceeded!");
                                 }
                             }

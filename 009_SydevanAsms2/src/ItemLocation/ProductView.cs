@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using Sydevan.Data;
+using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
 
 namespace Sydevan.Asms2.ItemLocation

@@ -588,7 +588,7 @@ namespace Sydevan.Asms2.Optimizer
                 // A location matches if any id in its id path is in the filter. So naming a parent
                 // location also keeps all locations beneath it. ToList fixes the result so the
                 // later Any and Sum do not run the query again.
-                LocationsQty = LocationsQty.Where(x => ids.Intersect(Sydevan.Asms2.Optimizer.Location.GetIdPath(x.Id)).Any()).ToList();
+                LocationsQty = LocationsQty.Where(x => ids.Intersect(Sydevan.Asms2.Location.GetIdPath(x.Id)).Any()).ToList();
                 
                 // SheetQty is recomputed only when some location remains. For example, matches of
                 // 4 and 6 give 10. With no match, SheetQty keeps its old value, but the method

@@ -146,7 +146,7 @@ namespace Sydevan.Asms2.Production
         public static Expression GetUnassignedQuantity(Expression component)
         {
             return EFExpressionVisitor.Eval<Component, int>(component, 
-                x => x.QuantityTotal - (x.ProductionOrderAllocations.Select(y => y.Quantity).Sum() ?? 0));
+                x => x.QuantityTotal - (x.ProductionOrderAllocations.Select(y => (int?)y.Quantity).Sum() ?? 0));
         }
 
         [Browsable(false)]

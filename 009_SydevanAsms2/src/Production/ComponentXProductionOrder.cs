@@ -1,4 +1,5 @@
 using Sydevan.Data;
+using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
 using Sydevan.Data.Metadata;
 using Newtonsoft.Json;

@@ -1,4 +1,5 @@
 using Sydevan.Data;
+using Sydevan.Data.Business;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;

@@ -122,7 +122,7 @@ namespace Sydevan.Asms2.Production
         {
             this.SaveState();
 
-            this.StatusId = Sydevan.Asms2.Production.LookupTableItem.GetIdByLabel("ProductionOrderStatus", "Optimized");
+            this.StatusId = Sydevan.Asms2.LookupTableItem.GetIdByLabel("ProductionOrderStatus", "Optimized");
             
             this.Save();
         }
@@ -281,7 +281,7 @@ DELETE FROM Layouts where IdPO = {0};
             {
                 // These checks compare StatusId with the Id currently found for the label, so they
                 // depend on the lookup table's labels.
-                return StatusId == Sydevan.Asms2.Production.LookupTableItem.GetIdByLabel("ProductionOrderStatus", "Initial");
+                return StatusId == Sydevan.Asms2.LookupTableItem.GetIdByLabel("ProductionOrderStatus", "Initial");
             }
         }
 
@@ -290,7 +290,7 @@ DELETE FROM Layouts where IdPO = {0};
         {
             get
             {
-                return StatusId == Sydevan.Asms2.Production.LookupTableItem.GetIdByLabel("ProductionOrderStatus", "Optimized");
+                return StatusId == Sydevan.Asms2.LookupTableItem.GetIdByLabel("ProductionOrderStatus", "Optimized");
             }
         }
 
@@ -299,7 +299,7 @@ DELETE FROM Layouts where IdPO = {0};
         {
             get
             {
-                return StatusId == Sydevan.Asms2.Production.LookupTableItem.GetIdByLabel("ProductionOrderStatus", "Done");
+                return StatusId == Sydevan.Asms2.LookupTableItem.GetIdByLabel("ProductionOrderStatus", "Done");
             }
         }
 

@@ -116,7 +116,7 @@ namespace Sydevan.Asms2.Reservations
             get
             {
                 // Sum yields null when the project has no rows, reported as 0.
-                var l = ReservationView.CreateQuery().Where(x => x.ProjectId == Id).Sum(x => x.Quantity) ?? 0;
+                var l = ReservationView.CreateQuery().Where(x => x.ProjectId == Id).Sum(x => (int?)x.Quantity) ?? 0;
                 return l;
             }
         }

@@ -50,7 +50,7 @@ namespace Sydevan.Asms2.Rest
 			RestServer.AddActionsHandler("/Html", path => new FileAction("Html", path, "text/html"));
             // Only locations with a positive width are returned. Width and height map to w and h,
             // and size also repeats the height.
-            RestServer.AddActionsHandler("/api/locations", path => new QueryAction(() => Asms2DbContext.GetThreadContext().Set<Location>().Where(x => x.DX > 0).Select(x => new { id = x.Id, name = x.Name, type = x.TypeName, parentId = x.ParentId, x = x.X, y = x.Y, w = x.DX, h = x.DY, size = x.DY, fill = 0}).Rewrite()));
+            RestServer.AddActionsHandler("/api/locations", path => new QueryAction(() => Asms2DbContext.GetThreadContext().Set<Location>().CreateProjection<LocationView>().Where(x => x.DX > 0).Select(x => new { id = x.Id, name = x.Name, type = x.TypeName, parentId = x.ParentId, x = x.X, y = x.Y, w = x.DX, h = x.DY, size = x.DY, fill = 0}).Rewrite()));
 			RestServer.AddActionsHandler("/barcode", x => new BarcodeAction());
 			RestServer.AddActionsHandler("/metadata/schema", x => new SchemaAction());
 			RestServer.AddActionsHandler("/script", x => new ScriptAction());

@@ -71,7 +71,7 @@ namespace Sydevan.Asms2.Rest
 				using (Asms2DbContext.CreateContext())
 				{
 					int rowindex = 0;
-					foreach (ImportSource row in Args.Body)
+					foreach (ImportSource row in (System.Collections.IList)Args.Body)
 					{
 						row.Existing = null;
 						BusinessEntity entity = null;
@@ -171,7 +171,7 @@ namespace Sydevan.Asms2.Rest
 			}
 			var mappings = Profile.GetPropertyMappings((ImportSource.CreateEntity(Profile.EntityType).GetType()));
 			List<dynamic> result = new List<dynamic>();
-			var count = Args.Body.Count;
+			var count = ((System.Collections.IList)Args.Body).Count;
 			if (HasBody && count > 0)
 			{
 				if (Args.Async)

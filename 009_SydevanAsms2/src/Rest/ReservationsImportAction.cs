@@ -51,7 +51,7 @@ namespace Sydevan.Asms2.Rest
 					try
 					{
 						var proj = Context.Create<CreateReservation>();
-						var projId = Asms2DbContext.GetThreadContext().Set<Project>().Where(x => x.Name == reservation.ProjectName).Select(x => x.Id).FirstOrDefault();
+						var projId = Asms2DbContext.GetThreadContext().Set<Project>().Where(x => x.Name == reservation.ProjectName).Select(x => (int?)x.Id).FirstOrDefault();
 						proj.ProjectId = projId.GetValueOrDefault();
 						if (!Args.AllowAdd && !referencedProjects.Contains(reservation.ProjectName))
 						{

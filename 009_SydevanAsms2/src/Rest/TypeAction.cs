@@ -1,3 +1,4 @@
+using Sydevan.Data;
 using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
 using Sydevan.Asms2.Import;

@@ -512,7 +512,7 @@ namespace Sydevan.Asms2.Sync
                                         // only reach the existing row through Existing.
                                         dynamicInstance.Existing = odbcOperand;
 
-                                        Context.Import(odbcOperand, dynamicInstance, delMappings, allowEtiqueta: true);
+                                        Context.Import(odbcOperand, dynamicInstance, delMappings);
 
                                         odbcOperand.Update(sp.OdbcTable, odbcKeys);
 
@@ -780,7 +780,7 @@ namespace Sydevan.Asms2.Sync
                                                 // current values.
                                                 r.Existing = newEntity;
 
-                                                Context.Import(newEntity, r, altmappings, allowEtiqueta:true);
+                                                Context.Import(newEntity, r, altmappings);
                                             }
                                             else
                                             {
@@ -936,7 +936,7 @@ namespace Sydevan.Asms2.Sync
 
                                             r.Existing = newEntity;
 
-                                            Context.Import(newEntity, r, altmappings, allowEtiqueta:true);
+                                            Context.Import(newEntity, r, altmappings);
                                             newEntity.Save();
                                         }
                                         else if(sp.ExtendedLog)
@@ -1071,7 +1071,7 @@ namespace Sydevan.Asms2.Sync
                                                 // existing values reached through Existing.
                                                 dynamicInstance.Existing = alreadyImported;
 
-                                                Context.Import(alreadyImported, dynamicInstance, removeMappings, allowEtiqueta: true);
+                                                Context.Import(alreadyImported, dynamicInstance, removeMappings);
 
                                                 if (alreadyImported.HasChanges)
                                                     alreadyImported.Save();

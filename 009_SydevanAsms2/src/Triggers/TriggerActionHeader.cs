@@ -116,7 +116,7 @@ namespace Sydevan.Asms2.Triggers
             {
                 try
                 {
-                    IList children = Profile.GetReferences<ImportExportMapping>();
+                    IList children = Profile.GetReferences<ImportExportMapping>().ToList();
 
                     // attach the parent profile - may be new, modified or unchanged
                     db.Set(Profile.GetType()).Attach(Profile);

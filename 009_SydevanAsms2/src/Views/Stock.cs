@@ -101,14 +101,14 @@ having IsNull(convert(int, sum(P37_Quantity)), 0) != 0
         {
             var locationId = (int?)LocationId;
             var userName = ASMS2.Common.ConfigManager.UserName;
-            ItemLocation.ItemLocationView.Move(locationId, ItemLocation.ItemView.FindByProductId(ProductId, forceQuery: true), -newQty, null, userName, null, true, true, true);            
+            ItemLocation.ItemLocationView.Move(locationId, ItemLocation.ItemView.FindByProductId(ProductId, true), -newQty, null, userName, null, true, true, true);            
             anyChange = true;
         }
         else if (newQty > 0)
         {
             var locationId = (int?)LocationId;
             var userName = ASMS2.Common.ConfigManager.UserName;
-            ItemLocation.ItemLocationView.Move(null, ItemLocation.ItemView.FindByProductId(ProductId, forceQuery: true), newQty, locationId, userName, null, true, true, true);           
+            ItemLocation.ItemLocationView.Move(null, ItemLocation.ItemView.FindByProductId(ProductId, true), newQty, locationId, userName, null, true, true, true);           
             anyChange = true;
         }
 
