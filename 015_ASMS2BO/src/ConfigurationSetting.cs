@@ -1,0 +1,31 @@
+using System;
+using ASMS2.Common;
+
+namespace ASMS2.BO
+{
+	/// <summary>A row of ConfigurationSettings; an empty UserName applies to every user.</summary>
+	[Serializable]
+	public class ConfigurationSetting
+	{
+		public ConfigurationSetting()
+		{
+		}
+
+		public ConfigurationSetting(BindingRow row)
+		{
+			ConfigurationSettingID = row.GetIntOrZero("Id");
+			UserName = row.GetValue("UserId").NZ();
+			SettingType = row.GetValue("SettingType").NZ();
+			SettingName = row.GetValue("SettingName").NZ();
+			SettingFormat = row.GetValue("SettingFormat").NZ();
+			Settings = row.GetValue("Settings").NZ();
+		}
+
+		public int ConfigurationSettingID { get; set; }
+		public string UserName { get; set; }
+		public string SettingType { get; set; }
+		public string SettingName { get; set; }
+		public string SettingFormat { get; set; }
+		public string Settings { get; set; }
+	}
+}
