@@ -27,7 +27,7 @@ using Asms2DbContext = Sydevan.Asms2.Asms2DbContext;
 using ASMS2ConfigurationSetting = Sydevan.Asms2.Settings.ConfigurationSetting;
 using Database = Microsoft.SqlServer.Management.Smo.Database;
 using DataType = Microsoft.SqlServer.Management.Smo.DataType;
-using LookupTable = ASMS2.BO.EF.LookupTable;
+using LookupTable = Sydevan.Asms2.LookupTable;
 
 
 namespace ASMS2.DAL

@@ -52,7 +52,7 @@ namespace ASMS2.DAL
 
 
 
-        public DbSet<ASMS2.BO.EF.LookupTable> LookupTables { get; set; }
+        public DbSet<Sydevan.Asms2.LookupTable> LookupTables { get; set; }
         public DbSet<ASMS2.BO.EF.Scanner> Scanners { get; set; }
 
         public DbSet<ASMS2.BO.EF.AuditEntry> AuditEntries { get; set; }

@@ -4,6 +4,7 @@ using ASMS2.BO;
 using System.Linq;
 using ASMS2.BO.EF;
 using System.Data.Entity;
+using LookupTable = Sydevan.Asms2.LookupTable;
 
 namespace ASMS2.DAL
 {

@@ -278,7 +278,7 @@ namespace ASMS2.ClientSVC
             foreach (var dic in data)
             {
                 var bRow = new BO.BindingRow(dic);
-                var product = new Product(bRow);
+                var product = new BO.Product(bRow);
 
                 if (typeIds.Contains(product.ProductTypeId))
                 {

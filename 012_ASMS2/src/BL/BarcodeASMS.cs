@@ -1148,7 +1148,7 @@ namespace ASMS2.BL
                 }
                 if (ae.ProductId > 0)
                 {
-                    var prod = Sydevan.Data.Cache.CacheFactory.Get<Product>(ae.ProductId.Value, false);
+                    var prod = Sydevan.Data.Cache.CacheFactory.Get<Sydevan.Asms2.Product>(ae.ProductId.Value, false);
                     ae.ProductName = prod?.Name;
                     ae.ProductTypeId = prod?.TypeId;
                     ae.ProductTypeName = prod?.TypeName;
@@ -1205,7 +1205,7 @@ namespace ASMS2.BL
                         {
                             if (ae.ProductId > 0)
                             {
-                                var prod = Sydevan.Data.Cache.CacheFactory.Get<Product>(ae.ProductId.Value, false);
+                                var prod = Sydevan.Data.Cache.CacheFactory.Get<Sydevan.Asms2.Product>(ae.ProductId.Value, false);
                                 ae.ProductName = prod.Name;
                                 ae.ProductTypeId = prod.TypeId;
                                 ae.ProductTypeName = prod.TypeName;

@@ -16,6 +16,7 @@ using Sydevan.Data.Business;
 using ASMS2.BL.BarcodeScanning;
 using ASMS2.Licensing;
 using Sydevan.Asms2.Localization;
+using LookupTable = Sydevan.Asms2.LookupTable;
 
 namespace ASMS2.SVC {
   public class ASMS2SVC : IDisposable {
