@@ -1,5 +1,5 @@
-// Stand-in for DevExpress.Data's custom criteria function interface, which no registry serves: a
-// function that the criteria language can call by Name.
+// Stand-in for DevExpress.Data's custom criteria function contract (not served by any registry):
+// a function registered with CriteriaOperator.RegisterCustomFunction can be called by name in criteria.
 using System;
 
 namespace DevExpress.Data.Filtering
@@ -7,7 +7,9 @@ namespace DevExpress.Data.Filtering
     public interface ICustomFunctionOperator
     {
         string Name { get; }
+
         object Evaluate(params object[] operands);
+
         Type ResultType(params Type[] operands);
     }
 }
