@@ -7,7 +7,6 @@ using Sydevan.Data.Dynamic;
 using Sydevan.Data.Cache;
 using System.Data.Entity.Migrations;
 using System.ComponentModel.DataAnnotations.Schema;
-using Sydevan.Asms2.Stock;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 
@@ -38,7 +37,7 @@ namespace Sydevan.Asms2.Production
         public virtual string ProductionOrder { get; set; }
 
         [Display(Name = "SalesOrder",
-                                ResourceType = typeof(Stock.SalesOrder.Metadata))]
+                                ResourceType = typeof(SalesOrder.Metadata))]
         [Sydevan.Data.Dynamic.Path("IdComponent.IdProject.Name")]
         public virtual string SalesOrder { get; set; }
 

@@ -13,9 +13,6 @@ using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Threading;
-using Sydevan.Asms2.Packaging.Model;
-using Sydevan.Asms2.Types;
-using Sydevan.Asms2.Uom;
 using Sydevan.Data.Migrations;
 using Sydevan.Data.Formats;
 using Sydevan.Asms2.ImportExport;
@@ -23,13 +20,9 @@ using Sydevan.Data.Business;
 using Sydevan.Data.Interfaces;
 using System.IO;
 using Sydevan.Data.Dynamic;
-using ASMS2.Lockings.Model;
 using Sydevan.Asms2.Settings;
-using Sydevan.Asms2.Lockings.Importing;
 using Sydevan.Asms2.Production;
-using Sydevan.Asms2.Lockings.MiddleWare;
 using System.ComponentModel.DataAnnotations;
-using Sydevan.Data.Formats.Office;
 using Sydevan.Asms2.Migrations;
 
 namespace Sydevan.Asms2.Rest
@@ -57,7 +50,7 @@ namespace Sydevan.Asms2.Rest
 			RestServer.AddActionsHandler("/Html", path => new FileAction("Html", path, "text/html"));
             // Only locations with a positive width are returned. Width and height map to w and h,
             // and size also repeats the height.
-            RestServer.AddActionsHandler("/api/locations", path => new QueryAction(() => Asms2DbContext.GetThreadContext().Set<Location>().Where(x => x.DX > 0).Select(x => new { id = x.Id, name = x.Name, type = x.TypeName, parentId = x.ParentId, x = x.X, y = x.Y, w = x.DX, h = x.DY, size = x.DY, fill = 0}).Rewrite()));
+            RestServer.AddActionsHandler("/api/locations", path => new QueryAction(() => Asms2DbContext.GetThreadContext().Set<Location>().CreateProjection<LocationView>().Where(x => x.DX > 0).Select(x => new { id = x.Id, name = x.Name, type = x.TypeName, parentId = x.ParentId, x = x.X, y = x.Y, w = x.DX, h = x.DY, size = x.DY, fill = 0}).Rewrite()));
 			RestServer.AddActionsHandler("/barcode", x => new BarcodeAction());
 			RestServer.AddActionsHandler("/metadata/schema", x => new SchemaAction());
 			RestServer.AddActionsHandler("/script", x => new ScriptAction());

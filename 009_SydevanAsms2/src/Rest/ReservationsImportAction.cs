@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations.Schema;
 using System.Linq;
 using System.Transactions;
-using Sydevan.Asms2.Catalog;
 
 namespace Sydevan.Asms2.Rest
 {
@@ -52,7 +51,7 @@ namespace Sydevan.Asms2.Rest
 					try
 					{
 						var proj = Context.Create<CreateReservation>();
-						var projId = Asms2DbContext.GetThreadContext().Set<Project>().Where(x => x.Name == reservation.ProjectName).Select(x => x.Id).FirstOrDefault();
+						var projId = Asms2DbContext.GetThreadContext().Set<Project>().Where(x => x.Name == reservation.ProjectName).Select(x => (int?)x.Id).FirstOrDefault();
 						proj.ProjectId = projId.GetValueOrDefault();
 						if (!Args.AllowAdd && !referencedProjects.Contains(reservation.ProjectName))
 						{
