@@ -40,7 +40,7 @@ namespace Sydevan.CAM.ExportLogic.ModelExtensions
             }
             if (!toolBased.AssignTool(tool))
             {
-                Log.Warning("Not able to assign tool " + toolName + " to " + tool.GetType().Name);
+                Log.Warning("Not able to assign tool " + toolName + " to " + tool?.GetType().Name);
             }
         }
     }
