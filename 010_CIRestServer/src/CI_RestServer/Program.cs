@@ -36,6 +36,7 @@ namespace CI_RestServer
             {
                 Log.Error("No valid Alx found");
                 CustomSettings.Settings.Dispose();
+                Log.CloseAndFlush();
                 Environment.Exit(0);
             }
             else
@@ -53,6 +54,7 @@ namespace CI_RestServer
                 Log.Fatal($"No valid ALX was used: Invalid support date it ended {sydevanLicenseEntities.Registry.currentRegistry.Alx_Content.SydevanInfo.ProductLicenseActivation.SupportDate} and today is {DateTime.Now}");
                 sydevanLicenseEntities.Registry.currentRegistry.Alx_Content.SydevanInfo.Dispose();
                 CustomSettings.Settings.Dispose();
+                Log.CloseAndFlush();
                 Environment.Exit(0);
             }
 
