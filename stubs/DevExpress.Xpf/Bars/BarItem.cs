@@ -83,7 +83,7 @@ namespace DevExpress.Xpf.Bars
     {
     }
 
-    public class BarSubItem : BarItem
+    public partial class BarSubItem : BarItem
     {
         public ObservableCollection<BarItem> Items { get; } = new ObservableCollection<BarItem>();
     }

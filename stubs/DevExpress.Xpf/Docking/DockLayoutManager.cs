@@ -26,7 +26,7 @@ namespace DevExpress.Xpf.Docking
     {
     }
 
-    public class LayoutGroup : BaseLayoutItem
+    public partial class LayoutGroup : BaseLayoutItem
     {
         public ObservableCollection<BaseLayoutItem> Items { get; } = new ObservableCollection<BaseLayoutItem>();
         public Orientation Orientation { get; set; }
@@ -78,7 +78,7 @@ namespace DevExpress.Xpf.Docking
         }
     }
 
-    public class DockLayoutManager : Control
+    public partial class DockLayoutManager : Control
     {
         public LayoutGroup LayoutRoot { get; set; }
         public ObservableCollection<BarItem> ContextMenuCustomizations { get; } = new ObservableCollection<BarItem>();

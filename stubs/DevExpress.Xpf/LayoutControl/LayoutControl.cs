@@ -19,7 +19,7 @@ namespace DevExpress.Xpf.LayoutControl
         Top
     }
 
-    public class LayoutGroup : StackPanel
+    public partial class LayoutGroup : StackPanel
     {
         public static readonly DependencyProperty PaddingProperty = Control.PaddingProperty.AddOwner(typeof(LayoutGroup));
 
@@ -59,7 +59,7 @@ namespace DevExpress.Xpf.LayoutControl
         public LayoutItemLabelPosition LabelPosition { get; set; }
     }
 
-    public class GroupBox : HeaderedContentControl
+    public partial class GroupBox : HeaderedContentControl
     {
         public static readonly DependencyProperty TitleVisibilityProperty = DependencyProperty.Register(
             nameof(TitleVisibility), typeof(Visibility), typeof(GroupBox), new PropertyMetadata(Visibility.Visible));

@@ -1,0 +1,62 @@
+// Stand-in for the DevExpress WPF DXSplashScreen, which no registry serves: shows the splash control in a
+// borderless window of its own and forwards state and progress to it when it takes them.
+using System;
+using System.Windows;
+
+namespace DevExpress.Xpf.Core
+{
+    public enum SplashScreenClosingMode
+    {
+        Default,
+        OnParentClosed,
+        ManualOnly
+    }
+
+    public interface ISplashScreen
+    {
+        void Progress(double value);
+        void SetProgressState(bool isIndeterminate);
+        void CloseSplashScreen();
+    }
+
+    public static class DXSplashScreen
+    {
+        static Window window;
+
+        public static bool IsActive => window != null;
+
+        public static void Show<T>(WindowStartupLocation startupLocation = WindowStartupLocation.CenterScreen, object owner = null, SplashScreenClosingMode closingMode = SplashScreenClosingMode.Default) where T : new()
+        {
+            Close();
+            window = new Window
+            {
+                Content = new T(),
+                WindowStyle = WindowStyle.None,
+                SizeToContent = SizeToContent.WidthAndHeight,
+                WindowStartupLocation = startupLocation,
+                ShowInTaskbar = false,
+                Topmost = true,
+            };
+            window.Show();
+        }
+
+        public static void SetState(object state)
+        {
+            if (window?.Content is FrameworkElement element)
+                element.Dispatcher.Invoke(() => element.DataContext = state);
+        }
+
+        public static void Progress(double value, double maxValue = 100d)
+        {
+            if (window?.Content is ISplashScreen splash)
+                window.Dispatcher.Invoke(() => splash.Progress(maxValue == 0 ? 0 : value * 100d / maxValue));
+        }
+
+        public static void Close()
+        {
+            var w = window;
+            window = null;
+            w?.Dispatcher.Invoke(new Action(w.Close));
+        }
+    }
+}

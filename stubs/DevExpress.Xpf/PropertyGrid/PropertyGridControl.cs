@@ -1,0 +1,55 @@
+// Stand-in for the DevExpress WPF PropertyGridControl, which no registry serves: holds the selected object and its
+// settings and raises CellValueChanged when a value is set through it.
+using System.Windows;
+using System.Windows.Controls;
+
+namespace DevExpress.Xpf.PropertyGrid
+{
+    public class CellValueChangedEventArgs : RoutedEventArgs
+    {
+        public CellValueChangedEventArgs(string fieldName, object oldValue, object newValue, object row)
+        {
+            FieldName = fieldName;
+            OldValue = oldValue;
+            NewValue = newValue;
+            Row = row;
+        }
+
+        public string FieldName { get; }
+        public object OldValue { get; }
+        public object NewValue { get; }
+        public object Row { get; }
+    }
+
+    public delegate void CellValueChangedEventHandler(object sender, CellValueChangedEventArgs args);
+
+    public class PropertyGridControl : Control
+    {
+        public static readonly DependencyProperty SelectedObjectProperty = DependencyProperty.Register(
+            nameof(SelectedObject), typeof(object), typeof(PropertyGridControl), new PropertyMetadata(null));
+
+        public object SelectedObject
+        {
+            get { return GetValue(SelectedObjectProperty); }
+            set { SetValue(SelectedObjectProperty, value); }
+        }
+
+        public bool ReadOnly { get; set; }
+        public bool ShowCategories { get; set; } = true;
+        public bool ShowProperties { get; set; } = true;
+        public bool ExpandCategoriesWhenSelectedObjectChanged { get; set; }
+
+        public event CellValueChangedEventHandler CellValueChanged;
+
+        /// <summary>Sets a property of the selected object by name, as an edit in the grid would, and reports it.</summary>
+        public void SetValue(string fieldName, object value)
+        {
+            var property = SelectedObject?.GetType().GetProperty(fieldName);
+            if (property == null || ReadOnly)
+                return;
+            var old = property.GetValue(SelectedObject);
+            property.SetValue(SelectedObject, value);
+            CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(fieldName, old, value, SelectedObject));
+        }
+    }
+}
