@@ -35,7 +35,7 @@ namespace DevExpress.Xpf.Bars
         public BarItem Item { get; private set; }
     }
 
-    public class BarItem : FrameworkContentElement
+    public partial class BarItem : FrameworkContentElement
     {
         public object Content { get; set; }
         public ImageSource Glyph { get; set; }

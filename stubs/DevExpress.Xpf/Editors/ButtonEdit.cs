@@ -58,7 +58,7 @@ namespace DevExpress.Xpf.Editors
     }
 
     [ContentProperty(nameof(Buttons))]
-    public class ButtonEdit : TextEdit
+    public partial class ButtonEdit : TextEdit
     {
         public ObservableCollection<ButtonInfoBase> Buttons { get; } = new ObservableCollection<ButtonInfoBase>();
         public bool AllowDefaultButton { get; set; } = true;

@@ -40,7 +40,7 @@ namespace DevExpress.Xpf.Grid
         public string SearchText { get; set; }
     }
 
-    public class DataViewBase : Control
+    public partial class DataViewBase : Control
     {
         int focusedRowHandle;
 
@@ -122,7 +122,7 @@ namespace DevExpress.Xpf.Grid
         }
     }
 
-    public class TableView : GridViewBase
+    public partial class TableView : GridViewBase
     {
         public ObservableCollection<FormatCondition> FormatConditions { get; } = new ObservableCollection<FormatCondition>();
         public bool ShowAutoFilterRow { get; set; }

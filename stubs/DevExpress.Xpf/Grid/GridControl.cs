@@ -66,7 +66,7 @@ namespace DevExpress.Xpf.Grid
         }
     }
 
-    public class GridControl : DataControlBase
+    public partial class GridControl : DataControlBase
     {
         readonly List<string> groupedFields = new List<string>();
         DataViewBase view;
