@@ -10,7 +10,7 @@ using DevExpress.Xpf.Editors.Settings;
 
 namespace DevExpress.Xpf.Grid
 {
-    public class ColumnBase : FrameworkContentElement
+    public partial class ColumnBase : FrameworkContentElement
     {
         public string FieldName { get; set; }
         public object Header { get; set; }

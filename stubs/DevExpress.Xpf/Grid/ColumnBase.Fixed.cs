@@ -1,0 +1,15 @@
+// Stand-in for the DevExpress WPF grid columns (see GridColumn.cs): a column pinned to the left or right edge.
+namespace DevExpress.Xpf.Grid
+{
+    public enum FixedStyle
+    {
+        None,
+        Left,
+        Right
+    }
+
+    public partial class ColumnBase
+    {
+        public FixedStyle Fixed { get; set; }
+    }
+}
