@@ -7,7 +7,7 @@ using Sydevan.SydevanLibrary.SydevanInfo;
 
 namespace Sydevan.CAM.Licensing
 {
-    public class ALX_content
+    public partial class ALX_content
     {
         /// <summary>
         /// Description per module name; empty, since no ALX is read.

@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace Sydevan.CAM.Licensing
 {
-    public class Registry : IDisposable
+    public partial class Registry : IDisposable
     {
         private static Registry _currentRegistry;
 

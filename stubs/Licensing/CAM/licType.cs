@@ -5,6 +5,19 @@ namespace Sydevan.CAM.Licensing
     public enum licType
     {
         import = 0,
-        exporter = 1
+        exporter = 1,
+        general,
+        BASIC,
+        EXPERT,
+        numeric,
+        autocam,
+        Edging,
+        PTP,
+        Nesting,
+        Saw,
+        Edgebander,
+        M_RE1,
+        M_RE2,
+        PATH_ADVANCED
     }
 }

@@ -42,6 +42,8 @@ public class ProductLicenseActivation
     /// </summary>
     public DateTime SupportDate => DateTime.MinValue;
 
+    public bool IsSupportDateExpired => SupportDate < DateTime.Today;
+
     public IEnumerable<string> AllowedLanguages => Array.Empty<string>();
 
     public ModuleLicense this[string moduleId] =>
