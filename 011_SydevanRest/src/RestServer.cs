@@ -204,7 +204,7 @@ namespace Sydevan.Rest
                         if (!reservedArgs.Contains(keyValue.Key))
                         {
                             //set properties if supported by args
-                            var prop = action.Parameters.GetType().GetCachedProperty(keyValue.Key);
+                            var prop = action.Parameters.GetType().GetCachedProperty(keyValue.Key, false);
 
                             if (prop != null)
                             {
@@ -336,7 +336,7 @@ namespace Sydevan.Rest
                         new
                         {
                             Code = 0,
-                            Error = false,
+                            Error = true,
                             Message = ex.Message
                         }
                     };

@@ -129,7 +129,7 @@ namespace Sydevan.Data.Dynamic
                     var type = pi.PropertyType;
                     // For a collection property (strings excluded) the values are matched against
                     // its element type; for example List<int> gives int.
-                    if (type != typeof(string) && type.Accepts(typeof(IEnumerable)))
+                    if (type != typeof(string) && typeof(IEnumerable).Accepts(type))
                     {
                         if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>))
                         {

@@ -156,7 +156,8 @@ namespace DevExpress.Data.Linq
             {
                 bool start = pattern.EndsWith("%"), end = pattern.StartsWith("%");
                 string method = start && end ? "Contains" : start ? "StartsWith" : end ? "EndsWith" : null;
-                return method == null ? Expression.Equal(left, Expression.Constant(core)) : StringCall(method, left, Expression.Constant(core));
+                return method == null ? Expression.Equal(left, Expression.Constant(core))
+                    : Expression.AndAlso(Expression.NotEqual(left, Expression.Constant(null, typeof(string))), StringCall(method, left, Expression.Constant(core)));
             }
             string regex = "^" + Regex.Escape(pattern).Replace("%", ".*").Replace("_", ".") + "$";
             return Expression.AndAlso(Expression.NotEqual(left, Expression.Constant(null, typeof(string))),
