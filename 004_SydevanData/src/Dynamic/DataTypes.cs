@@ -292,7 +292,7 @@ namespace Sydevan.Data.Dynamic
                 {
                     // Only string values reach here; any other input fails the cast and is
                     // reported through the catch below.
-                    return TimeSpan.Parse((string)value);
+                    return System.TimeSpan.Parse((string)value);
                 }
 
                 return Convert.ChangeType(value, target.GetValueType());

@@ -175,9 +175,9 @@ namespace Sydevan.Data.Formats
                 var c = contents[i];
                 if (c == this.ColumnQualifier)
                 {
-                    // A quote only starts quoting at the start of a field, or while quoted;
-                    // elsewhere it counts as text.
-                    if (evalue || (value.Length == 0 && !evalue))
+                    // A quote only counts at the start of a field, while quoted, or right
+                    // after a closing quote; elsewhere it counts as text.
+                    if (evalue || qvalue || value.Length == 0)
                     {
                         if (evalue)
                         {
