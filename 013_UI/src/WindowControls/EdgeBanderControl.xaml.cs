@@ -22,7 +22,6 @@ using UI.Properties;
 using System.Windows.Data;
 using DevExpress.Xpf.Editors;
 using Sydevan.CAM.Common.Interfaces;
-using UI.classes;
 using Sydevan.CAM.Common.Entities.Custom;
 using DevExpress.XtraEditors;
 using System.Windows.Media.Animation;
@@ -32,7 +31,6 @@ using Sydevan.CAM.Common.Entities.OPTIMIZER;
 using Sydevan.CAM.Common.Entities.InputOpti;
 using System.Windows.Controls.Primitives;
 using Path = System.IO.Path;
-using UI.attachedProperties;
 using UI.windows;
 
 namespace UI.WindowControls

@@ -18,7 +18,7 @@ using UI.Services;
 using UI.customControls;
 using UI.WindowControls.CNC.FrontEnd;
 using UI.windows;
-using static UI.Main.MainWindow;
+using static UI.MainWindow;
 
 
 namespace UI.WindowControls

@@ -12,7 +12,6 @@ using Sydevan.CAM.Common.Interfaces;
 using Sydevan.CAM.Expressions;
 using Sydevan.CAM.SDK;
 using Sydevan.CAM.Utilities.Attributes;
-using UI.Configuration;
 
 namespace UI.customControls
 {

@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using CAMCENTER.classes;
 using Sydevan.CAM.Utilities.Attributes;
 using Serilog;
 using Sydevan.CAM.Licensing;

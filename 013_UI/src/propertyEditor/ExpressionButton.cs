@@ -26,7 +26,6 @@ using System.Windows;
 using System.Windows.Controls;
 using UI.Expressions;
 using UI.ExpressionEditorEnt;
-using UI.propertyEditor.Utilities;
 using UI.Properties;
 using UI.windows;
 using UI.windows.WebBased;

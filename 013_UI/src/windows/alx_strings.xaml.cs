@@ -83,7 +83,7 @@ namespace UI.windows
                 openFileDialog.FilterIndex = 2;
                 openFileDialog.RestoreDirectory = true;
 
-                if (openFileDialog.ShowDialog() == DialogResult.OK)
+                if (openFileDialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
                 {
                     pathToALX = openFileDialog.FileName;
                     pathALX.Text = openFileDialog.FileName;

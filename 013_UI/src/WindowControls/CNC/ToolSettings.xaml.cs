@@ -9,7 +9,6 @@ using System.Windows.Controls;
 
 using UI.Properties;
 using UI.WindowControls.CNC.Mach;
-using UI.WindowControls.CNC.Models;
 
 namespace UI.WindowControls.CNC
 {

@@ -6,7 +6,6 @@ using System.Windows;
 using Sydevan.CAM.Common.Entities;
 using Sydevan.CAM.CommonImport;
 using Sydevan.CAM.CommonImport.Entities;
-using DevExpress.Mvvm.POCO;
 using DevExpress.Xpf.Grid;
 using Serilog;
 using UI.windows;

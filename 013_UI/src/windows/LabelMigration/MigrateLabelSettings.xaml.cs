@@ -7,7 +7,7 @@ using System.Windows;
 using UI.infoFiles.LabelMigration;
 using UI.Services;
 
-using static CAMCENTER.MainWindow;
+using static UI.MainWindow;
 
 namespace UI.windows.LabelMigration;
 
@@ -22,7 +22,7 @@ public partial class MigrateLabelSettings : Window
         _ = Localization.TryGetString("UI_windows_LabelMigration_MigrateLabelSettings_title", out var title);
         _ = Localization.TryGetString("UI_windows_LabelMigration_MigrateLabelSettings_message", out var windowMessage);
 
-        _ = LocalizationService.ShowWarning(windowMessage, title);
+        LocalizationService.ShowWarning(windowMessage, title);
 
         InitializeComponent();
 

@@ -3,13 +3,9 @@ using System.Windows.Controls;
 using UI.WindowControls.CNC.Mach;
 using Sydevan.CAM.CommonExport.Entities;
 using Sydevan.License.Info;
-using UI.Ui_GL;
 using UI.windows;
-using DevExpress.Mvvm.Native;
 using Sydevan.CAM.CommonExport.Entities.Scripting;
-using UI.NewLicensingMechanism.GatedUI;
 using UI.WindowControls;
-using static UI.NewLicensingMechanism.GatedUI.GatedUIInfo;
 using Sydevan.CAM.CommonExport.Entities.TrueShape;
 
 namespace UI.WindowControls.CNC.FrontEnd

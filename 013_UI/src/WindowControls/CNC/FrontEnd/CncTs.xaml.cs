@@ -3,9 +3,7 @@ using System.Windows;
 using System.Windows.Controls;
 using Sydevan.CAM.CommonExport.Entities;
 using Sydevan.CAM.CommonExport.Entities.TrueShape;
-using UI.COMMON;
 using UI.customControls;
-using UI.Ui_GL;
 using UI.windows;
 
 namespace UI.WindowControls.CNC.FrontEnd

@@ -15,13 +15,7 @@ using Sydevan.CAM.CommonExport.Entities.ProductionPosts.PreCalculation.DefaultCo
 using Sydevan.CAM.DXF.Entities;
 using Sydevan.CAM.CommonExport.Extensions;
 using Sydevan.CAM.Expressions.Extensions;
-using TypeConverterWithAttributes.Attributes;
 using UI.Properties;
-using UI.TypeConvertersWithAttributes;
-using UI.UiConfiguration;
-using UI.UiHelper;
-using UI.WindowControls.Productivity.Editors;
-using UI.WindowControls.Solid.SolidModelService;
 using UI.WindowControls.CNC.ProductionPost;
 using System.Windows.Controls.Primitives;
 using Sydevan.CAM.Common.Entities.Extensions;

@@ -18,17 +18,17 @@ namespace UI.WindowControls.CNC.ProductionPost
         /// </summary>
         private void AddNewRow_Click(object sender, RoutedEventArgs e)
         {
-            UiHelper.UiHelper.AddNewRow_Click(sender, e);
+            UiHelper.AddNewRow_Click(sender, e);
         }
 
         private void DeleteRowInView(object sender, RoutedEventArgs e)
         {
-            UiHelper.UiHelper.DeleteRowInView(sender, e);
+            UiHelper.DeleteRowInView(sender, e);
         }
 
         private void Duplicate_row_click(object sender, RoutedEventArgs e)
         {
-            UiHelper.UiHelper.Duplicate_row_click(sender, e);
+            UiHelper.Duplicate_row_click(sender, e);
         }
 
         /// <summary>
@@ -37,7 +37,7 @@ namespace UI.WindowControls.CNC.ProductionPost
         /// </summary>
         private void Edit_row_click(object sender, RoutedEventArgs e)
         {
-            UiHelper.UiHelper.Edit_row_click(sender, e, null);
+            UiHelper.Edit_row_click(sender, e, null);
         }
     }
 }

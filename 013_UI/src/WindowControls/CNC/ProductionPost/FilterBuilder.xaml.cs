@@ -2,7 +2,6 @@ using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.LayoutControl;
 using System.Windows;
 using System.Windows.Controls;
-using UI.COMMON;
 using UI.customControls;
 using DevExpress.Xpf.Grid;
 using Sydevan.CAM.CommonExport.Common.Factories;
@@ -18,7 +17,6 @@ using SDK;
 using Sydevan.CAM.Common.Utilities;
 
 using Sydevan.CAM.CommonExport.Entities.ProductionPosts.Filtering;
-using UI.ViewModels;
 using UI.Services;
 
 namespace UI.WindowControls.CNC.ProductionPost
