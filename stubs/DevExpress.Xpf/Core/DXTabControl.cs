@@ -4,7 +4,7 @@ using System.Windows.Controls;
 
 namespace DevExpress.Xpf.Core
 {
-    public class DXTabControl : TabControl
+    public partial class DXTabControl : TabControl
     {
     }
 

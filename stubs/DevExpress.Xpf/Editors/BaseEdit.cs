@@ -57,7 +57,7 @@ namespace DevExpress.Xpf.Editors
         public bool IsCancel { get; set; }
     }
 
-    public class BaseEdit : TextBox, IBaseEdit
+    public partial class BaseEdit : TextBox, IBaseEdit
     {
         public static readonly DependencyProperty EditValueProperty = DependencyProperty.Register(
             nameof(EditValue), typeof(object), typeof(BaseEdit),

@@ -5,7 +5,7 @@ using DevExpress.Data;
 
 namespace DevExpress.Xpf.Editors.ExpressionEditor
 {
-    public class ExpressionEditorControl : ContentControl
+    public partial class ExpressionEditorControl : ContentControl
     {
         readonly TextEdit text = new TextEdit();
 
