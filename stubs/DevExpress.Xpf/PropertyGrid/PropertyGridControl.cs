@@ -2,6 +2,7 @@
 // settings and raises CellValueChanged when a value is set through it.
 using System.Windows;
 using System.Windows.Controls;
+using DevExpress.Data.Filtering;
 
 namespace DevExpress.Xpf.PropertyGrid
 {
@@ -35,6 +36,7 @@ namespace DevExpress.Xpf.PropertyGrid
         }
 
         public bool ReadOnly { get; set; }
+        public CriteriaOperator FilterCriteria { get; set; }
         public bool ShowCategories { get; set; } = true;
         public bool ShowProperties { get; set; } = true;
         public bool ExpandCategoriesWhenSelectedObjectChanged { get; set; }
