@@ -26,6 +26,7 @@ using System.Windows;
 using System.Windows.Controls;
 using UI.Expressions;
 using UI.ExpressionEditorEnt;
+using ExpressionContext = UI.ExpressionEditorEnt.ExpressionContext;
 using UI.Properties;
 using UI.windows;
 using UI.windows.WebBased;

@@ -12,6 +12,7 @@ using System.Windows;
 using System.Windows.Controls;
 using UI.Expressions;
 using UI.ExpressionEditorEnt;
+using ExpressionContext = UI.ExpressionEditorEnt.ExpressionContext;
 using UI.windows;
 using BooleanToVisibilityConverter = DevExpress.Xpf.LayoutControl.BooleanToVisibilityConverter;
 using Image = System.Windows.Controls.Image;

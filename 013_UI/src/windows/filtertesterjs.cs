@@ -17,6 +17,7 @@ namespace UI.windows
     using System.Windows.Controls;
     using UI.Expressions;
     using UI.ExpressionEditorEnt;
+    using ExpressionContext = UI.ExpressionEditorEnt.ExpressionContext;
 
     /// <summary>
     /// Simple ThemedWindow class
