@@ -1,5 +1,6 @@
 // Stand-in for the product's JavaScript expression engine (Sydevan.CAM.Expressions.Engines.Javascript); it hands the
-// expressions and constants on to Jint. The evaluated object is reachable in an expression as `context`.
+// expressions and constants on to Jint. The evaluated object is reachable in an expression as `context` and as `input`
+// (the name the front end's editor declares it under).
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -10,7 +11,7 @@ using Sydevan.CAM.Common.Interfaces;
 
 namespace Sydevan.CAM.Expressions.Engines.Javascript
 {
-    public class JavascriptEngine : IExpressionEvaluator
+    public partial class JavascriptEngine : IExpressionEvaluator
     {
         private Engine engine = new Engine();
 
@@ -50,6 +51,7 @@ namespace Sydevan.CAM.Expressions.Engines.Javascript
         public object Evaluate(object context, string expression, Type genericType)
         {
             engine.SetValue("context", context);
+            engine.SetValue("input", context);
             object value = engine.Evaluate(expression).ToObject();
             if (value == null || genericType == null || genericType.IsInstanceOfType(value))
                 return value;
