@@ -2,7 +2,6 @@ using Sydevan.Asms2.Triggers;
 using Sydevan.SydevanLibrary.SydevanInfo;
 using Sydevan.Data;
 using Sydevan.Data.Business;
-using Sydevan.STOCK.BO;
 using Sydevan.UI.Modal;
 using DevExpress.Xpf.Editors;
 using System.Windows;

@@ -4,7 +4,6 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.LookUp;
 using Sydevan.Data.Business;
-using Sydevan.Data.Wpf;
 using Sydevan.Data;
 using Sydevan.Data.Metadata;
 

@@ -677,11 +677,11 @@ namespace Sydevan.UI
                             }
                             else if (result == MessageBoxResult.Yes)
                             {
-                                item.SaveAction = BusinessEntity.SaveActionType.SaveWithHistory;
+                                item.SaveAction = BusinessEntity.SaveActionType.Create;
                             }
                             else
                             {
-                                item.SaveAction = BusinessEntity.SaveActionType.Save;
+                                item.SaveAction = BusinessEntity.SaveActionType.Update;
                             }
                         }
 

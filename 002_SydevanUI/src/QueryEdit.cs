@@ -1,5 +1,4 @@
 using Sydevan.Asms2.Localization;
-using Sydevan.Collections;
 using Sydevan.Data;
 using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
@@ -290,7 +289,7 @@ namespace Sydevan.UI
                 grid.Columns.Clear();
                 var b = new Binding()
                 {
-                    Path = new PropertyPath(nameof(ItemsQuery.IsBusy)),
+                    Path = new PropertyPath(nameof(Sydevan.Data.Cache.CachedQuery.IsBusy)),
                     Source = this.DataSource.Query
                 };
                 // The loading panel follows the query's IsBusy state while it fetches.

@@ -1,7 +1,7 @@
-using Sydevan.Collections;
 using Sydevan.Data;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Settings;
+using DevExpress.Xpf.Editors.Helpers;
 using DevExpress.Xpf.Grid.LookUp;
 using System;
 using System.Collections.Generic;

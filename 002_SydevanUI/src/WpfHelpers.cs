@@ -8,6 +8,7 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Grid;
+using DevExpress.Xpf.Layout.Core;
 using System;
 using System.Collections;
 using System.Collections.Generic;

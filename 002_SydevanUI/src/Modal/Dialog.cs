@@ -223,7 +223,7 @@ namespace Sydevan.UI.Modal
 				dialog.acceptButton.Content = Languages.GetLocalizedString("nextButton");
 				dialog.acceptButton.Glyph = DXImageHelper.GetImageSource("Forward", size: DevExpress.Utils.Design.ImageSize.Size32x32);
 				editor.DataContext = currentStep.GetEntity();
-				return null;
+				return (bool?)null;
 			});
 			dialog.previousButton.IsVisible = currentStep.Prev != null;
 
@@ -502,7 +502,7 @@ namespace Sydevan.UI.Modal
 						WpfHelpers.ProcessException(ex);
 					}
 
-					return null;
+					return (bool?)null;
 				}).Glyph = DXImageHelper.GetImageSource("Apply", size: DevExpress.Utils.Design.ImageSize.Size32x32);
 			dialog.acceptButton = dialog.AddButton("OK", x =>
 			{

@@ -27,7 +27,7 @@ namespace Sydevan.UI.Modal
 			AddButton(Languages.GetLocalizedString("refresh", ""), (Dialog x) =>
 			{
 				editor.RefreshData();
-				return null;
+				return (bool?)null;
 			}).Glyph = DXImageHelper.GetImageSource("Refresh", DevExpress.Utils.Design.ImageSize.Size16x16, DevExpress.Utils.Design.ImageType.Colored);
 			AddButton("Delete", Delete).Glyph = DXImageHelper.GetImageSource("Delete", DevExpress.Utils.Design.ImageSize.Size16x16, DevExpress.Utils.Design.ImageType.Colored);
 			AddButton("Apply", Apply).Glyph = DXImageHelper.GetImageSource("Apply", DevExpress.Utils.Design.ImageSize.Size16x16, DevExpress.Utils.Design.ImageType.Colored);
@@ -82,7 +82,7 @@ namespace Sydevan.UI.Modal
 				// With no usable filter, the title names a property set only when one matches
 				// tableName case-insensitively.
 				var table = CacheFactory.Get<PropertySetTable>()
-					.FirstOrDefault(x => x.Type == PropertySetTable.TypeEnum.PropertySet && tableName.Equals(x.Name, StringComparison.InvariantCultureIgnoreCase));
+					.FirstOrDefault(x => x.Type == PropertySetTable.EntityTypes.PROPERTYSET && tableName.Equals(x.Name, StringComparison.InvariantCultureIgnoreCase));
 
 				if (table != null)
 				{

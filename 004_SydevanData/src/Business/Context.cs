@@ -141,7 +141,7 @@ namespace Sydevan.Data.Business
         /// </summary>
         /// <param name="type"></param>
         /// <returns></returns>
-        public static Type GetConstrainedType(Type type)
+        public static Type GetConstrainedType(this Type type)
         {
             // Entity Framework proxy types are unwrapped to their base before the table check,
             // while "DynamicProxy_" types return their base at once and skip it.
@@ -185,7 +185,7 @@ namespace Sydevan.Data.Business
         {
             return GetRules(typeof(T));
         }
-        public static BusinessEntityRules GetRules(object target)
+        public static BusinessEntityRules GetRules(this object target)
         {
 
             var targetType = GetConstrainedType(target);
@@ -252,7 +252,7 @@ namespace Sydevan.Data.Business
             return errorDescription;
 
         }
-        public static string GetError(object target, string name)
+        public static string GetError(this object target, string name)
         {
             var typeRules = GetRules(target);
             return string.Join("; ", typeRules.GetErrors(target, name));

@@ -14,5 +14,10 @@ namespace DevExpress.Xpf.Core
         {
             return MessageBox.Show(messageBoxText, caption, button, icon);
         }
+
+        public static MessageBoxResult Show(Window owner, string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)
+        {
+            return MessageBox.Show(owner, messageBoxText, caption, button, icon);
+        }
     }
 }

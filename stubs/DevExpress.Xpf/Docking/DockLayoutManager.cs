@@ -14,6 +14,13 @@ namespace DevExpress.Xpf.Docking
     public class BaseLayoutItem : ContentControl
     {
         public object Caption { get; set; }
+
+        /// <summary>The caption as shown.</summary>
+        public string ActualCaption
+        {
+            get { return Caption?.ToString(); }
+        }
+
         public bool IsActive { get; set; }
         public bool AllowActivate { get; set; } = true;
         public bool AllowClose { get; set; } = true;

@@ -60,8 +60,16 @@ namespace DevExpress.Xpf.Editors
     [ContentProperty(nameof(Buttons))]
     public class ButtonEdit : TextEdit
     {
+        public static readonly DependencyProperty AllowDefaultButtonProperty = DependencyProperty.Register(
+            nameof(AllowDefaultButton), typeof(bool?), typeof(ButtonEdit), new PropertyMetadata(true));
+
         public ObservableCollection<ButtonInfoBase> Buttons { get; } = new ObservableCollection<ButtonInfoBase>();
-        public bool AllowDefaultButton { get; set; } = true;
+
+        public bool? AllowDefaultButton
+        {
+            get { return (bool?)GetValue(AllowDefaultButtonProperty); }
+            set { SetValue(AllowDefaultButtonProperty, value); }
+        }
         public EditorPlacement NullValueButtonPlacement { get; set; }
 
         public event RoutedEventHandler DefaultButtonClick;
@@ -69,7 +77,7 @@ namespace DevExpress.Xpf.Editors
         /// <summary>What clicking the default button does.</summary>
         public void PerformDefaultButtonClick()
         {
-            if (AllowDefaultButton)
+            if (AllowDefaultButton != false)
             {
                 DefaultButtonClick?.Invoke(this, new RoutedEventArgs());
             }

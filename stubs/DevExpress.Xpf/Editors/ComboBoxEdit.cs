@@ -1,20 +1,8 @@
-// Stand-in for the DevExpress WPF ComboBoxEdit, which no registry serves: a plain WPF combo box whose
-// text can be typed unless IsTextEditable is false.
-using System.Windows.Controls;
-
+// Stand-in for the DevExpress WPF ComboBoxEdit, which no registry serves: a lookup editor over its Items
+// (or ItemsSource) whose text can be typed unless IsTextEditable is false.
 namespace DevExpress.Xpf.Editors
 {
-    public partial class ComboBoxEdit : ComboBox
+    public partial class ComboBoxEdit : LookUpEditBase
     {
-        public ComboBoxEdit()
-        {
-            IsEditable = true;
-        }
-
-        public bool IsTextEditable
-        {
-            get { return IsEditable; }
-            set { IsEditable = value; }
-        }
     }
 }

@@ -41,6 +41,9 @@ namespace DevExpress.Xpf.Editors
         public double PopupMaxWidth { get; set; } = double.PositiveInfinity;
         public bool IsPopupOpen { get; private set; }
 
+        /// <summary>How the popup was last closed.</summary>
+        public PopupCloseMode PopupCloseMode { get; private set; }
+
         public EditorPopupBase Popup
         {
             get { return popup; }
@@ -82,6 +85,7 @@ namespace DevExpress.Xpf.Editors
             {
                 return;
             }
+            PopupCloseMode = mode;
             if (mode == PopupCloseMode.Normal)
             {
                 AcceptPopupValue();

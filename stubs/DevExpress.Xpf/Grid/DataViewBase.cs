@@ -46,6 +46,7 @@ namespace DevExpress.Xpf.Grid
 
         public GridControl Grid { get; internal set; }
         public SearchControl SearchControl { get; private set; }
+        public BaseEdit ActiveEditor { get; private set; }
         public bool AllowEditing { get; set; } = true;
         public bool IsEditing { get; private set; }
         public bool ShowColumnHeaders { get; set; } = true;
@@ -101,13 +102,53 @@ namespace DevExpress.Xpf.Grid
             SearchControl = null;
         }
 
-        /// <summary>Ends the cell edit in progress; its value has already reached the row.</summary>
-        public void CommitEditing()
+        /// <summary>The search box's text; setting it shows the box.</summary>
+        public string SearchString
+        {
+            get { return SearchControl?.SearchText; }
+            set
+            {
+                ShowSearchPanel(false);
+                SearchControl.SearchText = value;
+            }
+        }
+
+        public void ScrollIntoView(int rowHandle)
+        {
+        }
+
+        /// <summary>Opens the editor of the focused cell.</summary>
+        public void ShowEditor()
+        {
+            if (!IsEditing && AllowEditing)
+            {
+                IsEditing = true;
+                ActiveEditor = new TextEdit { EditValue = Grid?.CurrentCellValue };
+                ShownEditor?.Invoke(this, new EditorEventArgs(ActiveEditor));
+            }
+        }
+
+        /// <summary>Closes the cell editor without taking its value.</summary>
+        public void CancelRowEdit()
         {
             if (IsEditing)
             {
                 IsEditing = false;
-                HiddenEditor?.Invoke(this, new EditorEventArgs(null));
+                HiddenEditor?.Invoke(this, new EditorEventArgs(ActiveEditor));
+                ActiveEditor = null;
+            }
+        }
+
+        /// <summary>Ends the cell edit in progress, writing the editor's value to the focused cell.</summary>
+        public void CommitEditing()
+        {
+            if (IsEditing)
+            {
+                if (Grid?.CurrentColumn != null)
+                {
+                    Grid.SetFocusedRowCellValue(Grid.CurrentColumn.FieldName, ActiveEditor.EditValue);
+                }
+                CancelRowEdit();
             }
         }
     }

@@ -34,6 +34,7 @@ namespace DevExpress.Xpf.Grid
     {
         public ColumnSortOrder SortOrder { get; set; }
         public int SortIndex { get; set; } = -1;
+        public int VisibleIndex { get; set; }
     }
 
     public class GridColumnCollection : ObservableCollection<GridColumn>

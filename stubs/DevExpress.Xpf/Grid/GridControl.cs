@@ -17,6 +17,7 @@ namespace DevExpress.Xpf.Grid
     public class DataControlBase : Control
     {
         public const int InvalidRowHandle = int.MinValue;
+        public const int NewItemRowHandle = int.MinValue + 1;
 
         public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(
             nameof(ItemsSource), typeof(object), typeof(DataControlBase),
@@ -45,7 +46,7 @@ namespace DevExpress.Xpf.Grid
         }
 
         public object SelectedItem { get; set; }
-        public IList SelectedItems { get; } = new List<object>();
+        public IList SelectedItems { get; set; } = new List<object>();
 
         public event CurrentItemChangedEventHandler CurrentItemChanged;
 
@@ -96,7 +97,15 @@ namespace DevExpress.Xpf.Grid
         public GridSummaryItemCollection GroupSummary { get; } = new GridSummaryItemCollection();
         public AutoGenerateColumnsMode AutoGenerateColumns { get; set; } = AutoGenerateColumnsMode.AddNew;
         public MultiSelectMode SelectionMode { get; set; }
-        public bool ShowLoadingPanel { get; set; }
+        public static readonly DependencyProperty ShowLoadingPanelProperty = DependencyProperty.Register(
+            nameof(ShowLoadingPanel), typeof(bool), typeof(GridControl));
+
+        public bool ShowLoadingPanel
+        {
+            get { return (bool)GetValue(ShowLoadingPanelProperty); }
+            set { SetValue(ShowLoadingPanelProperty, value); }
+        }
+
         public string FilterString { get; set; }
 
         public GridColumn CurrentColumn
@@ -241,6 +250,16 @@ namespace DevExpress.Xpf.Grid
 
         public void GroupBy(string fieldName)
         {
+            GroupBy(fieldName, false);
+        }
+
+        /// <summary>Groups by the field, after the groupings already made unless clearGrouping.</summary>
+        public void GroupBy(string fieldName, bool clearGrouping)
+        {
+            if (clearGrouping)
+            {
+                groupedFields.Clear();
+            }
             if (Columns[fieldName] == null && AutoGenerateColumns == AutoGenerateColumnsMode.None)
             {
                 throw new ArgumentException("No column for field " + fieldName, nameof(fieldName));

@@ -30,6 +30,16 @@ namespace DevExpress.Xpf.Core.Native
             return null;
         }
 
+        /// <summary>Calls the action on root and every element under it.</summary>
+        public static void ForEachElement(FrameworkElement root, Action<FrameworkElement> action)
+        {
+            FindElement(root, x =>
+            {
+                action(x);
+                return false;
+            });
+        }
+
         /// <summary>The element itself or its nearest visual or logical parent of type T.</summary>
         public static T FindElementByTypeInParents<T>(this DependencyObject element) where T : DependencyObject
         {

@@ -92,7 +92,7 @@ namespace DevExpress.Xpf.Editors.Settings
 
     public class ComboBoxEditSettings : LookUpEditSettingsBase
     {
-        public ObservableCollection<object> Items { get; } = new ObservableCollection<object>();
+        public ListItemCollection Items { get; } = new ListItemCollection();
     }
 
     public class DateEditSettings : TextEditSettings

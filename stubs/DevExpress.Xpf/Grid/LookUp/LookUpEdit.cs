@@ -1,9 +1,6 @@
 // Stand-in for the DevExpress WPF grid lookup editor (LookUpEdit, LookUpEditSettings and its popup
-// styles), which no registry serves: a popup editor whose popup holds a grid over ItemsSource; the value
-// is the chosen row's ValueMember and the text its DisplayMember.
-using System.Collections;
-using System.ComponentModel;
-using System.Linq;
+// styles), which no registry serves: a lookup editor whose popup holds a grid; the grid's current row is
+// the item chosen.
 using System.Windows;
 using DevExpress.Data.Filtering;
 using DevExpress.Xpf.Core.Native;
@@ -24,15 +21,9 @@ namespace DevExpress.Xpf.Grid.LookUp
     {
     }
 
-    public class LookUpEdit : PopupBaseEdit
+    public class LookUpEdit : LookUpEditBase
     {
-        public IEnumerable ItemsSource { get; set; }
-        public string DisplayMember { get; set; }
-        public string ValueMember { get; set; }
         public bool AutoPopulateColumns { get; set; } = true;
-        public bool AllowRejectUnknownValues { get; set; }
-        public bool AutoComplete { get; set; }
-        public bool? IncrementalFiltering { get; set; }
         public CriteriaOperator FilterCriteria { get; set; }
         public BaseEditStyleSettings StyleSettings { get; set; }
 
@@ -48,19 +39,8 @@ namespace DevExpress.Xpf.Grid.LookUp
             var row = GetGridControl()?.CurrentItem;
             if (row != null)
             {
-                EditValue = string.IsNullOrEmpty(ValueMember) ? row : TypeDescriptor.GetProperties(row)[ValueMember]?.GetValue(row);
+                SelectedItem = row;
             }
-        }
-
-        /// <summary>The DisplayMember of the item whose ValueMember holds the value.</summary>
-        protected override string GetDisplayText(object editValue, bool applyFormatting)
-        {
-            var item = ItemsSource?.Cast<object>().FirstOrDefault(x => Equals(string.IsNullOrEmpty(ValueMember) ? x : TypeDescriptor.GetProperties(x)[ValueMember]?.GetValue(x), editValue));
-            if (item != null && !string.IsNullOrEmpty(DisplayMember))
-            {
-                return TypeDescriptor.GetProperties(item)[DisplayMember]?.GetValue(item)?.ToString() ?? string.Empty;
-            }
-            return base.GetDisplayText(editValue, applyFormatting);
         }
     }
 
