@@ -215,7 +215,7 @@ namespace ASMS2.BL
                 // item.
                 if (productId == 0 && itemId > 0)
                 {
-                    actualProductId = Asms2Database.GetProductIdByItemId(itemId);
+                    actualProductId = Asms2Database.GetProductIdByItemId(itemId) ?? 0;
 
                 }
 

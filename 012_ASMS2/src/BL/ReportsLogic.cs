@@ -126,7 +126,7 @@ namespace ASMS2.BL
         {
             if (Licensing.ALX_Validator.HasModule("PRD_EDTPRDLBL"))
             {
-                var Return = DAL_LabelsReports.MoveLabelSettings(LabelSettingsId, up: true);
+                var Return = DAL_LabelsReports.MoveLabelSettings(LabelSettingsId, Up: true);
 
 				DAL_Audit.InsertAuditEntry(null, AuditEntryType.LabelSettingsUpdated, AuditEventSource.Asms2, new
 				{
@@ -146,7 +146,7 @@ namespace ASMS2.BL
         {
             if (Licensing.ALX_Validator.HasModule("PRD_EDTPRDLBL"))
             {
-                var Return = DAL_LabelsReports.MoveLabelSettings(LabelSettingsId, up: false);
+                var Return = DAL_LabelsReports.MoveLabelSettings(LabelSettingsId, Up: false);
 
 				DAL_Audit.InsertAuditEntry(null, AuditEntryType.LabelSettingsUpdated, AuditEventSource.Asms2, new
 				{

@@ -1,6 +1,18 @@
 using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Linq;
+using System.Threading;
+using ASMS2.BL;
+using ASMS2.BL.BarcodeScanning;
+using ASMS2.BO;
 using ASMS2.Common;
 using ASMS2.DAL;
+using Sydevan.Asms2;
+using Sydevan.Asms2.Import;
+using Sydevan.Asms2.ImportExport;
+using Sydevan.Asms2.Reception;
+using Sydevan.Data.Business;
 
 
 namespace ASMS2.SVC
@@ -117,6 +129,107 @@ namespace ASMS2.SVC
             if (string.IsNullOrEmpty(v) || IsTimeOut()) return defaults;
             // For locations, Data is appended to the live value.
             return SF.NZ(v) + Data;
+        }
+    }
+
+    /// <summary>
+    /// The stock service: it checks that the database answers, hands the barcode workflow its
+    /// print and reception jobs, and starts what runs by itself (the REST services, automatic
+    /// imports, syncs and workflows, and the serial scanners of this machine feeding InsertBC).
+    /// </summary>
+    public static class Program
+    {
+        static readonly List<BarcodeSerialReader> readers = new List<BarcodeSerialReader>();
+        static List<AutomaticImporter> importers;
+
+        public static int Main(string[] args)
+        {
+            try
+            {
+                using (var conn = new SqlConnection(ConfigManager.ConnectionStringASMS2))
+                    conn.Open();
+            }
+            catch (Exception ex)
+            {
+                Console.Error.WriteLine("ASMS2 service: the database cannot be reached: " + ex.Message);
+                return 1;
+            }
+
+            var svc = new ASMS2SVC();
+            BarcodeState.PrintLabel = (productId, count) =>
+            {
+                var row = svc.GetDataByIds("View_Product", ASMS2DAL.col_Id, new[] { productId }).Select(x => new BindingRow(x)).FirstOrDefault()
+                    ?? throw new ArgumentException("Product " + productId + " not found");
+                var label = ReportsLogic.FindLabel(row) ?? throw new InvalidOperationException("No label for product " + productId);
+                // The report renderer is not part of this program: the label job is logged.
+                Logger.Info($"Print {count} x label {label.Name} ({label.FilePath}) on {label.Printer} for product {productId}");
+            };
+            BarcodeState.ExecuteReception = profileId =>
+            {
+                var execution = Context.Create<ImportExecution>();
+                execution.ImportProfileId = profileId;
+                execution.Parameters = Asms2DbContext.GetThreadContext().Find<ImportExportProfile>(profileId).CreateSource();
+                execution.Preview().Save();
+            };
+            BarcodeState.ExecuteSilentReception = (locationId, productId, quantity, purchaseRef) =>
+            {
+                var reception = Context.Create<ReceptionEntity>();
+                reception.LocationId = locationId;
+                reception.ProductId = productId;
+                reception.Quantity = quantity;
+                reception.PurchaseOrder = purchaseRef;
+                reception.Save();
+            };
+
+            Start("REST services", Sydevan.Asms2.Rest.Configuration.Start);
+            Start("automatic imports", () => importers = Asms2DbContext.GetThreadContext().InitializeAutomaticImports());
+            Start("automatic syncs", Sydevan.Asms2.Sync.SyncProfile.StartAutoSyncs);
+            Start("automatic workflows", Sydevan.Asms2.Workflows.Script.LaunchAutomaticWorkflows);
+            Start("barcode scanners", () =>
+            {
+                foreach (var scanner in Scanners.GetScanners().Where(x => x.IsRealScanner && (string.IsNullOrWhiteSpace(x.ClientId) || x.ClientId.Eq(ConfigManager.MachineName))))
+                {
+                    var reader = new BarcodeSerialReader();
+                    reader.AttachDataCallback((bcr, text) => Scan(svc, bcr, text));
+                    reader.AttachErrorCallback((bcr, error) => Logger.Error("Scanner " + bcr.scanner.ScannerId + ": " + error));
+                    if (reader.Init(scanner))
+                        readers.Add(reader);
+                    else
+                        Console.Error.WriteLine("ASMS2 service: scanner " + scanner.ScannerId + " on " + scanner.COMSettings + " failed: " + reader.LastErrorMessage);
+                }
+            });
+
+            var stop = new ManualResetEventSlim();
+            Console.CancelKeyPress += (s, e) => { e.Cancel = true; stop.Set(); };
+            AppDomain.CurrentDomain.ProcessExit += (s, e) => stop.Set();
+            Console.WriteLine("ASMS2 service running; Ctrl+C stops it.");
+            stop.Wait();
+            foreach (var reader in readers)
+                reader.DeInit();
+            return 0;
+        }
+
+        static void Start(string name, Action start)
+        {
+            try
+            {
+                start();
+                Console.WriteLine("ASMS2 service: " + name + " started.");
+            }
+            catch (Exception ex)
+            {
+                Logger.Error(ex);
+                Console.Error.WriteLine("ASMS2 service: " + name + " failed: " + ex.Message);
+            }
+        }
+
+        /// <summary>One scanned line: stored and processed, the answer written back to a two-way scanner.</summary>
+        static BarcodeScanResult Scan(ASMS2SVC svc, BarcodeReader bcr, string text)
+        {
+            var r = svc.InsertBC(SF.ScannerThreadID, bcr.scanner.ScannerId, text, bcr.scanner);
+            if (r != null && bcr.TwoWays && !string.IsNullOrEmpty(r.ScannerMessage))
+                bcr.Write(r.AdressPrefix, r.ScannerMessage);
+            return new BarcodeScanResult { Message = r?.Message, ScannerMessage = r?.ScannerMessage, ScannerPrefix = r?.AdressPrefix, Error = r == null || r.HasError };
         }
     }
 }
