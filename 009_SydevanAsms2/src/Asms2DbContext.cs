@@ -270,6 +270,8 @@ namespace Sydevan.Asms2
         public static void Init()
         {
             DynamicDbContext.BaseContextType = typeof(Asms2DbContext);
+            Context.Evaluator = Eval.CriteriaEvaluator.Evaluate;
+            DevExpress.Data.Filtering.CriteriaOperator.RegisterCustomFunction(new Eval.CoalesceFunction());
         }
 
         public override int SaveChanges()
