@@ -1,0 +1,2 @@
+-- Runs once (as one batch, without GO) after the default schema is applied to a database of an
+-- older version. No upgrade step is needed yet.
