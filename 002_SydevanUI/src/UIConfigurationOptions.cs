@@ -476,7 +476,7 @@ namespace Sydevan.UI
         /// </summary>
         public static void IntializeGridOptions(GridControl grid)
         {
-            grid.AddFilterRowToggle();
+            AddFilterRowToggle(grid);
 
             var menuSaveLayout = new BarButtonItem { Content = Languages.GetLocalizedString("saveGridLayout", "") };
             menuSaveLayout.ItemClick += (s, e) =>

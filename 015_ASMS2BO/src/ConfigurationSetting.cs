@@ -27,5 +27,19 @@ namespace ASMS2.BO
 		public string SettingName { get; set; }
 		public string SettingFormat { get; set; }
 		public string Settings { get; set; }
+
+		/// <summary>A dock layout: SettingType "UI", which the layout readers look for.</summary>
+		public bool IsUISetting
+		{
+			get { return SettingType == "UI"; }
+			set { if (value) SettingType = "UI"; else if (IsUISetting) SettingType = null; }
+		}
+
+		/// <summary>A grid layout: SettingType "Grid", which the layout readers look for.</summary>
+		public bool IsGridSetting
+		{
+			get { return SettingType == "Grid"; }
+			set { if (value) SettingType = "Grid"; else if (IsGridSetting) SettingType = null; }
+		}
 	}
 }

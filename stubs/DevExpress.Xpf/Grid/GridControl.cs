@@ -127,9 +127,17 @@ namespace DevExpress.Xpf.Grid
             get { return CurrentColumn == null ? null : GetFocusedRowCellValue(CurrentColumn.FieldName); }
         }
 
+        /// <summary>The number of groupings; setting a lower number drops the last ones.</summary>
         public int GroupCount
         {
             get { return groupedFields.Count; }
+            set
+            {
+                if (value < groupedFields.Count)
+                {
+                    groupedFields.RemoveRange(value, groupedFields.Count - value);
+                }
+            }
         }
 
         public int VisibleRowCount
