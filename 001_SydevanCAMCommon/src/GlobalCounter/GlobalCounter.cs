@@ -35,7 +35,7 @@ public class GlobalCounter
         
         // The source is built once; Lazy keeps the result, so calling Initialize again afterwards
         // does not change which source is used.
-        return CounterSourceFactory.CreateCounterSource(_configuration);
+        return new CachedCounterSource(CounterSourceFactory.CreateCounterSource(_configuration));
     });
     
     /// <summary>
