@@ -8,14 +8,12 @@ namespace Sydevan.CAM.CommonExport.Entities
     /// </summary>
     public abstract class Component
     {
-        public string Name { get; set; }
-
         /// <summary>
         /// Reads a component of type T from the JSON that the reader holds.
         /// </summary>
         public static T Load<T>(StreamReader reader) where T : Component
         {
-            return JsonSerializer.Deserialize<T>(reader.ReadToEnd(), new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+            return JsonSerializer.Deserialize<T>(reader.ReadToEnd());
         }
     }
 }

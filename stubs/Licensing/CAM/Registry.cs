@@ -13,17 +13,11 @@ namespace Sydevan.CAM.Licensing
         /// <summary>
         /// The registry of this process, created on first use.
         /// </summary>
-        public static Registry currentRegistry
-        {
-            get => _currentRegistry ??= new Registry(true);
-            set => _currentRegistry = value;
-        }
+        public static Registry currentRegistry => _currentRegistry ??= new Registry(true);
 
         public bool isValid => false;
 
         public ALX_content Alx_Content { get; private set; } = new ALX_content();
-
-        public RegistryRequest LastRequest { get; private set; }
 
         /// <param name="discover">whether present keys are looked for; none is found here</param>
         public Registry(bool discover)
@@ -44,7 +38,6 @@ namespace Sydevan.CAM.Licensing
         /// </summary>
         public bool UpdateWIBU(RegistryRequest request)
         {
-            LastRequest = request;
             Alx_Content = new ALX_content(request);
             return isValid;
         }

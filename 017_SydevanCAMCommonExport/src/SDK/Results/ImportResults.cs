@@ -18,14 +18,12 @@ namespace Sydevan.CAM.SDK.Entities.Result.Import
     }
 
     /// <summary>
-    /// What an import by project changed: the keys of its parts and, per key, the label that part carries.
+    /// What an import by project changed: the keys of its parts.
     /// </summary>
     public class ImportByProjectResultOverview
     {
         public string PathProjectFile { get; set; }
 
         public List<int> Parts { get; set; } = new List<int>();
-
-        public Dictionary<int, string> LabelMapping { get; set; } = new Dictionary<int, string>();
     }
 }
