@@ -44,7 +44,7 @@ namespace TCP2COWIN {
 			Close();
 		}
 		public void Close() {
-			readthread?.Abort();
+			// Closing the socket ends the reader thread's waiting read and so the thread.
 			client.Close();
 		}
 		public bool Open() {
@@ -92,6 +92,7 @@ namespace TCP2COWIN {
 	    return combined;
 	}
 	protected void Read() {
+	    try {
 	    while (client.Connected) {
 		NetworkStream ns = client.GetStream();
 		if (ns.CanRead) {
@@ -104,6 +105,9 @@ namespace TCP2COWIN {
 		    }
 		}
 	    }
+	    }
+	    // A read cut off by Close (or a lost connection) throws; that ends the reader thread.
+	    catch (Exception) when (!client.Connected) { }
 	}
 	static private void Reading(Object obj) {
 	if (obj != null)
