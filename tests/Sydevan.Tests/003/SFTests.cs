@@ -5,6 +5,9 @@ using Xunit;
 
 namespace Sydevan.Tests._003
 {
+	// Sydevan.Data (004) is a namespace too, and would hide ASMS2.Common.Data here.
+	using Data = ASMS2.Common.Data;
+
 	public class SFTests
 	{
 		[Fact]

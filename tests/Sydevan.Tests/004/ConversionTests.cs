@@ -25,8 +25,7 @@ namespace Sydevan.Tests.SydevanData
         }
     }
 
-    /// <summary>The text switches are process-wide, so the tests that turn them share one collection.</summary>
-    [Collection("TextSwitches")]
+    [Collection("Sydevan.Data serial")]
     public class FlatFileParserTests
     {
         [Fact]

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Sydevan.Tests.SydevanData
 {
+    [Collection("Sydevan.Data serial")]
     public class CriteriaQueryTests
     {
         static int[] Ids(string criteria) => Part.Sample().AsQueryable().Where(criteria).Select(x => x.Id).ToArray();

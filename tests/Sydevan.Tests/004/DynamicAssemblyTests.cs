@@ -19,6 +19,7 @@ namespace Sydevan.Tests.SydevanData
         public static void Use() => BaseContextType = typeof(TestDbContext);
     }
 
+    [Collection("Sydevan.Data serial")]
     public class DynamicAssemblyTests
     {
         [Fact]

@@ -60,6 +60,8 @@ namespace Sydevan.Tests.SydevanRest
             RestServer.AddActionsHandler("/body", rest => new TestAction { Run = a => a.Body });
             RestServer.AddActionsHandler("/html", rest => new TestAction { ContentType = "text/html", Run = a => "<p>" + a.Name + "</p>" });
             RestServer.AddActionsHandler("/fail", rest => new TestAction { Run = a => throw new InvalidOperationException("boom", new Exception("inner boom")) });
+            // Request logging would go to the console, which other tests capture.
+            Environment.SetEnvironmentVariable("Logging__LogLevel__Default", "Warning");
             RestServer.Start(port);
 
             Client = new HttpClient { BaseAddress = new Uri($"http://127.0.0.1:{port}/"), Timeout = TimeSpan.FromSeconds(20) };
@@ -78,7 +80,7 @@ namespace Sydevan.Tests.SydevanRest
         }
     }
 
-    [Collection("TextSwitches")]
+    [Collection("Sydevan.Data serial")]
     public class RestServerTests : IClassFixture<RestServerFixture>
     {
         readonly HttpClient client;
