@@ -1,7 +1,7 @@
 using Sydevan.UI.Expressions;
 using Xunit;
 
-namespace Sydevan.Tests.UI
+namespace Sydevan.Tests._002
 {
     public class ParserTests
     {

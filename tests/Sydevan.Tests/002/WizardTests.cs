@@ -3,7 +3,7 @@ using Sydevan.Data.Business;
 using Sydevan.UI;
 using Xunit;
 
-namespace Sydevan.Tests.UI
+namespace Sydevan.Tests._002
 {
     public class WizardTests
     {
