@@ -18,7 +18,7 @@ using Sydevan.XML;
 
 namespace Sydevan.CAM.Converter
 {
-    public static class Export
+    public static partial class Export
     {
         /// <summary>
         /// Reads the project, the machine and the production post, and gives the project as a T (an R41 PartFile or a

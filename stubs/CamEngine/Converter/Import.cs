@@ -10,7 +10,7 @@ using Sydevan.CAM.OPTIMIZER.STKX;
 
 namespace Sydevan.CAM.Converter
 {
-    public static class Import
+    public static partial class Import
     {
         /// <summary>
         /// The import type named by the file's extension, in any case; null when no type has that name.

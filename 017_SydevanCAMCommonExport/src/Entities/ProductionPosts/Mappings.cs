@@ -53,7 +53,7 @@ namespace Sydevan.CAM.CommonExport.Entities.ProductionPosts.PostProcMapping
     }
 }
 
-namespace Sydevan.CAM.CommonExport.Entities.ProductionPosts.Implementation
+namespace Sydevan.CAM.CommonExport.Entities.ProductionPosts.Generic
 {
     /// <summary>
     /// How the operations of a nesting post are handed to an implementation export.

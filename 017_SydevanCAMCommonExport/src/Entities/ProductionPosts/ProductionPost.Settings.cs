@@ -5,7 +5,7 @@ using Sydevan.CAM.CommonExport.Entities.Machines;
 using Sydevan.CAM.CommonExport.Entities.ProductionPosts.DefaultMap;
 using Sydevan.CAM.CommonExport.Entities.ProductionPosts.Filters;
 using Sydevan.CAM.CommonExport.Entities.ProductionPosts.Grouping;
-using Sydevan.CAM.CommonExport.Entities.ProductionPosts.Implementation;
+using Sydevan.CAM.CommonExport.Entities.ProductionPosts.Generic;
 using Sydevan.CAM.CommonExport.Entities.ProductionPosts.PostProcMapping;
 
 namespace Sydevan.CAM.CommonExport.Entities.ProductionPosts
