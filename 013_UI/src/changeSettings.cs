@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using Sydevan.CAM.Common.Entities;
 using Sydevan.CAM.Converter;
 using Sydevan.CAM.Utilities.Processing;
-using Sydevan.Formats.Helper;
 using DevExpress.Utils;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;

@@ -9,7 +9,6 @@ using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Dialogs;
 using DevExpress.Xpf.Grid;
 using Microsoft.WindowsAPICodePack.Dialogs;
-using netDxf.Header;
 using System;
 using System.Collections.Generic;
 using System.Data;

@@ -12,7 +12,6 @@ using Sydevan.CAM.Common.Entities.Machine;
 using Sydevan.CAM.Common.Entities.Manufacturing;
 using Sydevan.CAM.Converter.Base.SpecificAbstractEntities.ParametricProcess;
 using Sydevan.CAM.Converter.Base.SpecificEntities.Tool;
-using UI.componentControls;
 namespace UI.windows
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using Sydevan.CAM.R41.Controllers;
 using Sydevan.CAM.SDK;
 using DevExpress.Xpf.Docking;
 using System.Windows;

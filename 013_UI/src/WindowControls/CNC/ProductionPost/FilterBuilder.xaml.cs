@@ -4,17 +4,12 @@ using System.Windows;
 using System.Windows.Controls;
 using UI.customControls;
 using DevExpress.Xpf.Grid;
-using Sydevan.CAM.CommonExport.Common.Factories;
 using Sydevan.CAM.Common.Entities.Project;
 using Sydevan.CAM.Common.Entities;
 using Sydevan.CAM.CommonExport.Entities;
-using Sydevan.CAM.CommonExport.Common;
 using Sydevan.CAM.CommonExport.Entities.Operations;
 using Sydevan.CAM.CommonExport.Entities.ProductionPosts.PreCalculation;
 using Sydevan.CAM.Common.Entities.Common.CustomData;
-using Sydevan.CAM.CommonExport.Common.Extensions;
-using SDK;
-using Sydevan.CAM.Common.Utilities;
 
 using Sydevan.CAM.CommonExport.Entities.ProductionPosts.Filtering;
 using UI.Services;

@@ -4,7 +4,7 @@ using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using System.Reflection;
 
-namespace UI.componentControls
+namespace UI.windows
 {
     /// <summary>
     /// The DisplayAttribute descriptions of an object's properties, down to the given level, by property name

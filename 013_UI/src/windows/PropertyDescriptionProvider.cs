@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Resources;
 using Serilog;
 
-namespace UI.componentControls
+namespace UI.windows
 {
     /// <summary>
     /// Descriptions of the expression editor's fields from the language resource, looked up by field name and
