@@ -7,5 +7,10 @@ namespace DevExpress.Mvvm.UI.Interactivity
     public abstract class Behavior<T> : Behavior where T : DependencyObject
     {
         public new T AssociatedObject => (T)base.AssociatedObject;
+
+        /// <summary>Called when the behaviour is taken off its element.</summary>
+        protected virtual void OnDetaching()
+        {
+        }
     }
 }
