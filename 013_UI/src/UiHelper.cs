@@ -722,7 +722,7 @@ namespace UI
             }
         }
 
-        internal static string getName(PropertyInfo info)
+        internal static string getName(this PropertyInfo info)
         {
             // Order: the localised resource string for DisplayAttribute.Name, then the raw Name,
             // then the property's own name. An empty resource string falls back.
@@ -747,7 +747,7 @@ namespace UI
             });
         }
 
-        internal static string getDescription(PropertyInfo info)
+        internal static string getDescription(this PropertyInfo info)
         {
             // The tooltip is the localised Description when a resource type is set and the lookup
             // is non-empty. Otherwise it falls back to the display name or the property name,
@@ -777,7 +777,7 @@ namespace UI
             });
         }
 
-        internal static string getMainName(Type type)
+        internal static string getMainName(this Type type)
         {
             // Same lookup as getName, but applied to the type, with "General" when there is no
             // attribute.
@@ -803,7 +803,7 @@ namespace UI
         }
 
 
-        internal static string getCategory(PropertyInfo info)
+        internal static string getCategory(this PropertyInfo info)
         {
             return cachedCategories.GetOrAdd(info, a =>
             {
@@ -817,7 +817,7 @@ namespace UI
             });
         }
 
-        internal static string getImage(PropertyInfo info)
+        internal static string getImage(this PropertyInfo info)
         {
             return cachedIcons.GetOrAdd(info, a =>
             {

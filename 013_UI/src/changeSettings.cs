@@ -154,7 +154,7 @@ namespace UI
         }
         private void B_importVars_Click(object sender, RoutedEventArgs e)
         {
-            string variableSetFilePath = UiHelper.GetFile("json files (*.json)|*.json|All files (*.*)|*.*",owner: this);
+            string variableSetFilePath = UiHelper.GetFile("json files (*.json)|*.json|All files (*.*)|*.*",window: this);
             if (!string.IsNullOrEmpty(variableSetFilePath) && File.Exists(variableSetFilePath))
             {
                 try
@@ -196,7 +196,7 @@ namespace UI
         }
         private void B_importConsts_Click(object sender, RoutedEventArgs e)
         {
-            string newSetFilePath = UiHelper.GetFile("json files (*.json)|*.json|All files (*.*)|*.*", owner: this);
+            string newSetFilePath = UiHelper.GetFile("json files (*.json)|*.json|All files (*.*)|*.*", window: this);
             if (!string.IsNullOrEmpty(newSetFilePath) && File.Exists(newSetFilePath))
             {
                 try

@@ -227,7 +227,7 @@ namespace UI.WindowControls
 			// Parsing ignores case and throws if type is not an ExportFileType name.
 			ExportFileType exportType = Enum.Parse<ExportFileType>(type, true);
 
-			var newMachine = new InfoMachineGuillotine(path: null, readonlyMode: false)
+			var newMachine = new InfoMachineGuillotine(PathToFile: null, preLoad: false)
 								.WithMachine(Export.GetNewTypedMachine<Machine>(isPTP: !(isPTP ?? false), type: exportType));
 
 			newMachine.machine.settings.unitSettings.ExportType = type;
@@ -274,7 +274,7 @@ namespace UI.WindowControls
 				{
 					// Deletion acts on the overview control's own selection, which is the same
 					// item confirmed above.
-					OC_Machines.Delete();
+					OC_Machines.Delete(null, null);
 				}
 			}
 			else LocalizationService.ShowWarning(nameof(Properties.Resources.Message_NoMachineSelected), nameof(Properties.Resources.Dialog_Title_Warning));
@@ -311,6 +311,6 @@ namespace UI.WindowControls
 
 		private void CreateTemplate(object sender, RoutedEventArgs e) => MainWindow.ParentWindow.Button_addNewMachine.ItemLinks.FirstOrDefault().Focus();
 
-		private void OpenDir(object sender, RoutedEventArgs e) => MainWindow.ParentWindow.OpenNewTemplateFolder();
+		private void OpenDir(object sender, RoutedEventArgs e) => MainWindow.ParentWindow.OpenNewTemplateFolder(null, null);
 	}
 }

@@ -81,8 +81,8 @@ namespace UI.propertyEditor
                 // FileSelectorEditorAttribute. Every parenthesised group is removed from the
                 // filter, so "Images (*.png)|*.png" becomes "Images |*.png".
                 editor.EditValue
-                    = UiHelper.GetFile(Regex.Replace(UiHelper.GetFilter(typeof(FileSelectorEditorAttribute), property), @"\(.*?\)", ""),
-                        UiHelper.GetInitialDirectory(typeof(FileSelectorEditorAttribute), property));
+                    = UiHelper.GetFile(Regex.Replace(FileSelectorEditorAttribute.GetFilter(property), @"\(.*?\)", ""),
+                        FileSelectorEditorAttribute.GetInitialDirectory(property));
             }
 
             // сфокусируемся иначе не считает измененное значение
