@@ -87,7 +87,7 @@ namespace UI
         public string Image { get => ImageBase64; }
         public string ExportType => Machine?.GetExportFileType().ToString();
 
-        public bool IsGenericGcode => Machine?.GetExportFileType() == ExportFileType.GcodeGeneric;
+        public bool IsGenericGcode => Machine?.GetExportFileType() == ExportFileType.GENERICGCODE;
 
         /// <summary>
         /// Visible only for the guillotine machine type; TrueShape machines collapse this section.
@@ -121,7 +121,7 @@ namespace UI
         /// A null ExportType gives null, not false, so the panel is hidden until a machine is
         /// loaded.
         /// </summary>
-        public Visibility SupportsMultiDrill => ExportType?.Equals(ExportFileType.GcodeGeneric.ToString()) == false ? Visibility.Visible : Visibility.Hidden;
+        public Visibility SupportsMultiDrill => ExportType?.Equals(ExportFileType.GENERICGCODE.ToString()) == false ? Visibility.Visible : Visibility.Hidden;
 
         public bool SupportsHingeTool => ExportType?.Equals(ExportFileType.andi.ToString()) == true || ExportType?.Equals(ExportFileType.andiP.ToString()) == true;
 

@@ -48,7 +48,7 @@ namespace UI
         /// <summary>
         /// Falls back to millimetres while the machine or its unit settings are missing.
         /// </summary>
-        public override Unit Unit => machine?.settings?.unitSettings?.Unit ?? Unit.mm;
+        public override Unit Unit => machine?.settings?.unitSettings?.Unit ?? Unit.MM;
 
         public override bool IsNesting => machine?.IsNesting()??false;
 

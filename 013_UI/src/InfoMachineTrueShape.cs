@@ -47,7 +47,7 @@ namespace UI
         /// <summary>
         /// Always millimetres; no unit is read from the TrueShape settings.
         /// </summary>
-        public override Unit Unit => Unit.mm;
+        public override Unit Unit => Unit.MM;
 
         public override ExpressionContext ExpressionContext => ExpressionContext.ASF_TS;
 

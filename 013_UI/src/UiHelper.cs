@@ -462,48 +462,48 @@ namespace UI
                     // top 180°.
                     Enable = true,
                     Name = "Dowels left",
-                    Side = (Side)Side.LEFT,
+                    Side = (Side)Side.LeftEdge,
                     Tolerance = 50,
                     FileName = "'_Left'",
                     FileNameSetting = DowelFileNameSetting.WithNamingConvention,
                     ExportFileColumn = "CNCOut1",
-                    Rotation = RotationAngle._90_Deg,
+                    Rotation = RotationAngle.ninety,
                     Stop = DowelStopSetting.Gcode
                 },
                 new DowelFileSettings()
                 {
                     Enable = true,
                     Name = "Dowels Right",
-                    Side = (Side)Side.RIGHT,
+                    Side = (Side)Side.RightEdge,
                     Tolerance = 50,
                     FileName = "'_Right'",
                     FileNameSetting = DowelFileNameSetting.WithNamingConvention,
                     ExportFileColumn = "CNCOut2",
-                    Rotation = RotationAngle._270_Deg,
+                    Rotation = RotationAngle.twoSeventy,
                     Stop = DowelStopSetting.Gcode
                 },
                 new DowelFileSettings()
                 {
                     Enable = true,
                     Name = "Dowels Bottom",
-                    Side = (Side)Side.BOTTOM,
+                    Side = (Side)Side.BottomEdge,
                     Tolerance = 50,
                     FileName = "'_Bottom'",
                     FileNameSetting = DowelFileNameSetting.WithNamingConvention,
                     ExportFileColumn = "CNCOut3",
-                    Rotation = RotationAngle._0_Deg,
+                    Rotation = RotationAngle.none,
                     Stop = DowelStopSetting.Gcode
                 },
                 new DowelFileSettings()
                 {
                     Enable = true,
                     Name = "Dowels Top",
-                    Side = (Side)Side.TOP,
+                    Side = (Side)Side.TopEdge,
                     Tolerance = 50,
                     FileName = "'_Top'",
                     FileNameSetting = DowelFileNameSetting.WithNamingConvention,
                     ExportFileColumn = "CNCOut4",
-                    Rotation = RotationAngle._180_Deg,
+                    Rotation = RotationAngle.oneEighty,
                     Stop = DowelStopSetting.Gcode
                 }
             };

@@ -32,6 +32,8 @@ namespace Sydevan.CAM.Common.Entities
         KeyValue,
         [Display(ResourceType = typeof(Resources), Name = nameof(Resources.Sydevan_CAM_Common_Entities_HeaderInfoType_Replace_Name), Description = nameof(Resources.Sydevan_CAM_Common_Entities_HeaderInfoType_Replace_Description))]
         Replace,
+        // The front end's Liquid-template header values (013 ConditionButton).
+        Liquid,
     }
 
     public enum Dim
@@ -231,7 +233,13 @@ namespace Sydevan.CAM.Common.Entities
         NANXING,
         SVG,
         GENERICGCODE,
-        FORMAT4
+        FORMAT4,
+        // Formats the front end names (013: hinge tools for andi/andiP, edging off for cnc, MCH as the default
+        // header format); appended so the values above keep their numbers.
+        andi,
+        andiP,
+        MCH,
+        cnc
     }
 
     public enum SydevanFileType

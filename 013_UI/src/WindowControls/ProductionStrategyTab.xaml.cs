@@ -264,7 +264,7 @@ namespace UI.WindowControls
 
             }
 
-            var strategyTyp = SydevanFileType.AM;
+            var strategyTyp = SydevanFileType.ASF;
             bool mre1 = MainWindow.Registry.isAllowed(Sydevan.CAM.Licensing.licType.M_RE1) || MainWindow.Registry.isAllowed(Sydevan.CAM.Licensing.licType.M_RE2);
             bool mre2 = MainWindow.Registry.isAllowed(Sydevan.CAM.Licensing.licType.PATH_ADVANCED);
             // If both license groups are present, the user chooses between the two types and the
@@ -274,12 +274,12 @@ namespace UI.WindowControls
             {
                 if (LocalizationService.ShowConfirm("Message_StrategyTypeQuestion", "Title_AdvancedProcessing") == MessageBoxResult.Yes)
                 {
-                    strategyTyp = SydevanFileType.R41_GRID;
+                    strategyTyp = SydevanFileType.XML;
                 }
             }
             else if (mre1)
             {
-                strategyTyp = SydevanFileType.R41_GRID;
+                strategyTyp = SydevanFileType.XML;
             }
             
 
@@ -290,7 +290,7 @@ namespace UI.WindowControls
                 ProductionStep step;
                 // Every non-AM strategy starts with a TS step, while AM starts with a CNC step, so
                 // the new strategy is never empty.
-                if(strategyTyp != SydevanFileType.AM)
+                if(strategyTyp != SydevanFileType.ASF)
                 {
                     step = new ProductionStepTS();
                     step.Name = "My first step";

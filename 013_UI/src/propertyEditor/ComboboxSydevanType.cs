@@ -168,7 +168,7 @@ namespace UI.propertyEditor
                         // Parameters differ between the start section and other sections, and
                         // between nesting and non-nesting posts; with no current post it counts as
                         // non-nesting.
-                        ItemsSource = Export.GetHeaderParams(eft, headerInfo.Section == Sections.Start, MainWindow.ParentWindow.WC_ProductionPost.GetCurrent()?.IsNesting ?? false) ?? new List<string>();
+                        ItemsSource = Export.GetHeaderParams(eft, headerInfo.Section == Sections.Header, MainWindow.ParentWindow.WC_ProductionPost.GetCurrent()?.IsNesting ?? false) ?? new List<string>();
                     }
 
                     if (SelectedIndex > -1) b.EditValue = SelectedItem.ToString();

@@ -48,32 +48,32 @@ namespace UI.WindowControls.CNC
             // ignored.
             if (sender == this.Button_drill_tool)
             {
-                this.addNewMachineTool(Sydevan.CAM.Common.Entities.Tooling.Tool.Types.DrillTool);
+                this.addNewMachineTool(Sydevan.CAM.Common.Entities.Tooling.Tool.Types.Drill);
                 return;
             }
             if (sender == this.Button_saw_tool)
             {
-                this.addNewMachineTool(Sydevan.CAM.Common.Entities.Tooling.Tool.Types.SawTool);
+                this.addNewMachineTool(Sydevan.CAM.Common.Entities.Tooling.Tool.Types.Saw);
                 return;
             }
             if (sender == this.Button_milling_tool)
             {
-                this.addNewMachineTool(Sydevan.CAM.Common.Entities.Tooling.Tool.Types.MillingTool);
+                this.addNewMachineTool(Sydevan.CAM.Common.Entities.Tooling.Tool.Types.Milling);
                 return;
             }
             if (sender == this.Button_MultiDrill_tool)
             {
-                this.addNewMachineTool(Sydevan.CAM.Common.Entities.Tooling.Tool.Types.MultiDrillTool);
+                this.addNewMachineTool(Sydevan.CAM.Common.Entities.Tooling.Tool.Types.MultiDrill);
                 return;
             }
             if (sender == this.Button_milling_custom_tool)
             {
-                this.addNewMachineTool(Sydevan.CAM.Common.Entities.Tooling.Tool.Types.CustomMillingTool);
+                this.addNewMachineTool(Sydevan.CAM.Common.Entities.Tooling.Tool.Types.CustomMilling);
                 return;
             }
             if (sender == this.Button_Hinge_tool)
             {
-                this.addNewMachineTool(Sydevan.CAM.Common.Entities.Tooling.Tool.Types.HingeTool);
+                this.addNewMachineTool(Sydevan.CAM.Common.Entities.Tooling.Tool.Types.Hinge);
                 return;
             }
         }
@@ -83,32 +83,32 @@ namespace UI.WindowControls.CNC
             Tool tool = null;
             switch (type)
             {
-                case Sydevan.CAM.Common.Entities.Tooling.Tool.Types.DrillTool:
+                case Sydevan.CAM.Common.Entities.Tooling.Tool.Types.Drill:
                     {
                         tool = new DrillTool();
                         break;
                     }
-                case Sydevan.CAM.Common.Entities.Tooling.Tool.Types.SawTool:
+                case Sydevan.CAM.Common.Entities.Tooling.Tool.Types.Saw:
                     {
                         tool = new SawTool();
                         break;
                     }
-                case Sydevan.CAM.Common.Entities.Tooling.Tool.Types.MillingTool:
+                case Sydevan.CAM.Common.Entities.Tooling.Tool.Types.Milling:
                     {
                         tool = new MillingTool();
                         break;
                     }
-                case Sydevan.CAM.Common.Entities.Tooling.Tool.Types.MultiDrillTool:
+                case Sydevan.CAM.Common.Entities.Tooling.Tool.Types.MultiDrill:
                     {
                         tool = new MultiDrillTool();
                         break;
                     }
-                case Sydevan.CAM.Common.Entities.Tooling.Tool.Types.CustomMillingTool:
+                case Sydevan.CAM.Common.Entities.Tooling.Tool.Types.CustomMilling:
                     {
                         tool = new CustomMillingTool();
                         break;
                     }
-                case Sydevan.CAM.Common.Entities.Tooling.Tool.Types.HingeTool:
+                case Sydevan.CAM.Common.Entities.Tooling.Tool.Types.Hinge:
                     {
                         tool = new HingeTool();
                         break;
@@ -156,9 +156,9 @@ namespace UI.WindowControls.CNC
                     e.DisplayText = Properties.Resources.UI_ToolSettings_DisplayText_NotDefined;
                 else
                 {
-                    // For Mm_In the grid's default text is kept; any other unit appends its
+                    // For NA the grid's default text is kept; any other unit appends its
                     // lowercase name, so 12 in a unit named Mm shows as "12 mm".
-                    if (this.infoMachine.Unit != Sydevan.CAM.Common.Entities.Unit.Mm_In)
+                    if (this.infoMachine.Unit != Sydevan.CAM.Common.Entities.Unit.NA)
                         e.DisplayText = $"{e.Value} {infoMachine.Unit.ToString().ToLowerInvariant()}";
                 }
             }
