@@ -15,7 +15,7 @@ namespace Sydevan.CAM.CommonImport
     /// </summary>
     public abstract class Template<TRule> : ITemplate where TRule : Rule
     {
-        private static readonly JsonSerializerOptions options = new JsonSerializerOptions { WriteIndented = true, PropertyNameCaseInsensitive = true };
+        private static readonly JsonSerializerOptions options = new JsonSerializerOptions { WriteIndented = true };
 
         public Header Header { get; set; } = new Header(DateTime.Now);
 
@@ -82,10 +82,5 @@ namespace Sydevan.CAM.CommonImport
             Header.modified = DateTime.Now;
             File.WriteAllText(path, JsonSerializer.Serialize(this, GetType(), options));
         }
-
-        /// <summary>
-        /// Reads a template of type T from the path.
-        /// </summary>
-        public static T Read<T>(string path) where T : ITemplate => JsonSerializer.Deserialize<T>(File.ReadAllText(path), options);
     }
 }
