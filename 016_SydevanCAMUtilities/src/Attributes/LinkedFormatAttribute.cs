@@ -9,7 +9,7 @@ namespace Sydevan.CAM.Utilities.Attributes
     /// belongs to every format.
     /// </summary>
     [AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, AllowMultiple = false, Inherited = true)]
-    public class LinkedFormatAttribute : Attribute
+    public partial class LinkedFormatAttribute : Attribute
     {
         public string[] Formats { get; }
 

@@ -6,7 +6,7 @@ namespace Sydevan.CAM.Utilities.Attributes
     /// Names the help page (wiki tag) that documents a class.
     /// </summary>
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
-    public class XwikiTagAttribute : Attribute
+    public partial class XwikiTagAttribute : Attribute
     {
         public string Tag { get; }
 

@@ -4,7 +4,7 @@ using Sydevan.CAM.Utilities.Processing;
 
 namespace Sydevan.Common.helper
 {
-    public static class Utils
+    public static partial class Utils
     {
         /// <summary>
         /// A new collection of type C holding a clone of each item. A null source gives null.

@@ -10,7 +10,7 @@ namespace Sydevan.CAM.Utilities.Processing
     /// <summary>
     /// Parsing and copying helpers of the CAM processing.
     /// </summary>
-    public static class ProcHelper
+    public static partial class ProcHelper
     {
         /// <summary>
         /// Parses a number whatever the culture: a comma is read as the decimal point. Leaves the

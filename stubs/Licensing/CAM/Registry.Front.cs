@@ -49,7 +49,7 @@ namespace Sydevan.CAM.Licensing
         /// <summary>
         /// Opens the online help on a topic; there is none here.
         /// </summary>
-        public void ShowHelp(object topic)
+        public static void ShowHelp(object topic)
         {
         }
     }

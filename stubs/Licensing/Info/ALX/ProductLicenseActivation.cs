@@ -44,6 +44,8 @@ public class ProductLicenseActivation
 
     public bool IsSupportDateExpired => SupportDate < DateTime.Today;
 
+    public bool IsActive => IsLoaded;
+
     public IEnumerable<string> AllowedLanguages => Array.Empty<string>();
 
     public ModuleLicense this[string moduleId] =>
