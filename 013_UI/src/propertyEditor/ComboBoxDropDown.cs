@@ -100,7 +100,7 @@ namespace UI.propertyEditor
 				// is left unchanged.
 				if (typeNames == null)
 				{
-					MessageBox.Show(Resources.UI_Dialog_MessageBox_MissingInfoRule, Resources.UI_Dialog_MessageBox_IncompleteData, MessageBoxButton.OK, MessageBoxImage.Warning);
+					MessageBox.Show(Properties.Resources.UI_Dialog_MessageBox_MissingInfoRule, Properties.Resources.UI_Dialog_MessageBox_IncompleteData, MessageBoxButton.OK, MessageBoxImage.Warning);
 					return;
 				}
 				base.ItemsSource = typeNames;

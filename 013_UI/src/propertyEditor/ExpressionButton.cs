@@ -191,7 +191,7 @@ namespace UI.propertyEditor
                 // to pick one first.
                 if (string.IsNullOrEmpty(grouping.drawType))
                 {
-                    DXMessageBox.Show(Resources.UI_ExpressionButton_SelectType_Message);
+                    DXMessageBox.Show(Properties.Resources.UI_ExpressionButton_SelectType_Message);
                     return;
                 }
                 else
@@ -202,7 +202,7 @@ namespace UI.propertyEditor
                     {
                         if (Draw.allTypes.ContainsKey(grouping.drawType) == false)
                         {
-                            DXMessageBox.Show(Resources.UI_ExpressionButton_SelectValidType_Message);
+                            DXMessageBox.Show(Properties.Resources.UI_ExpressionButton_SelectValidType_Message);
                             return;
                         }
                     }

@@ -6,6 +6,7 @@ using DevExpress.Xpf.Editors;
 using System.Windows;
 using UI.Expressions;
 using UI.ExpressionEditorEnt;
+using ExpressionContext = UI.ExpressionEditorEnt.ExpressionContext;
 using UI.windows;
 using Image = System.Windows.Controls.Image;
 

@@ -16,8 +16,8 @@ namespace UI.propertyEditor
             IsThreeState = false;
             HorizontalAlignment = HorizontalAlignment.Center;
             VerticalAlignment = VerticalAlignment.Center;
-            CheckedStateContent = Resources.UI_ToggleButton_Checked_V2;
-            UncheckedStateContent = Resources.UI_ToggleButton_Unchecked_V1;
+            CheckedStateContent = Properties.Resources.UI_ToggleButton_Checked_V2;
+            UncheckedStateContent = Properties.Resources.UI_ToggleButton_Unchecked_V1;
         }
 
     }

@@ -29,6 +29,13 @@ namespace DevExpress.Xpf.Core
 
         public new event TabControlSelectionChangedEventHandler SelectionChanged;
 
+        /// <summary>Removes the tab at the index.</summary>
+        public void RemoveTabItem(int index)
+        {
+            if (index >= 0 && index < Items.Count)
+                Items.RemoveAt(index);
+        }
+
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
         {
             base.OnSelectionChanged(e);

@@ -7,7 +7,7 @@ namespace DevExpress.Xpf.Core.Native
 {
     public static class WpfSvgRenderer
     {
-        public static ImageSource CreateImageSource(Uri uri, object brush = null, object size = null, object palette = null, object state = null)
+        public static ImageSource CreateImageSource(Uri uri, object brush = null, object size = null, object palette = null, object state = null, object context = null, bool usePalette = false)
         {
             return null;
         }

@@ -45,7 +45,7 @@ namespace DevExpress.Xpf.Editors
         }
     }
 
-    public class ButtonInfo : ButtonInfoBase
+    public partial class ButtonInfo : ButtonInfoBase
     {
         public GlyphKind GlyphKind { get; set; }
 

@@ -5,11 +5,25 @@ using System.Windows;
 
 namespace DevExpress.Xpf.Grid
 {
-    public class CardView : GridViewBase
+    public partial class CardView : GridViewBase
     {
         public DataTemplate CardTemplate { get; set; }
         public DataTemplate CardHeaderTemplate { get; set; }
         public DataTemplate HeaderPanelTemplate { get; set; }
         public ObservableCollection<GridSummaryItem> GroupSummary { get; } = new ObservableCollection<GridSummaryItem>();
+    }
+}
+
+namespace DevExpress.Xpf.Grid
+{
+    public partial class CardView
+    {
+        /// <summary>Removes the card's row from a list source.</summary>
+        public void DeleteRow(int rowHandle)
+        {
+            var row = Grid?.GetRow(rowHandle);
+            if (row != null && Grid.ItemsSource is System.Collections.IList list)
+                list.Remove(row);
+        }
     }
 }

@@ -28,7 +28,7 @@ namespace DevExpress.Xpf.Grid
     }
 
     /// <summary>A rule that draws the rows matching Expression (or one field of them) with Format.</summary>
-    public class FormatCondition
+    public partial class FormatCondition
     {
         public string FieldName { get; set; }
         public string Expression { get; set; }
@@ -193,7 +193,7 @@ namespace DevExpress.Xpf.Grid
         }
     }
 
-    public class TreeListView : DataViewBase
+    public partial class TreeListView : DataViewBase
     {
         public string KeyFieldName { get; set; }
         public string ParentFieldName { get; set; }

@@ -37,7 +37,7 @@ namespace DevExpress.Xpf.Grid
         public int VisibleIndex { get; set; }
     }
 
-    public class GridColumnCollection : ObservableCollection<GridColumn>
+    public partial class GridColumnCollection : ObservableCollection<GridColumn>
     {
         /// <summary>The column bound to the field, or null.</summary>
         public GridColumn this[string fieldName]

@@ -43,6 +43,17 @@ namespace DevExpress.Xpf.PropertyGrid
 
         public event CellValueChangedEventHandler CellValueChanged;
 
+        /// <summary>The value of the selected row; the selected object while no row is picked.</summary>
+        public object SelectedPropertyValue => SelectedObject;
+
+        /// <summary>The paths of the rows shown expanded.</summary>
+        public System.Collections.Generic.HashSet<string> ExpandedPaths { get; } = new System.Collections.Generic.HashSet<string>();
+
+        public void Expand(string path)
+        {
+            ExpandedPaths.Add(path);
+        }
+
         /// <summary>Sets a property of the selected object by name, as an edit in the grid would, and reports it.</summary>
         public void SetValue(string fieldName, object value)
         {

@@ -19,8 +19,8 @@ public partial class MigrateLabelSettings : Window
     internal ObservableCollection<LabelMigrationMapping> Mappings { get; set; } = [];
     public MigrateLabelSettings()
     {
-        _ = Localization.TryGetString("UI_windows_LabelMigration_MigrateLabelSettings_title", out var title);
-        _ = Localization.TryGetString("UI_windows_LabelMigration_MigrateLabelSettings_message", out var windowMessage);
+        _ = MainWindow.Localization.TryGetString("UI_windows_LabelMigration_MigrateLabelSettings_title", out var title);
+        _ = MainWindow.Localization.TryGetString("UI_windows_LabelMigration_MigrateLabelSettings_message", out var windowMessage);
 
         LocalizationService.ShowWarning(windowMessage, title);
 
@@ -49,8 +49,8 @@ public partial class MigrateLabelSettings : Window
             string title;
             string windowMessage;
 
-            title = Localization.TryGetString("UI_windows_LabelMigration_MigrateLabelSettings_Accept_title", out string? transTitle) ? transTitle : "Migrate label settings";
-            _ = Localization.TryGetString("UI_windows_LabelMigration_MigrateLabelSettings_Accept_message", out windowMessage);
+            title = MainWindow.Localization.TryGetString("UI_windows_LabelMigration_MigrateLabelSettings_Accept_title", out string? transTitle) ? transTitle : "Migrate label settings";
+            _ = MainWindow.Localization.TryGetString("UI_windows_LabelMigration_MigrateLabelSettings_Accept_message", out windowMessage);
 
             // The message is prefixed with the count, e.g. three unassigned posts give "3 "
             // followed by the localized text.
