@@ -7,6 +7,7 @@ using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Docking.Base;
 using DevExpress.Xpf.Grid;
+using SelectedItemChangedEventArgs = DevExpress.Xpf.Docking.Base.SelectedItemChangedEventArgs;
 using System;
 using System.Linq;
 using System.Threading.Tasks;

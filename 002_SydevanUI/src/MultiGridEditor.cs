@@ -23,6 +23,7 @@ using DevExpress.Xpf.Docking.Base;
 using DevExpress.Xpf.Editors;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Grid;
+using SelectedItemChangedEventArgs = DevExpress.Xpf.Docking.Base.SelectedItemChangedEventArgs;
 using DevExpress.Xpf.Grid.DragDrop;
 using Microsoft.Win32;
 using System;

@@ -377,7 +377,7 @@ namespace UI.propertyEditor
             else if (rowInfo is PostProcessorMapping)
             {
                 string test;
-                if (MainWindow.changeValueCondition(new SydevanOptimizerProjectResultPartDraw(), out test, DisplayText: PropertyProvider.DisplayText))
+                if (MainWindow.changeValueCondition(new SydevanOptimizerProjectResultPartDraw(), out test, currentFormula: PropertyProvider.DisplayText))
                 {
                     edit.EditValue = test;
                 }

@@ -10,7 +10,7 @@ using DevExpress.Xpf.Editors.Settings;
 
 namespace DevExpress.Xpf.Grid
 {
-    public partial class ColumnBase : FrameworkContentElement
+    public partial class ColumnBase : BaseColumn
     {
         public string FieldName { get; set; }
         public object Header { get; set; }
@@ -18,7 +18,6 @@ namespace DevExpress.Xpf.Grid
         public DefaultBoolean AllowEditing { get; set; } = DefaultBoolean.Default;
         public DefaultBoolean AllowSorting { get; set; } = DefaultBoolean.Default;
         public BaseEditSettings EditSettings { get; set; }
-        public bool Visible { get; set; } = true;
         public double Width { get; set; } = double.NaN;
         public bool FixedWidth { get; set; }
         public DataTemplate CellTemplate { get; set; }

@@ -8,8 +8,10 @@ using System.Linq;
 
 namespace DevExpress.Xpf.Grid
 {
-    public class BaseColumn : ColumnBase
+    /// <summary>The root of the grid's columns: whether the column is shown.</summary>
+    public class BaseColumn : System.Windows.FrameworkContentElement
     {
+        public bool Visible { get; set; } = true;
     }
 
     public partial class GridColumnCollection
