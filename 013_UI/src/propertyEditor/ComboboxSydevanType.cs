@@ -121,7 +121,7 @@ namespace UI.propertyEditor
             {
                 // The pre-calculation context offers drawing names; any other context offers
                 // operation types.
-                ItemsSource = MainWindow.ParentWindow.GetExpressionContext() == ExpressionContext.preCalc ? ExposedDrawNames : OperationBase.AllTypes.Keys.OrderBy(x => x);
+                ItemsSource = MainWindow.ParentWindow.GetExpressionContext() == ExpressionEditorEnt.ExpressionContext.preCalc ? ExposedDrawNames : OperationBase.AllTypes.Keys.OrderBy(x => x);
                 if (SelectedIndex > -1) b.EditValue = SelectedItem;
             }
             else if (editor_data is UnitSettings unit)
