@@ -5,6 +5,7 @@ using System.IO;
 using System.Linq;
 using System.Text.Json;
 using Sydevan.CAM.CommonExport.Entities.EntitySettings;
+using Sydevan.CAM.CommonExport.Interfaces;
 
 namespace Sydevan.CAM.CommonExport.Entities.EdgeBanders
 {
@@ -23,7 +24,7 @@ namespace Sydevan.CAM.CommonExport.Entities.EdgeBanders
 
         public ObservableCollection<BuildingBlock> BuildingBlocks { get; set; } = new ObservableCollection<BuildingBlock>();
 
-        public ObservableCollection<Filter> LayoutFilters { get; set; } = new ObservableCollection<Filter>();
+        public ObservableCollection<LayoutFilter> LayoutFilters { get; set; } = new ObservableCollection<LayoutFilter>();
 
         public ObservableCollection<PartFilter> PartFilters { get; set; } = new ObservableCollection<PartFilter>();
 
@@ -160,13 +161,17 @@ namespace Sydevan.CAM.CommonExport.Entities.EdgeBanders
     }
 
     /// <summary>
-    /// A condition on the layouts an edge bander takes.
+    /// A condition of an edge bander on the optimizer's results: its layouts, parts or operations.
     /// </summary>
-    public class Filter
+    public abstract class Filter
     {
         public bool Enable { get; set; } = true;
 
         public string Condition { get; set; }
+    }
+
+    public class LayoutFilter : Filter
+    {
     }
 
     public class PartFilter : Filter

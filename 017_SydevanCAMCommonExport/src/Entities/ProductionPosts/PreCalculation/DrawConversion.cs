@@ -1,6 +1,28 @@
 using System.Collections.ObjectModel;
 using Sydevan.CAM.Utilities.IO;
 
+namespace Sydevan.CAM.CommonExport.Entities.ProductionPosts.PreCalculation
+{
+    /// <summary>
+    /// Turns the operations of one kind that meet the condition into another kind; stored with its class name.
+    /// </summary>
+    [System.Text.Json.Serialization.JsonConverter(typeof(PolymorphicSystemJsonConverter<ConversionDefinition>))]
+    public abstract class ConversionDefinition : ITypeDiscriminator
+    {
+        public string Type => GetType().Name;
+
+        public bool Enable { get; set; } = true;
+
+        public string Condition { get; set; }
+
+        public string drawType { get; set; }
+
+        public abstract DefaultConvert.ConversionType From { get; }
+
+        public abstract DefaultConvert.ConversionType To { get; }
+    }
+}
+
 namespace Sydevan.CAM.CommonExport.Entities.ProductionPosts.PreCalculation.DefaultConvert
 {
     /// <summary>
@@ -29,25 +51,6 @@ namespace Sydevan.CAM.CommonExport.Entities.ProductionPosts.PreCalculation.Defau
 
     public class ConversionSteps : ObservableCollection<ConversionDefinition>
     {
-    }
-
-    /// <summary>
-    /// Turns the operations of one kind that meet the condition into another kind; stored with its class name.
-    /// </summary>
-    [System.Text.Json.Serialization.JsonConverter(typeof(PolymorphicSystemJsonConverter<ConversionDefinition>))]
-    public abstract class ConversionDefinition : ITypeDiscriminator
-    {
-        public string Type => GetType().Name;
-
-        public bool Enable { get; set; } = true;
-
-        public string Condition { get; set; }
-
-        public string drawType { get; set; }
-
-        public abstract ConversionType From { get; }
-
-        public abstract ConversionType To { get; }
     }
 
     public class DrillToPocket : ConversionDefinition
