@@ -46,6 +46,11 @@ namespace Sydevan.CAM.CommonExport.Entities.ProductionPosts.PreCalculation
 
         public PocketCalculation castPockets { get; set; } = new PocketCalculation();
 
+        /// <summary>
+        /// The values written back into the optimizer's results.
+        /// </summary>
+        public List<FeedbackOpti> OptimizerFeedback { get; set; } = new List<FeedbackOpti>();
+
         public IPocketCalc GetPocketCalculation() => castPockets;
     }
 
