@@ -4,6 +4,7 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using DevExpress.Xpf.Editors.Validation;
 
 namespace DevExpress.Xpf.Editors
@@ -63,8 +64,7 @@ namespace DevExpress.Xpf.Editors
             nameof(EditValue), typeof(object), typeof(BaseEdit),
             new FrameworkPropertyMetadata(null, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault, (d, e) => ((BaseEdit)d).OnEditValueChanged(e.OldValue, e.NewValue), (d, v) => ((BaseEdit)d).CoerceEditValue(v)));
 
-        public static new readonly DependencyProperty IsReadOnlyProperty = DependencyProperty.Register(
-            nameof(IsReadOnly), typeof(bool), typeof(BaseEdit), new PropertyMetadata(false, (d, e) => ((TextBox)d).SetValue(TextBox.IsReadOnlyProperty, e.NewValue)));
+        public static new readonly DependencyProperty IsReadOnlyProperty = TextBoxBase.IsReadOnlyProperty;
 
         public static readonly DependencyProperty EditModeProperty = DependencyProperty.Register(
             nameof(EditMode), typeof(EditMode), typeof(BaseEdit), new PropertyMetadata(EditMode.Standalone));
@@ -78,12 +78,6 @@ namespace DevExpress.Xpf.Editors
         {
             get { return GetValue(EditValueProperty); }
             set { SetValue(EditValueProperty, value); }
-        }
-
-        public new bool IsReadOnly
-        {
-            get { return (bool)GetValue(IsReadOnlyProperty); }
-            set { SetValue(IsReadOnlyProperty, value); }
         }
 
         public EditMode EditMode
