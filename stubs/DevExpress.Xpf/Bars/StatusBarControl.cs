@@ -36,10 +36,5 @@ namespace DevExpress.Xpf.Bars
         {
             element.SetValue(DXContextMenuProperty, value);
         }
-
-        public static IPopupControl GetDXContextMenu(UIElement element)
-        {
-            return (IPopupControl)element.GetValue(DXContextMenuProperty);
-        }
     }
 }

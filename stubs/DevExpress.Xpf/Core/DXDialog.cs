@@ -17,10 +17,7 @@ namespace DevExpress.Xpf.Core
         public DXDialog(string title, DialogButtons buttons)
         {
             Title = title;
-            Buttons = buttons;
         }
-
-        public DialogButtons Buttons { get; private set; }
 
         public void SetTop(double top)
         {

@@ -50,11 +50,6 @@ namespace DevExpress.Xpf.Editors
         public GlyphKind GlyphKind { get; set; }
 
         public event RoutedEventHandler Click;
-
-        public void RaiseClick()
-        {
-            Click?.Invoke(this, new RoutedEventArgs());
-        }
     }
 
     [ContentProperty(nameof(Buttons))]
@@ -73,15 +68,6 @@ namespace DevExpress.Xpf.Editors
         public EditorPlacement NullValueButtonPlacement { get; set; }
 
         public event RoutedEventHandler DefaultButtonClick;
-
-        /// <summary>What clicking the default button does.</summary>
-        public void PerformDefaultButtonClick()
-        {
-            if (AllowDefaultButton != false)
-            {
-                DefaultButtonClick?.Invoke(this, new RoutedEventArgs());
-            }
-        }
     }
 
     public class SpinEdit : TextEdit

@@ -16,11 +16,8 @@ namespace DevExpress.Xpf.Editors.ExpressionEditor
 
         public ExpressionEditorControl(IDataColumnInfo column) : this()
         {
-            Column = column;
             text.EditValue = column.UnboundExpression;
         }
-
-        public IDataColumnInfo Column { get; private set; }
 
         public string Expression
         {

@@ -1,5 +1,5 @@
 // Stand-in for the DevExpress WPF grid drag-and-drop behaviour, which no registry serves: a behaviour
-// attached to a grid that asks DragOver whether the dragged rows may drop and raises Drop with them.
+// attached to a grid, with the events that ask whether dragged rows may drop and hand them on.
 using System.Collections;
 using System.Windows;
 using DevExpress.Mvvm.UI.Interactivity;
@@ -42,22 +42,5 @@ namespace DevExpress.Xpf.Grid
 
         public event GridDragOverEventHandler DragOver;
         public event GridDropEventHandler Drop;
-
-        /// <summary>Drops the rows if dropping is allowed and DragOver lets them; tells whether they dropped.</summary>
-        public bool DropRows(IList rows)
-        {
-            if (!AllowDrop)
-            {
-                return false;
-            }
-            var over = new GridDragOverEventArgs(rows) { AllowDrop = true };
-            DragOver?.Invoke(this, over);
-            if (!over.AllowDrop)
-            {
-                return false;
-            }
-            Drop?.Invoke(this, new GridDropEventArgs(rows));
-            return true;
-        }
     }
 }
