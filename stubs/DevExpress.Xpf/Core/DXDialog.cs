@@ -7,9 +7,7 @@ namespace DevExpress.Xpf.Core
     public enum DialogButtons
     {
         Ok,
-        OkCancel,
-        YesNo,
-        YesNoCancel
+        OkCancel
     }
 
     public class DXDialog : DXWindow

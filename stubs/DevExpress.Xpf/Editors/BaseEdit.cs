@@ -20,9 +20,7 @@ namespace DevExpress.Xpf.Editors
     {
         None,
         Numeric,
-        DateTime,
-        RegEx,
-        Simple
+        RegEx
     }
 
     public enum EditorPlacement

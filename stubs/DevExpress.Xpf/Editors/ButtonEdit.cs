@@ -9,26 +9,11 @@ namespace DevExpress.Xpf.Editors
     public enum GlyphKind
     {
         None,
-        User,
-        Regular,
         Right,
-        Left,
-        Up,
-        Down,
         Cancel,
         Apply,
-        Plus,
-        Minus,
-        Redo,
-        Undo,
         Refresh,
-        Search,
-        NextPage,
-        PrevPage,
-        Last,
-        First,
         Edit,
-        DropDown,
         Ellipsis,
         Navigation
     }

@@ -4,11 +4,6 @@ namespace DevExpress.Data
     public enum SummaryItemType
     {
         Sum,
-        Min,
-        Max,
-        Count,
-        Average,
-        Custom,
-        None
+        Custom
     }
 }

@@ -6,8 +6,6 @@ namespace DevExpress.XtraEditors.DXErrorProvider
     {
         None,
         Default,
-        Information,
-        Warning,
         Critical
     }
 }
