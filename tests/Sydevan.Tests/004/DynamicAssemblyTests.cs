@@ -16,7 +16,13 @@ namespace Sydevan.Tests.SydevanData
     {
         public TestDbContext() : base("Server=localhost;Database=Stock;Integrated Security=true") { }
 
-        public static void Use() => BaseContextType = typeof(TestDbContext);
+        /// <summary>Sets the base context type for a while and gives back the one before.</summary>
+        public static Type Use(Type type)
+        {
+            var before = BaseContextType;
+            BaseContextType = type;
+            return before;
+        }
     }
 
     [Collection("Sydevan.Data serial")]
@@ -40,8 +46,16 @@ namespace Sydevan.Tests.SydevanData
                 table.SetBaseType(typeof(BusinessEntity));
             }
 
-            TestDbContext.Use();
-            var context = DynamicAssembly.GenerateAssembly(schema);
+            var before = TestDbContext.Use(typeof(TestDbContext));
+            Type context;
+            try
+            {
+                context = DynamicAssembly.GenerateAssembly(schema);
+            }
+            finally
+            {
+                TestDbContext.Use(before);
+            }
             Assert.Equal("DynamicDb", context.Name);
             Assert.Equal(typeof(TestDbContext), context.BaseType);
             var part = context.Assembly.GetType("Part_Items");
