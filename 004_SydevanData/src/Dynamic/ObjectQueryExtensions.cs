@@ -1,10 +1,8 @@
 using Sydevan.Data.Business;
 using Sydevan.Data.Editing;
-using DevExpress.Data;
 using DevExpress.Data.Linq;
 using DevExpress.Data.Linq.Helpers;
 using DevExpress.Data.Filtering;
-using DevExpress.Data.Utils;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -102,7 +100,7 @@ namespace Sydevan.Data.Dynamic
             var headerLambda = ((q as MethodCallExpression).Arguments[1] as UnaryExpression).Operand as LambdaExpression;
             // The converter creates its own parameter; swapping it for p makes the body valid
             // inside the caller's lambda.
-            return headerLambda.Body.ReplaceParameter(headerLambda.Parameters.First(), p);
+            return EFExpressionVisitor.ReplaceParameter(headerLambda.Body, headerLambda.Parameters.First(), p);
         }
 
         /// <summary>
@@ -131,7 +129,7 @@ namespace Sydevan.Data.Dynamic
                     var type = pi.PropertyType;
                     // For a collection property (strings excluded) the values are matched against
                     // its element type; for example List<int> gives int.
-                    if (type != typeof(string) && type.Accepts(typeof(IEnumerable)))
+                    if (type != typeof(string) && typeof(IEnumerable).Accepts(type))
                     {
                         if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IEnumerable<>))
                         {
