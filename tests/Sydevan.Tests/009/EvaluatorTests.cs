@@ -23,6 +23,11 @@ public class EvaluatorTests
     [Fact]
     public void BadExpressionsAreInvalid()
     {
+        // Mappings are checked with every column bound to null: only the structure counts.
+        var columns = new Dictionary<string, object> { { "Qty", null }, { "Code", null } };
+        Assert.Null(Context.Evaluator("[Qty] * 2", columns));
+        Assert.Null(Context.Evaluator("Upper([Code])", columns));
+        Assert.Same(Context.InvalidExpression, Context.Evaluator("[Other] * 2", columns));
         Assert.Same(Context.InvalidExpression, Context.Evaluator("[A] +", new Dictionary<string, object> { { "A", 1 } }));
         Assert.Same(Context.InvalidExpression, Context.Evaluator("[Missing] = 1", new { Code = "P" }));
     }
