@@ -2461,6 +2461,7 @@ inner join {0}.{6} vl on a.{3} = vl.{8}
 			if (!String.IsNullOrWhiteSpace(orderBy))
             {
 				dt.DefaultView.Sort = orderBy;
+				dt = dt.DefaultView.ToTable();
             }
 
 			return new DataTableReader(dt);

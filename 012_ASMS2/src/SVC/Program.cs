@@ -144,6 +144,9 @@ namespace ASMS2.SVC
 
         public static int Main(string[] args)
         {
+            // Until the REST start points it at the ConfigurationSettings table, a setting missing
+            // from the user file takes its default.
+            ConfigManager.ReadUserSettingFromDb = (key, defvalue) => defvalue;
             try
             {
                 using (var conn = new SqlConnection(ConfigManager.ConnectionStringASMS2))
