@@ -184,6 +184,8 @@ namespace ASMS2.SVC
                 reception.Save();
             };
 
+            // Views and custom functions are rebuilt by the data access layer when 009 creates or updates the schema.
+            Asms2DbContext.RegenerateViews = TransactionExtensions.RegenerateViews;
             Start("REST services", Sydevan.Asms2.Rest.Configuration.Start);
             Start("automatic imports", () => importers = Asms2DbContext.GetThreadContext().InitializeAutomaticImports());
             Start("automatic syncs", Sydevan.Asms2.Sync.SyncProfile.StartAutoSyncs);

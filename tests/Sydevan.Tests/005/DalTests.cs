@@ -6,7 +6,7 @@ using ASMS2.Common;
 using ASMS2.DAL;
 using Xunit;
 
-namespace Sydevan.Tests.DAL
+namespace Sydevan.Tests._005
 {
     public class DalTests
     {

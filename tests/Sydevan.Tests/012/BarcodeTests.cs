@@ -1,5 +1,8 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using System.Text;
 using ASMS2.BL;
 using ASMS2.BL.BarcodeScanning;
 using ASMS2.BO.EF;
@@ -7,7 +10,7 @@ using ASMS2.Common;
 using ASMS2.SVC;
 using Xunit;
 
-namespace Sydevan.Tests.Stock
+namespace Sydevan.Tests._012
 {
     public class BarcodeElementStateTests
     {
@@ -101,6 +104,38 @@ namespace Sydevan.Tests.Stock
             Assert.Contains("StopBits", reader.LastErrorMessage);
             Assert.False(reader.Init(new Scanner { ScannerId = "S3", COMSettings = "/nonexistent/tty9;_;0;8;1", BaudRate = 19200 }));
             Assert.Contains("tty9", reader.LastErrorMessage);
+        }
+
+        [DllImport("libc")] static extern int posix_openpt(int flags);
+        [DllImport("libc")] static extern int grantpt(int fd);
+        [DllImport("libc")] static extern int unlockpt(int fd);
+        [DllImport("libc")] static extern IntPtr ptsname(int fd);
+        [DllImport("libc")] static extern nint write(int fd, byte[] buf, nint count);
+        [DllImport("libc")] static extern nint read(int fd, byte[] buf, nint count);
+
+        [Fact]
+        public void ASerialScannerDeliversLinesAndGetsAnswers()
+        {
+            // The test plays the scanner on the master side of a pseudo-terminal.
+            int master = posix_openpt(0x102);
+            Assert.True(master > 0 && grantpt(master) == 0 && unlockpt(master) == 0);
+            var port = Marshal.PtrToStringAnsi(ptsname(master));
+            var lines = new BlockingCollection<string>();
+            var reader = new BarcodeSerialReader();
+            reader.AttachDataCallback((r, s) => { lines.Add(s); return null; });
+
+            Assert.True(reader.Init(new Scanner { ScannerId = "S9", COMSettings = port + ";_;0;8;1", BaudRate = 19200 }), reader.LastErrorMessage);
+            Assert.True(reader.IsConnected && reader.IsPort(port + ";_;0"));
+            var scan = Encoding.ASCII.GetBytes("LOC12\r#B#5\n");
+            write(master, scan, scan.Length);
+            Assert.True(lines.TryTake(out var first, 5000));
+            Assert.True(lines.TryTake(out var second, 5000));
+            Assert.Equal(("LOC12", "#B#5"), (first, second));
+            reader.Write("$", "OK");
+            var answer = new byte[16];
+            var n = read(master, answer, answer.Length);
+            Assert.Equal("$OK\r", Encoding.ASCII.GetString(answer, 0, (int)n));
+            Assert.True(reader.DeInit());
         }
 
         [Fact]

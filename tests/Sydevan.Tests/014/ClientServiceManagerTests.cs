@@ -4,7 +4,7 @@ using ASMS2.BO;
 using ASMS2.ClientSVC;
 using Xunit;
 
-namespace Sydevan.Tests.ClientSVC
+namespace Sydevan.Tests._014
 {
     public class ClientServiceManagerTests
     {

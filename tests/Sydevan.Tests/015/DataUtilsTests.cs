@@ -3,7 +3,7 @@ using System.Linq;
 using ASMS2.BO;
 using Xunit;
 
-namespace Sydevan.Tests.BO
+namespace Sydevan.Tests._015
 {
     public class DataUtilsTests
     {

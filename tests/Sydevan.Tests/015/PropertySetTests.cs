@@ -5,7 +5,7 @@ using ASMS2.BO;
 using ASMS2.BO.Validation;
 using Xunit;
 
-namespace Sydevan.Tests.BO
+namespace Sydevan.Tests._015
 {
     public class PropertySetTests
     {
