@@ -147,18 +147,20 @@ namespace ASMS2.SVC
             // Until the REST start points it at the ConfigurationSettings table, a setting missing
             // from the user file takes its default.
             ConfigManager.ReadUserSettingFromDb = (key, defvalue) => defvalue;
+            ASMS2SVC svc;
             try
             {
                 using (var conn = new SqlConnection(ConfigManager.ConnectionStringASMS2))
                     conn.Open();
+                // The service's metadata cache reads the property sets on creation.
+                svc = new ASMS2SVC();
             }
             catch (Exception ex)
             {
-                Console.Error.WriteLine("ASMS2 service: the database cannot be reached: " + ex.Message);
+                Console.Error.WriteLine("ASMS2 service: the database cannot be reached: " + ex.GetBaseException().Message);
                 return 1;
             }
 
-            var svc = new ASMS2SVC();
             BarcodeState.PrintLabel = (productId, count) =>
             {
                 var row = svc.GetDataByIds("View_Product", ASMS2DAL.col_Id, new[] { productId }).Select(x => new BindingRow(x)).FirstOrDefault()
@@ -187,6 +189,7 @@ namespace ASMS2.SVC
             // Views and custom functions are rebuilt by the data access layer when 009 creates or updates the schema.
             Asms2DbContext.RegenerateViews = TransactionExtensions.RegenerateViews;
             Start("REST services", Sydevan.Asms2.Rest.Configuration.Start);
+            Start("used languages", () => BO.Translation.USED_LANGUAGES = Sydevan.Asms2.Localization.Languages.LanguageCodes.Select(x => new BO.Language { ShortName = x }).ToList());
             Start("automatic imports", () => importers = Asms2DbContext.GetThreadContext().InitializeAutomaticImports());
             Start("automatic syncs", Sydevan.Asms2.Sync.SyncProfile.StartAutoSyncs);
             Start("automatic workflows", Sydevan.Asms2.Workflows.Script.LaunchAutomaticWorkflows);
