@@ -37,8 +37,6 @@ namespace ASMS2.BO
 			}
 		}
 
-		public bool Edited => EditedDictionary.Count > 0;
-
 		/// <summary>A copy holding the current values as its initial ones.</summary>
 		public BindingRow CloneAndAccept()
 		{

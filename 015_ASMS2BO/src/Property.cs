@@ -123,10 +123,5 @@ namespace ASMS2.BO
 			name = m.Groups[3].Value;
 			return true;
 		}
-
-		public override string ToString()
-		{
-			return Name;
-		}
 	}
 }

@@ -142,10 +142,5 @@ namespace ASMS2.BO
 					node.Children.Add(derived.TreeDerivations(level + 1));
 			return node;
 		}
-
-		public override string ToString()
-		{
-			return Name;
-		}
 	}
 }

@@ -33,11 +33,9 @@ namespace ASMS2.BO
 	{
 		public Product(BindingRow row)
 		{
-			Row = row;
 			ProductTypeId = row.GetIntOrZero("TypeId");
 		}
 
-		public BindingRow Row { get; }
 		public int ProductTypeId { get; set; }
 	}
 

@@ -22,7 +22,7 @@ namespace ASMS2.BO.Generic
 		[NonSerialized]
 		readonly ConditionalWeakTable<DataRow, string> computedNames = new ConditionalWeakTable<DataRow, string>();
 
-		public string NameFormula { get; private set; }
+		string NameFormula;
 
 		/// <summary>Sets the name formula of the tables; refreshRows fills the blank names of the rows already there.</summary>
 		public void RefreshReferences(string nameFormula, bool refreshRows)

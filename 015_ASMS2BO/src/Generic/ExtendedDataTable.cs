@@ -66,11 +66,6 @@ namespace ASMS2.BO.Generic
 		{
 			return new ExtendedDataRow(builder);
 		}
-
-		protected override DataTable CreateInstance()
-		{
-			return new ExtendedDataTable();
-		}
 	}
 
 	public class ExtendedDataRow : DataRow

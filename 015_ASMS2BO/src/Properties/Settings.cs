@@ -71,10 +71,6 @@ namespace ASMS2.BO.Properties
 		public string BcrFinish => (string)this["BcrFinish"];
 
 		[ApplicationScopedSetting]
-		[DefaultSettingValue("CLEAR")]
-		public string BcrClear => (string)this["BcrClear"];
-
-		[ApplicationScopedSetting]
 		[DefaultSettingValue("CARRY-BACK")]
 		public string GrundnerCarryBack => (string)this["GrundnerCarryBack"];
 

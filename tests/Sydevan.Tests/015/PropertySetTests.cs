@@ -96,7 +96,7 @@ namespace Sydevan.Tests._015
             Assert.Equal("A", row.CloneAndReject()["Name"]);
             Assert.False(row.CloneAndReject().ContainsKey("P5_Width"));
             var accepted = row.CloneAndAccept();
-            Assert.False(accepted.Edited);
+            Assert.Empty(accepted.EditedDictionary);
             Assert.Equal("B", accepted["Name"]);
             Assert.Equal(7, row.GetIntOrZero("TypeId"));
             Assert.Equal(0, row.GetIntOrZero("ParentId"));
