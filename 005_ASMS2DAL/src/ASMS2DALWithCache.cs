@@ -214,7 +214,7 @@ namespace ASMS2.DAL
                 {
                     return null;
                 }
-                CacheByKey.Add(obj.ToString(), result);
+                CacheByKey[obj.ToString()] = result;
             }
             else
             {
