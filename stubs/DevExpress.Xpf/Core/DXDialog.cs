@@ -7,9 +7,7 @@ namespace DevExpress.Xpf.Core
     public enum DialogButtons
     {
         Ok,
-        OkCancel,
-        YesNo,
-        YesNoCancel
+        OkCancel
     }
 
     public class DXDialog : DXWindow
@@ -17,10 +15,7 @@ namespace DevExpress.Xpf.Core
         public DXDialog(string title, DialogButtons buttons)
         {
             Title = title;
-            Buttons = buttons;
         }
-
-        public DialogButtons Buttons { get; private set; }
 
         public void SetTop(double top)
         {

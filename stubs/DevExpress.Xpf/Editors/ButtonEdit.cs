@@ -9,26 +9,11 @@ namespace DevExpress.Xpf.Editors
     public enum GlyphKind
     {
         None,
-        User,
-        Regular,
         Right,
-        Left,
-        Up,
-        Down,
         Cancel,
         Apply,
-        Plus,
-        Minus,
-        Redo,
-        Undo,
         Refresh,
-        Search,
-        NextPage,
-        PrevPage,
-        Last,
-        First,
         Edit,
-        DropDown,
         Ellipsis,
         Navigation
     }
@@ -50,11 +35,6 @@ namespace DevExpress.Xpf.Editors
         public GlyphKind GlyphKind { get; set; }
 
         public event RoutedEventHandler Click;
-
-        public void RaiseClick()
-        {
-            Click?.Invoke(this, new RoutedEventArgs());
-        }
     }
 
     [ContentProperty(nameof(Buttons))]
@@ -73,15 +53,6 @@ namespace DevExpress.Xpf.Editors
         public EditorPlacement NullValueButtonPlacement { get; set; }
 
         public event RoutedEventHandler DefaultButtonClick;
-
-        /// <summary>What clicking the default button does.</summary>
-        public void PerformDefaultButtonClick()
-        {
-            if (AllowDefaultButton != false)
-            {
-                DefaultButtonClick?.Invoke(this, new RoutedEventArgs());
-            }
-        }
     }
 
     public class SpinEdit : TextEdit
