@@ -9,7 +9,7 @@ namespace DevExpress.Xpf.Bars
         public void PerformDoubleClick()
         {
             if (IsEnabled)
-                ItemDoubleClick?.Invoke(this, new ItemClickEventArgs(this));
+                ItemDoubleClick?.Invoke(this, new ItemClickEventArgs());
         }
     }
 }
