@@ -25,7 +25,7 @@ namespace UI.Expressions
         /// Dispatches on the runtime kind of the context. A null context yields null rather than an
         /// empty Context, so callers must check for it.
         /// </summary>
-        internal static Context GetContext(object givenContext, string input, string userDefinedScript, IEnumerable<InfoObject> userDefinedScriptInfo, IEnumerable<Sydevan.CAM.Common.Entities.Custom.JavaScriptConstant> userDefinedConstants)
+        internal static Context GetContext(object givenContext, string input, string userDefinedScript, IEnumerable<InfoObject> userDefinedScriptInfo, IEnumerable<Sydevan.CAM.Common.Entities.Custom.JavaScriptConstant> userDefinedConstants = null)
         {
             if (givenContext == null) return null;
             else if (givenContext is ExpandoObject) return GetContext(givenContext as ExpandoObject, input, userDefinedScript, userDefinedScriptInfo, userDefinedConstants);
@@ -60,7 +60,7 @@ namespace UI.Expressions
         /// Older contexts declare their root as "input". It is renamed to "data", and every other
         /// property also gets its own top-level constant so scripts can use it without the prefix.
         /// </summary>
-        internal static Context GetContext(JavaScriptContextCAM givenContext, string input, string userDefinedScript, IEnumerable<InfoObject> userDefinedScriptInfo, IEnumerable<Sydevan.CAM.Common.Entities.Custom.JavaScriptConstant> userDefinedConstants)
+        internal static Context GetContext(JavaScriptContextCAM givenContext, string input = null, string userDefinedScript = null, IEnumerable<InfoObject> userDefinedScriptInfo = null, IEnumerable<Sydevan.CAM.Common.Entities.Custom.JavaScriptConstant> userDefinedConstants = null)
         {
             var sb = new StringBuilder();
             string context;

@@ -337,7 +337,7 @@ namespace UI.propertyEditor
                 // type.
                 var val = reporting.ReportTemplate ?? Reporting.GetDefault(TypeofExport);
 
-                var exporter = Converter.Export.GetExportFile(TypeofExport, MainWindow.ParentWindow.WC_Machine.GetCurrentInfoMachine()?.IsNesting ?? false);
+                var exporter = Sydevan.CAM.Converter.Export.GetExportFile(TypeofExport, MainWindow.ParentWindow.WC_Machine.GetCurrentInfoMachine()?.IsNesting ?? false);
 
                 var part = new ResultOptimizerPart();
                 part.getBaseObject();
