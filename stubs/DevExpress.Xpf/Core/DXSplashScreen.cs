@@ -1,5 +1,6 @@
 // Stand-in for the DevExpress WPF DXSplashScreen, which no registry serves: shows the splash control in a
-// borderless window of its own and forwards state and progress to it when it takes them.
+// borderless window of its own; its state becomes the splash's data context and its progress goes to the splash's
+// progress bar.
 using System;
 using System.Windows;
 
@@ -46,10 +47,21 @@ namespace DevExpress.Xpf.Core
                 element.Dispatcher.Invoke(() => element.DataContext = state);
         }
 
+        /// <summary>Hands the progress to a splash that takes it, else to its ProgressBar named "progressBar".</summary>
         public static void Progress(double value, double maxValue = 100d)
         {
+            double percent = maxValue == 0 ? 0 : value * 100d / maxValue;
             if (window?.Content is ISplashScreen splash)
-                window.Dispatcher.Invoke(() => splash.Progress(maxValue == 0 ? 0 : value * 100d / maxValue));
+                window.Dispatcher.Invoke(() => splash.Progress(percent));
+            else if (window?.Content is FrameworkElement element)
+                element.Dispatcher.Invoke(() =>
+                {
+                    if (element.FindName("progressBar") is System.Windows.Controls.ProgressBar bar)
+                    {
+                        bar.IsIndeterminate = false;
+                        bar.Value = percent;
+                    }
+                });
         }
 
         public static void Close()
