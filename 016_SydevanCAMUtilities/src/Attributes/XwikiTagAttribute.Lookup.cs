@@ -28,7 +28,7 @@ namespace Sydevan.CAM.Utilities.Attributes
         /// <summary>
         /// The licence key that must be allowed for the property to be shown; null when it needs none.
         /// </summary>
-        public static string GetKey(this PropertyInfo property) => property?.GetCustomAttribute<LicenseAttribute>(true)?.Key;
+        public static string GetKey(this PropertyInfo property) => LicenseAttribute.GetKey(property);
     }
 
     /// <summary>
@@ -43,5 +43,10 @@ namespace Sydevan.CAM.Utilities.Attributes
         {
             Key = key;
         }
+
+        /// <summary>
+        /// The key of the property's licence attribute; null when it has none.
+        /// </summary>
+        public static string GetKey(PropertyInfo property) => property?.GetCustomAttribute<LicenseAttribute>(true)?.Key;
     }
 }

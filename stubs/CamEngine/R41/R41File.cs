@@ -7,7 +7,7 @@ using Sydevan.XML;
 
 namespace Sydevan.CAM.R41
 {
-    public static class R41File
+    public static partial class R41File
     {
         public static PartFile Read(SydevanOptimizerProject project, OriginPosition origin, bool mirror, bool rotate)
         {
@@ -22,7 +22,7 @@ namespace Sydevan.CAM.R41
 
 namespace Sydevan.CAM.R41.Entities.R41
 {
-    public class PartFile
+    public partial class PartFile
     {
         public OriginPosition Origin { get; set; }
 

@@ -1,4 +1,9 @@
+using System;
+using System.IO;
+using System.Linq;
 using Sydevan.CAM.Common.Entities.InputOpti;
+using Sydevan.CAM.R41;
+using Sydevan.Common;
 using Sydevan.CAM.Expressions.Engines.Devexpress;
 using Sydevan.CAM.Expressions.Engines.Javascript;
 using Sydevan.XML;
@@ -26,6 +31,25 @@ namespace Sydevan.Tests.P017
             Assert.Equal("error", DevexpressEngine.EvaluateToString(Layout(), "[sheet.Nope]", "error"));
             Assert.False(new DevexpressEngine().ValidateExpression(Layout(), "[sheet.Nope] = 1", out var fault));
             Assert.NotNull(fault);
+        }
+
+        [Fact]
+        public void Criteria_OnTheCalculatorsR41Parts()
+        {
+            string file = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".xml");
+            new SydevanOptimizerProject { PartCollection = new[] { new SydevanOptimizerProjectPartFile { PartList = new[] {
+                new SydevanOptimizerProjectPartFilePart { Key = 7, KeySpecified = true }, new SydevanOptimizerProjectPartFilePart { Key = 3, KeySpecified = true } } } } }.Save(file);
+            try
+            {
+                var parts = R41File.Read(file, OriginPosition.BOTTOM_LEFT).PartList;
+                var engine = new DevexpressEngine();
+                Assert.Equal(new[] { "14", "6" }, parts.Select(x => engine.Evaluate<string>(x.resultOptimzer, "[part.Key] * 2", null, "Error")).ToArray());
+                Assert.Equal("Error", engine.Evaluate<string>(parts[0].resultOptimzer, "[part.Nope]", null, "Error"));
+            }
+            finally
+            {
+                File.Delete(file);
+            }
         }
 
         [Fact]
