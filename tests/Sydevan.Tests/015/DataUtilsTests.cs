@@ -57,3 +57,30 @@ namespace Sydevan.Tests._015
         }
     }
 }
+
+namespace Sydevan.Tests._015
+{
+    public class ExtendedDataTableTests
+    {
+        [Fact]
+        public void NewRowsTakeTheirNameFromTheSetsFormulaUntilOneIsGiven()
+        {
+            Sydevan.Asms2.Asms2DbContext.Init();
+            var dt = new ASMS2.BO.Generic.ExtendedDataTable();
+            dt.EnsureColumn("Name", typeof(string));
+            dt.EnsureColumn("P1_W", typeof(int));
+            dt.DataSet.RefreshReferences("[P1_W] * 2", false);
+            var row = dt.NewRow();
+            dt.Add(row);
+
+            Assert.True(dt.GetColumn("P1_W").TrySetConverted(row, "12"));
+            Assert.Equal("24", row["Name"]);
+            Assert.False(dt.GetColumn("P1_W").TrySetConverted(row, "x"));
+            dt.GetColumn("P1_W").TrySetConverted(row, 5);
+            Assert.Equal("10", row["Name"]);
+            row["Name"] = "mine";
+            dt.GetColumn("P1_W").TrySetConverted(row, 7);
+            Assert.Equal("mine", row["Name"]);
+        }
+    }
+}
