@@ -36,6 +36,7 @@ namespace CI_RestServer
             {
                 Log.Error("No valid Alx found");
                 CustomSettings.Settings.Dispose();
+                Log.CloseAndFlush();
                 Environment.Exit(0);
             }
             else
@@ -53,6 +54,7 @@ namespace CI_RestServer
                 Log.Fatal($"No valid ALX was used: Invalid support date it ended {sydevanLicenseEntities.Registry.currentRegistry.Alx_Content.SydevanInfo.ProductLicenseActivation.SupportDate} and today is {DateTime.Now}");
                 sydevanLicenseEntities.Registry.currentRegistry.Alx_Content.SydevanInfo.Dispose();
                 CustomSettings.Settings.Dispose();
+                Log.CloseAndFlush();
                 Environment.Exit(0);
             }
 
@@ -137,9 +139,9 @@ namespace CI_RestServer
                     IpAddress = CustomSettings.Settings.IpAddress
                 });
 
-                // Settings are re-initialised with the changed file path after the licence is
+                // Settings are re-initialised from the settings file after the licence is
                 // reloaded.
-                CustomSettings.Settings.init(args.FullPath);
+                CustomSettings.Settings.init(CustomSettings.Settings.pathToSettings);
 
             };
             _alxWatcher.Error += (_, args) =>
