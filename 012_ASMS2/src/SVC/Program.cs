@@ -188,6 +188,12 @@ namespace ASMS2.SVC
 
             // Views and custom functions are rebuilt by the data access layer when 009 creates or updates the schema.
             Asms2DbContext.RegenerateViews = TransactionExtensions.RegenerateViews;
+            // A scan posted to the REST /barcode action takes the same path as a serial scan; the reader id comes from the scan text.
+            Sydevan.Asms2.Rest.BarcodeAction.ProcessBarcode = text =>
+            {
+                var r = svc.InsertBC(SF.ScannerThreadID, null, text, null);
+                return r == null || r.HasError ? throw new InvalidOperationException(r?.Message ?? "Barcode not stored") : r.Message;
+            };
             Start("REST services", Sydevan.Asms2.Rest.Configuration.Start);
             Start("used languages", () => BO.Translation.USED_LANGUAGES = Sydevan.Asms2.Localization.Languages.LanguageCodes.Select(x => new BO.Language { ShortName = x }).ToList());
             Start("automatic imports", () => importers = Asms2DbContext.GetThreadContext().InitializeAutomaticImports());
