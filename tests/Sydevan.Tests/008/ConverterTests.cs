@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Sydevan.Tests.R008
 {
+  [Collection("Console")]
   public class ConverterTests
   {
     private const string Report = @"/// <XRTypeInfo>

@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Sydevan.Tests._012
 {
+    [Collection("Console")]
     public class ProgramTests
     {
         [Fact]
