@@ -21,11 +21,9 @@ using DevExpress.Xpf.Core.Native;
 using DevExpress.Xpf.Docking;
 using DevExpress.Xpf.Docking.Base;
 using DevExpress.Xpf.Editors;
-using DevExpress.Xpf.Editors.Native;
 using DevExpress.Xpf.Editors.Settings;
 using DevExpress.Xpf.Grid;
 using DevExpress.Xpf.Grid.DragDrop;
-using DevExpress.Xpf.Grid.TreeList;
 using Microsoft.Win32;
 using System;
 using System.Collections;
@@ -679,11 +677,11 @@ namespace Sydevan.UI
                             }
                             else if (result == MessageBoxResult.Yes)
                             {
-                                item.SaveAction = BusinessEntity.SaveActionType.SaveWithHistory;
+                                item.SaveAction = BusinessEntity.SaveActionType.Create;
                             }
                             else
                             {
-                                item.SaveAction = BusinessEntity.SaveActionType.Save;
+                                item.SaveAction = BusinessEntity.SaveActionType.Update;
                             }
                         }
 

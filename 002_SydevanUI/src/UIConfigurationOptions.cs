@@ -11,12 +11,9 @@ using DevExpress.Xpf.Layout.Core;
 using Sydevan.Asms2;
 using Sydevan.Asms2.ItemLocation;
 using Sydevan.Asms2.Localization;
-using Sydevan.Asms2.Product;
+using static Sydevan.Asms2.Product;
 using Sydevan.Asms2.Reservations;
-using Sydevan.Converter;
-using Sydevan.Hotkeys;
-using Sydevan.Localization;
-using static MultiGridEditor;
+using static Sydevan.UI.MultiGridEditor;
 using System;
 using System.Collections.Generic;
 using System.Data.Entity.Core.Mapping;
@@ -479,7 +476,7 @@ namespace Sydevan.UI
         /// </summary>
         public static void IntializeGridOptions(GridControl grid)
         {
-            grid.AddFilterRowToggle();
+            AddFilterRowToggle(grid);
 
             var menuSaveLayout = new BarButtonItem { Content = Languages.GetLocalizedString("saveGridLayout", "") };
             menuSaveLayout.ItemClick += (s, e) =>

@@ -27,7 +27,7 @@ using Asms2DbContext = Sydevan.Asms2.Asms2DbContext;
 using ASMS2ConfigurationSetting = Sydevan.Asms2.Settings.ConfigurationSetting;
 using Database = Microsoft.SqlServer.Management.Smo.Database;
 using DataType = Microsoft.SqlServer.Management.Smo.DataType;
-using LookupTable = ASMS2.BO.EF.LookupTable;
+using LookupTable = Sydevan.Asms2.LookupTable;
 
 
 namespace ASMS2.DAL
@@ -2461,6 +2461,7 @@ inner join {0}.{6} vl on a.{3} = vl.{8}
 			if (!String.IsNullOrWhiteSpace(orderBy))
             {
 				dt.DefaultView.Sort = orderBy;
+				dt = dt.DefaultView.ToTable();
             }
 
 			return new DataTableReader(dt);

@@ -19,7 +19,6 @@ using Sydevan.Data.Cache;
 using Sydevan.Data.Dynamic;
 using Sydevan.Data.Metadata;
 using Sydevan.Data.Migrations;
-using Sydevan.Data.Reporting.Expressions;
 using Sydevan.Asms2.ImportExport;
 using Sydevan.Asms2.LookupTables;
 using Sydevan.Asms2.Audit;
@@ -71,7 +70,7 @@ namespace Sydevan.Asms2
         /// Audit failures never reach the caller. The innermost exception is logged instead. A
         /// string payload is stored as the error message, and any other payload is stored as JSON.
         /// </summary>
-        public static void AddAudit(string source, string tableName, string entrytype, int primaryKey, object payload)
+        public static void AddAudit(string source, string tableName, string entrytype, int primaryKey, object payload = null)
         {
             try
             {
@@ -271,6 +270,8 @@ namespace Sydevan.Asms2
         public static void Init()
         {
             DynamicDbContext.BaseContextType = typeof(Asms2DbContext);
+            Context.Evaluator = Eval.CriteriaEvaluator.Evaluate;
+            DevExpress.Data.Filtering.CriteriaOperator.RegisterCustomFunction(new Eval.CoalesceFunction());
         }
 
         public override int SaveChanges()
@@ -1152,7 +1153,7 @@ end", tableName, columnName, dataType);
                     // created on each pass is only disposed. Unchanged names are not saved.
                     using (var cx = CreateContext())
                     {
-                        var product = context.Set<Product>().Find(productId);
+                        var product = context.Find<Product>(productId);
                         product.SaveState();
                         var old = product.Name;
                         product.Name = ((string)Context.Evaluator(newNameFormula, product) ?? "").Trim();

@@ -1,11 +1,9 @@
 using Sydevan.Data.Business;
-using Sydevan.Data.Helpers;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.DataAnnotations;
 using System.Linq;
 using Sydevan.Asms2.Production;
-using Sydevan.Asms2.Products;
 using System.Collections.ObjectModel;
 using Sydevan.Asms2.ImportExport;
 using ComponentModel = System.ComponentModel;
@@ -53,11 +51,11 @@ namespace Sydevan.Asms2.Import
         {
             get
             {
-                if (Header.EntityType.StartsWith(typeof(Product).FullName) || Header.EntityType.StartsWith(typeof(Sydevan.Asms2.Production.Location).FullName))
+                if (Header.EntityType.StartsWith(typeof(Product).FullName) || Header.EntityType.StartsWith(typeof(Sydevan.Asms2.Location).FullName))
                 {
-                    yield return nameof(Product.PrototypeId);
-                    yield return nameof(Product.PrintLabel);
-                    yield return nameof(Product.LabelCount);
+                    yield return ImportExecution.PrototypeIdColumnName;
+                    yield return ImportExecution.PrintLabelColumnName;
+                    yield return ImportExecution.LabelCountColumnName;
                 }
             }
         }

@@ -1,7 +1,6 @@
 using Sydevan.Data;
 using Sydevan.Data.Business;
 using Sydevan.Data.Cache;
-using Sydevan.Data.Model;
 using Sydevan.Data.Dynamic;
 using ASMS2.Common;
 using Sydevan.Asms2.Import;
@@ -15,7 +14,6 @@ using System.ComponentModel.DataAnnotations.Schema;
 using System.Diagnostics;
 using System.Linq;
 using static ASMS2.Common.Logger;
-using Sydevan.Data.Events;
 using System.Collections.Concurrent;
 using System.Threading;
 using System.Threading.Tasks;
@@ -514,7 +512,7 @@ namespace Sydevan.Asms2.Sync
                                         // only reach the existing row through Existing.
                                         dynamicInstance.Existing = odbcOperand;
 
-                                        Context.Import(odbcOperand, dynamicInstance, delMappings, allowEtiqueta: true);
+                                        Context.Import(odbcOperand, dynamicInstance, delMappings);
 
                                         odbcOperand.Update(sp.OdbcTable, odbcKeys);
 
@@ -782,7 +780,7 @@ namespace Sydevan.Asms2.Sync
                                                 // current values.
                                                 r.Existing = newEntity;
 
-                                                Context.Import(newEntity, r, altmappings, allowEtiqueta:true);
+                                                Context.Import(newEntity, r, altmappings);
                                             }
                                             else
                                             {
@@ -938,7 +936,7 @@ namespace Sydevan.Asms2.Sync
 
                                             r.Existing = newEntity;
 
-                                            Context.Import(newEntity, r, altmappings, allowEtiqueta:true);
+                                            Context.Import(newEntity, r, altmappings);
                                             newEntity.Save();
                                         }
                                         else if(sp.ExtendedLog)
@@ -1073,7 +1071,7 @@ namespace Sydevan.Asms2.Sync
                                                 // existing values reached through Existing.
                                                 dynamicInstance.Existing = alreadyImported;
 
-                                                Context.Import(alreadyImported, dynamicInstance, removeMappings, allowEtiqueta: true);
+                                                Context.Import(alreadyImported, dynamicInstance, removeMappings);
 
                                                 if (alreadyImported.HasChanges)
                                                     alreadyImported.Save();

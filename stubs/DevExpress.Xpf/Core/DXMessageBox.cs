@@ -9,5 +9,15 @@ namespace DevExpress.Xpf.Core
         {
             return MessageBox.Show(messageBoxText);
         }
+
+        public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)
+        {
+            return MessageBox.Show(messageBoxText, caption, button, icon);
+        }
+
+        public static MessageBoxResult Show(Window owner, string messageBoxText, string caption, MessageBoxButton button, MessageBoxImage icon)
+        {
+            return MessageBox.Show(owner, messageBoxText, caption, button, icon);
+        }
     }
 }

@@ -1,0 +1,369 @@
+// Stand-in for the DevExpress WPF data grid (DataControlBase, GridControl), which no registry serves: a
+// control over the rows of its ItemsSource in their given order, with no grouping of its own. A row
+// handle is the row's index; the view keeps the focused row. Layouts are saved as the column list.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Xml.Linq;
+using DevExpress.Data;
+
+namespace DevExpress.Xpf.Grid
+{
+    public class DataControlBase : Control
+    {
+        public const int InvalidRowHandle = int.MinValue;
+        public const int NewItemRowHandle = int.MinValue + 1;
+
+        public static readonly DependencyProperty ItemsSourceProperty = DependencyProperty.Register(
+            nameof(ItemsSource), typeof(object), typeof(DataControlBase),
+            new PropertyMetadata(null, (d, e) => ((DataControlBase)d).OnItemsSourceChanged(e.OldValue, e.NewValue)));
+
+        object currentItem;
+
+        public object ItemsSource
+        {
+            get { return GetValue(ItemsSourceProperty); }
+            set { SetValue(ItemsSourceProperty, value); }
+        }
+
+        public object CurrentItem
+        {
+            get { return currentItem; }
+            set
+            {
+                var old = currentItem;
+                currentItem = value;
+                if (!Equals(old, value))
+                {
+                    CurrentItemChanged?.Invoke(this, new CurrentItemChangedEventArgs(old, value));
+                }
+            }
+        }
+
+        public object SelectedItem { get; set; }
+        public IList SelectedItems { get; set; } = new List<object>();
+
+        public event CurrentItemChangedEventHandler CurrentItemChanged;
+
+        protected virtual void OnItemsSourceChanged(object oldValue, object newValue)
+        {
+            SelectedItems = new List<object>();
+            CurrentItem = null;
+        }
+
+        /// <summary>The rows of ItemsSource, a list source read through its list.</summary>
+        protected IList Rows
+        {
+            get
+            {
+                var source = ItemsSource is IListSource ls ? ls.GetList() : ItemsSource;
+                return source as IList ?? (source as IEnumerable)?.Cast<object>().ToList() ?? new List<object>();
+            }
+        }
+    }
+
+    public class GridControl : DataControlBase
+    {
+        readonly List<string> groupedFields = new List<string>();
+        DataViewBase view;
+        GridColumn currentColumn;
+
+        public GridControl()
+        {
+            View = new TableView();
+        }
+
+        public DataViewBase View
+        {
+            get { return view; }
+            set
+            {
+                view = value;
+                if (value != null)
+                {
+                    value.Grid = this;
+                }
+            }
+        }
+
+        public GridColumnCollection Columns { get; } = new GridColumnCollection();
+        public GridSummaryItemCollection TotalSummary { get; } = new GridSummaryItemCollection();
+        public GridSummaryItemCollection GroupSummary { get; } = new GridSummaryItemCollection();
+        public AutoGenerateColumnsMode AutoGenerateColumns { get; set; } = AutoGenerateColumnsMode.AddNew;
+        public MultiSelectMode SelectionMode { get; set; }
+
+        public static readonly DependencyProperty ShowLoadingPanelProperty = DependencyProperty.Register(
+            nameof(ShowLoadingPanel), typeof(bool), typeof(GridControl));
+
+        public bool ShowLoadingPanel
+        {
+            get { return (bool)GetValue(ShowLoadingPanelProperty); }
+            set { SetValue(ShowLoadingPanelProperty, value); }
+        }
+
+        public string FilterString { get; set; }
+
+        public GridColumn CurrentColumn
+        {
+            get { return currentColumn; }
+            set
+            {
+                var old = currentColumn;
+                currentColumn = value;
+                if (old != value)
+                {
+                    CurrentColumnChanged?.Invoke(this, new CurrentColumnChangedEventArgs(old, value));
+                }
+            }
+        }
+
+        public object CurrentCellValue
+        {
+            get { return CurrentColumn == null ? null : GetFocusedRowCellValue(CurrentColumn.FieldName); }
+        }
+
+        /// <summary>The number of groupings; setting a lower number drops the last ones.</summary>
+        public int GroupCount
+        {
+            get { return groupedFields.Count; }
+            set
+            {
+                if (value < groupedFields.Count)
+                {
+                    groupedFields.RemoveRange(value, groupedFields.Count - value);
+                }
+            }
+        }
+
+        public int VisibleRowCount
+        {
+            get { return Rows.Count; }
+        }
+
+        public event RoutedEventHandler AutoGeneratedColumns;
+        public event AutoGeneratingColumnEventHandler AutoGeneratingColumn;
+        public event CurrentColumnChangedEventHandler CurrentColumnChanged;
+        public event RoutedEventHandler FilterChanged;
+        public event GridSelectionChangedEventHandler SelectionChanged;
+        public event CustomSummaryEventHandler CustomSummary;
+        public event RoutedEventHandler AsyncOperationStarted;
+        public event RoutedEventHandler AsyncOperationCompleted;
+
+        protected override void OnItemsSourceChanged(object oldValue, object newValue)
+        {
+            base.OnItemsSourceChanged(oldValue, newValue);
+            if (AutoGenerateColumns != AutoGenerateColumnsMode.None)
+            {
+                GenerateColumns();
+            }
+        }
+
+        /// <summary>One column per public property of the row type, each offered to AutoGeneratingColumn.</summary>
+        void GenerateColumns()
+        {
+            var row = Rows.Cast<object>().FirstOrDefault();
+            if (row == null)
+            {
+                return;
+            }
+            if (AutoGenerateColumns == AutoGenerateColumnsMode.RemoveOld)
+            {
+                Columns.Clear();
+            }
+            foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(row))
+            {
+                if (Columns[property.Name] != null)
+                {
+                    continue;
+                }
+                var column = new GridColumn { FieldName = property.Name, Header = property.DisplayName, FieldType = property.PropertyType, ReadOnly = property.IsReadOnly };
+                var e = new AutoGeneratingColumnEventArgs(column);
+                AutoGeneratingColumn?.Invoke(this, e);
+                if (!e.Cancel)
+                {
+                    Columns.Add(column);
+                }
+            }
+            AutoGeneratedColumns?.Invoke(this, new RoutedEventArgs());
+        }
+
+        /// <summary>Rows are read from ItemsSource when asked for, so there is nothing to defer.</summary>
+        public void BeginDataUpdate()
+        {
+        }
+
+        public void EndDataUpdate()
+        {
+        }
+
+        public object GetRow(int rowHandle)
+        {
+            var rows = Rows;
+            return rowHandle >= 0 && rowHandle < rows.Count ? rows[rowHandle] : null;
+        }
+
+        public object GetFocusedRow()
+        {
+            return GetRow(View.FocusedRowHandle);
+        }
+
+        public int GetRowHandleByVisibleIndex(int visibleIndex)
+        {
+            return visibleIndex;
+        }
+
+        public int GetRowVisibleIndexByHandle(int rowHandle)
+        {
+            return rowHandle;
+        }
+
+        public bool IsGroupRowHandle(int rowHandle)
+        {
+            return rowHandle < 0 && rowHandle != InvalidRowHandle;
+        }
+
+        public bool IsGroupRowExpanded(int rowHandle)
+        {
+            return true;
+        }
+
+        public object GetGroupRowValue(int rowHandle)
+        {
+            return null;
+        }
+
+        public int GetParentRowHandle(int rowHandle)
+        {
+            return InvalidRowHandle;
+        }
+
+        public int GetRowLevelByRowHandle(int rowHandle)
+        {
+            return 0;
+        }
+
+        public void ExpandGroupRow(int rowHandle)
+        {
+        }
+
+        public void ExpandAllGroups()
+        {
+        }
+
+        public void GroupBy(string fieldName)
+        {
+            GroupBy(fieldName, false);
+        }
+
+        /// <summary>Groups by the field, after the groupings already made unless clearGrouping.</summary>
+        public void GroupBy(string fieldName, bool clearGrouping)
+        {
+            if (clearGrouping)
+            {
+                groupedFields.Clear();
+            }
+            if (Columns[fieldName] == null && AutoGenerateColumns == AutoGenerateColumnsMode.None)
+            {
+                throw new ArgumentException("No column for field " + fieldName, nameof(fieldName));
+            }
+            groupedFields.Add(fieldName);
+        }
+
+        /// <summary>The handle of the first row whose field holds the value, else an invalid handle.</summary>
+        public int FindRowByValue(string fieldName, object value)
+        {
+            var rows = Rows;
+            for (int i = 0; i < rows.Count; i++)
+            {
+                if (Equals(GetValue(rows[i], fieldName), value))
+                {
+                    return i;
+                }
+            }
+            return InvalidRowHandle;
+        }
+
+        public object GetCellValue(int rowHandle, string fieldName)
+        {
+            return GetValue(GetRow(rowHandle), fieldName);
+        }
+
+        public object GetFocusedRowCellValue(string fieldName)
+        {
+            return GetCellValue(View.FocusedRowHandle, fieldName);
+        }
+
+        public object GetFocusedValue()
+        {
+            return CurrentCellValue;
+        }
+
+        public void SetFocusedRowCellValue(string fieldName, object value)
+        {
+            var row = GetFocusedRow();
+            var property = row == null ? null : TypeDescriptor.GetProperties(row)[fieldName];
+            property?.SetValue(row, value);
+        }
+
+        public void RefreshRow(int rowHandle)
+        {
+        }
+
+        public void SelectItem(int rowHandle)
+        {
+            var row = GetRow(rowHandle);
+            if (row != null && !SelectedItems.Contains(row))
+            {
+                SelectedItems.Add(row);
+                SelectionChanged?.Invoke(this, new GridSelectionChangedEventArgs());
+            }
+        }
+
+        public int[] GetSelectedRowHandles()
+        {
+            var rows = Rows;
+            return SelectedItems.Cast<object>().Select(x => rows.IndexOf(x)).Where(x => x >= 0).ToArray();
+        }
+
+        /// <summary>Writes the columns (field, header, visibility, width) and the filter as XML.</summary>
+        public void SaveLayoutToStream(Stream stream)
+        {
+            new XElement("Layout",
+                new XAttribute("Filter", FilterString ?? string.Empty),
+                Columns.Select(x => new XElement("Column",
+                    new XAttribute("FieldName", x.FieldName ?? string.Empty),
+                    new XAttribute("Header", x.Header?.ToString() ?? string.Empty),
+                    new XAttribute("Visible", x.Visible),
+                    new XAttribute("Width", x.Width)))).Save(stream);
+        }
+
+        /// <summary>Reads a layout that SaveLayoutToStream wrote onto the columns that the grid holds.</summary>
+        public void RestoreLayoutFromStream(Stream stream)
+        {
+            var layout = XElement.Load(stream);
+            FilterString = (string)layout.Attribute("Filter");
+            foreach (var item in layout.Elements("Column"))
+            {
+                var column = Columns[(string)item.Attribute("FieldName")];
+                if (column != null)
+                {
+                    column.Visible = (bool)item.Attribute("Visible");
+                    column.Width = (double)item.Attribute("Width");
+                }
+            }
+            FilterChanged?.Invoke(this, new RoutedEventArgs());
+        }
+
+        static object GetValue(object row, string fieldName)
+        {
+            return row == null ? null : TypeDescriptor.GetProperties(row)[fieldName]?.GetValue(row);
+        }
+    }
+
+    public delegate void CustomSummaryEventHandler(object sender, CustomSummaryEventArgs e);
+}
