@@ -34,7 +34,7 @@ namespace Sydevan.CAM.CommonExport.Entities
         /// <summary>
         /// The name the component's file is saved under.
         /// </summary>
-        protected virtual string GetFileName() => Name;
+        protected abstract string GetFileName();
 
         /// <summary>
         /// Reads a component of type T from the template file at the path.
