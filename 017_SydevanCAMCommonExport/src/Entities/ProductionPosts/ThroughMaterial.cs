@@ -66,7 +66,7 @@ namespace Sydevan.CAM.CommonExport.Entities.ProductionPosts.PreCalculation.Onion
         public bool EnableForOnionSkinning { get; set; }
 
         /// <summary>
-        /// The R (remaining material) of the step is taken as the new thickness.
+        /// The second flag a new step list is made with (Steps(enable, isRIsNew)).
         /// </summary>
         public bool IsRNew { get; set; }
     }
