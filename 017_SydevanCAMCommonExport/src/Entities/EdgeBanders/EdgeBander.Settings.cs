@@ -4,6 +4,7 @@ using System.Dynamic;
 using System.IO;
 using System.Linq;
 using System.Text.Json;
+using Sydevan.CAM.Common.Interfaces;
 using Sydevan.CAM.CommonExport.Entities.EntitySettings;
 using Sydevan.CAM.CommonExport.Interfaces;
 
@@ -100,25 +101,37 @@ namespace Sydevan.CAM.CommonExport.Entities.EdgeBanders
     /// <summary>
     /// A part strategy: its steps are taken for the parts that meet the condition.
     /// </summary>
-    public class Group
+    public class Group : IPropertyGridVisualizer
     {
         public string Name { get; set; }
 
         public string Condition { get; set; }
 
         public ObservableCollection<Step> Steps { get; set; } = new ObservableCollection<Step>();
+
+        public bool ShouldVisualize(object parent, object[] args = null) => true;
+
+        public string Filter(object parent, object[] args = null) => null;
+
+        public bool ShowCategories() => false;
     }
 
     /// <summary>
     /// A step of a part strategy: the macros it runs.
     /// </summary>
-    public class Step
+    public class Step : IPropertyGridVisualizer
     {
         public string Name { get; set; }
 
         public string Condition { get; set; }
 
         public ObservableCollection<Macro> Macros { get; set; } = new ObservableCollection<Macro>();
+
+        public bool ShouldVisualize(object parent, object[] args = null) => true;
+
+        public string Filter(object parent, object[] args = null) => null;
+
+        public bool ShowCategories() => false;
     }
 
     /// <summary>
