@@ -7,14 +7,6 @@ namespace DevExpress.Xpf.Accordion
 {
     public class AccordionSelectedItemChangedEventArgs : RoutedEventArgs
     {
-        public AccordionSelectedItemChangedEventArgs(object oldItem, object newItem)
-        {
-            OldItem = oldItem;
-            NewItem = newItem;
-        }
-
-        public object OldItem { get; }
-        public object NewItem { get; }
     }
 
     public delegate void AccordionSelectedItemChangedEventHandler(object sender, AccordionSelectedItemChangedEventArgs e);
@@ -26,8 +18,7 @@ namespace DevExpress.Xpf.Accordion
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
         {
             base.OnSelectionChanged(e);
-            object oldItem = e.RemovedItems.Count > 0 ? e.RemovedItems[0] : null;
-            SelectedItemChanged?.Invoke(this, new AccordionSelectedItemChangedEventArgs(oldItem, SelectedItem));
+            SelectedItemChanged?.Invoke(this, new AccordionSelectedItemChangedEventArgs());
         }
     }
 }

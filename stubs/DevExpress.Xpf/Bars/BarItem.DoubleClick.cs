@@ -4,12 +4,5 @@ namespace DevExpress.Xpf.Bars
     public partial class BarItem
     {
         public event ItemClickEventHandler ItemDoubleClick;
-
-        /// <summary>Double-clicks the item as the user would: nothing happens while it is disabled.</summary>
-        public void PerformDoubleClick()
-        {
-            if (IsEnabled)
-                ItemDoubleClick?.Invoke(this, new ItemClickEventArgs());
-        }
     }
 }

@@ -16,8 +16,6 @@ namespace DevExpress.Xpf.Core
     public interface ISplashScreen
     {
         void Progress(double value);
-        void SetProgressState(bool isIndeterminate);
-        void CloseSplashScreen();
     }
 
     public static class DXSplashScreen

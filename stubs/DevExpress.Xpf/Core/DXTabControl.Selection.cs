@@ -1,5 +1,5 @@
-// Stand-in for the DevExpress WPF tab control (see DXTabControl.cs): its selection-changed event names the old and
-// new selected tab.
+// Stand-in for the DevExpress WPF tab control (see DXTabControl.cs): its selection-changed event names the newly
+// selected tab.
 using System.Windows;
 using System.Windows.Controls;
 
@@ -7,17 +7,11 @@ namespace DevExpress.Xpf.Core
 {
     public class TabControlSelectionChangedEventArgs : RoutedEventArgs
     {
-        public TabControlSelectionChangedEventArgs(int oldSelectedIndex, int newSelectedIndex, object oldSelectedItem, object newSelectedItem)
+        public TabControlSelectionChangedEventArgs(object newSelectedItem)
         {
-            OldSelectedIndex = oldSelectedIndex;
-            NewSelectedIndex = newSelectedIndex;
-            OldSelectedItem = oldSelectedItem;
             NewSelectedItem = newSelectedItem;
         }
 
-        public int OldSelectedIndex { get; }
-        public int NewSelectedIndex { get; }
-        public object OldSelectedItem { get; }
         public object NewSelectedItem { get; }
     }
 
@@ -25,8 +19,6 @@ namespace DevExpress.Xpf.Core
 
     public partial class DXTabControl
     {
-        int lastIndex = -1;
-
         public new event TabControlSelectionChangedEventHandler SelectionChanged;
 
         /// <summary>Removes the tab at the index.</summary>
@@ -39,9 +31,7 @@ namespace DevExpress.Xpf.Core
         protected override void OnSelectionChanged(SelectionChangedEventArgs e)
         {
             base.OnSelectionChanged(e);
-            object oldItem = e.RemovedItems.Count > 0 ? e.RemovedItems[0] : null;
-            SelectionChanged?.Invoke(this, new TabControlSelectionChangedEventArgs(lastIndex, SelectedIndex, oldItem, SelectedItem));
-            lastIndex = SelectedIndex;
+            SelectionChanged?.Invoke(this, new TabControlSelectionChangedEventArgs(SelectedItem));
         }
     }
 }

@@ -12,7 +12,6 @@ namespace DevExpress.Xpf.Core
         static readonly List<Theme> themes = new List<Theme>();
 
         public static readonly Theme VS2019Light = Register(new Theme("VS2019Light"));
-        public static readonly Theme Office2019Black = Register(new Theme("Office2019Black"));
 
         public Theme(string name)
         {

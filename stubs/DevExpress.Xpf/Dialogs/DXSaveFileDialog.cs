@@ -11,8 +11,6 @@ namespace DevExpress.Xpf.Dialogs
         public bool AddExtension { get; set; } = true;
         public string FileName { get; set; }
         public string InitialDirectory { get; set; }
-        public string DefaultExt { get; set; }
-        public string Title { get; set; }
 
         public bool? ShowDialog()
         {
@@ -23,8 +21,6 @@ namespace DevExpress.Xpf.Dialogs
                 AddExtension = AddExtension,
                 FileName = FileName ?? string.Empty,
                 InitialDirectory = InitialDirectory ?? string.Empty,
-                DefaultExt = DefaultExt ?? string.Empty,
-                Title = Title ?? string.Empty,
             };
             var result = dialog.ShowDialog();
             if (result == true)

@@ -8,7 +8,6 @@ namespace DevExpress.Xpf.Docking
     public class LayoutPanel : BaseLayoutItem
     {
         public GridLength ItemWidth { get; set; } = new GridLength(1, GridUnitType.Star);
-        public GridLength ItemHeight { get; set; } = new GridLength(1, GridUnitType.Star);
     }
 
     public class TabbedGroup : LayoutGroup

@@ -16,8 +16,6 @@ namespace DevExpress.Xpf.Grid
         public ColumnBase Column { get; }
         public object Value { get; }
         public string DisplayText { get; set; }
-        public int RowHandle { get; set; }
-        public int ListSourceIndex { get; set; }
     }
 
     public delegate void CustomColumnDisplayTextEventHandler(object sender, CustomColumnDisplayTextEventArgs e);

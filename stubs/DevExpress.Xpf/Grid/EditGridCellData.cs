@@ -10,6 +10,5 @@ namespace DevExpress.Xpf.Grid
     public class EditGridCellData : EditableDataObject
     {
         public object Row { get; set; }
-        public ColumnBase Column { get; set; }
     }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the DevExpress WPF layout control's BooleanToVisibilityConverter, which no registry serves: true
-// shows, anything else collapses (Invert swaps them).
+// shows, anything else collapses.
 using System;
 using System.Globalization;
 using System.Windows;
@@ -9,16 +9,14 @@ namespace DevExpress.Xpf.LayoutControl
 {
     public class BooleanToVisibilityConverter : IValueConverter
     {
-        public bool Invert { get; set; }
-
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return (value is bool b && b) != Invert ? Visibility.Visible : Visibility.Collapsed;
+            return value is bool b && b ? Visibility.Visible : Visibility.Collapsed;
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            return (value is Visibility v && v == Visibility.Visible) != Invert;
+            return value is Visibility v && v == Visibility.Visible;
         }
     }
 }

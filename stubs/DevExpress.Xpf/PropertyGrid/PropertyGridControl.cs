@@ -1,5 +1,5 @@
-// Stand-in for the DevExpress WPF PropertyGridControl, which no registry serves: holds the selected object and its
-// settings and raises CellValueChanged when a value is set through it.
+// Stand-in for the DevExpress WPF PropertyGridControl, which no registry serves: holds the selected object, its
+// settings and filter, and the rows shown expanded.
 using System.Windows;
 using System.Windows.Controls;
 using DevExpress.Data.Filtering;
@@ -38,7 +38,6 @@ namespace DevExpress.Xpf.PropertyGrid
         public bool ReadOnly { get; set; }
         public CriteriaOperator FilterCriteria { get; set; }
         public bool ShowCategories { get; set; } = true;
-        public bool ShowProperties { get; set; } = true;
         public bool ExpandCategoriesWhenSelectedObjectChanged { get; set; }
 
         public event CellValueChangedEventHandler CellValueChanged;
@@ -52,17 +51,6 @@ namespace DevExpress.Xpf.PropertyGrid
         public void Expand(string path)
         {
             ExpandedPaths.Add(path);
-        }
-
-        /// <summary>Sets a property of the selected object by name, as an edit in the grid would, and reports it.</summary>
-        public void SetValue(string fieldName, object value)
-        {
-            var property = SelectedObject?.GetType().GetProperty(fieldName);
-            if (property == null || ReadOnly)
-                return;
-            var old = property.GetValue(SelectedObject);
-            property.SetValue(SelectedObject, value);
-            CellValueChanged?.Invoke(this, new CellValueChangedEventArgs(fieldName, old, value, SelectedObject));
         }
     }
 }

@@ -26,7 +26,7 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
         public string ExtensionList { get; set; }
     }
 
-    public class CommonOpenFileDialog : IDisposable
+    public class CommonOpenFileDialog
     {
         public List<CommonFileDialogFilter> Filters { get; } = new List<CommonFileDialogFilter>();
         public string InitialDirectory { get; set; }
@@ -55,10 +55,6 @@ namespace Microsoft.WindowsAPICodePack.Dialogs
                 FileNames = open.FileNames;
                 return CommonFileDialogResult.Ok;
             }
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

@@ -22,13 +22,5 @@ namespace DevExpress.Xpf.Docking
     public partial class DockLayoutManager
     {
         public event Base.DockItemCancelEventHandler DockItemStartDocking;
-
-        /// <summary>Asks the handlers whether the item may be docked; false when one of them cancels.</summary>
-        public bool StartDocking(BaseLayoutItem item)
-        {
-            var args = new Base.ItemCancelEventArgs(item);
-            DockItemStartDocking?.Invoke(this, args);
-            return !args.Cancel;
-        }
     }
 }
