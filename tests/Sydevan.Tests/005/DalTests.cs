@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
 using ASMS2.BO;
 using ASMS2.Common;
 using ASMS2.DAL;
@@ -24,6 +26,16 @@ namespace Sydevan.Tests._005
             new ASMS2DAL().GetViewFieldNames(fields, product, "vp");
 
             Assert.Equal("[vp].[Id] AS ProductId, [vp].[Name] AS ProductName, [vp].[TypeId] AS ProductTypeId, [vp].[TypeName] AS ProductTypeName, [vp].[P5_Width], [vp].[P6_Mat], [vp].[P6x9_Thick]", fields.ToString());
+        }
+
+        [Fact]
+        public void IdListsBecomeOneParameterPerValue()
+        {
+            // As GetDataByIds builds its IN list: the values go in parameters, not in the text.
+            var cmd = new SqlCommand("select * from View_Product where Id in ({IDs}) or ParentId in ({IDs})");
+            cmd.AddArrayParameters(new[] { 4, 9 }, "IDs", 1, ", ");
+            Assert.Equal("select * from View_Product where Id in (@IDs1, @IDs2) or ParentId in (@IDs1, @IDs2)", cmd.CommandText);
+            Assert.Equal(new object[] { 4, 9 }, cmd.Parameters.Cast<SqlParameter>().Select(x => x.Value));
         }
 
         [Fact]

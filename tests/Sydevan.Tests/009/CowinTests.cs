@@ -9,6 +9,7 @@ using Xunit;
 namespace Sydevan.Tests._009;
 
 // The COWIN link: the test plays COWIN with a TcpListener on 127.0.0.1, on the port the CowinPort setting names.
+[Collection("ConfigManager")]
 public class CowinTests
 {
     [Fact]

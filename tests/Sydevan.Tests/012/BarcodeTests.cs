@@ -38,6 +38,7 @@ namespace Sydevan.Tests._012
         }
     }
 
+    [Collection("ConfigManager")]
     public class BarcodeParsingTests
     {
         public BarcodeParsingTests()
@@ -60,6 +61,18 @@ namespace Sydevan.Tests._012
 
             Assert.False(new BarcodeASMS.BCHandler("NoSuchSetting", (d, p) => true).Check("anything"));
             Assert.True(new BarcodeASMS.BCHandler((d, p) => p == null && d == "free").Check("free"));
+        }
+
+        [Fact]
+        public void ParseSkipsGarbageSplitsTheReaderAndTakesTheFirstHandlerInOrder()
+        {
+            var scan = new BarcodeASMS("/*junk*/7:New55");
+            Assert.True(scan.Parse(true));
+            Assert.Equal(("7", "Action", BarcodeASMS.BCR_NEW, "55", "7:"), (scan.bc.ReaderID, scan.bc.Property, scan.bc.Value, scan.bc.Extra, scan.AdressPrefix));
+            // STOCK followed by ORDER is an R41 reservation; the plain STOCK handler comes after it.
+            scan = new BarcodeASMS("STOCKORDER5");
+            Assert.True(scan.Parse(true));
+            Assert.Equal(("", BarcodeASMS.BCR_R41, "5"), (scan.bc.ReaderID, scan.bc.Value, scan.bc.Extra));
         }
 
         [Fact]
