@@ -39,6 +39,17 @@ namespace Sydevan.Tests._005
         }
 
         [Fact]
+        public void GridSettingsReadJsonAndOlderPlainLayouts()
+        {
+            var json = GridLayout.Stringify("<L/>", true, false, true, new List<GridLayout.UnboundColumn> { new GridLayout.UnboundColumn { Name = "T", Expression = "[A]*2" } });
+            var g = GridLayout.Parse(" " + json);
+            Assert.Equal(("<L/>", true, false, true, "[A]*2"), (g.Layout, g.ShowSearch, g.ShowFilter, g.ShowSummaries, g.UnboundColumns.Single().Expression));
+            g = GridLayout.Parse("<L/>");
+            Assert.Equal(("<L/>", false, null), (g.Layout, g.ShowSearch, g.UnboundColumns));
+            Assert.Null(GridLayout.Parse(" "));
+        }
+
+        [Fact]
         public void ColumnInViewIsTheInnerFormOnlyForItsOwnInnerProperty()
         {
             var inner = new Property("Mat", "FK") { Id = 6 };

@@ -163,6 +163,18 @@ namespace Sydevan.Tests._012
         }
     }
 
+    public class ScannerDisplayTests
+    {
+        [Fact]
+        public void MessagesGetTheScannersEscapeCodes()
+        {
+            // Red turns the green LED off first; a blank format shows the message alone.
+            Assert.Equal("\x1b[2JSaved\x1bE\x1b[7q\x1b[8q", BarcodeState.FormatScannerMessage("Saved", "$(CLS)$(MSG)$(CR)$(RED)"));
+            Assert.Equal("Saved", BarcodeState.FormatScannerMessage("Saved", " "));
+            Assert.Equal("$(CLS)x", BarcodeState.Fmt("$(CLS)x", false));
+        }
+    }
+
     public class AuditQueueTests
     {
         [Fact]
