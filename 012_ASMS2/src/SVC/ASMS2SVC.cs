@@ -27,6 +27,7 @@ namespace ASMS2.SVC {
     {
       DefaultLanguage = "EN";
       dal.CurrentLanguageCode = DefaultLanguage;
+      BO.Validation.ScriptValidator.Execute = ASMS2DAL.ExecuteValidationRule;
     }
 
     public void Dispose()

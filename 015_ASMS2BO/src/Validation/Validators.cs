@@ -91,17 +91,21 @@ namespace ASMS2.BO.Validation
 		}
 	}
 
-	/// <summary>Script names a database validation function; the service runs it (ExecuteValidationRule), so Check passes.</summary>
+	/// <summary>Script names a database validation function, run through Execute (the service's ExecuteValidationRule, handed in by ASMS2SVC).</summary>
 	[Serializable]
 	public class ScriptValidator : BaseValidator
 	{
 		public ScriptValidator(Property property) : base(property) { }
 
+		public static Func<string, string, bool> Execute;
+
 		public string Script { get; set; }
 
 		public override string Check(object value)
 		{
-			return null;
+			if (IsBlank(value) || Execute == null)
+				return null;
+			return Execute(Script, Convert.ToString(value, CultureInfo.InvariantCulture)) ? null : $"{Label} does not pass {Script}";
 		}
 	}
 }
