@@ -271,6 +271,7 @@ namespace Sydevan.Asms2
         {
             DynamicDbContext.BaseContextType = typeof(Asms2DbContext);
             Context.Evaluator = Eval.CriteriaEvaluator.Evaluate;
+            DataTypes.GetTypeFallback = Metadata.ParseDataType;
             DevExpress.Data.Filtering.CriteriaOperator.RegisterCustomFunction(new Eval.CoalesceFunction());
         }
 
