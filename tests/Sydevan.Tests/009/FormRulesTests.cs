@@ -1,3 +1,4 @@
+using Sydevan.Asms2.DataModelling;
 using Sydevan.Asms2.Export;
 using Sydevan.Asms2.Import;
 using Sydevan.Asms2.Reservations;
@@ -21,6 +22,20 @@ public class FormRulesTests
         Assert.Equal(("System.Boolean", "True"), (p.DataType, p.DefaultValue));
         p.Name = "2nd";
         Assert.Equal("Invalid parameter name", ((IDataErrorInfo)p)["Name"]);
+    }
+
+    [Fact]
+    public void PropertySetWithoutANameLosesItsFormulaAndValueEditing()
+    {
+        var ps = Context.Create<PropertySetEdit>();
+        ps.HasName = true;
+        ps.NameFormula = "Concat([Code], '-', [Size])";
+        ps.AllowUsersToEditValues = true;
+        ps.AllowUsersToDeleteValues = true;
+        Assert.False(Context.IsReadOnly(ps, nameof(ps.AllowUsersToDeleteValues)));
+        ps.HasName = false;
+        Assert.Equal((null, false, false), (ps.NameFormula, ps.AllowUsersToEditValues, ps.AllowUsersToDeleteValues));
+        Assert.True(Context.IsReadOnly(ps, nameof(ps.AllowUsersToEditValues)));
     }
 
     [Fact]
