@@ -6,7 +6,7 @@ namespace Sydevan.CAM.CommonExport.Entities
     /// <summary>
     /// A component file of the export side (machine, production post, edge bander …), stored as JSON.
     /// </summary>
-    public abstract class Component
+    public abstract partial class Component
     {
         /// <summary>
         /// Reads a component of type T from the JSON that the reader holds.

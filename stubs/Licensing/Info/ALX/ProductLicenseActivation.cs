@@ -42,6 +42,10 @@ public class ProductLicenseActivation
     /// </summary>
     public DateTime SupportDate => DateTime.MinValue;
 
+    public bool IsSupportDateExpired => SupportDate < DateTime.Today;
+
+    public bool IsActive => IsLoaded;
+
     public IEnumerable<string> AllowedLanguages => Array.Empty<string>();
 
     public ModuleLicense this[string moduleId] =>
