@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using Sydevan.CAM.Common.Entities;
 using Sydevan.CAM.Converter;
 using Sydevan.CAM.Utilities.Processing;
-using Sydevan.Formats.Helper;
 using DevExpress.Utils;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;
@@ -155,7 +154,7 @@ namespace UI
         }
         private void B_importVars_Click(object sender, RoutedEventArgs e)
         {
-            string variableSetFilePath = UiHelper.GetFile("json files (*.json)|*.json|All files (*.*)|*.*",owner: this);
+            string variableSetFilePath = UiHelper.GetFile("json files (*.json)|*.json|All files (*.*)|*.*",window: this);
             if (!string.IsNullOrEmpty(variableSetFilePath) && File.Exists(variableSetFilePath))
             {
                 try
@@ -197,7 +196,7 @@ namespace UI
         }
         private void B_importConsts_Click(object sender, RoutedEventArgs e)
         {
-            string newSetFilePath = UiHelper.GetFile("json files (*.json)|*.json|All files (*.*)|*.*", owner: this);
+            string newSetFilePath = UiHelper.GetFile("json files (*.json)|*.json|All files (*.*)|*.*", window: this);
             if (!string.IsNullOrEmpty(newSetFilePath) && File.Exists(newSetFilePath))
             {
                 try

@@ -121,7 +121,7 @@ namespace UI.propertyEditor
             {
                 // The pre-calculation context offers drawing names; any other context offers
                 // operation types.
-                ItemsSource = MainWindow.ParentWindow.GetExpressionContext() == ExpressionContext.preCalc ? ExposedDrawNames : OperationBase.AllTypes.Keys.OrderBy(x => x);
+                ItemsSource = MainWindow.ParentWindow.GetExpressionContext() == ExpressionEditorEnt.ExpressionContext.preCalc ? ExposedDrawNames : OperationBase.AllTypes.Keys.OrderBy(x => x);
                 if (SelectedIndex > -1) b.EditValue = SelectedItem;
             }
             else if (editor_data is UnitSettings unit)
@@ -168,7 +168,7 @@ namespace UI.propertyEditor
                         // Parameters differ between the start section and other sections, and
                         // between nesting and non-nesting posts; with no current post it counts as
                         // non-nesting.
-                        ItemsSource = Export.GetHeaderParams(eft, headerInfo.Section == Sections.Start, MainWindow.ParentWindow.WC_ProductionPost.GetCurrent()?.IsNesting ?? false) ?? new List<string>();
+                        ItemsSource = Export.GetHeaderParams(eft, headerInfo.Section == Sections.Header, MainWindow.ParentWindow.WC_ProductionPost.GetCurrent()?.IsNesting ?? false) ?? new List<string>();
                     }
 
                     if (SelectedIndex > -1) b.EditValue = SelectedItem.ToString();

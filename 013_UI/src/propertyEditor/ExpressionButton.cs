@@ -26,7 +26,7 @@ using System.Windows;
 using System.Windows.Controls;
 using UI.Expressions;
 using UI.ExpressionEditorEnt;
-using UI.propertyEditor.Utilities;
+using ExpressionContext = UI.ExpressionEditorEnt.ExpressionContext;
 using UI.Properties;
 using UI.windows;
 using UI.windows.WebBased;
@@ -191,7 +191,7 @@ namespace UI.propertyEditor
                 // to pick one first.
                 if (string.IsNullOrEmpty(grouping.drawType))
                 {
-                    DXMessageBox.Show(Resources.UI_ExpressionButton_SelectType_Message);
+                    DXMessageBox.Show(Properties.Resources.UI_ExpressionButton_SelectType_Message);
                     return;
                 }
                 else
@@ -202,7 +202,7 @@ namespace UI.propertyEditor
                     {
                         if (Draw.allTypes.ContainsKey(grouping.drawType) == false)
                         {
-                            DXMessageBox.Show(Resources.UI_ExpressionButton_SelectValidType_Message);
+                            DXMessageBox.Show(Properties.Resources.UI_ExpressionButton_SelectValidType_Message);
                             return;
                         }
                     }

@@ -29,7 +29,7 @@ namespace DevExpress.Xpf.Bars
     {
     }
 
-    public class BarItem : FrameworkContentElement
+    public partial class BarItem : FrameworkContentElement
     {
         public object Content { get; set; }
         public ImageSource Glyph { get; set; }
@@ -77,7 +77,7 @@ namespace DevExpress.Xpf.Bars
     {
     }
 
-    public class BarSubItem : BarItem
+    public partial class BarSubItem : BarItem
     {
         public ObservableCollection<BarItem> Items { get; } = new ObservableCollection<BarItem>();
     }

@@ -33,7 +33,7 @@ namespace DevExpress.Xpf.Docking
     {
     }
 
-    public class LayoutGroup : BaseLayoutItem
+    public partial class LayoutGroup : BaseLayoutItem
     {
         public ObservableCollection<BaseLayoutItem> Items { get; } = new ObservableCollection<BaseLayoutItem>();
         public Orientation Orientation { get; set; }
@@ -85,7 +85,7 @@ namespace DevExpress.Xpf.Docking
         }
     }
 
-    public class DockLayoutManager : Control
+    public partial class DockLayoutManager : Control
     {
         public LayoutGroup LayoutRoot { get; set; }
         public ObservableCollection<BarItem> ContextMenuCustomizations { get; } = new ObservableCollection<BarItem>();

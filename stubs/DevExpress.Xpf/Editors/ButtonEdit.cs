@@ -30,7 +30,7 @@ namespace DevExpress.Xpf.Editors
         }
     }
 
-    public class ButtonInfo : ButtonInfoBase
+    public partial class ButtonInfo : ButtonInfoBase
     {
         public GlyphKind GlyphKind { get; set; }
 
@@ -38,7 +38,7 @@ namespace DevExpress.Xpf.Editors
     }
 
     [ContentProperty(nameof(Buttons))]
-    public class ButtonEdit : TextEdit
+    public partial class ButtonEdit : TextEdit
     {
         public static readonly DependencyProperty AllowDefaultButtonProperty = DependencyProperty.Register(
             nameof(AllowDefaultButton), typeof(bool?), typeof(ButtonEdit), new PropertyMetadata(true));

@@ -28,7 +28,7 @@ namespace DevExpress.Xpf.Grid
     }
 
     /// <summary>A rule that draws the rows matching Expression (or one field of them) with Format.</summary>
-    public class FormatCondition
+    public partial class FormatCondition
     {
         public string FieldName { get; set; }
         public string Expression { get; set; }
@@ -40,7 +40,7 @@ namespace DevExpress.Xpf.Grid
         public string SearchText { get; set; }
     }
 
-    public class DataViewBase : Control
+    public partial class DataViewBase : Control
     {
         int focusedRowHandle;
 
@@ -163,7 +163,7 @@ namespace DevExpress.Xpf.Grid
         }
     }
 
-    public class TableView : GridViewBase
+    public partial class TableView : GridViewBase
     {
         public ObservableCollection<FormatCondition> FormatConditions { get; } = new ObservableCollection<FormatCondition>();
         public bool ShowAutoFilterRow { get; set; }
@@ -193,7 +193,7 @@ namespace DevExpress.Xpf.Grid
         }
     }
 
-    public class TreeListView : DataViewBase
+    public partial class TreeListView : DataViewBase
     {
         public string KeyFieldName { get; set; }
         public string ParentFieldName { get; set; }
