@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 namespace Sydevan.ASF.Manufacturing
 {
-    public class Project
+    public partial class Project
     {
         public List<int> Keys { get; set; } = new List<int>();
     }

@@ -41,5 +41,7 @@ namespace Sydevan.CAM.OPTIMIZER.STKX
         {
             File.WriteAllText(path, Serialize());
         }
+
+        public string GetFileExtension() => "stkx";
     }
 }

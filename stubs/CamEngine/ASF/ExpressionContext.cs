@@ -1,0 +1,93 @@
+// Stand-in for the saw engine's JavaScript expression contexts (Sydevan.CAM.ASF.ExpressionContext): the objects an ASF
+// expression is written against. Each holds the object it is about as `input` and, where the engine gives more, the
+// objects around it; the front end's editors declare them to the script editor by their properties.
+using Sydevan.ASF.Manufacturing;
+using Sydevan.ASF.Manufacturing.PartDraw2.Operations;
+
+namespace Sydevan.CAM.ASF.ExpressionContext
+{
+    public abstract class JavaScriptContextCAM
+    {
+    }
+
+    public class JavaScriptProjectContextCAM : JavaScriptContextCAM
+    {
+        public Project input { get; set; }
+    }
+
+    public class JavaScriptLayout2DContextCAM : JavaScriptContextCAM
+    {
+        public Layout2D input { get; set; }
+    }
+
+    public class JavaScriptLayoutTsContextCAM : JavaScriptContextCAM
+    {
+        public JavaScriptLayoutTsContextCAM()
+        {
+        }
+
+        public JavaScriptLayoutTsContextCAM(LayoutTrueShape layout)
+        {
+            input = layout;
+        }
+
+        public LayoutTrueShape input { get; set; }
+    }
+
+    public class JavaScriptSheetContextCAM : JavaScriptContextCAM
+    {
+        public Sheet2D input { get; set; }
+    }
+
+    public class JavaScriptCut2DContextCAM : JavaScriptContextCAM
+    {
+        public Cut2D input { get; set; }
+
+        public Layout2D Layout { get; set; }
+    }
+
+    public class JavaScriptCutTsContextCAM : JavaScriptContextCAM
+    {
+        public CutTrueShape input { get; set; }
+
+        public LayoutTrueShape Layout { get; set; }
+    }
+
+    public class JavaScriptCutsContextCAM : JavaScriptContextCAM
+    {
+        public Layout input { get; set; }
+    }
+
+    public class JavaScriptPartContextCAM : JavaScriptContextCAM
+    {
+        public Part input { get; set; }
+    }
+
+    public class JavaScriptCutPart2DContextCAM : JavaScriptContextCAM
+    {
+        public Part input { get; set; }
+
+        public Cut2D Cut { get; set; }
+    }
+
+    public class JavaScriptCutPartTsContextCAM : JavaScriptContextCAM
+    {
+        public Part input { get; set; }
+
+        public CutTrueShape Cut { get; set; }
+    }
+
+    public class JavaScriptOperationContextCAM : JavaScriptContextCAM
+    {
+        public Operation input { get; set; }
+
+        public Part Part { get; set; }
+    }
+
+    public class JavaScriptNestingOperationContextCAM : JavaScriptContextCAM
+    {
+        public Operation input { get; set; }
+
+        public LayoutTrueShape Layout { get; set; }
+    }
+}
