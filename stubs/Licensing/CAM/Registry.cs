@@ -11,9 +11,9 @@ namespace Sydevan.CAM.Licensing
         private static Registry _currentRegistry;
 
         /// <summary>
-        /// The registry of this process, created on first use.
+        /// The registry of this process, created on first use unless a program sets its own.
         /// </summary>
-        public static Registry currentRegistry => _currentRegistry ??= new Registry(true);
+        public static Registry currentRegistry { get => _currentRegistry ??= new Registry(true); set => _currentRegistry = value; }
 
         public bool isValid => false;
 

@@ -18,6 +18,8 @@ namespace Sydevan.CAM.Licensing
         Edgebander,
         M_RE1,
         M_RE2,
-        PATH_ADVANCED
+        PATH_ADVANCED,
+        export,
+        Import
     }
 }

@@ -18,7 +18,7 @@ namespace Sydevan.CAM.Generic.Saws
     /// <summary>
     /// A saw machine (.smj) and the format of its programs.
     /// </summary>
-    public class SawMachine : Component
+    public class SawMachine : SawTemplate
     {
         public ExportSawType ExportType { get; set; }
 
@@ -32,7 +32,7 @@ namespace Sydevan.CAM.Generic.Saws
     /// <summary>
     /// A saw production post (.sppj): the filters and the overrides of the cut plans it writes.
     /// </summary>
-    public class SawProductionPost : Component
+    public class SawProductionPost : SawTemplate
     {
         public ExportSawType ExportType { get; set; }
 

@@ -105,6 +105,12 @@ namespace Sydevan.CAM.CommonExport.Entities.Machines.MachSettings
         public bool Enable { get; set; }
 
         public string ReportTemplate { get; set; }
+
+        /// <summary>
+        /// The report template of an export type when none is chosen. The export writers (stubs/CamEngine) bring no
+        /// report template of their own, so a new one starts empty.
+        /// </summary>
+        public static string GetDefault(ExportFileType exportFileType) => string.Empty;
     }
 
     /// <summary>
