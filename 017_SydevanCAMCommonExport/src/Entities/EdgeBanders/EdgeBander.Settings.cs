@@ -25,7 +25,7 @@ namespace Sydevan.CAM.CommonExport.Entities.EdgeBanders
 
         public ObservableCollection<BuildingBlock> BuildingBlocks { get; set; } = new ObservableCollection<BuildingBlock>();
 
-        public ObservableCollection<ProductionPosts.Filters.LayoutFilter> LayoutFilters { get; set; } = new ObservableCollection<ProductionPosts.Filters.LayoutFilter>();
+        public ObservableCollection<LayoutFilter> LayoutFilters { get; set; } = new ObservableCollection<LayoutFilter>();
 
         public ObservableCollection<PartFilter> PartFilters { get; set; } = new ObservableCollection<PartFilter>();
 
@@ -181,6 +181,10 @@ namespace Sydevan.CAM.CommonExport.Entities.EdgeBanders
         public bool Enable { get; set; } = true;
 
         public string Condition { get; set; }
+    }
+
+    public class LayoutFilter : Filter
+    {
     }
 
     public class PartFilter : Filter
