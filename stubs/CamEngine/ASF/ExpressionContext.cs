@@ -1,13 +1,22 @@
 // Stand-in for the saw engine's JavaScript expression contexts (Sydevan.CAM.ASF.ExpressionContext): the objects an ASF
 // expression is written against. Each holds the object it is about as `input` and, where the engine gives more, the
-// objects around it; the front end's editors declare them to the script editor by their properties.
+// objects around it; the front end's editors declare them to the script editor by their properties, and its Liquid
+// editor registers them for templates.
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Sydevan.ASF.Manufacturing;
 using Sydevan.ASF.Manufacturing.PartDraw2.Operations;
+using Sydevan.CAM.Common.Interfaces;
 
 namespace Sydevan.CAM.ASF.ExpressionContext
 {
-    public abstract class JavaScriptContextCAM
+    public abstract class JavaScriptContextCAM : ILiquidSolvable
     {
+        /// <summary>
+        /// The context's own type and the types of the objects it holds.
+        /// </summary>
+        public List<Type> ToRegister() => new[] { GetType() }.Concat(GetType().GetProperties().Select(p => p.PropertyType)).Distinct().ToList();
     }
 
     public class JavaScriptProjectContextCAM : JavaScriptContextCAM
