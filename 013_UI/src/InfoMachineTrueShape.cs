@@ -1,5 +1,6 @@
 using Sydevan.CAM.Common.Entities;
 using Sydevan.CAM.Common.Entities.Custom;
+using Sydevan.Common.helper;
 using Sydevan.CAM.CommonExport.Entities.TrueShape;
 using Sydevan.CAM.Converter;
 using Serilog;

@@ -1,6 +1,7 @@
 using System.Collections.ObjectModel;
 using System.IO;
 using Sydevan.CAM.Common.Entities.Custom;
+using Sydevan.Common.helper;
 using Sydevan.CAM.Common.Entities.HeaderFooter;
 using Sydevan.CAM.CommonExport.Entities;
 using Sydevan.CAM.CommonExport.Entities.EntitySettings;

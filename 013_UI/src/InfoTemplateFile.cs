@@ -10,6 +10,7 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using Sydevan.CAM.Common.Entities;
 using Sydevan.CAM.Common.Entities.Custom;
+using Sydevan.Common.helper;
 using Sydevan.CAM.CommonImport;
 using Sydevan.CAM.CommonImport.Entities;
 using Sydevan.CAM.CommonImport.Entities.FixChip;

@@ -1566,7 +1566,7 @@ namespace UI
             string file = UiHelper.GetFile("XML files|*.XML", null, this);
             if (!string.IsNullOrEmpty(file))
             {
-                new windows.Calculator(Sydevan.CAM.R41.R41File.Read(file, Sydevan.Common.OriginPosition.BottomLeft)).ShowDialog();
+                new windows.Calculator(Sydevan.CAM.R41.R41File.Read(file, Sydevan.Common.OriginPosition.BOTTOM_LEFT)).ShowDialog();
             }
         }
 

@@ -19,7 +19,7 @@ namespace UI
         /// <summary>
         ///     The Common Licensing Library
         /// </summary>
-        public Sydevan.License.Info.SydevanInfo SydevanInfo { get; private set; }
+        public Sydevan.SydevanLibrary.SydevanInfo.SydevanInfo SydevanInfo { get; private set; }
         /// <summary>
         ///     Initializes a new instance of the <see cref="about" /> class.
         /// </summary>

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Dynamic;
+using Sydevan.CAM.Common.Entities.InputOpti;
 using Sydevan.CAM.Common.Interfaces;
 using Sydevan.CAM.Expressions.Engines.LiquidParser.Entities;
 using Sydevan.CAM.Generic.Common.Context;

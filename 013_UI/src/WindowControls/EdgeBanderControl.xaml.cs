@@ -1,8 +1,4 @@
 using Sydevan.CAM.CommonExport.Entities.EdgeBanders;
-using Sydevan.CAM.CommonExport.Entities.Machining;
-using Sydevan.CAM.Converter.Entities;
-using Sydevan.CAM.Converter.Entities.Configuration;
-using Sydevan.CAM.Converter.Entities.Machine;
 using DevExpress.Mvvm;
 using DevExpress.Xpf.Accordion;
 using DevExpress.Xpf.Core;
@@ -26,7 +22,6 @@ using DevExpress.XtraEditors;
 using System.Windows.Media.Animation;
 using Sydevan.CAM.Common;
 using Sydevan.CAM.CommonExport.Entities.EntitySettings;
-using Sydevan.CAM.Common.Entities.OPTIMIZER;
 using Sydevan.CAM.Common.Entities.InputOpti;
 using System.Windows.Controls.Primitives;
 using Path = System.IO.Path;

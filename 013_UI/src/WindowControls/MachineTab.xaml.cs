@@ -1,6 +1,5 @@
 using Sydevan.CAM.Common.Entities;
 using Sydevan.CAM.Common.Extensions;
-using Sydevan.CAM.CommonExport.Bases;
 using Sydevan.CAM.CommonExport.Entities.EntitySettings;
 using Sydevan.CAM.CommonExport.Entities.Machines;
 using Sydevan.CAM.CommonExport.Entities.TrueShape;
@@ -238,7 +237,7 @@ namespace UI.WindowControls
 
 
 			// machine coords...
-			newMachine.machine.settings.unitSettings.MachOrigin = MachineOrigin.LeftUp;
+			newMachine.machine.settings.unitSettings.MachOrigin = Sydevan.CAM.CommonExport.Entities.Machines.MachSettings.MachineOrigin.LeftUp;
 
 			AddNewExportEntity wnd = new(newMachine);
 			wnd.ShowDialog();

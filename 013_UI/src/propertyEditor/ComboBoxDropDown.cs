@@ -30,7 +30,6 @@ using Sydevan.CAM.CommonExport.Interfaces;
 using Sydevan.CAM.ConvertXXL;
 using Sydevan.CAM.CommonImport.Entities;
 using Sydevan.CAM.Converter;
-using Sydevan.CAM.XXL;
 
 using Sydevan.CAM.Licensing;
 using Sydevan.XML;
@@ -130,7 +129,7 @@ namespace UI.propertyEditor
 					ownerEdit.EditValue = (base.SelectedItem as InfoProductionPost).Path;
 				}
 			}
-			else if (rowInfo is PartLevelFilter || rowInfo is OperationLevelFilter || rowInfo is LayoutFilter)
+			else if (rowInfo is PartLevelFilter || rowInfo is OperationLevelFilter || rowInfo is Sydevan.CAM.CommonExport.Entities.ProductionPosts.Filters.LayoutFilter)
 			{
 				base.ItemsSource = FeedbackOpti.getParams(typeof(SydevanOptimizerProjectResultPartDraw));
 				if (base.SelectedIndex > -1)

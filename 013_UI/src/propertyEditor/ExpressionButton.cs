@@ -6,7 +6,6 @@ using Sydevan.CAM.CommonExport.Entities.Machines.WJ3;
 using Sydevan.CAM.CommonExport.Entities.ProductionPosts;
 using Sydevan.CAM.CommonExport.Entities.ProductionPosts.Filters;
 using Sydevan.CAM.CommonExport.Entities.ProductionPosts.Grouping;
-using Sydevan.CAM.CommonExport.Entities.ProductionPosts.Implementation;
 using Sydevan.CAM.CommonExport.Entities.ProductionPosts.PostProcMapping;
 using Sydevan.CAM.CommonExport.Entities.ProductionPosts.PreCalculation.OnionSkins;
 using Sydevan.CAM.CommonExport.Entities.Saws;

@@ -5,7 +5,6 @@ using System.Windows;
 using System.Windows.Controls;
 using Sydevan.CAM.CommonExport.Entities.EntitySettings;
 using Sydevan.CAM.Common.Attributes;
-using Sydevan.CAM.Common.Enums;
 using Sydevan.CAM.CommonExport.Entities;
 using DevExpress.Xpf.Core;
 using DevExpress.Xpf.Editors;

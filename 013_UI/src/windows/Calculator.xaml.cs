@@ -16,7 +16,6 @@ using UI.customControls;
 using DevExpress.Xpf.Grid;
 using Sydevan.CAM.R41.Entities.Operations;
 using System.ComponentModel.DataAnnotations;
-using Sydevan.CAM.Common.Entities.Machine;
 
 namespace UI.windows
 {

@@ -5,13 +5,6 @@ using System.Linq;
 using DevExpress.Data.Controls.ExpressionEditor;
 using Serilog;
 using UI.customControls;
-using Sydevan.CAM.Common.Entities.AbstractEntities;
-using Sydevan.CAM.Common.Entities.Geometry;
-using Sydevan.CAM.Common.Entities.Geometry.Lines;
-using Sydevan.CAM.Common.Entities.Machine;
-using Sydevan.CAM.Common.Entities.Manufacturing;
-using Sydevan.CAM.Converter.Base.SpecificAbstractEntities.ParametricProcess;
-using Sydevan.CAM.Converter.Base.SpecificEntities.Tool;
 namespace UI.windows
 {
     /// <summary>

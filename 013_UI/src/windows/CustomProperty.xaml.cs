@@ -9,7 +9,6 @@ using Sydevan.CAM.CommonImport.Entities;
 using Sydevan.CAM.ConvertCIX;
 using Sydevan.CAM.ConvertDXF;
 using Sydevan.CAM.ConvertMPR;
-using Sydevan.CAM.R41.Entities.SydevanWindows;
 using Sydevan.CAM.R41.Entities.Operations;
 using Sydevan.CAM.R41.Entities.R41;
 using DevExpress.Data.Controls.ExpressionEditor;

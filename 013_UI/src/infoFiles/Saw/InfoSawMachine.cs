@@ -1,4 +1,5 @@
 using Sydevan.CAM.Common.Entities.Custom;
+using Sydevan.Common.helper;
 using Sydevan.CAM.Generic.Saws;
 using Serilog;
 using System;

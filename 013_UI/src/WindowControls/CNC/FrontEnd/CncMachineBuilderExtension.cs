@@ -4,7 +4,6 @@ using UI.WindowControls.CNC.Mach;
 using Sydevan.CAM.CommonExport.Entities;
 using Sydevan.License.Info;
 using UI.windows;
-using Sydevan.CAM.CommonExport.Entities.Scripting;
 using UI.WindowControls;
 using Sydevan.CAM.CommonExport.Entities.TrueShape;
 

@@ -13,13 +13,9 @@ using Sydevan.CAM.CommonExport.Entities;
 using Sydevan.CAM.CommonExport.Entities.ProductionPosts;
 using Sydevan.CAM.CommonExport.Entities.ProductionPosts.PreCalculation.DefaultConvert;
 using Sydevan.CAM.DXF.Entities;
-using Sydevan.CAM.CommonExport.Extensions;
-using Sydevan.CAM.Expressions.Extensions;
 using UI.Properties;
 using UI.WindowControls.CNC.ProductionPost;
 using System.Windows.Controls.Primitives;
-using Sydevan.CAM.Common.Entities.Extensions;
-using Sydevan.CAM.Common.Helpers;
 
 namespace UI.WindowControls.CNC.ProductionPost
 {

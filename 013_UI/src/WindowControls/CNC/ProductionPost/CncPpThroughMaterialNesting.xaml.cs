@@ -45,7 +45,7 @@ namespace UI.WindowControls.CNC.ProductionPost
                 {
                     ((BaseColumn)columnByFieldName).Visible = info.ThroughMaterialOperationNesting.OnionSkinning.Enabled;
                     ((BaseColumn)columnByFieldName2).Visible = info.ThroughMaterialOperationNesting.StayDownNesting.Enabled;
-                    ((BaseColumn)columnByFieldName3).Visible = info.ThroughMaterialOperationNesting.skeleton.Enabled && !info.ThroughMaterialOperationNesting.skeleton.UseNewVersion;
+                    ((BaseColumn)columnByFieldName3).Visible = info.ThroughMaterialOperationNesting.skeleton.Enable && !info.ThroughMaterialOperationNesting.skeleton.UseNewVersion;
                 }
             }
         }

@@ -5,17 +5,13 @@ using System.Windows.Controls;
 using Serilog;
 using UI.customControls;
 using DevExpress.Xpf.Grid;
-using Sydevan.CAM.Common.Entities.Project;
 using Sydevan.CAM.Common.Entities;
 using Sydevan.CAM.CommonExport.Entities;
-using Sydevan.CAM.CommonExport.Entities.Operations;
 using Sydevan.CAM.CommonExport.Entities.ProductionPosts.PreCalculation;
-using Sydevan.CAM.Common.Entities.Common.CustomData;
 using UI.Services;
 using UI.windows;
 using Sydevan.CAM.CommonExport.Entities.ProductionPosts;
 using Sydevan.CAM.CommonExport.Entities.TrueShape;
-using Sydevan.CAM.CommonExport.Entities.ProductionPosts.Groups;
 
 namespace UI.WindowControls.CNC.ProductionPost
 {

@@ -4,14 +4,10 @@ using System.Windows;
 using System.Windows.Controls;
 using UI.customControls;
 using DevExpress.Xpf.Grid;
-using Sydevan.CAM.Common.Entities.Project;
 using Sydevan.CAM.Common.Entities;
 using Sydevan.CAM.CommonExport.Entities;
-using Sydevan.CAM.CommonExport.Entities.Operations;
 using Sydevan.CAM.CommonExport.Entities.ProductionPosts.PreCalculation;
-using Sydevan.CAM.Common.Entities.Common.CustomData;
 
-using Sydevan.CAM.CommonExport.Entities.ProductionPosts.Filtering;
 using UI.Services;
 
 namespace UI.WindowControls.CNC.ProductionPost
