@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using netDxf.Entities;
+using Sydevan.CAM.ASF.ExpressionContext;
+using Sydevan.CAM.Expressions.Engines.LiquidParser.Entities;
+using ExpressionContext = UI.ExpressionEditorEnt.ExpressionContext;
+using UI.Expressions;
+using UI.windows;
+using Xunit;
+
+namespace Sydevan.Tests.P013
+{
+    public class LiquidContextGeneratorTests
+    {
+        [Fact]
+        public void Examples_FollowTheKindAndTheContext()
+        {
+            var drill = Assert.IsType<ContextR41>(LiquidContextGenerator.GetExample("drill", ExpressionContext.R41));
+            Assert.Equal("DRILL", drill.Operation.FUNCTNAME);
+            Assert.Equal("36", drill.Previous.Operation.X);
+            Assert.Same(drill, LiquidContextGenerator.GetExample("no such kind", ExpressionContext.R41));
+            Assert.NotSame(drill, LiquidContextGenerator.GetExample(nameof(LiquidContextType.Groove), ExpressionContext.R41));
+
+            Assert.IsType<JavaScriptLayoutTsContextCAM>(LiquidContextGenerator.GetExample(nameof(LiquidContextType.CollectionLabel), ExpressionContext.ASF_TS));
+            Assert.Throws<NotImplementedException>(() => LiquidContextGenerator.GetExample("drill", ExpressionContext.ASF_2D));
+        }
+    }
+
+    public class ContextGeneratorTests
+    {
+        [Fact]
+        public void ScriptContext_DeclaresTheRootAsDataAndItsPropertiesAsConstants()
+        {
+            Assert.Null(ContextGenerator.GetContext((object)null, "x", null, null, null));
+
+            var context = ContextGenerator.GetContext(new JavaScriptCutTsContextCAM(), "input.coordinate");
+            Assert.Equal("input.coordinate", context.Expression.Input);
+            Assert.Contains("const data", context.Expression.Context);
+            Assert.DoesNotContain("const input", context.Expression.Context);
+            Assert.Contains("const layout", context.Expression.Context);
+        }
+    }
+
+    public class DxfCalculatorTests
+    {
+        private class Line : EntityObject
+        {
+            public double Length { get; set; } = 12.5;
+        }
+
+        [Fact]
+        public void Drawing_IsReadIntoRows_AndAnExpressionIsEvaluatedOnTheEntity()
+        {
+            var file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "part.dxf");
+            File.WriteAllText(file, "0\nEOF\n");
+            Assert.Empty(new DxfEntityCalculator(file).Entities);
+            Assert.Throws<FileNotFoundException>(() => new DxfEntityCalculator(file + ".missing"));
+
+            var row = new DxfInput(new Line()) { Expression = "[Length] * 2" };
+            Assert.Equal(("Line", "0", "25"), (row.Name, row.LayerName, row.Result));
+            row.Expression = "[Nope]";
+            Assert.Equal("error", row.Result);
+        }
+    }
+}
