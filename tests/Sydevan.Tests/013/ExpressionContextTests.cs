@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using netDxf.Entities;
+using System.Linq;
 using Sydevan.CAM.ASF.ExpressionContext;
 using Sydevan.CAM.Expressions.Engines.LiquidParser.Entities;
 using ExpressionContext = UI.ExpressionEditorEnt.ExpressionContext;
@@ -43,23 +43,23 @@ namespace Sydevan.Tests.P013
 
     public class DxfCalculatorTests
     {
-        private class Line : EntityObject
-        {
-            public double Length { get; set; } = 12.5;
-        }
-
         [Fact]
-        public void Drawing_IsReadIntoRows_AndAnExpressionIsEvaluatedOnTheEntity()
+        public void Drawing_IsReadIntoRows_AndACriteriaIsEvaluatedPerEntity()
         {
             var file = Path.Combine(Directory.CreateTempSubdirectory().FullName, "part.dxf");
-            File.WriteAllText(file, "0\nEOF\n");
-            Assert.Empty(new DxfEntityCalculator(file).Entities);
+            File.WriteAllText(file, string.Join("\n", "0", "SECTION", "2", "ENTITIES",
+                "0", "LINE", "8", "Walls", "10", "0", "20", "0", "30", "0", "11", "100", "21", "0", "31", "0",
+                "0", "POINT", "8", "Walls", "10", "5", "20", "5", "30", "0",
+                "0", "CIRCLE", "8", "Holes", "10", "50", "20", "50", "30", "0", "40", "25",
+                "0", "ENDSEC", "0", "EOF"));
             Assert.Throws<FileNotFoundException>(() => new DxfEntityCalculator(file + ".missing"));
 
-            var row = new DxfInput(new Line()) { Expression = "[Length] * 2" };
-            Assert.Equal(("Line", "0", "25"), (row.Name, row.LayerName, row.Result));
-            row.Expression = "[Nope]";
-            Assert.Equal("error", row.Result);
+            var rows = new DxfEntityCalculator(file).Entities;
+            Assert.Equal(new[] { ("Line", "Walls"), ("Circle", "Holes") }, rows.Select(r => (r.Name, r.LayerName)));
+            rows.ForEach(r => r.Expression = "[Radius] > 10");
+            Assert.Equal(new[] { "error", "True" }, rows.Select(r => r.Result));
+            rows[0].Expression = "[EndPoint.X] - [StartPoint.X]";
+            Assert.Equal("100", rows[0].Result);
         }
     }
 }
