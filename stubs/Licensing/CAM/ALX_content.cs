@@ -1,5 +1,6 @@
 // Stand-in for the licence runtime's ALX_content (Sydevan.CAM.Licensing): what a loaded ALX file grants.
-// Nothing is ever loaded here, so it grants nothing: no module, no extension, and its activation never loads.
+// Nothing is ever loaded here, so it grants nothing: no module, no extension, and its activation never loads;
+// its licence information (SydevanInfo) stays null while no licence is loaded, and its page says none is.
 using System.Collections.Generic;
 using Sydevan.CAM.Common.Attributes;
 using Sydevan.License.Info.ALX;
@@ -14,7 +15,12 @@ namespace Sydevan.CAM.Licensing
         /// </summary>
         public static Dictionary<string, string> InfoModule { get; } = new Dictionary<string, string>();
 
-        public SydevanInfo SydevanInfo { get; }
+        /// <summary>
+        /// The licence information of the loaded licence; null while none is loaded (here: always).
+        /// </summary>
+        public SydevanInfo SydevanInfo => info.ProductLicenseActivation.IsLoaded ? info : null;
+
+        private readonly SydevanInfo info;
 
         public Dictionary<licType, List<ModuleInfo>> ModuleInfo { get; } = new Dictionary<licType, List<ModuleInfo>>();
 
@@ -23,7 +29,7 @@ namespace Sydevan.CAM.Licensing
         public ALX_content(RegistryRequest request = null)
         {
             this.request = request;
-            SydevanInfo = new SydevanInfo(ProductLicenseActivation.CreateProductLicenseActivation(request?.PathToAlx, request?.ApplicationName,
+            info = new SydevanInfo(ProductLicenseActivation.CreateProductLicenseActivation(request?.PathToAlx, request?.ApplicationName,
                 request?.ProductLicenseId, request?.SoftwareVersionDate ?? default, false));
         }
 
@@ -34,7 +40,7 @@ namespace Sydevan.CAM.Licensing
 
         public string GetHtml()
         {
-            return SydevanInfo.GetHtmlPage(new ApplicationData { ApplicationId = request?.ProductLicenseId, Name = request?.ApplicationName });
+            return info.GetHtmlPage(new ApplicationData { ApplicationId = request?.ProductLicenseId, Name = request?.ApplicationName });
         }
     }
 }
