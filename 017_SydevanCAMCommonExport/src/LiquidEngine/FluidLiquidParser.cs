@@ -18,7 +18,7 @@ namespace Sydevan.CAM.CommonExport.LiquidEngine
 
     /// <summary>
     /// The Liquid parser on Fluid: the context's members are reached by name (and the context itself as "input"),
-    /// a collection as "collection"; the types the contexts name are opened to the templates.
+    /// a collection as "collection"; the contexts' own types and the types they name are opened to the templates.
     /// </summary>
     public class FluidLiquidParser : ILiquidParser
     {
@@ -47,7 +47,7 @@ namespace Sydevan.CAM.CommonExport.LiquidEngine
         private static TemplateOptions CreateOptions(IEnumerable<ILiquidSolvable> contexts)
         {
             var options = new TemplateOptions();
-            foreach (var type in contexts.Where(x => x != null).SelectMany(x => x.ToRegister() ?? new List<Type>()).Distinct())
+            foreach (var type in contexts.Where(x => x != null).SelectMany(x => (x.ToRegister() ?? new List<Type>()).Append(x.GetType())).Distinct())
                 options.MemberAccessStrategy.Register(type);
             foreach (var method in CustomMethods)
                 options.Filters.AddFilter(method.Key, method.Value);

@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using netDxf.Entities;
 using Sydevan.CAM.ASF.ExpressionContext;
+using Sydevan.CAM.CommonExport.LiquidEngine;
 using Sydevan.CAM.Expressions.Engines.LiquidParser.Entities;
 using ExpressionContext = UI.ExpressionEditorEnt.ExpressionContext;
 using UI.Expressions;
@@ -38,6 +40,21 @@ namespace Sydevan.Tests.P013
             Assert.Contains("const data", context.Expression.Context);
             Assert.DoesNotContain("const input", context.Expression.Context);
             Assert.Contains("const layout", context.Expression.Context);
+        }
+    }
+
+    public class LiquidPreviewTests
+    {
+        [Fact]
+        public void HeaderFooterPreview_ReachesTheExportResultsOwnMembers()
+        {
+            var results = new List<ExportResultCncMock>
+            {
+                new ExportResultCncMock { Path = @"C:\temp\myfirstFile.cnc", IsNesting = false },
+                new ExportResultCncMock { Path = @"C:\temp\mySecondFile.cnc", IsNesting = true }
+            };
+            Assert.Equal(@"[C:\temp\myfirstFile.cnc|false][C:\temp\mySecondFile.cnc|true]",
+                new FluidLiquidParser().SolveCollection("{% for r in collection %}[{{ r.Path }}|{{ r.IsNesting }}]{% endfor %}", results));
         }
     }
 
