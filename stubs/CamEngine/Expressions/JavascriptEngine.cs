@@ -1,11 +1,13 @@
 // Stand-in for the product's JavaScript expression engine (Sydevan.CAM.Expressions.Engines.Javascript); it hands the
-// expressions and constants on to Jint. The evaluated object is reachable in an expression as `context` and as `input`
-// (the name the front end's editor declares it under).
+// expressions and constants on to Jint. The evaluated object is reachable in an expression as `context` and as `input`;
+// an ASF context (JavaScriptContextCAM) also as `data`, and each of its properties but `input` as a constant named with a
+// lower-case first letter (`layout` for `data.Layout`), as the front end's editor declares them.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Jint;
+using Sydevan.CAM.ASF.ExpressionContext;
 using Sydevan.CAM.Common.Entities;
 using Sydevan.CAM.Common.Interfaces;
 
@@ -50,6 +52,12 @@ namespace Sydevan.CAM.Expressions.Engines.Javascript
         {
             engine.SetValue("context", context);
             engine.SetValue("input", context);
+            if (context is JavaScriptContextCAM)
+            {
+                engine.SetValue("data", context);
+                foreach (var property in context.GetType().GetProperties().Where(p => !"input".Equals(p.Name)))
+                    engine.SetValue(char.ToLower(property.Name[0]) + property.Name.Substring(1), property.GetValue(context));
+            }
             object value = engine.Evaluate(expression).ToObject();
             if (value == null || genericType == null || genericType.IsInstanceOfType(value))
                 return value;

@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using netDxf.Entities;
+using Sydevan.ASF.Manufacturing;
 using Sydevan.CAM.ASF.ExpressionContext;
 using Sydevan.CAM.CommonExport.LiquidEngine;
+using Sydevan.CAM.Expressions.Engines.Javascript;
 using Sydevan.CAM.Expressions.Engines.LiquidParser.Entities;
 using ExpressionContext = UI.ExpressionEditorEnt.ExpressionContext;
 using UI.Expressions;
@@ -40,6 +42,13 @@ namespace Sydevan.Tests.P013
             Assert.Contains("const data", context.Expression.Context);
             Assert.DoesNotContain("const input", context.Expression.Context);
             Assert.Contains("const layout", context.Expression.Context);
+        }
+
+        [Fact]
+        public void Script_WrittenWithTheDeclaredNames_EvaluatesAsTheJsFilterTesterDoes()
+        {
+            var cut = new JavaScriptCut2DContextCAM { input = new Cut2D(), Layout = new Layout2D { id = 7 } };
+            Assert.Equal("14", new JavascriptEngine().Evaluate<object>(cut, "data.Layout.id + layout.id")?.ToString());
         }
     }
 
