@@ -1,12 +1,16 @@
 using System.Collections.Generic;
+using System.ComponentModel;
+using System.ComponentModel.DataAnnotations;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using Sydevan.CAM.Common;
 using Sydevan.CAM.Common.Entities;
+using Sydevan.CAM.Common.Entities.Custom;
 using Sydevan.CAM.Common.Entities.InputOpti;
 using Sydevan.XML;
 using Xunit;
@@ -127,6 +131,16 @@ namespace Sydevan.Tests.R001
       {
         Thread.CurrentThread.CurrentCulture = culture;
       }
+    }
+
+    [Fact]
+    public void SettingsLabelsAndEnumDescriptionsReadAsText()
+    {
+      var comFolder = typeof(CustomSettings).GetProperty(nameof(CustomSettings.comFolder));
+
+      Assert.Equal("Com folder", comFolder.GetCustomAttribute<DisplayAttribute>().GetName());
+      Assert.Equal("Custom settings", comFolder.GetCustomAttribute<CategoryAttribute>().Category);
+      Assert.Equal("Center longest line", typeof(SplitMethods).GetField(nameof(SplitMethods.CenterLongestLine)).GetCustomAttribute<DisplayAttribute>().GetDescription());
     }
   }
 }
