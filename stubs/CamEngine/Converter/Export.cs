@@ -1,5 +1,5 @@
 // Stand-in for the post-processors and converters (Sydevan.CAM.Converter.Export, Conversion, ImportWops). They read the
-// files they are given and hand back what they read; no CNC or saw program is written.
+// files they are given, or take them as loaded, and hand back what they read; no CNC or saw program is written.
 using System;
 using System.IO;
 using System.Text.Json;
@@ -28,10 +28,15 @@ namespace Sydevan.CAM.Converter
         {
             var project = SydevanOptimizerProject.FromXML(XDocument.Load(pathProject));
             using (var machine = new StreamReader(pathMachine))
-                Component.Load<Machine>(machine);
             using (var post = new StreamReader(pathPost))
-                Component.Load<ProductionPost>(post);
+                return ProcessPostProcessing<T>(project, Component.Load<Machine>(machine), Component.Load<ProductionPost>(post), engine, registry);
+        }
 
+        /// <summary>
+        /// The same, with the project, the machine and the production post as they were loaded.
+        /// </summary>
+        public static T ProcessPostProcessing<T>(SydevanOptimizerProject project, Machine machine, ProductionPost post, IExpressionEvaluator engine, Registry registry) where T : class
+        {
             var partFile = R41File.Read(project, OriginPosition.BOTTOM_LEFT, false, false);
             if (typeof(T) == typeof(PartFile))
                 return partFile as T;
@@ -57,7 +62,14 @@ namespace Sydevan.CAM.Converter
         {
             var project = SydevanOptimizerProject.FromXML(XDocument.Load(pathProject));
             using (var reader = new StreamReader(pathEdgeBander))
-                EdgeBander.Read(reader);
+                return ProcessEdgeBander(project, EdgeBander.Read(reader), engine, registry);
+        }
+
+        /// <summary>
+        /// The same, with the project and the edge bander as they were loaded.
+        /// </summary>
+        public static SydevanOptimizerProject ProcessEdgeBander(SydevanOptimizerProject project, EdgeBander edgeBander, IExpressionEvaluator engine, Registry registry)
+        {
             return project;
         }
 

@@ -78,6 +78,19 @@ namespace Sydevan.Tests._010
             Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
         }
 
+        [Theory]
+        [InlineData("ExportBulk", "m.mj p.ppj")]
+        [InlineData("ExportEdgebander", "e.EBJ")]
+        public async Task MultipartExports_HandTheUploadsToTheExport(string route, string components)
+        {
+            var content = form(("files", "p.xml", File.ReadAllText(s.Project())));
+            foreach (string name in components.Split(' '))
+                content.Add(new StringContent("{\"Name\":\"C\"}"), "files", name);
+            var response = await s.Client.PostAsync("/FileLess/" + route, content);
+            Assert.Equal(HttpStatusCode.OK, response.StatusCode);
+            Assert.Equal("p.xml", (await response.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("path").GetString());
+        }
+
         [Fact]
         public async Task Processing_HandsImportToTheCamProcessor()
         {

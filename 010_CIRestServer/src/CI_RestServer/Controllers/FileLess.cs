@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Sydevan.CAM.OPTIMIZER.STKX;
 using Sydevan.CAM.Converter;
@@ -10,6 +11,9 @@ using Sydevan.CAM.Common.Entities;
 using Sydevan.CAM.Common;
 using Sydevan.Common;
 using Sydevan.CAM.Licensing;
+using Sydevan.CAM.Expressions.Engines.Devexpress;
+using Sydevan.CAM.R41.Entities.R41;
+using CI_RestServer.Entities.Legacy;
 
 namespace CI_RestServer.Controllers
 {
@@ -105,7 +109,7 @@ namespace CI_RestServer.Controllers
             var machine = Export.GetTypedMachine<Sydevan.CAM.CommonExport.Entities.Machines.Machine>(new StreamReader(machFile.OpenReadStream()), out bool _);
             var prodPost = Sydevan.CAM.CommonExport.Entities.Component.Load<Sydevan.CAM.CommonExport.Entities.ProductionPosts.ProductionPost>(new StreamReader(ppFile.OpenReadStream()));
 
-            throw new Exception("Error when solving machine and production post");
+            return exported(Export.ProcessPostProcessing<PartFile>(project, machine, prodPost, new DevexpressEngine(), Registry.currentRegistry), projFile);
         }
 
         [Route("ExportEdgebander")]
@@ -132,7 +136,20 @@ namespace CI_RestServer.Controllers
             }
             var edgebander = Sydevan.CAM.CommonExport.Entities.EdgeBanders.EdgeBander.Read(new StreamReader(edbFile.OpenReadStream()));
 
-            throw new Exception("Error when solving machine and production post");
+            return exported(Export.ProcessEdgeBander(project, edgebander, new DevexpressEngine(), Registry.currentRegistry), projFile);
+        }
+
+        /// <summary>
+        /// Answers as the CI export routes do, with the uploaded project's name as the path; an export that gives
+        /// nothing is an error.
+        /// </summary>
+        private object exported(object result, IFormFile projFile)
+        {
+            if (result == null)
+            {
+                throw new Exception("Error when solving machine and production post");
+            }
+            return Ok(new ResponseObjectOptimizerExport { success = true, path = projFile.FileName });
         }
     }
 }
