@@ -17,7 +17,12 @@ namespace Sydevan.Data.Metadata
     {
         Default, LookUp, OpenFile, NewFile, MultilineText, Expression, ServerFilter, ServerExpression, Base64BinaryFile, ColorPicker, EMF, OpenFolder, Filter, Workflow, ConnectionString,
         // Names the editors of the UI and the stock side ask for.
-        AdvancedExpression, AdvancedUnboundAggregate, AdvancedUnboundCriteria, AdvancedUnboundExpression, Base64, CSCodeEditor, Color, Combo, ComboBox, CrystalExpression, EMFPreview, EditText, ExpressionBuilder, ExpressionEditor, ExpressionMemo, File, FileExtension, FileOpenSelector, Folder, FolderPicker, ForeignKeyProperty, FormulaEditor, FreeText, HexColorPicker, Image, LabelType, Lookup, LookupCombo, MemoEditor, Multiline, MultilineEditor, MultilineTextPicker, OpenFilePicker, OpenFolderPicker, Option, QueryBuilder, RuleExpression, SaveFile, Set, SimpleCrystalExpression, Source, SqlConnectionStringBuilder, TextExpression, Variable, XmlEditor
+        AdvancedExpression, AdvancedUnboundAggregate, AdvancedUnboundCriteria, AdvancedUnboundExpression, CrystalExpression, EditText, FileExtension, LabelType, QueryBuilder, Set, SimpleCrystalExpression, Variable,
+        // Other names of the editors above, kept last: a name after an alias would take its value plus one.
+        Lookup = LookUp, LookupCombo = LookUp, Combo = LookUp, ForeignKeyProperty = LookUp, File = OpenFile, OpenFilePicker = OpenFile, FileOpenSelector = OpenFile, SaveFile = NewFile,
+        Multiline = MultilineText, MultilineEditor = MultilineText, MultilineTextPicker = MultilineText, Base64 = Base64BinaryFile, Color = ColorPicker, HexColorPicker = ColorPicker, Image = EMF, EMFPreview = EMF,
+        ExpressionEditor = Expression, ExpressionBuilder = Expression, ExpressionMemo = Expression, RuleExpression = Expression, TextExpression = Expression, FormulaEditor = Expression, Source = Expression, Option = Expression, ComboBox = Expression, FreeText = Expression, CSCodeEditor = Expression, MemoEditor = Expression,
+        OpenFolderPicker = OpenFolder, FolderPicker = OpenFolder, Folder = OpenFolder, XmlEditor = Workflow, SqlConnectionStringBuilder = ConnectionString
 
     }
 
