@@ -19,7 +19,7 @@ namespace ASMS2.BO
 		public DateTime ScanDate { get; set; }
 		/// <summary>The scan cancels its element: parsing stored "CANCEL" as its value.</summary>
 		public bool IsCancel => "CANCEL".Equals(Value, StringComparison.InvariantCultureIgnoreCase);
-		/// <summary>Set while the scanned order is being executed.</summary>
-		public bool IsExecuting { get; set; }
+		/// <summary>The scanned article has been executed: the service stored "EXEC" as its value.</summary>
+		public bool IsExecuting => "EXEC".Equals(Value, StringComparison.InvariantCultureIgnoreCase);
 	}
 }

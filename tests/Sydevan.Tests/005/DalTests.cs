@@ -86,10 +86,14 @@ namespace Sydevan.Tests._005
             foreach (var c in new[] { "PKIndex", "Barcode", "ClientID", "ReaderID", "Property", "Value", "Extra", "Scandate" })
                 s.Columns.Add(c, c == "Scandate" ? typeof(DateTime) : typeof(string));
             s.Rows.Add("8", "LOC12", "PC1", "7", "Location", "12", null, DBNull.Value);
+            s.Rows.Add("9", "ART5", "PC1", "7", "Article", "EXEC", "5", DBNull.Value);
             using var scans = new SQLCommConn(s.CreateDataReader());
             scans.sdr.Read();
             var bc = scans.ToBarcodeScan();
-            Assert.Equal((8, "LOC12", "7", null, DateTime.MinValue), (bc.Id, bc.Text, bc.ReaderID, bc.Extra, bc.ScanDate));
+            Assert.Equal((8, "LOC12", "7", null, DateTime.MinValue, false), (bc.Id, bc.Text, bc.ReaderID, bc.Extra, bc.ScanDate, bc.IsExecuting));
+            // An article row that BarcodeState.Executing marked reads back as executing.
+            scans.sdr.Read();
+            Assert.True(scans.ToBarcodeScan().IsExecuting);
         }
     }
 }
