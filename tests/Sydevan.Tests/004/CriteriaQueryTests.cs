@@ -25,6 +25,7 @@ namespace Sydevan.Tests.SydevanData
         [InlineData("Parent.Name = 'alpha' And IsNull(Price, 0) = 0", new[] { 2 })]
         [InlineData("Name > 'b' Or Name Like '%ph%'", new[] { 1, 2, 4 })]
         [InlineData("Qty * 2 - 1 = 11", new[] { 2 })]
+        [InlineData("Upper(Name) = 'XYZ' Or Len(Name) > 4 Or Lower(Name) Is Null", new[] { 1, 3, 4 })]
         public void WhereAppliesCriteria(string criteria, int[] expected)
         {
             Assert.Equal(expected, Ids(criteria));

@@ -225,14 +225,12 @@ namespace DevExpress.Data.Linq
                 case "concat":
                     return Concat(args);
                 case "upper":
-                    Check(f, args, 1);
-                    return Expression.Call(ToStringValue(args[0]), "ToUpper", Type.EmptyTypes);
                 case "lower":
-                    Check(f, args, 1);
-                    return Expression.Call(ToStringValue(args[0]), "ToLower", Type.EmptyTypes);
                 case "len":
                     Check(f, args, 1);
-                    return Expression.Property(ToStringValue(args[0]), "Length");
+                    var text = ToStringValue(args[0]);
+                    return NullWhenNull(text, f.Name.ToLowerInvariant() == "len" ? Expression.Property(text, "Length")
+                        : (Expression)Expression.Call(text, f.Name.ToLowerInvariant() == "upper" ? "ToUpper" : "ToLower", Type.EmptyTypes));
                 case "tostr":
                     Check(f, args, 1);
                     return ToStringValue(args[0]);
@@ -274,7 +272,15 @@ namespace DevExpress.Data.Linq
             {
                 return call;
             }
-            return Expression.Condition(Expression.Equal(e, Expression.Constant(null, e.Type)), Expression.Constant(null, typeof(string)), call);
+            return NullWhenNull(e, call);
+        }
+
+        /// <summary>Null when the tested value is null, else the value (as a nullable type).</summary>
+        static Expression NullWhenNull(Expression tested, Expression value)
+        {
+            var type = ToNullable(value.Type);
+            return Expression.Condition(Expression.Equal(tested, Expression.Constant(null, tested.Type)), Expression.Constant(null, type),
+                value.Type == type ? value : Expression.Convert(value, type));
         }
 
         static Expression IsNull(Expression e)
@@ -319,10 +325,7 @@ namespace DevExpress.Data.Linq
                     e = Expression.MakeMemberAccess(e, member);
                     continue;
                 }
-                var access = Expression.MakeMemberAccess(e, member);
-                var type = ToNullable(access.Type);
-                e = Expression.Condition(Expression.Equal(e, Expression.Constant(null, e.Type)), Expression.Constant(null, type),
-                    access.Type == type ? (Expression)access : Expression.Convert(access, type));
+                e = NullWhenNull(e, Expression.MakeMemberAccess(e, member));
             }
             return e;
         }
