@@ -40,5 +40,9 @@ public class RestActionTests
         Assert.ThrowsAny<System.ArgumentException>(() => new FileAction("Html", "../secret009.txt", "text/html").Execute());
         File.Delete(Path.Combine(root, "secret009.txt"));
         File.Delete(Path.Combine(root, "Html", "map009.html"));
+        // The workflow dialog's page ships beside the assembly.
+        page = new FileAction("Html", "workflow.html", "text/html");
+        page.Execute();
+        Assert.Contains("function getWorkflowAsString()", (string)page.Result);
     }
 }
