@@ -12,7 +12,10 @@ using Sydevan.Asms2;
 using Sydevan.Asms2.Import;
 using Sydevan.Asms2.ImportExport;
 using Sydevan.Asms2.Reception;
+using Sydevan.CAM.Licensing;
 using Sydevan.Data.Business;
+using Sydevan.Data.Dynamic;
+using Sydevan.License.Info.ALX;
 
 
 namespace ASMS2.SVC
@@ -147,11 +150,28 @@ namespace ASMS2.SVC
             // Until the REST start points it at the ConfigurationSettings table, a setting missing
             // from the user file takes its default.
             ConfigManager.ReadUserSettingFromDb = (key, defvalue) => defvalue;
+            // The licence that 007's picker saved is activated as the picker does, before any part checks it.
+            var licensePath = ConfigManager.SydevanLicensePath;
+            if (!string.IsNullOrWhiteSpace(licensePath) && !string.IsNullOrWhiteSpace(ConfigManager.ProductLicense))
+                ProductLicenseActivation.CreateProductLicenseActivation(licensePath, "ASMS2", ConfigManager.ProductLicense, Registry.GetBuildDate(), true);
+            // 009 reports imports and shows its database selector through Application.Current.Dispatcher.
+            StartApplication();
+            DynamicDbContext.AskCreateNewDatabase = cs =>
+            {
+                Console.Write("ASMS2 service: create the database " + Database(cs) + "? (yes/no) ");
+                return Console.ReadLine()?.Trim().EqAny("y", "yes") == true;
+            };
+            DynamicDbContext.ShowMessageCreatedNewDatabase = cs => Console.WriteLine("ASMS2 service: database " + Database(cs) + " created.");
+            // Views and custom functions are rebuilt by the data access layer when 009 creates or updates the schema.
+            Asms2DbContext.RegenerateViews = TransactionExtensions.RegenerateViews;
             ASMS2SVC svc;
             try
             {
-                using (var conn = new SqlConnection(ConfigManager.ConnectionStringASMS2))
+                // The server is reached through its master database, so that a missing database is created below.
+                using (var conn = new SqlConnection(new SqlConnectionStringBuilder(ConfigManager.ConnectionStringASMS2) { InitialCatalog = "master" }.ConnectionString))
                     conn.Open();
+                // The first context checks the database: a missing one is created, an existing one updated.
+                Asms2DbContext.GetThreadContext();
                 // The service's metadata cache reads the property sets on creation.
                 svc = new ASMS2SVC();
             }
@@ -186,8 +206,6 @@ namespace ASMS2.SVC
                 reception.Save();
             };
 
-            // Views and custom functions are rebuilt by the data access layer when 009 creates or updates the schema.
-            Asms2DbContext.RegenerateViews = TransactionExtensions.RegenerateViews;
             // A scan posted to the REST /barcode action takes the same path as a serial scan; the reader id comes from the scan text.
             Sydevan.Asms2.Rest.BarcodeAction.ProcessBarcode = text =>
             {
@@ -221,6 +239,48 @@ namespace ASMS2.SVC
             foreach (var reader in readers)
                 reader.DeInit();
             return 0;
+        }
+
+        /// <summary>The database and server that a connection string names.</summary>
+        static string Database(string connectionString)
+        {
+            var cs = new SqlConnectionStringBuilder(connectionString);
+            return cs.InitialCatalog + " on " + cs.DataSource;
+        }
+
+        /// <summary>
+        /// Runs a WPF Application on an STA thread of its own and returns once it is created; where it cannot be
+        /// created (no WPF), says so and goes on without it.
+        /// </summary>
+        static void StartApplication()
+        {
+            Exception error = null;
+            var created = new ManualResetEventSlim();
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    RunApplication(created);
+                }
+                catch (Exception ex)
+                {
+                    error = ex;
+                    created.Set();
+                }
+            }) { IsBackground = true };
+            thread.TrySetApartmentState(ApartmentState.STA);
+            thread.Start();
+            created.Wait();
+            if (error != null)
+                Console.WriteLine("ASMS2 service: no WPF application, so nothing reaches its dispatcher: " + error.GetBaseException().Message.Trim());
+        }
+
+        /// <summary>In a method of its own, as a method that names WPF types fails as a whole where WPF is missing.</summary>
+        static void RunApplication(ManualResetEventSlim created)
+        {
+            var app = new System.Windows.Application { ShutdownMode = System.Windows.ShutdownMode.OnExplicitShutdown };
+            created.Set();
+            app.Run();
         }
 
         static void Start(string name, Action start)
