@@ -12,7 +12,6 @@ using Sydevan.Asms2;
 using Sydevan.Asms2.Import;
 using Sydevan.Asms2.ImportExport;
 using Sydevan.Asms2.Reception;
-using Sydevan.CAM.Licensing;
 using Sydevan.Data.Business;
 using Sydevan.Data.Dynamic;
 using Sydevan.License.Info.ALX;
@@ -153,7 +152,7 @@ namespace ASMS2.SVC
             // The licence that 007's picker saved is activated as the picker does, before any part checks it.
             var licensePath = ConfigManager.SydevanLicensePath;
             if (!string.IsNullOrWhiteSpace(licensePath) && !string.IsNullOrWhiteSpace(ConfigManager.ProductLicense))
-                ProductLicenseActivation.CreateProductLicenseActivation(licensePath, "ASMS2", ConfigManager.ProductLicense, Registry.GetBuildDate(), true);
+                ProductLicenseActivation.CreateProductLicenseActivation(licensePath, "ASMS2", ConfigManager.ProductLicense, System.IO.File.GetLastWriteTime(typeof(Program).Assembly.Location), true);
             // 009 reports imports and shows its database selector through Application.Current.Dispatcher.
             StartApplication();
             DynamicDbContext.AskCreateNewDatabase = cs =>
