@@ -151,8 +151,9 @@ namespace ASMS2.SVC
             ConfigManager.ReadUserSettingFromDb = (key, defvalue) => defvalue;
             // The licence that 007's picker saved is activated as the picker does, before any part checks it.
             var licensePath = ConfigManager.SydevanLicensePath;
-            if (!string.IsNullOrWhiteSpace(licensePath) && !string.IsNullOrWhiteSpace(ConfigManager.ProductLicense))
-                ProductLicenseActivation.CreateProductLicenseActivation(licensePath, "ASMS2", ConfigManager.ProductLicense, System.IO.File.GetLastWriteTime(typeof(Program).Assembly.Location), true);
+            var productLicense = ConfigManager.ProductLicense;
+            if (!string.IsNullOrWhiteSpace(licensePath) && !string.IsNullOrWhiteSpace(productLicense))
+                ProductLicenseActivation.CreateProductLicenseActivation(licensePath, "ASMS2", productLicense, System.IO.File.GetLastWriteTime(typeof(Program).Assembly.Location), true);
             // 009 reports imports and shows its database selector through Application.Current.Dispatcher.
             StartApplication();
             DynamicDbContext.AskCreateNewDatabase = cs =>
