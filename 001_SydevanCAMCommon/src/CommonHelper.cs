@@ -316,7 +316,7 @@ namespace Sydevan.CAM.Common
                 else if (write.PropertyType == typeof(double) && info.PropertyType == typeof(int))
                 {
                     if (value != null)
-                        write.SetValue(destObject, (double)value);
+                        write.SetValue(destObject, (double)(int)value);
                 }
                 else if (write.PropertyType == typeof(string))
                 {
