@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Collections.ObjectModel;
+using System.Globalization;
 
 using Sydevan.CAM.Common.Entities;
 using Sydevan.Tools.Math2D;
@@ -293,10 +294,10 @@ namespace Sydevan.CAM.Common
         /// <returns></returns>
         public static double GetX(this Sydevan.XML.interfaces.IPartDraw partDraw)
         {
-            // A missing value reads as 0, but an unparsable one throws. Parsing uses the current
-            // culture, so the decimal separator depends on the locale. The same applies to the
+            // A missing value reads as 0, but an unparsable one throws. Parsing uses the invariant
+            // culture, so the decimal separator is always a dot. The same applies to the
             // other getters below.
-            if (!double.TryParse(partDraw.X ?? "0", out double xPos))
+            if (!double.TryParse(partDraw.X ?? "0", NumberStyles.Float, CultureInfo.InvariantCulture, out double xPos))
             {
                 throw new InvalidCastException("The value " + partDraw.X + " is not valid for a X-coord");
             }
@@ -310,7 +311,7 @@ namespace Sydevan.CAM.Common
         /// <returns></returns>
         public static double GetY(this Sydevan.XML.interfaces.IPartDraw partDraw)
         {
-            if (!double.TryParse(partDraw.Y ?? "0", out double yPos))
+            if (!double.TryParse(partDraw.Y ?? "0", NumberStyles.Float, CultureInfo.InvariantCulture, out double yPos))
             {
                 throw new InvalidCastException("The value " + partDraw.Y + " is not valid for a Y-coord");
             }
@@ -324,7 +325,7 @@ namespace Sydevan.CAM.Common
         /// <returns></returns>
         public static double GetLength(this Sydevan.XML.interfaces.IPartDraw partDraw)
         {
-            if (!double.TryParse(partDraw.LENGTH ?? "0", out double length))
+            if (!double.TryParse(partDraw.LENGTH ?? "0", NumberStyles.Float, CultureInfo.InvariantCulture, out double length))
             {
                 throw new InvalidCastException("The value " + partDraw.LENGTH + " is not valid for a LENGTH");
             }
@@ -338,7 +339,7 @@ namespace Sydevan.CAM.Common
         /// <returns></returns>
         public static double GetWidth(this Sydevan.XML.interfaces.IPartDraw partDraw)
         {
-            if (!double.TryParse(partDraw.WIDTH ?? "0", out double width))
+            if (!double.TryParse(partDraw.WIDTH ?? "0", NumberStyles.Float, CultureInfo.InvariantCulture, out double width))
             {
                 throw new InvalidCastException("The value " + partDraw.WIDTH + " is not valid for a WIDTH");
             }
@@ -352,7 +353,7 @@ namespace Sydevan.CAM.Common
         /// <returns></returns>
         public static double GetRadius(this Sydevan.XML.interfaces.IPartDraw partDraw)
         {
-            if (!double.TryParse(partDraw.RADIUS ?? "0", out double radius))
+            if (!double.TryParse(partDraw.RADIUS ?? "0", NumberStyles.Float, CultureInfo.InvariantCulture, out double radius))
             {
                 throw new InvalidCastException("The value " + partDraw.RADIUS + " is not valid for a RADIUS");
             }
