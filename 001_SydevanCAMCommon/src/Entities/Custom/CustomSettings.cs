@@ -724,6 +724,7 @@ namespace Sydevan.CAM.Common.Entities.Custom
             watcher.NotifyFilter = NotifyFilters.LastWrite;
             watcher.Filter = Path.GetFileName(path);
             watcher.IncludeSubdirectories = false;
+            watcher.Changed += onChanged;
             watcher.EnableRaisingEvents = true;
         }
 
