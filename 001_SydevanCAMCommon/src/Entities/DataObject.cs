@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Sydevan.Formats.Helper;
 
 namespace Sydevan.CAM.Common.Entities
@@ -16,7 +17,7 @@ namespace Sydevan.CAM.Common.Entities
             set {
                 // The parse is done once on assignment and cached, so numeric reads do not parse
                 // again. Text that does not parse is held as NaN.
-                if (!String.IsNullOrEmpty(value) && Double.TryParse(value, out var best))
+                if (!String.IsNullOrEmpty(value) && Double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var best))
                     evaluated = best;
                 else
                     evaluated = Double.NaN;
@@ -52,7 +53,7 @@ namespace Sydevan.CAM.Common.Entities
         /// </summary>
         /// <param name="obj"></param>
         public void Set(object obj) {
-            Value = obj?.ToString();
+            Value = (obj as IFormattable)?.ToString(null, CultureInfo.InvariantCulture) ?? obj?.ToString();
         }
 
         /// <summary>
