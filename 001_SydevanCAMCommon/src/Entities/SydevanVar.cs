@@ -283,19 +283,23 @@ namespace Sydevan.CAM.Common.Entities
 
             // Outer "=" signs are removed so the first name does not start with "=".
             input = input.Trim('=');
+            // In the VAR form each name and its VAR value are joined into one segment.
+            if (tText)
+                input = input.Replace(":" + spliChar_2, spliChar_2);
             foreach (var el in input.Trim('=').Split(spliChar_1)) {
                 // The split limit is 2 so that later "VAR" or "=" text stays inside the value.
                 var splt = el.Split(new[] {spliChar_2}, 2, StringSplitOptions.None);
                 // Segments without the separator, such as bare words in the semicolon form, are
                 // skipped silently.
                 if (splt.Length == 2) {
-                    // In the VAR form the value is quoted, so its first and last character are cut
-                    // off. Example: "Pocket" in quotes gives Pocket. A value shorter than two
-                    // characters makes Substring throw.
-                    var ar = splt[1].Trim();
+                    // In the VAR form a quoted value has its first and last character cut
+                    // off. Example: "Pocket" in quotes gives Pocket. Unquoted values are kept.
+                    var ar = tText ? splt[1].Trim().TrimStart('=').Trim() : splt[1].Trim();
+                    var quoted = tText && ar.Length >= 2 && (ar[0] == '"' || ar[0] == '\'') &&
+                                 ar[ar.Length - 1] == ar[0];
                     var ardVar = new SydevanVar {
                         Name = splt[0].Trim('\"', ' '),
-                        Value = ar.Substring(tText ? 1 : 0, ar.Length - (tText ? 2 : 0))
+                        Value = ar.Substring(quoted ? 1 : 0, ar.Length - (quoted ? 2 : 0))
                     };
                     p.Add(ardVar);
                 }
