@@ -1,6 +1,7 @@
 using Sydevan.CAM.Common.Attributes;
 using Sydevan.CAM.Common.Properties;
 using Sydevan.CAM.Utilities.Attributes;
+using Sydevan.CAM.Utilities.Processing;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
@@ -24,10 +25,10 @@ namespace Sydevan.CAM.Common.Entities.Tooling
         /// <param name="other">Other.</param>
         protected CustomMillingTool(CustomMillingTool other) : base(other)
         {
-            // The lead lists are copied by reference, so the clone and the original share the same
-            // lists, and an edit to one shows in the other.
-            LeadInDefinition = other.LeadInDefinition;
-            LeadOutDefinition = other.LeadOutDefinition;
+            // The lead lists and their lead draws are cloned, so the clone and the original do not
+            // share the same lists or rows.
+            LeadInDefinition = other.LeadInDefinition.CloneCollection<List<LeadDraw>, LeadDraw>();
+            LeadOutDefinition = other.LeadOutDefinition.CloneCollection<List<LeadDraw>, LeadDraw>();
             CustomMillingDir = other.CustomMillingDir;
         }
         //----------------------------------------------------------------------
