@@ -164,7 +164,7 @@ namespace Sydevan.CAM.Common.Entities.Tooling
 		protected DrillTool(DrillTool other)
 			: base(other)
 		{
-			// Every value copied in this body is a double, int, bool or enum, so the clone shares
+			// Every value copied in this body is a double, int, bool, enum or immutable string, so the clone shares
 			// no mutable state with the source for these settings.
 			DrillFeed = other.DrillFeed;
 			// SpeedMode, Flag and LeadDrill have non-zero initializers (Fast, 10,
@@ -185,6 +185,7 @@ namespace Sydevan.CAM.Common.Entities.Tooling
 			this.fixedDepth = other.fixedDepth;
 			this.OffSetX = other.OffSetX;
 			this.OffSetY = other.OffSetY;
+			HomeZ = other.HomeZ;
 		}
 		/// <summary>
 		/// Overridden so that cloning through a Tool reference returns a DrillTool. HingeTool
