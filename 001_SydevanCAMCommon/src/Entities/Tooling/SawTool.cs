@@ -92,8 +92,7 @@ public class SawTool : Tool
     { }
 
     /// <summary>
-    /// Copy constructor behind Clone. DirLimitation is not assigned here, so a clone keeps its
-    /// default value rather than the source setting. Every other property added to the class has to
+    /// Copy constructor behind Clone. Every property added to the class has to
     /// be copied here too.
     /// </summary>
     protected SawTool (SawTool other)
@@ -109,6 +108,7 @@ public class SawTool : Tool
         Explode = other.Explode;
         MachiningFeed = other.MachiningFeed;
         LeadinMachiningFeed = other.LeadinMachiningFeed;
+        DirLimitation = other.DirLimitation;
     }
     
     /// <summary>
