@@ -257,10 +257,13 @@ namespace Sydevan.CAM.Common.Extensions
             if (allowStartPointChange)
             {
                 var lastItem = mill.PathElements.Last();
-                var firstItem = mill.PathElements.First();
+                var firstItem = newPath.FirstOrDefault() ?? mill.PathElements.First();
                 if (MathHelper.AreCollinear(lastItem.StartPoint, lastItem.Bulge, lastItem.EndPoint, firstItem.Bulge, firstItem.EndPoint))
                 {
+                    // The first element keeps its end point, so it spans the last one too.
+                    var firstEnd = new Vector2(firstItem.EndPoint);
                     firstItem.MoveStartPoint(lastItem.StartPoint);
+                    firstItem.SetEndPoint(firstEnd);
                 }
                 else
                     allowStartPointChange = false;
