@@ -146,9 +146,10 @@ namespace Sydevan.CAM.Common.Extensions
                 }
             }
 
-            // On a closed path an arc-carrying last vertex whose bulge differs from the first is
-            // treated as a duplicate closing vertex and removed.
-            if (isClosed && polyline.Count > 2 && Math.Abs(polyline.Last().Bulge) > 1e-06 && Math.Abs(polyline.First().Bulge - polyline.Last().Bulge) > 1e-06)
+            // On a closed path an arc-carrying last vertex that lies on the first vertex but whose
+            // bulge differs from it is treated as a duplicate closing vertex and removed.
+            if (isClosed && polyline.Count > 2 && Math.Abs(polyline.Last().Bulge) > 1e-06 && Math.Abs(polyline.First().Bulge - polyline.Last().Bulge) > 1e-06 &&
+                Math.Abs(polyline.First().X - polyline.Last().X) < 1e-06 && Math.Abs(polyline.First().Y - polyline.Last().Y) < 1e-06)
             {
                 polyline.RemoveAt(polyline.Count - 1);
             }
