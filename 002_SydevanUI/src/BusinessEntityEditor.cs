@@ -1013,6 +1013,9 @@ namespace Sydevan.UI
 				{
 					var value = expr.ResolvedSource().GetType().GetProperty(expr.ResolvedSourcePropertyName()).GetValue(expr.ResolvedSource()) as string;
 
+					if (string.IsNullOrEmpty(value))
+						return;
+
 					var bytes = Convert.FromBase64String(value);
 					// GetTempFileName creates its own empty file. The ".emf" suffix makes a second
 					// path so the shell opens the image with the EMF viewer.
