@@ -262,7 +262,10 @@ namespace Sydevan.UI
             // Queryable sources are materialised into a local list first, so the grid does not
             // hold a deferred query and the IList check sees a concrete list.
             if (newValue is IQueryable)
-                newValue = ((IQueryable)newValue).ToLocalList();
+            {
+                SetCurrentValue(ItemsSourceProperty, ((IQueryable)newValue).ToLocalList());
+                return;
+            }
             
             base.OnItemsSourceChanged(oldValue, newValue);
             ItemsSourceHandler(this, EventArgs.Empty);
