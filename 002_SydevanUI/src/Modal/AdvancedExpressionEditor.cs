@@ -221,7 +221,7 @@ namespace Sydevan.UI.Modal
             // JavaScript if the text is recognised as script, otherwise Standard.
             if (newCriteriaString.Length > 0)
                 panelFilter.IsActive = true;
-            else if(Parser.IsJavaScript(txt))
+            else if(editor.documentGroup.Items.Contains(panelJavaScript) && Parser.IsJavaScript(txt))
                 panelJavaScript.IsActive = true;
 
             if (editor.ShowDialog() == true)
