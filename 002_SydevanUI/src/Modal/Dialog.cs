@@ -60,7 +60,7 @@ namespace Sydevan.UI.Modal
                 {
                     par = System.Windows.Media.VisualTreeHelper.GetParent(focusedElement);
 				}
-				if (focusedElement == null || par.GetType() == typeof(Grid) || par.GetType() == typeof(EditorControl))
+				if (focusedElement == null || par?.GetType() == typeof(Grid) || par?.GetType() == typeof(EditorControl))
                 {
 					e.Handled = true;
 					Close();
@@ -78,8 +78,8 @@ namespace Sydevan.UI.Modal
                 // An "OK" accept button takes Return from any focused element. Wizard Next/Finish
                 // buttons still require the focus check.
                 if (focusedElement == null ||
-                    par.GetType() == typeof(Grid) ||
-                    par.GetType() == typeof(EditorControl) ||
+                    par?.GetType() == typeof(Grid) ||
+                    par?.GetType() == typeof(EditorControl) ||
                     "OK".Equals(acceptButton.Content))
                 {
 					e.Handled = true;
@@ -93,9 +93,9 @@ namespace Sydevan.UI.Modal
 				// Backspace goes back a step only when focus is not in a text-like control, so
 				// deleting characters still works.
 				if (previousButton != null && previousButton.IsVisible)
-					if (focusedElement == null || (focusedElement.GetType() != typeof(TextBox) &&
-												   focusedElement.GetType() != typeof(TextBlock) &&
-												   focusedElement.GetType() != typeof(BaseEdit)))
+					if (focusedElement == null || (!(focusedElement is TextBox) &&
+												   !(focusedElement is TextBlock) &&
+												   !(focusedElement is BaseEdit)))
 					{
 						e.Handled = true;
 						previousButton.PerformClick();
@@ -183,6 +183,8 @@ namespace Sydevan.UI.Modal
 
 		protected override void OnClosed(EventArgs e)
 		{
+			if (dialogs.Count > 0 && dialogs.Peek() == this)
+				dialogs.Pop();
 		}
 
 		public static void PopLoadingCursor()
@@ -541,7 +543,7 @@ namespace Sydevan.UI.Modal
 
 		/// <summary>
 		/// Pushed here, after the pop, so the cursor reset applies to the owner dialog rather than
-		/// this one. Nothing shown pops the stack, so closed dialogs remain on it.
+		/// this one. OnClosed pops the dialog again when it closes.
 		/// </summary>
 		private static void Dialog_Loaded(object sender, RoutedEventArgs e)
 		{
@@ -722,13 +724,18 @@ namespace Sydevan.UI.Modal
 				 }
 				 else
 				 {
-					 if (ok)
+					 if (ok && browser.CoreWebView2 != null)
 					 {
-						 // ExecuteScriptAsync returns the script result JSON-encoded. The outer
-						 // deserialize turns it back into the raw string, and the inner round trip
-						 // reindents it.
-						 string ss = JsonConvert.DeserializeObject<string>(await browser.CoreWebView2.ExecuteScriptAsync("getWorkflowAsString()"));
-						 pp.Text = JsonConvert.SerializeObject(JsonConvert.DeserializeObject(ss), Newtonsoft.Json.Formatting.Indented);
+						 try
+						 {
+							 // ExecuteScriptAsync returns the script result JSON-encoded. The outer
+							 // deserialize turns it back into the raw string, and the inner round trip
+							 // reindents it.
+							 string ss = JsonConvert.DeserializeObject<string>(await browser.CoreWebView2.ExecuteScriptAsync("getWorkflowAsString()"));
+							 if (ss != null)
+								 pp.Text = JsonConvert.SerializeObject(JsonConvert.DeserializeObject(ss), Newtonsoft.Json.Formatting.Indented);
+						 }
+						 catch (Exception ex) { WpfHelpers.ProcessException(ex); }
 					 }
 				 }
 			 };
