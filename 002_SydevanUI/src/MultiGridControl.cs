@@ -265,11 +265,11 @@ namespace Sydevan.UI
                         // After an insert, rows keep being reported as the paged source loads
                         // them. Each change that is not the added record is handled here by
                         // refocusing the row whose Id equals lastAddedValue. The flag is cleared
-                        // once the DataContext equals that value, or once refocusing lands back on
+                        // once the DataContext's Id equals that value, or once refocusing lands back on
                         // the previous row.
                         if (newItemAdded)
                         {
-                            if (this.DataContext == lastAddedValue)
+                            if (Equals(this.DataContext?.GetType().GetProperty("Id")?.GetValue(this.DataContext), lastAddedValue))
                             {
                                 // We found the added value, proceed focusing on it normally.
                                 newItemAdded = false;
