@@ -66,6 +66,7 @@ namespace Sydevan.UI
         private PagedQuery query;
         private IList allItemsList;
         private BarStaticItem rowCountLabel;
+        private bool autoRefreshRunning;
 
         public class GridTag
         {
@@ -164,18 +165,29 @@ namespace Sydevan.UI
 
         private async void ProcessAutoRefresh()
         {
-            // This loop never ends, and each constructed editor keeps its own.
+            // Only one loop runs per editor. It ends once the control is no longer loaded and is
+            // started again on Loaded.
+            if (autoRefreshRunning)
+            {
+                return;
+            }
+            autoRefreshRunning = true;
             while (true)
             {
                 // When auto refresh is off, the loop still wakes every 5 seconds so a delay set
                 // later takes effect without restarting. A refresh happens only while the control
                 // is loaded and the delay is positive.
                 await Task.Delay(AutoRefreshDelay <= TimeSpan.Zero ? TimeSpan.FromSeconds(5) : AutoRefreshDelay);
-                if (IsLoaded && AutoRefreshDelay > TimeSpan.Zero)
+                if (!IsLoaded)
+                {
+                    break;
+                }
+                if (AutoRefreshDelay > TimeSpan.Zero)
                 {
                     RefreshData();
                 }
             }
+            autoRefreshRunning = false;
         }
 
         /// <summary>
@@ -252,6 +264,7 @@ namespace Sydevan.UI
             // The subscription is made on Loaded and removed on Unloaded, so the static event does
             // not keep hidden editors refreshing.
             MultiGridEditor.EntityKeysChanged += RefreshKeys;
+            ProcessAutoRefresh();
             // A schema version change invalidates generated columns, so all tabs are discarded and
             // rebuilt. DatabaseVersion starts at 0, which forces the first load here.
             if (DatabaseVersion != Sydevan.Data.Metadata.DbSchema.schemaVersion)
@@ -1218,11 +1231,16 @@ namespace Sydevan.UI
                     {
                         page = new object[0];
                     }
+                    if (list == null && allItemsList != null)
+                    {
+                        list = (IList)Activator.CreateInstance(allItemsList.GetType());
+                    }
                     waiter.Content = "Loading " + page.Count + " rows";
                     await Task.Yield();
                     // firstGrid is never assigned in this method, so the "All" grid entry (or the
-                    // SingleGridCaption grid) is always added. Its type id is SingleTypeId.
-                    if (firstGrid == null)
+                    // SingleGridCaption grid) is added whenever a typed list exists. Its type id is
+                    // SingleTypeId.
+                    if (firstGrid == null && list != null)
                     {
                         grids.Add(Tuple.Create(SingleGridCaption ?? "All", list, SingleTypeId));
                     }
