@@ -185,10 +185,11 @@ namespace Sydevan.UI
                     // changed and push its items.
                     QueryVersion = 0;
                     m_DataSource = value;
-                    DataSource_VersionChanged(value);
+                    if (value != null)
+                        DataSource_VersionChanged(value);
                     // Subscribing happens only while loaded, so an unloaded editor holds no
                     // handler on the source; QueryEdit_Loaded subscribes later.
-                    if (IsLoaded)
+                    if (IsLoaded && m_DataSource != null)
                     {
                         m_DataSource.VersionChanged += DataSource_VersionChanged;
                     }
