@@ -43,7 +43,7 @@ namespace Sydevan.UI
                     QueryVersion = 0;
                     m_DataSource = value;
                     DataSource_VersionChanged(value);
-                    if (IsLoaded)
+                    if (IsLoaded && m_DataSource != null)
                     {
                         m_DataSource.VersionChanged += DataSource_VersionChanged;
                     }
@@ -55,12 +55,12 @@ namespace Sydevan.UI
         {
             // QueryVersion is never updated here, so every notification reassigns ItemsSource
             // while the version differs from 0.
-            if (QueryVersion != DataSource.Query.Version)
+            if (obj == null || QueryVersion != DataSource.Query.Version)
             {
                 // Invoke blocks the calling thread until the UI thread has set ItemsSource.
                 Dispatcher.Invoke(() =>
                 {
-                    this.ItemsSource = obj.Items;
+                    this.ItemsSource = obj?.Items;
                 });
             }
         }
