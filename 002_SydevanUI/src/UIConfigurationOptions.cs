@@ -273,9 +273,11 @@ namespace Sydevan.UI
                         {
                             // The unbound columns must exist before RestoreLayoutFromStream, so
                             // their layout entries can attach to them. If the columns are already
-                            // on the grid, restoring again adds them a second time.
+                            // on the grid, they are not added a second time.
                             foreach (var item in json.UnboundColumns)
                             {
+                                if (grid.Columns.Any(c => c.Name == item.Name))
+                                    continue;
                                 GridColumn boundColumn1 = new GridColumn();
                                 boundColumn1.Header = item.Header;
                                 boundColumn1.Name = item.Name;
