@@ -184,7 +184,7 @@ namespace Sydevan.UI
                 // Faults from the work or from the UI update are reported here, since nothing
                 // awaits the returned task.
                 if (x.IsFaulted)
-                    x.Exception.ProcessException();
+                    Application.Current.Dispatcher.Invoke(() => x.Exception.ProcessException());
             });
         }
 
