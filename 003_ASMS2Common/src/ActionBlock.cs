@@ -33,10 +33,10 @@ namespace ASMS2.Common
 
         private void ProcessAll()
         {            
-            // The flag is checked only after an item returns, so a waiting Take sees
-            // CompleteAdding instead and throws on the worker task, which ends the loop.
-            while(!complete)
-                this.runner(queue.Take());
+            // The consuming enumeration drains every queued item and ends once
+            // CompleteAdding has been called and the queue is empty.
+            foreach (T item in queue.GetConsumingEnumerable())
+                this.runner(item);
         }
 
         public void Post(T value)
