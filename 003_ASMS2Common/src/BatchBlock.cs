@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Threading;
 using System.Threading.Tasks;
 
 
@@ -14,6 +15,7 @@ namespace ASMS2.Common
     {
         public int queueLength;
         private BlockingCollection<T> queue;
+        private CancellationTokenSource triggerSource = new CancellationTokenSource();
 
         public int OutputCount
         {
@@ -39,15 +41,15 @@ namespace ASMS2.Common
         public Task<T[]> ReceiveAsync()
         {
             List<T> list = new List<T>(OutputCount);
-            // While items are queued, the loop keeps taking them even past queueLength, so a
-            // backlog of 25 with length 10 comes out as one array of 25.
-            while (!Trigger && (queue.Count > 0 || (!queue.IsAddingCompleted && list.Count < queueLength)))
+            // The loop takes items until queueLength is reached, so a backlog of 25 with
+            // length 10 comes out over several calls.
+            while (!Trigger && list.Count < queueLength && (queue.Count > 0 || !queue.IsAddingCompleted))
             {
                 try
                 {
-                    // Take blocks until an item arrives or adding completes. Exceptions are
-                    // swallowed so completion lets the loop condition end the batch.
-                    list.Add(queue.Take());
+                    // Take blocks until an item arrives, adding completes or a trigger fires. Exceptions are
+                    // swallowed so completion or a trigger lets the loop condition end the batch.
+                    list.Add(queue.Take(triggerSource.Token));
                 }
                 catch (Exception ex)
                 { }
@@ -55,6 +57,8 @@ namespace ASMS2.Common
             // A trigger only ends the batch already being built. It is cleared here, so the next
             // call starts a normal batch.
             Trigger = false;
+            if (triggerSource.IsCancellationRequested)
+                triggerSource = new CancellationTokenSource();
             // An empty result after Complete means the queue is drained, and callers get this
             // exception as the end signal.
             if (list.Count == 0 && queue.IsAddingCompleted)
@@ -70,6 +74,7 @@ namespace ASMS2.Common
         public void TriggerBatch()
         {
             Trigger = true;
+            triggerSource.Cancel();
         }
     }
 }
