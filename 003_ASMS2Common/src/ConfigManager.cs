@@ -521,13 +521,18 @@ namespace ASMS2.Common
 
                 try
                 {
-                    // A missing or unparsable file is replaced by a fresh template. The old file's
-                    // content is lost.
+                    // A missing file, or one that is not XML, is replaced by a fresh template. A
+                    // file that cannot be read at the moment is left as it is.
                     new XmlDocument().Load(configPath);
+                }
+                catch (XmlException)
+                {
+                    GenerateNewXmlFile(configPath);
                 }
                 catch
                 {
-                    GenerateNewXmlFile(configPath);
+                    if (!File.Exists(configPath))
+                        GenerateNewXmlFile(configPath);
                 }
 
                 exeConfigurationFileMap.ExeConfigFilename = AppConfigPath;
