@@ -662,11 +662,25 @@ namespace ASMS2.Common
 			}
 			else if (!(o1 is string) && o1.GetType() != o2.GetType())
 			{
-				retVal = o1.Equals(Convert.ChangeType(o2, o1.GetType()));
+				try
+				{
+					retVal = o1.Equals(Convert.ChangeType(o2, o1.GetType()));
+				}
+				catch (Exception)
+				{
+					retVal = false;
+				}
 			}
 			else if (!(o2 is string) && o1.GetType() != o2.GetType())
 			{
-				retVal = o2.Equals(Convert.ChangeType(o1, o2.GetType()));
+				try
+				{
+					retVal = o2.Equals(Convert.ChangeType(o1, o2.GetType()));
+				}
+				catch (Exception)
+				{
+					retVal = false;
+				}
 			}
 			else
 			{
