@@ -552,7 +552,7 @@ namespace ASMS2.Common
         {
             if (!SF.IsNullOrDBNull(o))
             {
-                return o.ToString();
+                return Convert.ToString(o, CultureInfo.InvariantCulture);
             }
             return SQLString.NULLSTR;
         }
@@ -860,9 +860,9 @@ namespace ASMS2.Common
 
         public override string ToString()
         {
-            // Without SET or VALUES items nothing is emitted, so an update without assignments
-            // never runs against the table.
-            if (string.IsNullOrEmpty(fields))
+            // Without SET or VALUES items, or an update without a WHERE condition, nothing is
+            // emitted, so such an update never runs against the table.
+            if (string.IsNullOrEmpty(fields) || (this.IsUpdate && !w.HasFields))
             {
                 return String.Empty;
             }
