@@ -101,7 +101,7 @@ namespace Sydevan.Data.Cache
                 {
                     // A row missing from the database is removed from the cache too, so later
                     // lookups reload it.
-                    items.TryRemove(BusinessEntity.GetEntityKey(this.ItemType, key), out list);
+                    items.TryRemove(BusinessEntity.GetEntityKey(this.ItemType, key), out _);
                 }
                 return list;
             }
