@@ -123,9 +123,9 @@ namespace Sydevan.Data.Dynamic
 
                 var compilerResults = cSharp.CompileAssemblyFromSource(passedParameters, code);
 
-                // Any entry, warnings included, fails the compile; only non-warnings are logged as
-                // errors.
-                if (compilerResults.Errors.Count > 0)
+                // Only errors fail the compile, though warnings are listed in the message; only
+                // non-warnings are logged as errors.
+                if (compilerResults.Errors.HasErrors)
                 {
                     var ErrStr = String.Empty;
                     foreach (var ce in compilerResults.Errors.Cast<CompilerError>())
