@@ -365,7 +365,7 @@ namespace Sydevan.Data.Dynamic
             // The collection element type is the referring column's owner type. This is valid
             // because every type builder already exists.
             var icoltype = typeof(ICollection<>).MakeGenericType(types[referer.Owner.Name]);
-            var fieldBuilder2 = t.DefineField("m_Field_For" + column.PropertyName, icoltype, FieldAttributes.Private);
+            var fieldBuilder2 = t.DefineField("m_Field_For" + referer.InversePropertyName, icoltype, FieldAttributes.Private);
             var propertyBuilder2 = t.DefineProperty(referer.InversePropertyName, PropertyAttributes.None, fieldBuilder2.FieldType, Type.EmptyTypes);
             MethodAttributes flags = MethodAttributes.HideBySig | MethodAttributes.SpecialName | MethodAttributes.Virtual | MethodAttributes.Public;
             // InverseProperty pairs this collection with the referring column's navigation
