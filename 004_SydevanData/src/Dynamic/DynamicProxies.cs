@@ -33,8 +33,9 @@ namespace Sydevan.Data.Dynamic
             var key = typeof(T).GetFullName() + "ExtendedWith{" + string.Join(", ", props.Select(x => $"{x.Name}: {x.DataType}")) + "}";
             // GetOrAdd stores null to claim the key. Null means the type is not built yet, and it
             // is later replaced by the built Type or by the exception from building it.
-            var obj = m_dictionaries.GetOrAdd(key, default(object));
-            if (obj == null)
+            object obj;
+            lock (m_dictionaries)
+            if ((obj = m_dictionaries.GetOrAdd(key, default(object))) == null)
             {
                 // The MD5 hash of the key is 16 bytes, written as 32 lowercase hex digits. This
                 // gives one stable, identifier-safe name per key, for example "DynamicType_" + T's
@@ -111,8 +112,9 @@ namespace Sydevan.Data.Dynamic
             // The entries are sorted here, so the order of props does not change the key or the
             // generated type.
             var key = baseType.GetFullName() + "ForQueryExtendedWith{" + string.Join(", ", props.Select(x => $"{x.Key}: {x.Value.GetFullName()}").OrderBy(x => x)) + "}";
-            var obj = m_dictionaries.GetOrAdd(key, default(object));
-            if (obj == null)
+            object obj;
+            lock (m_dictionaries)
+            if ((obj = m_dictionaries.GetOrAdd(key, default(object))) == null)
             {
                 // The Guid "N" format also gives 32 hex digits, but the digits are grouped from
                 // the bytes differently from the "x2" join in DeriveType.
@@ -169,8 +171,9 @@ namespace Sydevan.Data.Dynamic
             // This key uses the same pattern as DeriveType, so both methods share one cache entry
             // whenever the key strings are equal.
             var key = typeof(T).GetFullName() + "ExtendedWith{" + string.Join(", ", props.Select(x => $"{x.Key}: {x.Value}")) + "}";
-            var obj = m_dictionaries.GetOrAdd(key, default(object));
-            if (obj == null)
+            object obj;
+            lock (m_dictionaries)
+            if ((obj = m_dictionaries.GetOrAdd(key, default(object))) == null)
             {
                 var typeName = "DynamicType" + typeof(T).Name + "_" + string.Join("", System.Security.Cryptography.MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(key)).Select(x => x.ToString("x2")));
                 var type = dynamicModule.DefineType(typeName, System.Reflection.TypeAttributes.Public, typeof(T));
@@ -236,8 +239,9 @@ namespace Sydevan.Data.Dynamic
         {
             // The proxy cache uses the same null-claim pattern as m_dictionaries, keyed by the
             // base type.
-            var obj = m_proxyTypes.GetOrAdd(baseType, default(object));
-            if (obj == null)
+            object obj;
+            lock (m_proxyTypes)
+            if ((obj = m_proxyTypes.GetOrAdd(baseType, default(object))) == null)
             {
                 // The name comes from the base type's full name with dots replaced, so each base
                 // type has one proxy per module.
