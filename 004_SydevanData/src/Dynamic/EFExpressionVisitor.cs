@@ -78,12 +78,17 @@ namespace Sydevan.Data.Dynamic
                 // The first generic argument is taken from the visited source, for example
                 // IQueryable<Order> yields Order, so the call is re-closed over the persistent
                 // element type.
-                types[0] = arguments.First().Type.GetGenericArguments().First();
+                types[0] = arguments.First().Type.IsArray ? arguments.First().Type.GetElementType() : arguments.First().Type.GetGenericArguments().First();
                 // When the source type has more than one generic argument, the element type is
                 // taken from the first lambda parameter instead.
                 if (arguments.First().Type.GetGenericArguments().Length > 1)
                 {
                     types[0] = (arguments.ElementAt(1) as LambdaExpression).Parameters.First().Type;
+                }
+                if (method.Name == "OfType" || method.Name == "Cast")
+                {
+                    var target = node.Method.GetGenericArguments()[0];
+                    types[0] = DataTypes.HasTableName(target) ? Context.GetPersistentType(target) : target;
                 }
 
                 if (method.Name == "Where")
@@ -118,7 +123,7 @@ namespace Sydevan.Data.Dynamic
                         types[1] = resultType;
                     }
                 }
-                else if (method.Name == "OrderBy" || method.Name == "OrderByDescending")
+                else if (method.Name == "OrderBy" || method.Name == "OrderByDescending" || method.Name == "ThenBy" || method.Name == "ThenByDescending")
                 {
                     if (DataTypes.Accepts(typeof(LambdaExpression), arguments.ElementAt(1).Type))
                     {
@@ -159,8 +164,12 @@ namespace Sydevan.Data.Dynamic
                         types[1] = resultType;
                     }
                 }
-                // Only the first two type arguments are filled in; a generic method with more type
-                // parameters would be closed with null entries.
+                // Type arguments still unset are inferred from the visited argument types.
+                var methodParams = method.GetParameters();
+                for (int i = 0; i < methodParams.Length && i < arguments.Count; i++)
+                {
+                    InferTypes(methodParams[i].ParameterType, arguments[i].Type, types);
+                }
                 method = method.MakeGenericMethod(types);
                 try
                 {
@@ -326,6 +335,34 @@ namespace Sydevan.Data.Dynamic
                 parameter = p,
                 replacement = newp
             }.Visit(expression);
+        }
+        private static void InferTypes(Type param, Type arg, Type[] types)
+        {
+            if (param.IsGenericParameter)
+            {
+                if (param.DeclaringMethod != null && types[param.GenericParameterPosition] == null)
+                {
+                    types[param.GenericParameterPosition] = arg;
+                }
+                return;
+            }
+            if (!param.IsGenericType || !param.ContainsGenericParameters)
+            {
+                return;
+            }
+            var def = param.GetGenericTypeDefinition();
+            var match = arg.IsGenericType && arg.GetGenericTypeDefinition() == def ? arg
+                : arg.GetInterfaces().FirstOrDefault(i => i.IsGenericType && i.GetGenericTypeDefinition() == def);
+            if (match == null)
+            {
+                return;
+            }
+            var pa = param.GetGenericArguments();
+            var ma = match.GetGenericArguments();
+            for (int i = 0; i < pa.Length && i < ma.Length; i++)
+            {
+                InferTypes(pa[i], ma[i], types);
+            }
         }
         /// <summary>
         /// Per-instance cache, so mappings are never shared between separate rewrites.
