@@ -20,12 +20,13 @@ namespace Sydevan.Data.Dynamic
     {
         public static readonly ConcurrentDictionary<Regex, string> Functions = new ConcurrentDictionary<Regex, string>();
 
+        private static readonly ConcurrentDictionary<string, Regex> Patterns = new ConcurrentDictionary<string, Regex>();
+
         public InlineSqlFunctionAttribute(string name, string commandText)
           : base("dbo", name)
         {
-            // The dictionary is keyed by a new Regex each time, so repeated construction adds
-            // entries instead of reusing one.
-            Functions.GetOrAdd(new Regex(name + "\\(", RegexOptions.IgnoreCase), commandText);
+            // One Regex is kept per name, so repeated construction reuses the existing entry.
+            Functions.GetOrAdd(Patterns.GetOrAdd(name, n => new Regex(n + "\\(", RegexOptions.IgnoreCase)), commandText);
         }
     }
 
