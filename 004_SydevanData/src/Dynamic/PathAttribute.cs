@@ -46,7 +46,7 @@ namespace Sydevan.Data.Dynamic
                 else
                 {
                     // When the segment is not a property of a collection type, it is projected
-                    // over the element type: Select for a primitive value, SelectMany to flatten a
+                    // over the element type: Select for a scalar value, SelectMany to flatten a
                     // nested collection.
                     if (input.Type.IsGenericType
                         && input.Type.GetGenericArguments().First().IsClass
@@ -58,7 +58,8 @@ namespace Sydevan.Data.Dynamic
                         var px = Expression.Parameter(cmType);
                         var expr = Expression.Property(px, xp);
                         var sexpr = Expression.Lambda(expr, px);
-                        if (DataTypes.GetValueType(xp.PropertyType).IsPrimitive)
+                        if (DataTypes.GetValueType(xp.PropertyType).IsPrimitive || expr.Type == typeof(string)
+                            || !typeof(System.Collections.IEnumerable).IsAssignableFrom(expr.Type))
                             input = Expression.Call(typeof(Enumerable), "Select", new[] { px.Type, expr.Type }, input, sexpr);
                         else
                             input = Expression.Call(typeof(Enumerable), "SelectMany", new[] { px.Type, expr.Type.GetGenericArguments().First() }, input, sexpr);
