@@ -31,7 +31,7 @@ namespace Sydevan.Data.Metadata
 
         public IEnumerable<DbColumn> GetReferencedCustomColumns()
         {
-            if (IsCustomColumnMatch.IsMatch(Id))
+            if (IsCustomColumnMatch.IsMatch(Id) && Referee != null)
             {
                 return Referee.Columns.Where(x => IsCustomColumnMatch.IsMatch(x.Id));
             }
@@ -250,6 +250,10 @@ namespace Sydevan.Data.Metadata
             else if (type.IndexOf("date", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
                 DataType = typeof(DateTime);
+            }
+            else if (type.IndexOf("timestamp", StringComparison.InvariantCultureIgnoreCase) >= 0)
+            {
+                DataType = typeof(byte[]);
             }
             else if (type.IndexOf("time", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
