@@ -134,6 +134,10 @@ namespace Sydevan.Data.Metadata
             {
                 this.DataType = typeof(DateTime);
             }
+            else if (match.IndexOf("timestamp", StringComparison.InvariantCultureIgnoreCase) >= 0)
+            {
+                this.DataType = typeof(Byte[]);
+            }
             else if (match.IndexOf("time", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
                 this.DataType = typeof(TimeSpan);
