@@ -57,7 +57,7 @@ namespace Sydevan.Data.Metadata
         /// </summary>
         public String? GetDisplayText(Object editValue)
         {
-            if (IsServerMode)
+            if (IsServerMode && !IsDataSourceBound && !IsParentBound)
             {
                 return this.GetItems(true).Where(x => x.Id == (Int32)editValue).Select(x => x.Name).FirstOrDefault() ?? "(unknown)";
             }
