@@ -79,6 +79,15 @@ namespace Sydevan.Data
                 }
                 return new UserMessage { Type = UserMessageType.Question, Text = message };
             }
+            else if (message.StartsWith("O:", StringComparison.InvariantCultureIgnoreCase))
+            {
+                message = GetText(message);
+                if (message.Length == 0)
+                {
+                    return Empty;
+                }
+                return new UserMessage { Type = UserMessageType.OK, Text = message };
+            }
             else
             {
                 return new UserMessage { Text = message };
@@ -88,7 +97,7 @@ namespace Sydevan.Data
         {
             message = (message ?? "").Trim();
             // Removes repeated prefixes, so "W: E: text" becomes "text".
-            while (new string[] { "W:", "A:", "E:", "X:", "C:", "Q:" }.Any(x => message.StartsWith(x, StringComparison.InvariantCultureIgnoreCase)))
+            while (new string[] { "W:", "A:", "E:", "X:", "C:", "Q:", "O:" }.Any(x => message.StartsWith(x, StringComparison.InvariantCultureIgnoreCase)))
             {
                 message = message.Substring(2).TrimStart();
             }
