@@ -50,6 +50,19 @@ namespace ASMS2.DAL
 
         public static readonly Asms2Database Default;
 
+        public override int SaveChanges()
+        {
+            var result = base.SaveChanges();
+            if (ReferenceEquals(this, Default))
+            {
+                foreach (var entry in ChangeTracker.Entries<ASMS2.BO.EF.AuditEntry>().ToList())
+                {
+                    entry.State = System.Data.Entity.EntityState.Detached;
+                }
+            }
+            return result;
+        }
+
 
 
         public DbSet<Sydevan.Asms2.LookupTable> LookupTables { get; set; }
