@@ -111,7 +111,8 @@ namespace ASMS2.DAL
         /// </summary>
         public static AuditEntry InsertAuditEntry(AuditEntry Entry)
         {
-
+            // Set once the entry is in the shared context, so a failed save detaches it there.
+            var added = false;
             try
             {
                 if (Entry == null)
@@ -151,6 +152,7 @@ namespace ASMS2.DAL
                 // Goes through the shared context, so SaveChanges also commits any other pending
                 // changes tracked there.
                 Asms2Database.Default.AuditEntries.Add(Entry);
+                added = true;
                 Asms2Database.Default.SaveChanges();
 
                 return Entry;
@@ -167,23 +169,28 @@ namespace ASMS2.DAL
                         Logger.Error(String.Format("- Property: \"{0}\", Error: \"{1}\"", validationError.PropertyName, validationError.ErrorMessage));
                     }
                 }
+                if (added) Asms2Database.Default.Entry(Entry).State = System.Data.Entity.EntityState.Detached;
                 throw new Exception(dbEx.GetExceptions());
             }
             catch (System.Exception ex)
             {
                 Logger.Error(ex);
+                if (added) Asms2Database.Default.Entry(Entry).State = System.Data.Entity.EntityState.Detached;
 
                 return null;
             }
         }
 
         /// <summary>
-        /// Both entries must be tracked by Asms2Database.Default, since only that context is saved.
+        /// Saved entries are no longer tracked, so the child is attached to Asms2Database.Default,
+        /// the context that is saved.
         /// </summary>
         public static void Relate(AuditEntry Parent, AuditEntry Child)
         {
             try
             {
+                if (Asms2Database.Default.Entry(Child).State == System.Data.Entity.EntityState.Detached)
+                    Asms2Database.Default.AuditEntries.Attach(Child);
                 Child.ParentId = (int)Parent.Id;
                 Asms2Database.Default.SaveChanges();
             }
