@@ -107,6 +107,10 @@ namespace ASMS2.DAL
 
                 if (sqlComm != null)
                 {
+                    if (sdr != null)
+                    {
+                        sdr.Close();
+                    }
                     // A connection supplied by the caller is left open for the caller to close.
                     if (bLocalOpen)
                     {
