@@ -95,8 +95,8 @@ namespace ASMS2.DAL
         }
 
         /// <summary>
-        /// Aligns an existing column with nc; it always returns true, even when Alter throws, so
-        /// callers cannot tell whether the change was applied.
+        /// Aligns an existing column with nc; it returns false when the change could not be
+        /// applied, otherwise true.
         /// </summary>
         public bool AlterColumn(Column c, Column nc)
         {
@@ -144,7 +144,7 @@ namespace ASMS2.DAL
                     c.Alter();
                 }
             }
-            catch (Exception) { }
+            catch (Exception) { return false; }
             return true;
         }
 
@@ -169,7 +169,8 @@ namespace ASMS2.DAL
                 {
                     // already exists, align its definition
                     var oc = t.Columns[c.Name];
-                    AlterColumn(oc, c);
+                    if (!AlterColumn(oc, c))
+                        return null;
                     return oc;
                 }
                 else if (c.Parent == null)
