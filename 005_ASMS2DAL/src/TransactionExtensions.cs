@@ -465,6 +465,9 @@ namespace ASMS2.DAL
         {
             // Id must be writable so saved rows can receive the Id the database returns.
             dataTable.Columns["Id"].ReadOnly = false;
+            // With allOrNothing the rows are kept as they were so a rolled back save can put them back.
+            var rows = allOrNothing ? dataTable.Rows.Cast<DataRow>().ToArray() : null;
+            var backup = allOrNothing ? dataTable.Copy() : null;
 
             // The cached copy is dropped before saving so later reads go back to the database.
             ASMS2DAL.InvalidateCachedTable(tableName);
@@ -478,8 +481,19 @@ namespace ASMS2.DAL
                 // keeping the rows that saved; failed rows keep their RowError.
                 if (ret || !allOrNothing)
                     tran.Commit();
+                else
+                    RestoreRows(dataTable, backup, rows);
             }
             return ret;
+        }
+
+        private static void RestoreRows(DataTable dataTable, DataTable backup, DataRow[] rows)
+        {
+            dataTable.Clear();
+            dataTable.PrimaryKey = backup.PrimaryKey.Select(c => dataTable.Columns[c.ColumnName]).ToArray();
+            dataTable.Merge(backup, false);
+            for (int i = 0; i < rows.Length; i++)
+                dataTable.Rows[i].RowError = rows[i].RowError;
         }
 
         internal static void InvalidatePSValues(string table)
