@@ -810,8 +810,9 @@ end", tableName, columnName, dataType);
             string translation = string.Empty;
             using (var cx = CreateContext())
             {
+                var language = GetCurrentLanguage();
                 var result = cx.Set<Translation>()
-                                  .Where(x => x.Type.Equals("Property") && x.FKId == propertyId)
+                                  .Where(x => x.Type.Equals("Property") && x.FKId == propertyId && x.LanguageCd == language)
                                   .FirstOrDefault();
                 if (result != null)
                 {
