@@ -118,9 +118,8 @@ namespace Sydevan.Asms2
 					cmd.Parameters.AddRange(parameters.ToArray());
 					var result = cmd.ExecuteScalar();
 					trans.Commit();
-					// Throws if the function returns NULL, because the unboxing cast needs a
-					// non-null Guid.
-					return (Guid)result;
+					// Returns null if the function returns NULL.
+					return result == null || result is DBNull ? (Guid?)null : (Guid)result;
 				}
 			}
 		}
