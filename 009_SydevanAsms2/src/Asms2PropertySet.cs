@@ -71,7 +71,7 @@ namespace Sydevan.Asms2
       } else  {
         // A change to a custom property also raises a DefaultName notification, so bindings to the
         // generated name refresh.
-        if( Asms2Property.GetCustomProperty( property ) != null ) Notify("DefaultName");
+        if( property != null && Asms2Property.GetCustomProperty( property ) != null ) Notify("DefaultName");
         if( Favourite == false || HasDefaultName || string.IsNullOrWhiteSpace(Name) ) {
           Name = GetDefaultName();
           HasDefaultName = true;
