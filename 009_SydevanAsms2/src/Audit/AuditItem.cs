@@ -133,9 +133,9 @@ namespace Sydevan.Asms2.Audit
 
                     var item = entity.Entity as Sydevan.Asms2.ItemLocation.Item;
 
-                    if (item != null)
+                    if (item != null && item.PS10_Product.HasValue)
                     {
-                        // An Item without PS10_Product throws at .Value on the next line.
+                        // An Item without PS10_Product gets no product details.
                         record.ProductId = item.PS10_Product;
 
                         var prod = Sydevan.Data.Cache.CacheFactory.Get<Product>(item.PS10_Product.Value, false);
@@ -147,8 +147,9 @@ namespace Sydevan.Asms2.Audit
 
                     var his = entity.Entity as Sydevan.Asms2.ItemLocation.ItemLocation;
 
-                    // Stock rows are enriched through item and product lookups, all required to be
-                    // present and non-null.
+                    // Stock rows are enriched through item and product lookups; the location and
+                    // item must be present, and an item without PS10_Product gets no product
+                    // details.
                     if (his != null)
                     {
                         record.Quantity = his.Quantity;
@@ -159,14 +160,17 @@ namespace Sydevan.Asms2.Audit
                         record.LocationName = loc.Name;
 
                         var itm = Sydevan.Data.Cache.CacheFactory.Get<Sydevan.Asms2.ItemLocation.Item>(his.ItemId.Value, false);
-                        record.ProductId = itm.PS10_Product.Value;
+                        record.ProductId = itm.PS10_Product;
 
-                        // to improve the performance of tracking
-                        var product2 = Sydevan.Data.Cache.CacheFactory.Get<Product>(record.ProductId.Value, false);
+                        if (record.ProductId.HasValue)
+                        {
+                            // to improve the performance of tracking
+                            var product2 = Sydevan.Data.Cache.CacheFactory.Get<Product>(record.ProductId.Value, false);
 
-                        record.ProductTypeId = product2.TypeId;
-                        record.ProductTypeName = product2.TypeName;
-                        record.ProductName = product2.Name;
+                            record.ProductTypeId = product2.TypeId;
+                            record.ProductTypeName = product2.TypeName;
+                            record.ProductName = product2.Name;
+                        }
                     }
 
                     if (entity.State == System.Data.Entity.EntityState.Added)
