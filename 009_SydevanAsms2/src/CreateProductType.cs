@@ -31,13 +31,14 @@ namespace Sydevan.Asms2
     public override int Save() {
       try {
         using(Asms2DbContext context = Asms2DbContext.CreateContext()) {
+          // ProductId must be chosen. A null value throws InvalidOperationException before
+          // anything is saved.
+          int parentId = ProductId.Value;
           var Object = PropertySetTable.CreateProductType(Name);
           Object.Save();
 
           var Relation = context.Create<PropertySetSets>(false);
-          // ProductId must be chosen. A null value throws InvalidOperationException before the
-          // relation is saved.
-          Relation.Id = ProductId.Value;
+          Relation.Id = parentId;
           Relation.ChildId = Object.Id;
           Relation.RelType = 2;
           Relation.Save();
