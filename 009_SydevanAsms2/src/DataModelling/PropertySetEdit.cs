@@ -196,6 +196,20 @@ namespace Sydevan.Asms2.DataModelling
                 dbps.RowValidationCondition = this.RowValidationCondition;
                 dbps.HasName = this.HasName;
 
+                if (this.forceSaveName && dbps.Type == 0 && !String.IsNullOrEmpty(dbps.NameFormula))
+                {
+                    // Evaluates the formula on every row of the table called Name and
+                    // groups the results; for example rows 4 and 9 both producing "A" stop
+                    // the save.
+                    var duplicate = ((IQueryable<Asms2PropertySet>)Asms2DbContext.GetThreadContext().Set(this.Name)).ToList().Select(x => new { Row = x, Name = Convert.ToString(Sydevan.Data.Business.Context.Evaluator(dbps.NameFormula, x)) }).ToList().GroupBy(x => x.Name).Where(x => x.Count() > 1).FirstOrDefault();
+
+                    if (duplicate != null)
+                    {
+                        // Nothing has been stored yet when this throws.
+                        throw new InvalidOperationException("Duplicate name '" + duplicate.Key + "' generated for ids: " + String.Join(",", duplicate.Select(x => x.Row.Id.ToString())));
+                    }
+                }
+
                 // Settings are saved before names are regenerated, so the update calls below see
                 // the new formula.
                 ctx.SaveChanges();
@@ -208,21 +222,6 @@ namespace Sydevan.Asms2.DataModelling
 
                     if (dbps.Type == 0)
                     {
-                        if (!String.IsNullOrEmpty(dbps.NameFormula))
-                        {
-                            // Evaluates the formula on every row of the table called Name and
-                            // groups the results; for example rows 4 and 9 both producing "A" stop
-                            // the save.
-                            var duplicate = ((IQueryable<Asms2PropertySet>)Asms2DbContext.GetThreadContext().Set(this.Name)).ToList().Select(x => new { Row = x, Name = Convert.ToString(Sydevan.Data.Business.Context.Evaluator(dbps.NameFormula, x)) }).ToList().GroupBy(x => x.Name).Where(x => x.Count() > 1).FirstOrDefault();
-
-                            if (duplicate != null)
-                            {
-                                // The settings from the first SaveChanges are already stored when
-                                // this throws.
-                                throw new InvalidOperationException("Duplicate name '" + duplicate.Key + "' generated for ids: " + String.Join(",", duplicate.Select(x => x.Row.Id.ToString())));
-                            }
-                        }
-
                         ctx.UpdatePropertySetNames(ctx, dbps.GetEntityType());
                     }
                     else if (dbps.Type == 1)
