@@ -37,13 +37,13 @@ namespace Sydevan.Asms2.DataModelling
 
         /// <summary>
         /// Covers properties owned by the set and by every base type; a property without
-        /// PropertySetId throws on .Value.
+        /// PropertySetId is skipped.
         /// </summary>
         public static IEnumerable<PropertyView> GetProperties(int propertySetId)
         {
             var ids = PropertySetTable.GetBaseTypes(propertySetId);
 
-            return CacheFactory.Get<Asms2Property>().Where(x => ids.Contains(x.PropertySetId.Value))
+            return CacheFactory.Get<Asms2Property>().Where(x => x.PropertySetId.HasValue && ids.Contains(x.PropertySetId.Value))
                 .Select(x => new PropertyView() { Id = x.Id, CurrentPropertySetId = propertySetId, OwnerPropertySetId = x.PropertySetId.Value });
         }
     }
