@@ -274,7 +274,7 @@ namespace Sydevan.Asms2.Enkey
 
         public void Set(int channel, int duration)
         {
-            PostCommand("04", "2" + channel.ToString().PadLeft(2, '0') + "0" + duration.ToString().PadRight(2, '0'), address, false);
+            PostCommand("04", "2" + channel.ToString().PadLeft(2, '0') + "0" + duration.ToString().PadLeft(2, '0'), address, false);
         }
 
         /// <summary>
