@@ -284,7 +284,9 @@ namespace Sydevan.Asms2
         public void EvaluateTriggers()
         {
             TriggersToApply = new HashSet<Trigger>();
-            var triggerSet = CacheFactory.Get<Trigger>().Where(x => x.PropertySetId == this.PropertySet.Id).ToList();
+            var psc = this.PropertySet;
+            if (psc == null) return;
+            var triggerSet = CacheFactory.Get<Trigger>().Where(x => x.PropertySetId == psc.Id).ToList();
             if (triggerSet.Count == 0) return;
             var en = Asms2DbContext.GetThreadContext().Find(this.GetType().GetTableName(), this.GetPrimaryKey());
             var instances = new { Row = this, Entry = en };
