@@ -64,13 +64,20 @@ namespace Sydevan.Asms2.Export
 
             // With integrated security on, the credentials are left out even if fields still hold
             // values, e.g. "Server=a;Database=b;Integrated Security=True".
-            var s = $"Server={this.Server};Database={this.Database};";
+            var s = $"Server={Quote(this.Server)};Database={Quote(this.Database)};";
             if (this.IntegratedSecurity)
                 s += "Integrated Security=True";
             else
-                s += $"User Id={this.UserName};Password={this.Password}";
+                s += $"User Id={Quote(this.UserName)};Password={Quote(this.Password)}";
 
             return s;
+        }
+
+        private static string Quote(string value)
+        {
+            if (string.IsNullOrEmpty(value) || (value.IndexOfAny(new[] { ';', '=', '"', '\'' }) < 0 && value.Trim() == value))
+                return value;
+            return "\"" + value.Replace("\"", "\"\"") + "\"";
         }
     }
 }
