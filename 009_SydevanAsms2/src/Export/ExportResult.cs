@@ -38,7 +38,7 @@ namespace Sydevan.Asms2.Export
             // Hides the password for display; "Server=x;Password=abc;User=y" becomes
             // "Server=x;Password=**********User=y". The separator after the password is consumed
             // too.
-            get { return Regex.Replace(this.Profile.ConnectionString ?? "", "Password\\s*=.*?(;|$)", "Password=**********"); }
+            get { return Regex.Replace(this.Profile.ConnectionString ?? "", "Password\\s*=.*?(;|$)", "Password=**********", RegexOptions.IgnoreCase); }
         }
 
         [ReadOnly(true)]
