@@ -59,10 +59,10 @@ namespace Sydevan.Asms2
         public static Expression Sum(this Expression expr)
         {
             var underlyingType = expr.Type.GetGenericArguments().Single();
-            // Picks the single one-parameter Enumerable.Sum that is generic. The Sum overloads for
-            // int, decimal and other numbers are not generic, so MakeGenericMethod is likely to
-            // fail for them.
-            var mi = typeof(Enumerable).GetMember("Sum").OfType<MethodInfo>().Single(x => x.GetParameters().Length == 1).MakeGenericMethod(underlyingType);
+            // Picks the one-parameter Enumerable.Sum whose parameter is IEnumerable of the element type.
+            // The Sum overloads for int, decimal and other numbers are not generic, so no
+            // MakeGenericMethod is needed for them.
+            var mi = typeof(Enumerable).GetMember("Sum").OfType<MethodInfo>().Single(x => x.GetParameters().Length == 1 && x.GetParameters()[0].ParameterType == typeof(IEnumerable<>).MakeGenericType(underlyingType));
             return Expression.Call(null, mi, new Expression[] { expr });
         }
     }
