@@ -85,9 +85,9 @@ namespace Sydevan.Asms2.Import {
         }
         [Browsable(false)]
         public Dictionary<string, Type> AvailableColumnsWithDataType {
-            // Unlike AvailableColumns, this fills a Dictionary with Add, so a source column,
-            // parameter or prototype/existing name that appears twice throws instead of being
-            // listed twice. Keep the sets of names distinct when adding new sources.
+            // Unlike AvailableColumns, this fills a Dictionary, so a source column, parameter or
+            // prototype/existing name that appears twice is listed once, with the type of its
+            // first source.
             get {
                 var ret = new Dictionary<string, Type>();
 
@@ -97,13 +97,13 @@ namespace Sydevan.Asms2.Import {
                     foreach(var col in Header.SourceColumns) {
                         // Type.GetType returns null for a type name it cannot resolve, so an entry
                         // may carry a null type rather than being left out.
-                        ret.Add(col.Name, Type.GetType(col.DataType));
+                        ret.TryAdd(col.Name, Type.GetType(col.DataType));
                     }
                 }
 
                 if(Header.HasParameters) {
                     foreach(var param in Header.Parameters.Parameters) {
-                        ret.Add(param.Name, Type.GetType(param.DataType));
+                        ret.TryAdd(param.Name, Type.GetType(param.DataType));
                     }
 
                     // If there's a PrototypeId parameter as well
@@ -115,13 +115,13 @@ namespace Sydevan.Asms2.Import {
                             .GetDefinedProperties(Header.EntityType)
                             .Select(x => $"Prototype.{x}")
                         ) {
-                            ret.Add(colName, typeof(object));
+                            ret.TryAdd(colName, typeof(object));
                         }
                     }
                 }
 
                 if(Header.AllowUpdate) {
-                    ret.Add("Existing", typeof(object));
+                    ret.TryAdd("Existing", typeof(object));
 
                     var existingProps = PropertySetTable
                         .GetDefinedProperties(Header.EntityType)
@@ -129,7 +129,7 @@ namespace Sydevan.Asms2.Import {
                         ;
 
                     foreach(var prop in existingProps) {
-                        ret.Add(prop, typeof(object));
+                        ret.TryAdd(prop, typeof(object));
                     }
                 }
 
@@ -306,7 +306,7 @@ namespace Sydevan.Asms2.Import {
         /// parses and refers to known names, not that it gives a valid value for real data.
         /// </summary>
         bool ValidateSourceColumnExpression() {
-            var colv = Columns.ToDictionary(x => x, x => (object)null);
+            var colv = Columns.Distinct().ToDictionary(x => x, x => (object)null);
             var nc1 = Context.Evaluator(SourceColumn, colv);
             return !Context.InvalidExpression.Equals(nc1);
         }
