@@ -103,7 +103,23 @@ namespace Sydevan.Asms2.Import
                 {
                     // Rows that already have an error or were saved earlier are skipped, so
                     // calling Save again does not save a row twice.
-                    if (!string.IsNullOrWhiteSpace(row.ErrorMessage) || row.Success) continue;
+                    if (row.Success)
+                    {
+                        imported.Add(row.Entity);
+                        continue;
+                    }
+                    if (!string.IsNullOrWhiteSpace(row.ErrorMessage))
+                    {
+                        // For DeleteMissing, a row skipped because it exists keeps the row it
+                        // matched, by key (ExistingId) or by the MatchExisting fields.
+                        if (Import.DeleteMissing && row.Entity != null)
+                        {
+                            var existing = row.Entity.ExistingId == null ? null : Asms2DbContext.GetThreadContext().Find(row.Entity.GetType(), row.Entity.ExistingId);
+                            if (existing != null) imported.Add(existing);
+                            imported.AddRange(MatchExisting(fields, row.Entity));
+                        }
+                        continue;
+                    }
                     row.Entity.Save();
                     row.Success = true;
                     imported.Add(row.Entity);
@@ -115,8 +131,8 @@ namespace Sydevan.Asms2.Import
                 }
             }
 
-            // Deleting missing components applies only when at least one row was saved and the
-            // first saved entity is a Component. Cast then throws if any later entity is not a
+            // Deleting missing components applies only when at least one entity was kept and the
+            // first kept entity is a Component. Cast then throws if any later entity is not a
             // Component.
             if (Import.DeleteMissing && imported.FirstOrDefault() is Component)
             {
