@@ -235,7 +235,7 @@ namespace Sydevan.Asms2.Import
 
 			foreach (var column in GetType().GetProperties().Where(x => !typeof(BusinessEntity).Accepts(x.PropertyType)))
 			{
-				if (column.Name.Equals(ImportExecution.SourceFileColumnName))
+				if (column.Name.Equals(ImportExecution.SourceFileColumnName) || column.Name.Equals(nameof(FileName)))
 					continue;
 
 				if (column.Name.Equals(ImportExecution.IsLookupTableColumnName))
