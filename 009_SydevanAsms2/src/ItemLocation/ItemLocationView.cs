@@ -301,7 +301,9 @@ namespace Sydevan.Asms2.ItemLocation
 								else
 								{
 									reservation.UsedQuantity = reservation.UsedQuantity + quantity;
-									reservation.PickedQuantity = quantityToCheck = reservation.UsedQuantity;
+									quantityToCheck = reservation.UsedQuantity;
+									if (reservation.PickedQuantity < reservation.UsedQuantity)
+										reservation.PickedQuantity = reservation.UsedQuantity;
 								}
 
 								// Going past the reservation grows it to the new total, unless
