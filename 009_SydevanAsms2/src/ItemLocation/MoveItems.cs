@@ -15,16 +15,20 @@ namespace Sydevan.Asms2.ItemLocation
     /// </summary>
     public abstract class MoveItems : BusinessEntity
     {
-        public MoveItems()
+        static MoveItems()
         {
-            Quantity = 1;
-
             // Whenever ProductId is positive, Item is reloaded as the first item whose
             // PS10_Product matches, so Save has an item to persist.
             Context.AddTrigger<MoveItems>(x => x.ProductId > 0, x =>
             {
-                x.Item = Asms2DbContext.GetThreadContext().Set<Item>().FirstOrDefault(y => y.PS10_Product == ProductId);
+                var productId = x.ProductId;
+                x.Item = Asms2DbContext.GetThreadContext().Set<Item>().FirstOrDefault(y => y.PS10_Product == productId);
             });
+        }
+
+        public MoveItems()
+        {
+            Quantity = 1;
         }
 
         /// <summary>
