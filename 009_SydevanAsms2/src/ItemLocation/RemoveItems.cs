@@ -22,16 +22,16 @@ namespace Sydevan.Asms2.ItemLocation
             Context.AddValidationRule<RemoveItems>(x => x.ItemId, x => x.ItemId > 0, "Item not found in the location");
             Context.AddValidationRule<RemoveItems>(x => x.ProductId, x => x.ProductId > 0, "Product not found in the location");
             Context.AddValidationRule<RemoveItems>(x => x.LocationId, x => x.LocationId > 0, "Location is mandatory");
+
+            Context.AddTrigger<RemoveItems>(x => x.ProductId > 0, x =>
+            {
+                x.Item = Asms2DbContext.GetThreadContext().Set<Item>().FirstOrDefault(y => y.PS10_Product == x.ProductId);
+            });
         }
 
         public RemoveItems()
         {
             Quantity = 1;
-
-            Context.AddTrigger<RemoveItems>(x => x.ProductId > 0, x =>
-            {
-                x.Item = Asms2DbContext.GetThreadContext().Set<Item>().FirstOrDefault(y => y.PS10_Product == ProductId);
-            });
         }
 
         [Browsable(false)]
