@@ -20,8 +20,8 @@ namespace Sydevan.Asms2.LookupTables
             LookupTableId = lookupTableId;
 
             var lookupTable = context.Find<LookupTable>(lookupTableId);
-            HasCode = HasCode;
-            HasTranslations = HasTranslations;
+            HasCode = lookupTable.HasCode;
+            HasTranslations = lookupTable.AllowTranslations;
 
             // Items must exist before RefreshItems runs, because that method clears and refills it
             // rather than replacing it.
