@@ -52,21 +52,24 @@ namespace Sydevan.Asms2
                 .Where(x => DataTypes.Accepts(typeof(Asms2PropertySet), x))
                 .Select(x => x.FullName);
         /// <summary>
-        /// GetThreadContext is called once, when the class is first initialized. The query is
-        /// deferred, so it runs against that context again on every enumeration.
+        /// GetThreadContext is called on every enumeration, so the deferred query runs against
+        /// the enumerating thread's context each time.
         /// </summary>
         public static System.Collections.Generic.IEnumerable<string> ProductTypes =
-            (from type in Asms2DbContext.GetThreadContext().Set<PropertySetTable>()
+            new[] { 0 }.SelectMany(_ =>
+             from type in Asms2DbContext.GetThreadContext().Set<PropertySetTable>()
                 where (type.ViewName ?? "").Length == 0 && type.Type == 1
                 orderby type.Name
                 select type.Name);
         public static System.Collections.Generic.IEnumerable<string> LocationTypes =
-            (from type in Asms2DbContext.GetThreadContext().Set<PropertySetTable>()
+            new[] { 0 }.SelectMany(_ =>
+             from type in Asms2DbContext.GetThreadContext().Set<PropertySetTable>()
              where (type.ViewName ?? "").Length == 0 && type.Type == 2
              orderby type.Name
              select type.Name);
         public static System.Collections.Generic.IEnumerable<string> LookupTables =
-            (from lkt in Asms2DbContext.GetThreadContext().Set<LookupTable>()
+            new[] { 0 }.SelectMany(_ =>
+             from lkt in Asms2DbContext.GetThreadContext().Set<LookupTable>()
              orderby lkt.Name
              select lkt.Name);
         /// <summary>
@@ -502,7 +505,7 @@ namespace Sydevan.Asms2
             }
             else if (ps.Type == 9)
             {
-                return typeof(ProductionOrder).FullName + "[it.TypeId = " + ps.Id.ToString() + "]";
+                return typeof(Layout).FullName + "[it.TypeId = " + ps.Id.ToString() + "]";
             }
             // Type codes with no key form, such as 3 or 8, end here with an exception, so callers
             // should pass only rows whose Type is listed above.
