@@ -137,11 +137,15 @@ MSG 'Optimized PO $(POId)'");
                 {
                     try
                     {
-                        Process.Start(CowinPath, CowinArgs);
+                        var started = Process.Start(CowinPath, CowinArgs);
 
-                        // Polls once a second with no timeout until the process appears.
+                        // Polls once a second until the process appears or the started process exits.
                         while((cowin = CowinProcess) == null)
                         {
+                            if (started != null && started.HasExited && (cowin = CowinProcess) == null)
+                            {
+                                throw new Exception("Could not start up Cowin");
+                            }
                             Thread.Sleep(1000);
                         }
 
