@@ -53,7 +53,7 @@ namespace Sydevan.Asms2
                                         && x.GetCustomAttr<InversePropertyAttribute>() == null
                                         && !x.PropertyType.IsSubclassOf(typeof(BusinessEntity)))
                             .ToList();
-                        blackList.AddRange(m_IncludeColumns.Select(x => nativeQuery.ElementType.GetProperty(x)));
+                        blackList.AddRange(m_IncludeColumns.Select(x => nativeQuery.ElementType.GetProperty(x)).Where(x => x != null && !blackList.Contains(x)).Distinct().ToList());
 
                         m_EntityType = nativeQuery.ElementType;
                         var projegt = nativeQuery.Select(blackList.ToDictionary(x => x.Name, x => x.Name), null);
