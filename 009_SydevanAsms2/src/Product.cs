@@ -363,10 +363,10 @@ namespace Sydevan.Asms2
             // location is listed only while its summed quantity is positive.
             return product.Eval<Product, IEnumerable<int>>(x => x.Items.SelectMany(y => y.ItemLocations
             .Where(z => !z.LocationIgnoreQuantity)
-            .Select(q => new { q.Location, q.Quantity })
+            .Select(q => new { q.Location, q.Quantity }))
             .GroupBy(g => g.Location)
             .Where(w => w.Sum(z => z.Quantity) > 0)
-            .Select(z => z.Key.Value)));
+            .Select(z => z.Key.Value));
         }
 
 
@@ -377,10 +377,10 @@ namespace Sydevan.Asms2
             return product.Eval<Product, IEnumerable<LocationQty>>(x => x.Items
             .SelectMany(y => y.ItemLocations
             .Where(z => !z.LocationIgnoreQuantity && !z.LocationIgnoreOnExport)
-            .Select(q => new { Id = q.Location.Value, Name = q.LocationName, q.Quantity })
+            .Select(q => new { Id = q.Location.Value, Name = q.LocationName, q.Quantity }))
             .GroupBy(g => new { g.Id, g.Name })
             .Where(w => w.Sum(z => z.Quantity ?? 0) > 0)
-            .Select(z => new LocationQty { Id = z.Key.Id, Name = z.Key.Name, Quantity = z.Sum(q => q.Quantity ?? 0) })));
+            .Select(z => new LocationQty { Id = z.Key.Id, Name = z.Key.Name, Quantity = z.Sum(q => q.Quantity ?? 0) }));
         }
 
         public static Expression GetAvailableQuantity(Expression product)
