@@ -89,12 +89,14 @@ namespace Sydevan.Asms2.Production
                     Context.Import(old, this, null, false, false);
 
                     // The property set name and formula are kept in step with the type. When no
-                    // property set with this Id exists, settings is null and the assignment
-                    // throws.
+                    // property set with this Id exists, there is nothing to update.
                     var settings = context.Find<PropertySetTable>(Id);
-                    settings.Name = this.Name;
-                    settings.NameFormula = NameFormula;
-                    context.Entry(settings).State = System.Data.Entity.EntityState.Modified;
+                    if (settings != null)
+                    {
+                        settings.Name = this.Name;
+                        settings.NameFormula = NameFormula;
+                        context.Entry(settings).State = System.Data.Entity.EntityState.Modified;
+                    }
 
                 }
                 return context.SaveChanges();
