@@ -150,9 +150,9 @@ namespace Sydevan.Asms2.Production {
                     cxpo.IdPO = productionOrderId;
                     cxpo.IdComponent = componentId;
                 }
-                // The new total is then saved through Save, which adds Quantity again to the
-                // stored row as a delta.
-                cxpo.Quantity += quantity;
+                // Quantity carries only the amount to add; Save applies it to the stored row as a
+                // delta.
+                cxpo.Quantity = quantity;
                 cxpo.Save();
             }
         }
