@@ -60,12 +60,12 @@ namespace Sydevan.Asms2.Production {
         public virtual int? EditId { get; set; }
 
         /// <summary>
-        /// Looks for another layout with the same name on the same order; the result is not
-        /// returned, so this always yields null.
+        /// Looks for another layout with the same name on the same order and returns its Id,
+        /// or null when there is none.
         /// </summary>
         protected override object FindExistingId() {
             if (!String.IsNullOrWhiteSpace(Name))
-                Asms2DbContext.GetThreadContext().Set<Layout>().Where(x => x.IdPO == IdPO && x.Name == Name && x.Id != Id).Select(x => (int?)x.Id).FirstOrDefault();
+                return Asms2DbContext.GetThreadContext().Set<Layout>().Where(x => x.IdPO == IdPO && x.Name == Name && x.Id != Id).Select(x => (int?)x.Id).FirstOrDefault();
             return null;
         }
 
