@@ -23,7 +23,7 @@ namespace Sydevan.Asms2.Production {
         /// The type is editable only while new and must be positive to pass validation.
         /// </summary>
         static Operation() {
-            Context.AddReadOnlyRule<Operation>(x => x.IdOperationType, x => x.IsNew);
+            Context.AddReadOnlyRule<Operation>(x => x.IdOperationType, x => !x.IsNew);
             Context.AddValidationRule<Operation>(x => x.IdOperationType, x => x.IdOperationType > 0, "Required");
         }
 
