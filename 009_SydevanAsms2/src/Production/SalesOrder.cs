@@ -77,6 +77,7 @@ namespace Sydevan.Asms2.Production
         public override int Delete() // Need to raw sql this to prevent Linq Entity framework from deleting child objects
         {
             using (var context = Asms2DbContext.CreateContext())
+            using (var transaction = context.Database.BeginTransaction())
             {
                 // Only the components are removed by raw SQL. The Projects row is deleted through
                 // the context below.
@@ -91,7 +92,9 @@ delete from Components where IdProject={0}
 
                 // The result adds the raw SQL row count to the SaveChanges count. For example, 3
                 // components plus the order give 4.
-                return action + context.SaveChanges();
+                var result = action + context.SaveChanges();
+                transaction.Commit();
+                return result;
             }
         }
         #endregion
