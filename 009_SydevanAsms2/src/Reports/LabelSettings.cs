@@ -68,9 +68,13 @@ namespace Sydevan.Asms2.Reports
         {
             using (var ctx = Asms2DbContext.CreateContext())
             {
-                // Deletes the linked report layout together with the settings row in one
-                // SaveChanges; the return value counts both rows.
-                ctx.Entry(Report).State = EntityState.Deleted;
+                // Deletes the linked report layout, when one exists, together with the settings row in one
+                // SaveChanges; the return value counts the rows deleted.
+                var report = Report;
+                if (report != null)
+                {
+                    ctx.Entry(report).State = EntityState.Deleted;
+                }
                 ctx.Entry(this).State = EntityState.Deleted;
 
                 return ctx.SaveChanges();
