@@ -34,8 +34,8 @@ namespace Sydevan.Asms2.Reservations
 
         public static List<LookupItem> GetProductTypes()
         {
-            // Id uses .Value, so a reservation whose product has no type makes this fail.
-            return CreateQuery().GroupBy(x => x.ProductTypeId)
+            // Id uses .Value, so reservations whose product has no type are left out first.
+            return CreateQuery().Where(x => x.ProductTypeId != null).GroupBy(x => x.ProductTypeId)
                 .Select(x => new LookupItem { Id = x.Key.Value, Name = x.FirstOrDefault().ProductType })
                 .ToList();
         }
