@@ -56,7 +56,7 @@ namespace Sydevan.Asms2.Reservations
         [Path("EditId.UserId")]
         public string EditUser { get; set; }
 
-        [Path("RefEdit.TimeStamp")]
+        [Path("EditId.TimeStamp")]
         public DateTime? EditTime { get; set; }
     }
 }
