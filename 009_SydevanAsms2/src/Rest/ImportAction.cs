@@ -176,11 +176,16 @@ namespace Sydevan.Asms2.Rest
 			{
 				if (Args.Async)
 				{
-					Task.Factory.StartNew(() => LongRunningAction(result, matchExisting, mappings, true), TaskCreationOptions.LongRunning);
+					Task.Factory.StartNew(() => LongRunningAction(new List<dynamic>(), matchExisting, mappings, true), TaskCreationOptions.LongRunning);
 					result.Add(new { Success = true, Message = $"Importing of {count} rows started", Count = count });
 				}
 				else
+				{
+					Result = null;
 					LongRunningAction(result, matchExisting, mappings, false);
+					if (Result != null)
+						return;
+				}
 			}
 			Result = result;
 		}
