@@ -42,7 +42,7 @@ namespace Sydevan.Data.Migrations
                 throw new ArgumentException(group + " not found in ConnectionString");
             // Only the captured value is replaced, so the key text and the semicolons around it
             // stay as they were.
-            return connectionString.Remove(match.Index, match.Length).Insert(match.Index, value);
+            return connectionString.Remove(match.Index, match.Length).Insert(match.Index, value ?? "");
         }
 
         private static string SqlLiteral(string value)
@@ -260,7 +260,7 @@ namespace Sydevan.Data.Migrations
             SqlConnection.ClearAllPools();
             try
             {
-                // The init script is sent as a single command and is not split on GO.
+                // The init script is handed whole to the command's Execute, which splits it on GO.
                 if (!string.IsNullOrWhiteSpace(initscript))
                     Execute(cmd => cmd.Execute(initscript), IsolationLevel.ReadCommitted);
             }
@@ -328,8 +328,8 @@ namespace Sydevan.Data.Migrations
         }
         public int Execute(string command, IsolationLevel? isolation = null, bool rollback = false)
         {
-            // Splitting is used only to detect a blank or GO-only script, which returns 0 without
-            // connecting. A non-empty script is then sent whole, GO lines included.
+            // A blank or GO-only script returns 0 without connecting. A non-empty script is handed
+            // whole to the command's Execute, which splits it on GO and sends each batch in turn.
             if (SplitCommands(command).Any())
                 return Execute(cmd => cmd.Execute(command), isolation, rollback);
             return 0;
