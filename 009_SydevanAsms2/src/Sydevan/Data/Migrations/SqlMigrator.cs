@@ -92,8 +92,9 @@ namespace Sydevan.Data.Migrations
     void RenameColumn( SqlTable oldtable, SqlColumn oldcolumn, string newname )
     {
       this.script.Append( "EXEC sp_rename '[" + oldtable.Schema + "].[" + oldtable.Name + "].[" + oldcolumn.Name + "]', '" + newname + "', 'COLUMN'\r\nGO\r\n" );
-      foreach ( var table in Tables )
-        oldtable.RenameColumn( oldtable, oldcolumn, newname );
+      // the owning table goes last, as the others match their references against the old name
+      foreach ( var table in Tables.OrderBy( x => object.ReferenceEquals( x, oldtable ) ) )
+        table.RenameColumn( oldtable, oldcolumn, newname );
     }
 
     public static void ApplyCustomSchema( string cs )
@@ -208,12 +209,12 @@ namespace Sydevan.Data.Migrations
           cmd.Parameters.Clear();
           if ( table.Columns.Any( x => x.IsIdentity ) )
           {
-            cmd.CommandText = "SET IDENTITY_INSERT " + table.Name + " ON";
+            cmd.CommandText = "SET IDENTITY_INSERT [" + table.Schema + "].[" + table.Name + "] ON";
             cmd.ExecuteNonQuery();
           }
           foreach ( var values in data[name] )
           {
-            cmd.CommandText = "INSERT INTO " + table.Name + "(" + string.Join( ", ", values.Select( x => x.Key ) ) + ") VALUES (" + string.Join( ", ", values.Select( x => "@" + x.Key ) ) + ")";
+            cmd.CommandText = "INSERT INTO [" + table.Schema + "].[" + table.Name + "](" + string.Join( ", ", values.Select( x => "[" + x.Key + "]" ) ) + ") VALUES (" + string.Join( ", ", values.Select( x => "@" + x.Key ) ) + ")";
             cmd.Parameters.Clear();
             foreach ( var name1 in values.Keys )
             {
@@ -231,7 +232,7 @@ namespace Sydevan.Data.Migrations
           if ( table.Columns.Any( x => x.IsIdentity ) )
           {
             cmd.Parameters.Clear();
-            cmd.CommandText = "SET IDENTITY_INSERT " + table.Name + " OFF";
+            cmd.CommandText = "SET IDENTITY_INSERT [" + table.Schema + "].[" + table.Name + "] OFF";
             cmd.ExecuteNonQuery();
           }
         }
@@ -349,7 +350,7 @@ namespace Sydevan.Data.Migrations
       {
         if ( i++ > 0 )
           this.script.Append( ", " );
-        this.script.Append( lr1.Referer );
+        this.script.Append( "[" + lr1.Referer + "]" );
       }
       this.script.Append( ") REFERENCES [" + relation.TableSchema + "].[" + relation.TableName + "] (" );
       i = 0;
@@ -357,7 +358,7 @@ namespace Sydevan.Data.Migrations
       {
         if ( i++ > 0 )
           this.script.Append( ", " );
-        this.script.Append( lr1.Referee );
+        this.script.Append( "[" + lr1.Referee + "]" );
       }
       this.script.Append( ")\r\nGO\r\n" );
     }
@@ -372,7 +373,7 @@ namespace Sydevan.Data.Migrations
       {
         if ( i++ > 0 )
           this.script.Append( ",\r\n" );
-        this.script.Append( "\t" + column.Name + " " + column.GetSqlType() );
+        this.script.Append( "\t[" + column.Name + "] " + column.GetSqlType() );
         if ( !column.IsNullable )
           this.script.Append( " NOT" );
         this.script.Append( " NULL" );
