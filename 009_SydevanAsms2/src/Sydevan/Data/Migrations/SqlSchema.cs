@@ -104,7 +104,7 @@ namespace Sydevan.Data.Migrations
 		is_unique as [Indexes/IsUnique],
 		filter_definition as [Indexes/Filter]
 	from sys.indexes
-	where object_id in (select id from #t)
+	where object_id in (select id from #t) and index_id > 0
 
 	select convert(nvarchar, a.object_id) + '.' + convert(nvarchar, index_id) as [@IndexId],
 		b.Name as [Columns/Expression],
@@ -113,7 +113,7 @@ namespace Sydevan.Data.Migrations
 	inner join sys.columns b
 		on a.object_id = b.object_id
 	and a.column_id = b.column_id
-	where a.object_id in (select id from #t)
+	where a.object_id in (select id from #t) and a.is_included_column = 0
 	order by a.object_id, a.index_id, a.key_ordinal
 
 	select a.parent_object_id as [@TableId],
