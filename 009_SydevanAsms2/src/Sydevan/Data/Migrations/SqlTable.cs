@@ -85,9 +85,8 @@ namespace Sydevan.Data.Migrations
                         {
                             m.Referer = newname;
                         }
-                        // The referee side is matched with Equals, unlike the IsMatch used for the
-                        // referer.
-                        if (oldtable.IsMatch(r.TableName, r.TableSchema) == true && oldcolumn.Equals(m.Referee))
+                        // The referee side is matched with IsMatch, like the referer.
+                        if (oldtable.IsMatch(r.TableName, r.TableSchema) == true && oldcolumn.IsMatch(m.Referee) == true)
                         {
                             m.Referee = newname;
                         }
