@@ -300,9 +300,12 @@ namespace Sydevan.Asms2.Sync
             // Value.
             p.Separator = jo.ContainsKey("Separator") ? jo.Value<string>("Separator") : null;
             
-            // OdbcTable, OdbcDataSource, Name and IsExport are read into the profile but not
-            // copied onto the header.
+            // The profile's fields are copied onto the header.
             var h = Context.Create<SyncHeader>();
+            h.OdbcDataSource = p.OdbcDataSource;
+            h.IsExport = p.IsExport;
+            h.OdbcTable = p.OdbcTable;
+            h.Name = p.Name;
             h.ViewName = p.ViewName;
             h.AdvancedMappings = p.AdvancedMappings;
             h.ExtendedLog = p.ExtendedLog;
