@@ -225,6 +225,7 @@ namespace Sydevan.Asms2.Sync
                             if (matchFilter == false)
                             {
                                 skipped = true;
+                                processed.Add(r.GetValue<int>("Id"));
                                 continue;
                             }
                             else if (matchFilter != null && !(matchFilter is bool))
@@ -453,8 +454,8 @@ namespace Sydevan.Asms2.Sync
                     }
 
                     // MissingBehaviour is compared case-insensitively with "delete". A null value
-                    // throws here, after the main loop has finished.
-                    var delete = sp.MissingBehaviour.Equals("delete", StringComparison.OrdinalIgnoreCase);
+                    // counts as not "delete".
+                    var delete = string.Equals(sp.MissingBehaviour, "delete", StringComparison.OrdinalIgnoreCase);
                     if (sp.ExtendedLog || sp.AdvancedMappings || delete)
                     {
                         foreach (var syncEntry in Asms2DbContext.GetThreadContext().Set<SyncAlias>().Where(x => x.SyncProfileId == sp.Id))
@@ -990,7 +991,7 @@ namespace Sydevan.Asms2.Sync
                         }
                     }
 
-                    var delete = sp.MissingBehaviour.Equals("delete", StringComparison.OrdinalIgnoreCase);
+                    var delete = string.Equals(sp.MissingBehaviour, "delete", StringComparison.OrdinalIgnoreCase);
                     // This pass walks every alias of the profile to handle source keys that were
                     // not seen in this run.
                     if (sp.ExtendedLog || sp.AdvancedMappings | delete)
