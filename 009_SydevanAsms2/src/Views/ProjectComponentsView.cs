@@ -128,7 +128,7 @@ public abstract class ProjectComponentsView : BusinessEntityView
                             var columnName = "P" + match.Groups["id"].Value + "x" +
                                              projectProperty.Groups["id"].Value + "_" +
                                              projectProperty.Groups["name"].Value;
-                            columnDefinitions.Add($"t{baseAlias}.{p.Id} AS {columnName}");
+                            columnDefinitions.Add($"t{baseAlias}.{p.Id} AS Component_{columnName}");
 
                             if (p.IsForeignKey && p.Referee.Id.Equals("LookupTableItems", StringComparison.OrdinalIgnoreCase))
                             {
