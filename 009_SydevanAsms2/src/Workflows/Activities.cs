@@ -142,7 +142,9 @@ namespace Sydevan.Asms2.Workflows
         public static void WriteFile(string filename, object content, string format)
         {
             // Creates missing parent folders so a write into a new output folder succeeds.
-            Directory.CreateDirectory(Path.GetDirectoryName(filename));
+            var folder = Path.GetDirectoryName(filename);
+            if (!string.IsNullOrEmpty(folder))
+                Directory.CreateDirectory(folder);
 
             // Only "ANSI" or "ASCII" (any case) selects ASCII, so non-ASCII characters become '?';
             // anything else, including null, writes UTF-8.
@@ -189,13 +191,17 @@ namespace Sydevan.Asms2.Workflows
         public static void RenameFile(string oldname, string newname)
         {
             // File.Move throws if newname already exists; the target folder is created first.
-            Directory.CreateDirectory(Path.GetDirectoryName(newname));
+            var folder = Path.GetDirectoryName(newname);
+            if (!string.IsNullOrEmpty(folder))
+                Directory.CreateDirectory(folder);
             File.Move(oldname, newname);
         }
         
         public static void CopyFile(string from, string to)
         {
-            Directory.CreateDirectory(Path.GetDirectoryName(to));
+            var folder = Path.GetDirectoryName(to);
+            if (!string.IsNullOrEmpty(folder))
+                Directory.CreateDirectory(folder);
             // File.Copy without overwrite throws when the target exists.
             File.Copy(from, to);
         }
