@@ -105,6 +105,8 @@ namespace Sydevan.Asms2.Workflows
                 Completed = true;
                 Exception = new Exception("Error parsing activities for " + Script.Name, ex);
                 Event.Set();
+                if (Next != null)
+                    ThreadPool.QueueUserWorkItem(Next);
                 Logger.Error(ex);
                 All.TryRemove(this, out Workflow _);
                 Thread.MemoryBarrier();
