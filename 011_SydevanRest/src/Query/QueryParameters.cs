@@ -52,7 +52,7 @@ namespace Sydevan.Rest.Query
                 var descending = false;
                 // Each dotted segment walks one property deeper, e.g. "Owner.Name desc" sorts by
                 // x.Owner.Name descending.
-                foreach (var part in element.Split('.'))
+                foreach (var part in element.Trim().Split('.'))
                 {
                     var part2 = part;
                     // Only a suffix on the last segment really matters; a suffix on an earlier
