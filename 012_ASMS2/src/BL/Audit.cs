@@ -13,7 +13,11 @@ namespace ASMS2.BL
         /// One static block runs every queued action one at a time on a background thread, in the
         /// order posted, for the whole process lifetime.
         /// </summary>
-        static readonly ActionBlock<Action> auditActions = new ActionBlock<Action>(x => x.Invoke());
+        static readonly ActionBlock<Action> auditActions = new ActionBlock<Action>(x =>
+        {
+            try { x.Invoke(); }
+            catch (Exception e) { Logger.Error(e); }
+        });
 
         static void PostAction(Action action)
         {
