@@ -769,9 +769,8 @@ namespace ASMS2.BL
             return true;
         }
         /// <summary>
-        /// Offcut ids are tried before a name lookup. Every path except the offcut match returns
-        /// false, so Check goes on to later handlers even after Property and the error state have
-        /// been set.
+        /// Offcut ids are tried before a name lookup. Every path returns true, so the handler chain
+        /// ends once Property and the error state have been set.
         /// </summary>
         public bool SetArtByName(string data, string prefix)
         {
@@ -805,7 +804,7 @@ namespace ASMS2.BL
             }
             this.bc.Property = "Article";
             this.bc.Value = this.IsCancelText || this.HasError ? "CANCEL" : string.Empty;
-            return false;
+            return true;
         }
         public bool SetLocation2(string data, string prefix)
         {
