@@ -98,6 +98,7 @@ namespace ASMS2.BL
                 LocationId = LocationId,
                 LocationName = Sydevan.Data.Cache.CacheFactory.Get<Sydevan.Asms2.Location>(LocationId).Name,
                 ProductId = ProductId,
+                Author = UserId,
                 Quantity=(int)Quantity
             };
 
