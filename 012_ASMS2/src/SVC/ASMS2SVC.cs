@@ -317,11 +317,12 @@ namespace ASMS2.SVC {
 
       // Make a change summary because DAL updates the table as it processes it and we'll lose track of the real
       // changes there.
-      var changes = dataTable.GetChanges().Rows.Cast<DataRow>();
+      var changedTable = dataTable.GetChanges();
+      var changes = changedTable == null ? Enumerable.Empty<DataRow>() : changedTable.Rows.Cast<DataRow>();
       var cols = dataTable.Columns.Cast<DataColumn>()
         .Where(c => !c.ColumnName.Eq("XP") && !c.ColumnName.Eq("HasCustomName"));
       var ch = changes.Select(
-        row => new { RowState = row.RowState.ToString(), Values = cols.ToDictionary(col => col.ColumnName, col => row[col.ColumnName]) });
+        row => new { RowState = row.RowState.ToString(), Values = cols.ToDictionary(col => col.ColumnName, col => row[col.ColumnName, row.RowState == DataRowState.Deleted ? DataRowVersion.Original : DataRowVersion.Current]) });
 
       bool ret = dal.TrySave(dataTable, propertySet, allOrNothing);
 
