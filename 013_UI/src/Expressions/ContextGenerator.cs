@@ -82,7 +82,7 @@ namespace UI.Expressions
             }
             context = sb.ToString() + Environment.NewLine + userDefinedScript;
 
-            var UiFields = getFields(givenContext.GetType())?.ToList();
+            var UiFields = getFields(givenContext.GetType())?.Select(f => { f.expression = "data." + f.text; return f; }).ToList();
 
             return PopulateTemplate(context, UiFields, input ?? string.Empty, userDefinedScriptInfo, userDefinedConstants);
         }
@@ -147,9 +147,9 @@ namespace UI.Expressions
             IEnumerable<InfoObject> constantsInfo = userDefinedConstants?.Select((cte) => new InfoObject(cte));
             if (constantsInfo == null) constantsInfo = new List<InfoObject>();
 
-            if (UserDefinedScriptInfo != null && UserDefinedScriptInfo.Any())
+            if (customMethods != null && UserDefinedScriptInfo != null && UserDefinedScriptInfo.Any())
             {
-                // Would throw here if the built-in methods were null while user methods exist.
+                // Only reached when built-in methods exist.
                 customMethods = customMethods.Concat(UserDefinedScriptInfo);
             }
 
@@ -184,17 +184,17 @@ namespace UI.Expressions
         }
 
         /// <summary>
-        /// Expando properties are listed through TypeDescriptor, each offered as an "input."
+        /// Expando properties are listed through their dictionary keys, each offered as an "input."
         /// expression.
         /// </summary>
         private static IEnumerable<InfoObject> getFields(ExpandoObject obj)
         {
-            foreach (PropertyDescriptor descr in TypeDescriptor.GetProperties(obj))
+            foreach (var key in ((IDictionary<string, object>)obj).Keys)
             {
                 yield return new InfoObject()
                 {
-                    text = descr.Name,
-                    expression = "input." + descr.Name
+                    text = key,
+                    expression = "input." + key
                 };
             }
         }
