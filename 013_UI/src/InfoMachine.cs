@@ -385,7 +385,8 @@ namespace UI
                 infoProductionPath info = new infoProductionPath(xmlFile);
                 // Relative paths in each step are resolved against the strategy file's own
                 // location.
-                foreach (var step in info.productionPath?.steps)
+                if (info.productionPath?.steps != null)
+                foreach (var step in info.productionPath.steps)
                 {
                     step.CheckRelativePath(xmlFile);
                 }
