@@ -277,7 +277,8 @@ namespace UI
         public override bool Save()
         {
             ProductionStrategy?.Save(CustomSettings.Settings.TemplateFolder);
-            this.Path = ProductionStrategy.path;
+            if (ProductionStrategy != null)
+                this.Path = ProductionStrategy.path;
             return true;
         }
 
