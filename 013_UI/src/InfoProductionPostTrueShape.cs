@@ -117,13 +117,13 @@ namespace UI
             ProductionPost.Settings;
 
         /// <summary>
-        /// Path is copied before Save runs, so it keeps the post's path from before saving. The
+        /// Path is copied after Save runs, so it takes the post's path from after saving. The
         /// method always reports success.
         /// </summary>
         public override bool Save()
         {
-            this.Path = ProductionPost.path;
             ProductionPost?.Save(CustomSettings.Settings.TemplateFolder);
+            this.Path = ProductionPost?.path ?? this.Path;
 
             return true;
         }
