@@ -170,7 +170,7 @@ namespace UI
 					// built so Add accepts it; this new list is not handed back to the template.
 					savedRules = Activator.CreateInstance(typeof(List<>).MakeGenericType(rule.GetType())) as IList;
 					savedRules.Add(rule);
-					saveTemplate = true;
+					saveTemplate = false;
 				}
 			}
 			catch (Exception ex)
