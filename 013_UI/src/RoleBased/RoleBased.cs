@@ -94,9 +94,9 @@ namespace UI.RoleBased
 				return res;
 			}
 
-			// An unparseable or empty name falls back to Basic, the lowest level, so any user
+			// An unparseable or empty name maps to a value above every level, so no user
 			// passes such a check.
-			return Role.Basic;
+			return (Role)int.MaxValue;
 		}
 
 	}
