@@ -109,10 +109,13 @@ namespace UI
                 sv.FileName = item.Machine.GeneralSettings.MutualSawSettings.Name;
                 sv.InitialDirectory = Path.GetDirectoryName(item.Path);
 
-                // The saw machine saves to the template folder; the file name picked in the dialog
-                // is not applied to the machine name.
+                // The saw machine saves to the template folder; the file name picked in the dialog,
+                // without extension, becomes the machine name.
                 if (sv.ShowDialog() == true)
+                {
+                    item.Machine.GeneralSettings.MutualSawSettings.Name = Path.GetFileNameWithoutExtension(sv.FileName);
                     item.Machine.Save(Sydevan.CAM.Common.Entities.Custom.CustomSettings.Settings.TemplateFolder);
+                }
             }
 
 
