@@ -75,6 +75,7 @@ namespace UI.WindowControls.CNC.ProductionPost
         public void SetCurrent(InfoGeneralProductionPost info)
         {
             this.DataContext = info;
+            FilterColumns(this, null);
         }
 
         public InfoGeneralProductionPost GetCurrent()
