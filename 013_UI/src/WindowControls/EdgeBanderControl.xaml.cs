@@ -231,9 +231,9 @@ namespace UI.WindowControls
                     break;
                 }
                
-                // Compares against file names without extension, case-sensitively, because the
+                // Compares against file names without extension, ignoring case, because the
                 // template is saved as Name + ".EBJ".
-                if(GetSavedEdgebanders().Any(f=>Path.GetFileNameWithoutExtension(f).Equals(name)))
+                if(GetSavedEdgebanders().Any(f=>Path.GetFileNameWithoutExtension(f).Equals(name, StringComparison.OrdinalIgnoreCase)))
                 {
                     LocalizationService.ShowError("Error_NameAlreadyUsed", "Title_OutOfEdgeBanders");
                     name = null;
