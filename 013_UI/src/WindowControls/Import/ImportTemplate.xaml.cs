@@ -208,10 +208,9 @@ namespace UI.WindowControls.Import
 			// Check if the current template supports these rules and add then otherwise
 			selectedTemplate.AddRules(fileRules.Where(x => !selectedTemplate.GetAllRules()?.ToList().Contains(x))?.OfType<Rule>());
 
-			// Variables are merged only when the template supports them and already holds at least
-			// one; a template with no variables yet gets none from imported files.
-			if (selectedTemplate.SupportsVar() && selectedTemplate.GetAllVars()?.Any() == true)
-				selectedTemplate.AddVars(sydevanVar.Where(x => !selectedTemplate.GetAllVars()?.ToList().Contains(x))?.OfType<SydevanVar>());
+			// Variables are merged only when the template supports them; those already present are skipped.
+			if (selectedTemplate.SupportsVar())
+				selectedTemplate.AddVars(sydevanVar.Where(x => selectedTemplate.GetAllVars()?.ToList().Contains(x) != true)?.OfType<SydevanVar>());
 		}
 
 		internal InfoTemplateFile GetInfoTemplateFile()
