@@ -284,8 +284,8 @@ namespace UI.WindowControls
         bool isInitialized = false;
 
         /// <summary>
-        /// Returns false only when the user cancels. Only the first unsaved template is asked
-        /// about, and Yes saves just that one before closing is allowed.
+        /// Returns false only when the user cancels. Each unsaved template is asked about in
+        /// turn, and Yes saves that one before moving on to the next.
         /// </summary>
         private bool CanShutdown()
         {
@@ -298,9 +298,9 @@ namespace UI.WindowControls
                     {
                         case MessageBoxResult.Yes:
                             Save(templateFile);
-                            return true;
+                            break;
                         case MessageBoxResult.No:
-                            return true;
+                            break;
                         case MessageBoxResult.Cancel:
                             return false;
                         default:
