@@ -227,7 +227,7 @@ namespace UI.WindowControls
 			ExportFileType exportType = Enum.Parse<ExportFileType>(type, true);
 
 			var newMachine = new InfoMachineGuillotine(PathToFile: null, preLoad: false)
-								.WithMachine(Export.GetNewTypedMachine<Machine>(isPTP: !(isPTP ?? false), type: exportType));
+								.WithMachine(Export.GetNewTypedMachine<Machine>(isPTP: isPTP ?? false, type: exportType));
 
 			newMachine.machine.settings.unitSettings.ExportType = type;
 			newMachine.machine.settings.generalSettings.Name = (isPTP ?? false ? "PTP_" : "NEST_") + type;
@@ -287,9 +287,11 @@ namespace UI.WindowControls
 				switch (LocalizationService.ShowConfirmWithCancel(nameof(Properties.Resources.Message_ForgotToSave), nameof(Properties.Resources.Title_ForgotToSave), "machine"))
 				{
 					case MessageBoxResult.Yes:
-						// Yes saves and then allows shutdown without checking whether the save
-						// succeeded.
-						machine.Save(); return true;
+						// Yes allows shutdown only when the save succeeds; a failed save is reported
+						// and blocks it.
+						if (machine.Save()) return true;
+						LocalizationService.ShowError(nameof(Properties.Resources.Error_InvalidFileName), nameof(Properties.Resources.Title_BadFileName));
+						return false;
 					case MessageBoxResult.No:
 						return true;
 					case MessageBoxResult.Cancel:
