@@ -326,12 +326,17 @@ namespace UI.WindowControls
 
             if (temp != null && temp.IsDirty)
             {
-                // Yes saves and allows the exit, No discards the changes and allows it, and Cancel
-                // blocks the exit.
+                // Yes saves and allows the exit when the save succeeds, No discards the changes and
+                // allows it, and Cancel blocks the exit.
                 switch (LocalizationService.ShowConfirmWithCancel("Message_ForgotToSave", "Title_ForgotToSave", "production post"))
                 {
                     case MessageBoxResult.Yes:
-                        temp.Save();
+                        if (!temp.Save())
+                        {
+                            LocalizationService.ShowError("Error_InvalidFileName", "Title_BadFileName");
+                            return false;
+                        }
+
                         return true;
                     case MessageBoxResult.No:
                         return true;
