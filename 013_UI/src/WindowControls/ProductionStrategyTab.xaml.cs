@@ -255,8 +255,8 @@ namespace UI.WindowControls
                 }
 
                 // Uniqueness is checked against file names without extension, and the comparison
-                // is case-sensitive.
-                if (infoProductionPath.InfoProductionPaths.Any(f => Path.GetFileNameWithoutExtension(f.Path).Equals(name)))
+                // ignores letter case.
+                if (infoProductionPath.InfoProductionPaths.Any(f => Path.GetFileNameWithoutExtension(f.Path).Equals(name, StringComparison.OrdinalIgnoreCase)))
                 {
                     LocalizationService.ShowError("Error_NameAlreadyUsed");
                     name = null;
