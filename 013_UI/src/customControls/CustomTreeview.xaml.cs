@@ -25,12 +25,15 @@ namespace UI.customControls
         }
 
         /// <summary>
-        /// These registered properties are keyed by name but the CLR properties below store their
-        /// values in private fields, not through GetValue/SetValue.
+        /// These registered properties are keyed by name; the CLR properties below store their
+        /// values in private fields, and a value set on a registered property (a binding) is copied
+        /// into its CLR property.
         /// </summary>
-        public static readonly DependencyProperty inputGridContentProperty = DependencyProperty.Register("GridContent", typeof(Object), typeof(CustomTreeview), new PropertyMetadata(""));
-        public static readonly DependencyProperty ShowExtendProperty = DependencyProperty.Register("ShowExtendedEdit", typeof(Object), typeof(CustomTreeview), new PropertyMetadata(""));
-        public static readonly DependencyProperty ButtonTextProperty = DependencyProperty.Register("ButtonText", typeof(Object), typeof(CustomTreeview), new PropertyMetadata(""));
+        public static readonly DependencyProperty inputGridContentProperty = DependencyProperty.Register("GridContent", typeof(Object), typeof(CustomTreeview), new PropertyMetadata("", (d, e) => ((CustomTreeview)d).GridContent = e.NewValue));
+        public static readonly DependencyProperty ShowExtendProperty = DependencyProperty.Register("ShowExtendedEdit", typeof(Object), typeof(CustomTreeview), new PropertyMetadata("", (d, e) => ((CustomTreeview)d).ShowExtendedEdit = e.NewValue is bool b && b));
+        public static readonly DependencyProperty ButtonTextProperty = DependencyProperty.Register("ButtonText", typeof(Object), typeof(CustomTreeview), new PropertyMetadata("", (d, e) => ((CustomTreeview)d).ButtonText = e.NewValue?.ToString()!));
+        public static readonly DependencyProperty GridContentProperty = inputGridContentProperty;
+        public static readonly DependencyProperty ShowExtendedEditProperty = ShowExtendProperty;
 
         public bool ShowExtendedEdit
         {
