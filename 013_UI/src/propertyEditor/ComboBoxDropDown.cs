@@ -254,7 +254,7 @@ namespace UI.propertyEditor
 								// disabled (or no label settings) qualify.
 								source4 = ((enumerable != null) ? enumerable.Where((InfoMachineGuillotine x) => x.SupportsLabels && !(x.LabelSettings?.GetPartLabelSettings()?.Enable ?? false)) : null);
 							}
-							machinesWithoutLabels = new ObservableCollection<InfoMachineGuillotine>(source4);
+							machinesWithoutLabels = new ObservableCollection<InfoMachineGuillotine>(source4 ?? Enumerable.Empty<InfoMachineGuillotine>());
 						}
 						// Machines already chosen by other rows are left out, so a machine cannot
 						// be offered twice; the list is rebuilt on every focus to reflect the
@@ -298,8 +298,8 @@ namespace UI.propertyEditor
 					}
 				}
 			}
-			// After any branch, a current selection is written back to the owning editor as text.
-			if (base.SelectedIndex > -1)
+			// After any branch except machine settings, a current selection is written back to the owning editor as text.
+			if (base.SelectedIndex > -1 && !(rowInfo is MachineSettings))
 			{
 				ownerEdit.EditValue = base.SelectedItem.ToString();
 			}
