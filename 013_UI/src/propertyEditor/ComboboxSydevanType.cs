@@ -97,7 +97,7 @@ namespace UI.propertyEditor
                 {
                     List<string> objectTypes = new(m.sydevanType);
                     // Add Custom Layers
-                    if (ruleDxf.parent != null) objectTypes.AddRange(ruleDxf.parent.customClasses?.Where(x => x.typeName.Equals(ruleDxf.objectType, StringComparison.InvariantCultureIgnoreCase)).Select(x => x.Name));
+                    if (ruleDxf.parent?.customClasses != null) objectTypes.AddRange(ruleDxf.parent.customClasses.Where(x => x.typeName.Equals(ruleDxf.objectType, StringComparison.InvariantCultureIgnoreCase)).Select(x => x.Name));
 
                     // Mapping names are shown in upper case; the comparison with the cell value
                     // ignores case, so stored values in other case still match.
