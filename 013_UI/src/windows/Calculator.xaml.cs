@@ -43,7 +43,7 @@ namespace UI.windows
         {
             if (sender == operationCheck)
             {
-                (GC_Operation.ItemsSource as List<CalculatorMappingOperation>).ForEach( x => x.CalculatedValue = engine.Evaluate<string>(x.FilterObject, opFormula.Text, opFormula.Text, "Error"));
+                (GC_Operation.ItemsSource as List<CalculatorMappingOperation>)?.ForEach( x => x.CalculatedValue = engine.Evaluate<string>(x.FilterObject, opFormula.Text, opFormula.Text, "Error"));
             }
             else { 
                 (GC_Part.ItemsSource as List<CalculatorMappingPart>).ForEach( x=> x.CalculatedValue = engine.Evaluate<string>(x.FilterObject, partFormula.Text, partFormula.Text, "Error"));
