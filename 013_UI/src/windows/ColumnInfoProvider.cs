@@ -137,11 +137,12 @@ namespace UI.windows
                 var complexProperties = result.Where(x => IsComplexType(x.Type)).ToList();
                 foreach (var complexProperty in complexProperties)
                 {
-                    string newPrefix = BuildPropertyName(prefix, complexProperty.Name);
+                    string newPrefix = complexProperty.Name;
                     result.AddRange(GetColumnInfosInternal(complexProperty.Type, level - 1, newPrefix, visitedTypes));
                 }
             }
 
+            visitedTypes.Remove(type);
             return result;
         }
 
