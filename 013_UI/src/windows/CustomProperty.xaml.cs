@@ -206,10 +206,10 @@ namespace UI.windows
 
                 var columnName = gridPart.GC_Grid.Columns.FirstOrDefault(x => x.FieldName == "Name");
 
-                // Unlike the constructor, this list leaves out SydevanVariables properties, so
-                // after a change of draw type they are no longer offered for parts.
+                // Same list as in the constructor, so SydevanVariables properties stay offered
+                // for parts after a change of draw type.
                 var tee = new ComboBoxEditSettings { ItemsSource = typeof(Part).GetProperties()
-                .Where(x => x.PropertyType == typeof(string) || x.PropertyType == typeof(int) || x.PropertyType == typeof(bool) || x.PropertyType == typeof(double)).Select(x => x.Name).OrderBy(y => y) };
+                .Where(x => x.PropertyType == typeof(string) || x.PropertyType == typeof(int) || x.PropertyType == typeof(bool) || x.PropertyType == typeof(double) || x.PropertyType == typeof(SydevanVariables)).Select(x => x.Name).OrderBy(y => y) };
 
                 columnName.EditSettings = tee;
 
@@ -269,7 +269,7 @@ namespace UI.windows
             if (!this.IsLoaded)
                 return null;
 
-            if (string.IsNullOrEmpty(type = this.cad_Object.SelectedItem.ToString() != null ? this.cad_Object.SelectedItem.ToString() : ""))
+            if (string.IsNullOrEmpty(type = this.cad_Object.SelectedItem?.ToString() ?? ""))
                 return null;
 
             var instance = Activator.CreateInstance(this.CadComponents[type]);
@@ -318,7 +318,8 @@ namespace UI.windows
                 changeStatus(true);
                 grid.GridContent = this.edit.customAttributes.AsEnumerable();
                 gridPart.GridContent = this.edit.partProperties.AsEnumerable();
-                this.cad_Object.SelectedItem = this.edit.typeName;
+                if (this.cad_Object.SelectedItem == null)
+                    this.cad_Object.SelectedItem = this.edit.typeName;
                 // Draw type names are matched in upper case, so the allTypes keys are assumed to
                 // be upper case.
                 this.Sydevan_object.SelectedItem = this.edit.DrawTypeName.ToUpper();
