@@ -66,14 +66,14 @@ namespace UI.windows
             }
 
             PGC_project.SelectedObject = project;
-            // layouts is null-checked here but dereferenced unconditionally for the sheet grid
+            // layouts is null-checked here and again for the sheet grid
             // below.
             this.GC_Layout.ItemsSource = project.layouts?.GetAll().Select(x => new CalculatorMappingPart() { FilterObject = x, Key = x.id, Object = x }).ToList();
             this.GC_Layout.SelectItem(0);
 
             // Sheets from 2D and true-shape layouts go into one grid; only FirstSheet of each
             // entry is shown, and the `as Sheet2D` casts yield null for sheets of any other type.
-            this.GC_sheet.ItemsSource = project.layouts.Sheet.Select(x => x.Value.FirstSheet)
+            this.GC_sheet.ItemsSource = project.layouts?.Sheet.Select(x => x.Value.FirstSheet)
                                                              .Concat(project.layouts.TrueShape.Select(y => y.Value.FirstSheet))
                                                              .Select(x => new CalculatorMappingPart() { FilterObject = x as Sheet2D, Key = x.Id, Object = x as Sheet2D }).ToList();
             this.GC_sheet.SelectItem(0);
