@@ -703,6 +703,12 @@ namespace ASMS2.ClientSVC
                 else if (BO.Property.ExtractIdAndName(key, ref PropertyId, ref PropertyName, ref PropertyIdInner))
                 {
                     orgProp = GetPropertyById(PropertyId);
+                    if (orgProp == null)
+                    {
+                        prop = metadata.AddProperty(key, KnownTypes.String);
+                        prop.DBColumnName = key;
+                        continue;
+                    }
                     // A property-set property whose name part differs from its own name marks a
                     // display column of that set; only its id column is kept.
                     if (orgProp.IsPropertySet && PropertyIdInner == 0 && !PropertyName.Eq(orgProp.Name))
@@ -714,7 +720,11 @@ namespace ASMS2.ClientSVC
                     prop = orgProp.Clone();
                     if (PropertyIdInner > 0)
                     {
-                        prop.InnerProperty = GetPropertyById(PropertyIdInner).Clone();
+                        var innerProp = GetPropertyById(PropertyIdInner);
+                        if (innerProp != null)
+                        {
+                            prop.InnerProperty = innerProp.Clone();
+                        }
                     }
                     //defined properties in dataset filtering to reduce metadata.
                     if (typeIds.Any())
