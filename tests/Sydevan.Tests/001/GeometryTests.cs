@@ -95,6 +95,20 @@ namespace Sydevan.Tests.R001
     }
 
     [Fact]
+    public void MergeAcrossTheStartKeepsTheWholeOutline()
+    {
+      // A closed square whose path starts in the middle of its bottom edge, which is split in three.
+      var mill = new FakeMill(
+        new FakeGeo(5, 0, 7, 0), new FakeGeo(7, 0, 10, 0), new FakeGeo(10, 0, 10, 10),
+        new FakeGeo(10, 10, 0, 10), new FakeGeo(0, 10, 0, 0), new FakeGeo(0, 0, 5, 0));
+
+      mill.RemoveColinear<FakeOperation, FakeMill, FakeGeo>(true);
+
+      Assert.Equal(new double[] { 0, 0, 10, 0, 10, 0, 10, 10, 10, 10, 0, 10, 0, 10, 0, 0 },
+        mill.Path.SelectMany(g => new[] { g.StartPoint.X, g.StartPoint.Y, g.EndPoint.X, g.EndPoint.Y }));
+    }
+
+    [Fact]
     public void LargeArcsAreSplitInHalves()
     {
       var mill = new FakeMill(new FakeGeo(0, 0, 10, 0, bulge: 2), new FakeGeo(10, 0, 0, 0));
