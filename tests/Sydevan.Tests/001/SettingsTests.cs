@@ -112,6 +112,24 @@ namespace Sydevan.Tests.R001
     }
 
     [Fact]
+    public void ChangedSettingsFileIsReloaded()
+    {
+      File.WriteAllText(SettingsFile, "{\"comFolder\":\"COM-A\"}");
+      var settings = new CustomSettings().init(SettingsFile);
+      settings.InitializeWatcher();
+
+      // Another program changes one letter in place, so the file stays whole JSON throughout.
+      using (var file = new FileStream(SettingsFile, FileMode.Open, FileAccess.Write, FileShare.ReadWrite))
+      {
+        file.Seek("{\"comFolder\":\"COM-".Length, SeekOrigin.Begin);
+        file.WriteByte((byte)'B');
+      }
+
+      Assert.True(SpinWait.SpinUntil(() => CustomSettings.Settings.comFolder == "COM-B", TimeSpan.FromSeconds(10)));
+      settings.Dispose();
+    }
+
+    [Fact]
     public void LoggerWritesTheDailyFileInLogPathAtTheSwitchLevel()
     {
       new CustomSettings().init(SettingsFile).LogPath = dir;
