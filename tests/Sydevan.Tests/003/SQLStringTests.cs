@@ -100,6 +100,16 @@ namespace Sydevan.Tests._003
 		}
 
 		[Fact]
+		public void Update_without_a_key_condition_gives_no_command()
+		{
+			// A null key adds no WHERE condition; the update must not reach every row of the table.
+			var iu = new SQLStringInsertOrUpdate("dbo", "Item", false);
+			iu.SetFilter("Id", null, false);
+			iu.AddFieldByParam("Qty", 3);
+			Assert.Equal("", iu.ToString());
+		}
+
+		[Fact]
 		public void Literals_names_and_numbers()
 		{
 			Assert.Equal("[a]]b]", SQLString.SQLQuotedIdentifier("a]b"));
