@@ -75,5 +75,14 @@ namespace Sydevan.Tests.SydevanData
             Assert.Equal(new int?[] { 6, 4 }, views.Select(x => x.Qty));
             Assert.All(views, x => Assert.Equal("alpha", x.ParentName));
         }
+
+        [Fact]
+        public void RewriteKeepsInListsAndThenBy()
+        {
+            // "In" becomes Enumerable.Contains over an array of the values.
+            Assert.Equal(new[] { 1, 3 }, Part.Sample().AsQueryable().Where("Id In (1, 3)").Rewrite().Select(x => x.Id));
+            var sorted = Part.Sample().AsQueryable().OrderBy(x => x.Kind).ThenByDescending(x => x.Qty).Rewrite();
+            Assert.Equal(new[] { 3, 1, 4, 2 }, sorted.Select(x => x.Id));
+        }
     }
 }
