@@ -1,6 +1,9 @@
 using Sydevan.Asms2.Enkey;
+using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
 using Xunit;
@@ -27,6 +30,22 @@ public class EnkeyComTests
         foreach (var c in "*04150720305")
             sum += c;
         Assert.Equal("*04150720305" + (sum % 100).ToString("00") + "#", frame);
+    }
+
+    // An Enkey board (not SydevanIO): Set queues its command until the handshake is done; the
+    // port itself is not opened here.
+    [Fact]
+    public void SetQueuesTheDurationInSeconds()
+    {
+        var com = (EnkeyCom)RuntimeHelpers.GetUninitializedObject(typeof(EnkeyCom));
+        var commands = new List<object>();
+        typeof(EnkeyCom).GetField("m_commands", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(com, commands);
+        typeof(EnkeyCom).GetField("address", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(com, 99);
+        com.Set(3, 5);
+        var sum = 0;
+        foreach (var c in "*041699203005")
+            sum += c;
+        Assert.Equal("*041699203005" + (sum % 100).ToString("00") + "#", commands.Single());
     }
 
     class TestDevice : Sydevan.Asms2.Devices.EnkeyDevice
