@@ -36,8 +36,8 @@ public class SqlMigratorTests
         Assert.Equal("ALTER TABLE [dbo].[ItemLocation] ADD [P37_Quantity] int NULL\r\nGO\r\n", Migrate(live, "AlterTable", wanted));
 
         var sql = Migrate(live, "CreateTable", DefaultTables().Single(x => x.Name == "ImportExportColumns"));
-        Assert.StartsWith("CREATE TABLE [dbo].[ImportExportColumns]\r\n(\r\n\tId int NOT NULL IDENTITY,\r\n", sql);
-        Assert.Contains("\tName nvarchar(max) NULL", sql);
+        Assert.StartsWith("CREATE TABLE [dbo].[ImportExportColumns]\r\n(\r\n\t[Id] int NOT NULL IDENTITY,\r\n", sql);
+        Assert.Contains("\t[Name] nvarchar(max) NULL", sql);
         Assert.Contains("ALTER TABLE [dbo].[ImportExportColumns] ADD CONSTRAINT [PK_ImportExportColumns] PRIMARY KEY CLUSTERED (", sql);
     }
 
