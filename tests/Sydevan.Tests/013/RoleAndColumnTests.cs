@@ -20,10 +20,10 @@ namespace Sydevan.Tests.P013
         }
 
         [Fact]
-        public void UnknownLevelName_CountsAsBasic()
+        public void UnknownLevelName_GrantsNoAccess()
         {
-            Assert.True(new basicUser().HasAccess("Owner"));
-            Assert.True(new basicUser().HasAccess(null));
+            Assert.False(new basicUser().HasAccess("Owner"));
+            Assert.False(new basicUser().HasAccess(null));
         }
     }
 
