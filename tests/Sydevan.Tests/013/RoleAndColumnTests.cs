@@ -41,6 +41,13 @@ namespace Sydevan.Tests.P013
             public Tool Tool { get; set; }
         }
 
+        public class Station
+        {
+            public Operation Holder { get; set; }
+            public Tool Main { get; set; }
+            public Tool Spare { get; set; }
+        }
+
         private static ColumnInfoProvider Provider() =>
             new ColumnInfoProvider(new PropertyDescriptionProvider(new ResourceManager("none", typeof(RoleBasedTests).Assembly)));
 
@@ -52,6 +59,13 @@ namespace Sydevan.Tests.P013
             Assert.Equal(new[] { "Name", "Tool", "Tool.Diameter" }, provider.GetColumnInfos(typeof(Operation), 2).ConvertAll(x => x.Name));
             Assert.Same(provider.GetColumnInfos(typeof(Operation), 2), provider.GetColumnInfos(typeof(Operation), 2));
             Assert.Throws<ArgumentOutOfRangeException>(() => provider.GetColumnInfos(typeof(Operation), 11));
+        }
+
+        [Fact]
+        public void NestedNames_FollowTheirPath_AndSiblingsOfOneTypeEachGetTheirFields()
+        {
+            Assert.Equal(new[] { "Holder", "Main", "Spare", "Holder.Name", "Holder.Tool", "Holder.Tool.Diameter", "Main.Diameter", "Spare.Diameter" },
+                Provider().GetColumnInfos(typeof(Station), 3).ConvertAll(x => x.Name));
         }
 
         [Fact]
