@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Dynamic;
 using System.IO;
 using System.Linq;
 using Sydevan.ASF.Manufacturing;
@@ -42,6 +43,20 @@ namespace Sydevan.Tests.P013
             Assert.Contains("const data", context.Expression.Context);
             Assert.DoesNotContain("const input", context.Expression.Context);
             Assert.Contains("const layout", context.Expression.Context);
+        }
+
+        [Fact]
+        public void FieldList_OffersWhatTheDeclarationsDeclare()
+        {
+            dynamic part = new ExpandoObject();
+            part.Width = 600;
+            part.Material = "MDF";
+            var fields = ContextGenerator.GetContext((object)part, null, null, null).Ui[0].content;
+            Assert.Equal(new[] { "input.Width", "input.Material" }, fields.Select(f => f.expression));
+
+            var asf = ContextGenerator.GetContext(new JavaScriptCutTsContextCAM());
+            Assert.Contains("const data", asf.Expression.Context);
+            Assert.Equal(new[] { "data.input", "data.Layout" }, asf.Ui[0].content.Select(f => f.expression));
         }
 
         [Fact]
