@@ -482,8 +482,8 @@ namespace Sydevan.CAM.Common.Entities.Custom
 
             // The folder must exist before the temp file can be moved in or the defaults can be
             // saved there.
-            if (!Directory.Exists(Path.GetDirectoryName(pathToSettings)))
-                Directory.CreateDirectory(Path.GetDirectoryName(pathToSettings));
+            if (!Directory.Exists(Path.GetDirectoryName(Path.GetFullPath(pathToSettings))))
+                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(pathToSettings)));
 
             // File.Move fails when the target exists, so the old file is deleted first. Once
             // moved, the temp file is gone, so it is applied only once.
