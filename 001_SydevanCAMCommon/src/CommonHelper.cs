@@ -98,7 +98,7 @@ namespace Sydevan.CAM.Common
             // Unlike the minimum, ties keep the earlier element, since the running maximum is kept
             // when greater or equal. Empty input throws from Aggregate rather than returning a
             // default.
-            return input.Aggregate((curMin, x) => (curMin != null && (act(curMin).CompareTo(act(x)) >= 0) ? curMin : x));
+            return input.Aggregate((curMax, x) => (curMax != null && (act(curMax).CompareTo(act(x)) >= 0) ? curMax : x));
         }
 
         /// <summary>
