@@ -13,7 +13,7 @@ namespace Sydevan.CAM.Common.Extensions
 {
     public static class IMillingExtensions
     {
-        public static List<M> ChangeOrder<O,M,G>(this M IMilling, SplitMethods splitMethod,
+        public static List<M> ChangeOrder<O,M,G>(this M mill, SplitMethods splitMethod,
             double halfLength = double.NaN, double halfWidth = double.NaN, double distPercentage = double.NaN, bool isClockWise=false)
             where M : class, O, IExpandedMill<G>, new()
             where G : class, O, IGeo
@@ -21,15 +21,15 @@ namespace Sydevan.CAM.Common.Extensions
         {
             // Nothing to reorder with fewer than two elements, so the milling is returned
             // unchanged as the only list entry.
-            if (splitMethod==SplitMethods.Standard || (IMilling.PathElements?.Count() ?? 0) < 2)
-                return new List<M>() { IMilling };
+            if (splitMethod==SplitMethods.Standard || (mill.PathElements?.Count() ?? 0) < 2)
+                return new List<M>() { mill };
 
             // Moving the start point is only meaningful on a closed contour; an open path would
             // change its geometry.
-            if (!IMilling.IsClosed)
+            if (!mill.IsClosed)
             {
                 Log.Warning($"Milling is not closed, so not applying split method {splitMethod}");
-                return new List<M>() { IMilling };
+                return new List<M>() { mill };
             }
             G split = null;
 
@@ -37,59 +37,59 @@ namespace Sydevan.CAM.Common.Extensions
             // splitLine[1] is the second half and begins at that midpoint.
             if(splitMethod== SplitMethods.CenterLongestLine || splitMethod == SplitMethods.CenterInnerLongestLine)
             {
-                // This call can replace IMilling.PathElements with a copy whose collinear runs are
+                // This call can replace mill.PathElements with a copy whose collinear runs are
                 // merged, so the index lookup below must run after it.
-                split = IMilling.getLongestLine<O,M,G>(useCenterOne:  splitMethod == SplitMethods.CenterInnerLongestLine, cx:halfLength, cy:halfWidth);
+                split = mill.getLongestLine<O,M,G>(useCenterOne:  splitMethod == SplitMethods.CenterInnerLongestLine, cx:halfLength, cy:halfWidth);
                 if (split == null)
-                    return new List<M>() { IMilling };
+                    return new List<M>() { mill };
                 var splitLine = split.SplitInTwo<O,G>(0.5);
                 // IndexOf must find the same instance returned by getLongestLine, otherwise the
                 // path cannot be rebuilt.
-                int splitIndex = IMilling.IndexOf(split);
+                int splitIndex = mill.IndexOf(split);
                 if (splitIndex < 0)
                     throw new InvalidDataException("Could not find the index of the path element");
-                IMilling.RemoveAt(splitIndex);
-                IMilling.InsertRange(splitIndex, splitLine);
+                mill.RemoveAt(splitIndex);
+                mill.InsertRange(splitIndex, splitLine);
                 split = splitLine[1];
             }
             else if (splitMethod == SplitMethods.FinishTowardsCenter)
             {
                 // Collinear runs are merged first so the chosen element is a whole edge rather
                 // than one piece of it.
-                IMilling.RemoveColinear<O,M,G>(true);
-                split = IMilling.getClosestToCenter<O,M,G>(halfLength, halfWidth, isClockWise);
+                mill.RemoveColinear<O,M,G>(true);
+                split = mill.getClosestToCenter<O,M,G>(halfLength, halfWidth, isClockWise);
                 if (split == null)
-                    return new List<M>() { IMilling };
+                    return new List<M>() { mill };
                 // Unlike the longest-line case, the split position comes from distPercentage
                 // instead of the midpoint.
                 var splitLine = split.SplitInTwo<O,G>(distPercentage);
-                int splitIndex = IMilling.IndexOf(split);
+                int splitIndex = mill.IndexOf(split);
                 if (splitIndex < 0)
                     throw new InvalidDataException("Could not find the index of the path element");
-                IMilling.RemoveAt(splitIndex);
-                IMilling.InsertRange(splitIndex, splitLine);
+                mill.RemoveAt(splitIndex);
+                mill.InsertRange(splitIndex, splitLine);
                 split = splitLine[1];
             }
             else if(splitMethod == SplitMethods.Corner)
             {
                 // Corner mode does not split any element; it only picks an existing element to
                 // start from.
-                split = IMilling.getClosestToOrigin<O,M,G>();
+                split = mill.getClosestToOrigin<O,M,G>();
             }
 
             // SplitOnGeoPath reorders or splits the path at this element; when no element was
             // chosen the milling is returned as is.
             if(split!=null)
-                return IMilling.SplitOnGeoPath<O,M,G>(split);
+                return mill.SplitOnGeoPath<O,M,G>(split);
 
-            return new List<M>() { IMilling };
+            return new List<M>() { mill };
         }
 
         /// <summary>
         /// PTP machines accept only Corner and CenterLongestLine. Any other value throws instead of
         /// falling back.
         /// </summary>
-        public static List<M> ChangeOrder<O,M,G>(this M IMilling, SplitMethodPtp splitMethod)
+        public static List<M> ChangeOrder<O,M,G>(this M mill, SplitMethodPtp splitMethod)
             where M : class, O, IExpandedMill<G>, new()
             where G : class, O, IGeo
             where O : class, ISydevanOperation
@@ -97,9 +97,9 @@ namespace Sydevan.CAM.Common.Extensions
                 switch (splitMethod)
                 {
                     case SplitMethodPtp.Corner:
-                        return ChangeOrder<O,M,G>(IMilling, SplitMethods.Corner);
+                        return ChangeOrder<O,M,G>(mill, SplitMethods.Corner);
                     case SplitMethodPtp.CenterLongestLine:
-                        return ChangeOrder<O,M,G>(IMilling, SplitMethods.CenterLongestLine);
+                        return ChangeOrder<O,M,G>(mill, SplitMethods.CenterLongestLine);
                     default:
                         throw new NotSupportedException($"Split method {splitMethod} is not supported for PTP machines");
                 }
@@ -109,26 +109,26 @@ namespace Sydevan.CAM.Common.Extensions
         /// Returns null when no straight element exists. Among equally long lines, the one whose
         /// midpoint is nearest (cx, cy) wins; this only breaks ties in length.
         /// </summary>
-        private static G getLongestLine<O,M,G>(this M IMilling, bool useCenterOne, double cx, double cy)
+        private static G getLongestLine<O,M,G>(this M mill, bool useCenterOne, double cx, double cy)
             where M : class, O, IBasicMill<G>, new()
             where G : class, O, IGeo
             where O : class, ISydevanOperation
         {
-            if (IMilling.PathElements?.Where(el => el.IsStraight)?.Count() < 1)
+            if (mill.PathElements?.Where(el => el.IsStraight)?.Count() < 1)
                 return null;
             // Merging is done on a clone so that an empty result cannot wipe the original path.
-            var workingMill = IMilling.Clone() as M;
+            var workingMill = mill.Clone() as M;
             workingMill.RemoveColinear<O,M,G>(true);
             if (workingMill.PathElements.Count() > 0)
-                IMilling.PathElements = workingMill.PathElements;
+                mill.PathElements = workingMill.PathElements;
 
             if (!useCenterOne)
             {
-                return IMilling.PathElements?.Where(el => el.IsStraight).OrderByDescending(x => x.Distance).FirstOrDefault();
+                return mill.PathElements?.Where(el => el.IsStraight).OrderByDescending(x => x.Distance).FirstOrDefault();
             }
             else
             {
-                return IMilling.PathElements?.Where(el => el.IsStraight).OrderByDescending(x => x.Distance)
+                return mill.PathElements?.Where(el => el.IsStraight).OrderByDescending(x => x.Distance)
                     .ThenBy(line => MathHelper.CalcDistanceSquared(
                         (line.StartPoint.X + line.EndPoint.X) / 2, (line.StartPoint.Y + line.EndPoint.Y) / 2,
                         cx, cy)).FirstOrDefault();
@@ -140,42 +140,42 @@ namespace Sydevan.CAM.Common.Extensions
         /// getClosestSide. clockWise selects the other corner of that side. Returns null when no
         /// element matches both extremes exactly.
         /// </summary>
-        private static G getClosestToCenter<O,M,G>(this M IMilling, double centerX, double centerY, bool clockWise = false)
+        private static G getClosestToCenter<O,M,G>(this M mill, double centerX, double centerY, bool clockWise = false)
             where M : class, O, IBasicMill<G>, new()
             where G : class, O, IGeo
             where O : ISydevanOperation
         {
-            if (!((IMilling as IBasicMill<G>)?.PathElements?.Any() ?? false))
+            if (!((mill as IBasicMill<G>)?.PathElements?.Any() ?? false))
                 return null;
             // The half sizes are doubled here to get the full length and width of the part.
-            switch (IMilling.getClosestSide<O,M,G>(centerX * 2, centerY * 2))
+            switch (mill.getClosestSide<O,M,G>(centerX * 2, centerY * 2))
             {
                 case Side.TopEdge:
-                    return IMilling.PathElements.FirstOrDefault(x =>
-                        x.StartPoint.Y == IMilling.PathElements.Min(geo => geo.StartPoint.Y) &&
+                    return mill.PathElements.FirstOrDefault(x =>
+                        x.StartPoint.Y == mill.PathElements.Min(geo => geo.StartPoint.Y) &&
                         x.StartPoint.X == (clockWise
-                            ? (IMilling.PathElements.Max(geo => geo.StartPoint.X))
-                            : (IMilling.PathElements.Min(geo => geo.StartPoint.X))));
+                            ? (mill.PathElements.Max(geo => geo.StartPoint.X))
+                            : (mill.PathElements.Min(geo => geo.StartPoint.X))));
                 case Side.RightEdge:
-                    return IMilling.PathElements.FirstOrDefault(x =>
-                        x.StartPoint.X == IMilling.PathElements.Min(geo => geo.StartPoint.X) &&
+                    return mill.PathElements.FirstOrDefault(x =>
+                        x.StartPoint.X == mill.PathElements.Min(geo => geo.StartPoint.X) &&
                         x.StartPoint.Y == (clockWise
-                            ? (IMilling.PathElements.Min(geo => geo.StartPoint.Y))
-                            : (IMilling.PathElements.Max(geo => geo.StartPoint.Y))));
+                            ? (mill.PathElements.Min(geo => geo.StartPoint.Y))
+                            : (mill.PathElements.Max(geo => geo.StartPoint.Y))));
                 case Side.LeftEdge:
-                    return IMilling.PathElements.FirstOrDefault(x =>
-                        x.StartPoint.X == IMilling.PathElements.Max(geo => geo.StartPoint.X) &&
+                    return mill.PathElements.FirstOrDefault(x =>
+                        x.StartPoint.X == mill.PathElements.Max(geo => geo.StartPoint.X) &&
                         x.StartPoint.Y == (clockWise
-                            ? (IMilling.PathElements.Max(geo => geo.StartPoint.Y))
-                            : (IMilling.PathElements.Min(geo => geo.StartPoint.Y))));
+                            ? (mill.PathElements.Max(geo => geo.StartPoint.Y))
+                            : (mill.PathElements.Min(geo => geo.StartPoint.Y))));
                 case Side.MainFace:
                 case Side.BottomEdge:
                 default:
-                    return IMilling.PathElements.FirstOrDefault(x =>
-                        x.StartPoint.Y == IMilling.PathElements.Max(geo => geo.StartPoint.Y) &&
+                    return mill.PathElements.FirstOrDefault(x =>
+                        x.StartPoint.Y == mill.PathElements.Max(geo => geo.StartPoint.Y) &&
                         x.StartPoint.X == (clockWise
-                            ? (IMilling.PathElements.Min(geo => geo.StartPoint.X))
-                            : (IMilling.PathElements.Max(geo => geo.StartPoint.X))));
+                            ? (mill.PathElements.Min(geo => geo.StartPoint.X))
+                            : (mill.PathElements.Max(geo => geo.StartPoint.X))));
             }
         }
 
@@ -183,17 +183,17 @@ namespace Sydevan.CAM.Common.Extensions
         /// The four candidate distances are compared and ties are resolved in a fixed order:
         /// BottomEdge, LeftEdge, RightEdge, then TopEdge. An empty path yields MainFace.
         /// </summary>
-        private static Side getClosestSide<O,M,G>(this M IMilling, double lpx, double lpy)
+        private static Side getClosestSide<O,M,G>(this M mill, double lpx, double lpy)
             where M : class, O, IBasicMill<G>, new()
             where G : class, O, IGeo
             where O : ISydevanOperation
         {
-            if (!((IMilling as IBasicMill<G>)?.PathElements?.Any() ?? false))
+            if (!((mill as IBasicMill<G>)?.PathElements?.Any() ?? false))
                 return Side.MainFace;
-            var minX = IMilling.PathElements.Min(x => x.StartPoint.X);
-            var dToLx = IMilling.PathElements.Min(x => lpy - x.StartPoint.Y);
-            var dToRx = IMilling.PathElements.Min(x => lpx - x.StartPoint.X);
-            var minY = IMilling.PathElements.Min(x => x.StartPoint.Y);
+            var minX = mill.PathElements.Min(x => x.StartPoint.X);
+            var dToLx = mill.PathElements.Min(x => lpy - x.StartPoint.Y);
+            var dToRx = mill.PathElements.Min(x => lpx - x.StartPoint.X);
+            var minY = mill.PathElements.Min(x => x.StartPoint.Y);
 
             // Exact equality is reliable here because m is one of these same four values.
             var m = new List<double>() { minX, dToLx, minY, dToRx }.Min();
@@ -211,16 +211,16 @@ namespace Sydevan.CAM.Common.Extensions
         /// because the same expression is recomputed. On a tie, the first element in path order
         /// wins.
         /// </summary>
-        private static G getClosestToOrigin<O,M,G>(this M IMilling)
+        private static G getClosestToOrigin<O,M,G>(this M mill)
             where M : class, O, IBasicMill<G>, new()
             where G : class, O, IGeo 
             where O : ISydevanOperation
         {
-            if (!((IMilling as IBasicMill<G>)?.PathElements?.Any() ?? false))
+            if (!((mill as IBasicMill<G>)?.PathElements?.Any() ?? false))
                 return null;
-            double minDist = IMilling.PathElements.Min(el => el.StartPoint.X * el.StartPoint.X +
+            double minDist = mill.PathElements.Min(el => el.StartPoint.X * el.StartPoint.X +
                                                              el.StartPoint.Y * el.StartPoint.Y);
-            return IMilling.PathElements.FirstOrDefault(el =>
+            return mill.PathElements.FirstOrDefault(el =>
                 (el.StartPoint.X * el.StartPoint.X + el.StartPoint.Y * el.StartPoint.Y) == minDist);
         }
 
