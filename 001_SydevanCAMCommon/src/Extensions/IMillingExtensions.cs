@@ -191,17 +191,17 @@ namespace Sydevan.CAM.Common.Extensions
             if (!((mill as IBasicMill<G>)?.PathElements?.Any() ?? false))
                 return Side.MainFace;
             var minX = mill.PathElements.Min(x => x.StartPoint.X);
-            var dToLx = mill.PathElements.Min(x => lpy - x.StartPoint.Y);
-            var dToRx = mill.PathElements.Min(x => lpx - x.StartPoint.X);
+            var distToTop = mill.PathElements.Min(x => lpy - x.StartPoint.Y);
+            var distToRight = mill.PathElements.Min(x => lpx - x.StartPoint.X);
             var minY = mill.PathElements.Min(x => x.StartPoint.Y);
 
             // Exact equality is reliable here because m is one of these same four values.
-            var m = new List<double>() { minX, dToLx, minY, dToRx }.Min();
+            var m = new List<double>() { minX, distToTop, minY, distToRight }.Min();
             if (m == minY)
                 return Side.BottomEdge;
             if (m == minX)
                 return Side.LeftEdge;
-            if (m == dToRx)
+            if (m == distToRight)
                 return Side.RightEdge;
             return Side.TopEdge;
         }
