@@ -145,7 +145,7 @@ namespace Sydevan.CAM.Common.Extensions
             where G : class, O, IGeo
             where O : ISydevanOperation
         {
-            if (!((mill as IBasicMill<G>)?.PathElements?.Any() ?? false))
+            if (!(mill?.PathElements?.Any() ?? false))
                 return null;
             // The half sizes are doubled here to get the full length and width of the part.
             switch (mill.getClosestSide<O,M,G>(centerX * 2, centerY * 2))
@@ -188,7 +188,7 @@ namespace Sydevan.CAM.Common.Extensions
             where G : class, O, IGeo
             where O : ISydevanOperation
         {
-            if (!((mill as IBasicMill<G>)?.PathElements?.Any() ?? false))
+            if (!(mill?.PathElements?.Any() ?? false))
                 return Side.MainFace;
             var minX = mill.PathElements.Min(x => x.StartPoint.X);
             var distToTop = mill.PathElements.Min(x => lpy - x.StartPoint.Y);
@@ -216,7 +216,7 @@ namespace Sydevan.CAM.Common.Extensions
             where G : class, O, IGeo 
             where O : ISydevanOperation
         {
-            if (!((mill as IBasicMill<G>)?.PathElements?.Any() ?? false))
+            if (!(mill?.PathElements?.Any() ?? false))
                 return null;
             double minDist = mill.PathElements.Min(el => el.StartPoint.X * el.StartPoint.X +
                                                              el.StartPoint.Y * el.StartPoint.Y);
@@ -289,7 +289,7 @@ namespace Sydevan.CAM.Common.Extensions
             // from the first element (StartDepth, then Depth, then 0) and its end depth from the
             // last element.
             if (!mill.IsClosed)
-                (mill as IBasicMill<G>).AddGeo(mill.EndPoint, mill.StartPoint, bulge: bulge, startDepth: mill.PathElements?.First()?.StartDepth ?? mill.PathElements?.First()?.Depth ?? 0, endDepth: mill.PathElements?.Last()?.Depth ?? 0);
+                mill.AddGeo(mill.EndPoint, mill.StartPoint, bulge: bulge, startDepth: mill.PathElements?.First()?.StartDepth ?? mill.PathElements?.First()?.Depth ?? 0, endDepth: mill.PathElements?.Last()?.Depth ?? 0);
             return mill;
         }
 
@@ -391,8 +391,7 @@ namespace Sydevan.CAM.Common.Extensions
             where G : class, O, IGeo
             where O : class, ISydevanOperation
         {
-            var bulge = item.Bulge;
-            return new PolyLineVertex(item.StartPoint.X, item.StartPoint.Y, bulge);
+            return new PolyLineVertex(item.StartPoint.X, item.StartPoint.Y, item.Bulge);
         }
     }
 }
