@@ -261,22 +261,22 @@ namespace Sydevan.CAM.Common.Entities
         public static List<SydevanVar> getVars(string input) {
             // Null or empty input, and input with neither "VAR" nor ";", returns null, not an
             // empty list. Callers must check for null.
-            var p = new List<SydevanVar>();
+            var vars = new List<SydevanVar>();
             if (string.IsNullOrEmpty(input))
                 return null;
-            char spliChar_1;
-            string spliChar_2;
-            bool tText;
+            char entrySeparator;
+            string valueSeparator;
+            bool isVarForm;
             // "VAR" is tested first, so input containing both markers is always parsed in the
             // colon form.
             if (input.Contains("VAR")) {
-                spliChar_1 = ':';
-                spliChar_2 = "VAR";
-                tText = true;
+                entrySeparator = ':';
+                valueSeparator = "VAR";
+                isVarForm = true;
             } else if (input.Contains(";")) {
-                spliChar_1 = ';';
-                spliChar_2 = "=";
-                tText = false;
+                entrySeparator = ';';
+                valueSeparator = "=";
+                isVarForm = false;
             } else {
                 return null;
             }
@@ -284,28 +284,28 @@ namespace Sydevan.CAM.Common.Entities
             // Outer "=" signs are removed so the first name does not start with "=".
             input = input.Trim('=');
             // In the VAR form each name and its VAR value are joined into one segment.
-            if (tText)
-                input = input.Replace(":" + spliChar_2, spliChar_2);
-            foreach (var el in input.Trim('=').Split(spliChar_1)) {
+            if (isVarForm)
+                input = input.Replace(":" + valueSeparator, valueSeparator);
+            foreach (var el in input.Trim('=').Split(entrySeparator)) {
                 // The split limit is 2 so that later "VAR" or "=" text stays inside the value.
-                var splt = el.Split(new[] {spliChar_2}, 2, StringSplitOptions.None);
+                var nameAndValue = el.Split(new[] {valueSeparator}, 2, StringSplitOptions.None);
                 // Segments without the separator, such as bare words in the semicolon form, are
                 // skipped silently.
-                if (splt.Length == 2) {
+                if (nameAndValue.Length == 2) {
                     // In the VAR form a quoted value has its first and last character cut
                     // off. Example: "Pocket" in quotes gives Pocket. Unquoted values are kept.
-                    var ar = tText ? splt[1].Trim().TrimStart('=').Trim() : splt[1].Trim();
-                    var quoted = tText && ar.Length >= 2 && (ar[0] == '"' || ar[0] == '\'') &&
-                                 ar[ar.Length - 1] == ar[0];
+                    var rawValue = isVarForm ? nameAndValue[1].Trim().TrimStart('=').Trim() : nameAndValue[1].Trim();
+                    var quoted = isVarForm && rawValue.Length >= 2 && (rawValue[0] == '"' || rawValue[0] == '\'') &&
+                                 rawValue[rawValue.Length - 1] == rawValue[0];
                     var ardVar = new SydevanVar {
-                        Name = splt[0].Trim('\"', ' '),
-                        Value = ar.Substring(quoted ? 1 : 0, ar.Length - (quoted ? 2 : 0))
+                        Name = nameAndValue[0].Trim('\"', ' '),
+                        Value = rawValue.Substring(quoted ? 1 : 0, rawValue.Length - (quoted ? 2 : 0))
                     };
-                    p.Add(ardVar);
+                    vars.Add(ardVar);
                 }
             }
 
-            return p;
+            return vars;
         }
 
         #endregion
