@@ -498,7 +498,7 @@ namespace Sydevan.CAM.Common.Entities.Custom
 
             // Stays a plain default instance when there is no file and the embedded defaults are
             // empty.
-            CustomSettings ss = new CustomSettings();
+            CustomSettings loaded = new CustomSettings();
 
             // FileShare.ReadWrite lets the file be read while another process still has it open
             // for writing.
@@ -508,63 +508,63 @@ namespace Sydevan.CAM.Common.Entities.Custom
                 {
                     // System.Text.Json is used here, so the Newtonsoft attributes on members have
                     // no effect on this read.
-                    ss = JsonSerializer.Deserialize<CustomSettings>(stream.ReadToEnd());
+                    loaded = JsonSerializer.Deserialize<CustomSettings>(stream.ReadToEnd());
                 }
             else if (!string.IsNullOrEmpty(System.Text.Encoding.Default.GetString(Properties.Resources.defaultSettings)))
             {
-                ss = JsonSerializer.Deserialize<CustomSettings>(System.Text.Encoding.Default.GetString(Properties.Resources.defaultSettings));
-                ss.pathToSettings = this.pathToSettings;
+                loaded = JsonSerializer.Deserialize<CustomSettings>(System.Text.Encoding.Default.GetString(Properties.Resources.defaultSettings));
+                loaded.pathToSettings = this.pathToSettings;
                 // save() also sets Version to the running assembly version and sets Settings to
                 // this object.
-                ss.save();
+                loaded.save();
             }
             // Needed on every path, because pathToSettings is marked JsonIgnore and comes back
             // null after deserializing.
-            ss.pathToSettings = this.pathToSettings;
+            loaded.pathToSettings = this.pathToSettings;
 
 
             Log.Information("Reading settings from path "+ pathToSettings);
 
 
-            // ProgramVersion is read from this instance, not from ss. When this is a fresh
+            // ProgramVersion is read from this instance, not from loaded. When this is a fresh
             // instance its Version is empty, so these upgrade blocks always run. They only fill in
             // values that are missing, so running them twice is harmless.
             if(ProgramVersion == null || ProgramVersion < new Version(2021,1,28,0))
             {
-                if(string.IsNullOrEmpty(ss.selectedTheme))
-                    ss.selectedTheme = "Office2019White";
+                if(string.IsNullOrEmpty(loaded.selectedTheme))
+                    loaded.selectedTheme = "Office2019White";
                 // Adds the template keys that older files lack and renames the "pyxcam" key to
                 // ".PYXCAM".
-                ss.fillInDict();
+                loaded.fillInDict();
             }
 
             if(ProgramVersion == null || ProgramVersion < new Version(2021,4,1,0))
             {
-                if(string.IsNullOrEmpty(ss.LogPath))
-                    ss.LogPath = @"C:\sydevan\LOG";
+                if(string.IsNullOrEmpty(loaded.LogPath))
+                    loaded.LogPath = @"C:\sydevan\LOG";
             }
             
             // The Settings setter also initializes the global counter from
-            // ss.CounterConfiguration. That is why it must run after deserializing, which fills
+            // loaded.CounterConfiguration. That is why it must run after deserializing, which fills
             // CounterConfiguration through GlobalCounterPath and FailOnBadRead.
-            Settings = ss;
+            Settings = loaded;
             var version = Assembly.GetExecutingAssembly().GetName().Version;
-            // If ss has no Version, ProgramVersion is null, the comparison with null is false, and
+            // If loaded has no Version, ProgramVersion is null, the comparison with null is false, and
             // VersionUpdated stays false. A file just built from the defaults was saved with the
             // current version, so it also counts as not updated.
-            if (ss.ProgramVersion < version)
+            if (loaded.ProgramVersion < version)
             {
                 VersionUpdated = true;
-                PreviousVersion = ss.ProgramVersion?.ToString();
+                PreviousVersion = loaded.ProgramVersion?.ToString();
             }
 
             // When a file is passed on the command line, its folder becomes the template folder
             // for this run. The change is not saved here.
             if(!string.IsNullOrEmpty(CommandLineArguments.Arguments?.FilePath))
                 if(File.Exists(CommandLineArguments.Arguments?.FilePath))
-                    ss.TemplateFolder = Path.GetDirectoryName(CommandLineArguments.Arguments?.FilePath);
+                    loaded.TemplateFolder = Path.GetDirectoryName(CommandLineArguments.Arguments?.FilePath);
             
-            return ss;
+            return loaded;
         }
 
         private static string getAppDir()
@@ -619,9 +619,9 @@ namespace Sydevan.CAM.Common.Entities.Custom
         {
             if (string.IsNullOrWhiteSpace(type))
                 return null;
-            var ttt = type.ToUpper();
+            var key = type.ToUpper();
 
-            stdTemplate.TryGetValue(ttt, out var tempPath);
+            stdTemplate.TryGetValue(key, out var tempPath);
             return tempPath;
         }
 
