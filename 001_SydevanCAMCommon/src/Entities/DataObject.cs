@@ -17,8 +17,8 @@ namespace Sydevan.CAM.Common.Entities
             set {
                 // The parse is done once on assignment and cached, so numeric reads do not parse
                 // again. Text that does not parse is held as NaN.
-                if (!String.IsNullOrEmpty(value) && Double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var best))
-                    evaluated = best;
+                if (!String.IsNullOrEmpty(value) && Double.TryParse(value, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out var number))
+                    evaluated = number;
                 else
                     evaluated = Double.NaN;
                 _value = value;
