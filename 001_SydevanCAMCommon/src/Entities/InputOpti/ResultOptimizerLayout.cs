@@ -112,15 +112,15 @@ namespace Sydevan.CAM.Common.Entities.InputOpti
 			// cached.
 			foreach (var property in caching.GetOrAdd(obj.GetType(), obj.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).ToList()))
 			{
-				var value1 = property.GetValue(obj);
-				propertyValues[property.Name] = value1;
+				var propertyValue = property.GetValue(obj);
+				propertyValues[property.Name] = propertyValue;
 
-				if (value1 != null)
+				if (propertyValue != null)
 				{
 
 					// Only one nested level is flattened. For example, property "sheet" with
 					// SheetL becomes key "sheet.SheetL".
-					var firstProperties = getProp(value1);
+					var firstProperties = getProp(propertyValue);
 					var secondLevelPropertie = firstProperties;
 					foreach (var secondLevelProperty in secondLevelPropertie)
 						try
@@ -136,8 +136,8 @@ namespace Sydevan.CAM.Common.Entities.InputOpti
 							{
 								// String members are emitted as empty strings rather than their
 								// real values.
-								var value2 = secondLevelProperty.PropertyType == typeof(string) ? "" : secondLevelProperty.GetValue(value1);
-								propertyValues[$"{property.Name}{NewderivedProperyIndication}{secondLevelProperty.Name}"] = value2;
+								var nestedValue = secondLevelProperty.PropertyType == typeof(string) ? "" : secondLevelProperty.GetValue(propertyValue);
+								propertyValues[$"{property.Name}{NewderivedProperyIndication}{secondLevelProperty.Name}"] = nestedValue;
 							}
 						}
 						catch (Exception ex)
