@@ -121,8 +121,7 @@ namespace Sydevan.CAM.Common.Entities.InputOpti
 					// Only one nested level is flattened. For example, property "sheet" with
 					// SheetL becomes key "sheet.SheetL".
 					var firstProperties = getProp(propertyValue);
-					var secondLevelPropertie = firstProperties;
-					foreach (var secondLevelProperty in secondLevelPropertie)
+					foreach (var secondLevelProperty in firstProperties)
 						try
 						{
 							// Points are emitted as two zero entries, for example "sheet.Pos.X" =
