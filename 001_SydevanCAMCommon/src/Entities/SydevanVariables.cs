@@ -97,8 +97,8 @@ namespace Sydevan.CAM.Common.Entities
                 input.ToList().ForEach(x => {
                     // A match keeps the existing object and copies only Value, so the existing
                     // ValueType stays, unless the copied text now parses as a constant.
-                    if (TryGetByKey(x.Name, out var var))
-                        var.Value = x.Value;
+                    if (TryGetByKey(x.Name, out var existing))
+                        existing.Value = x.Value;
                     else
                         Add(x);
                 });
@@ -164,14 +164,14 @@ namespace Sydevan.CAM.Common.Entities
         public static implicit operator Dictionary<string, string>(SydevanVariables input) {
             if (input == null || !input.Any())
                 return new Dictionary<string, string>();
-            Dictionary<string, string> var = new Dictionary<string, string>();
+            Dictionary<string, string> result = new Dictionary<string, string>();
             foreach (var el in input) {
                 // The indexer assignment means a duplicate name keeps its last value. A null Name
                 // throws ArgumentNullException.
-                var[el.Name] = el.Value;
+                result[el.Name] = el.Value;
             }
 
-            return var;
+            return result;
         }
         //------------------------------------------------------------------------
         /// <summary>
