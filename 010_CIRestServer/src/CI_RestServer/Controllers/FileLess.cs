@@ -90,9 +90,9 @@ namespace CI_RestServer.Controllers
             var project = Sydevan.XML.SydevanOptimizerProject.FromXML(System.Xml.Linq.XDocument.Load(projFile.OpenReadStream()));
 
             //not supporting production since ppj is updated only with MME logic - not sufficiant
-            var ppjFile = files.FirstOrDefault(x => ".psj".Equals(Path.GetExtension(x.FileName)));
+            var strategyFile = files.FirstOrDefault(x => ".psj".Equals(Path.GetExtension(x.FileName)));
             // Any uploaded .psj aborts the request before machine files are checked.
-            if (ppjFile != null)
+            if (strategyFile != null)
             {
                 throw new NotImplementedException("Production strategy is not supported at the moment");
             }
