@@ -39,11 +39,11 @@ namespace SelfHost
                     if(!(CIController.DefaultRegistry?.isAllowed("BTLX", licType.exporter) ?? false))
                         throw new System.Exception($"You do not have the license to do this action converting {pathXML} to {ExportType}");
 
-                    XyzFile a = Sydevan.CAM.Converter.Conversion.ConvertAToB<BtlxFile, XyzFile>(pathXML);
-                    if (a != null)
+                    XyzFile xyzFile = Sydevan.CAM.Converter.Conversion.ConvertAToB<BtlxFile, XyzFile>(pathXML);
+                    if (xyzFile != null)
                     {
                         exportPath = Path.Combine(destFolder, Path.GetFileNameWithoutExtension(pathXML) + ".xyz");
-                        a.Export(exportPath);
+                        xyzFile.Export(exportPath);
                         return true;
                     }
                     else
