@@ -528,14 +528,14 @@ namespace UI
             testRunner.StartExport(lastStratTest);
         }
 
-        private void RunTest(ExportSawRequest lastStratTest)
+        private void RunTest(ExportSawRequest sawRequest)
         {
-            if (lastStratTest == null)
+            if (sawRequest == null)
             {
                 btn_ready_click(null, null);
                 return;
             }
-            testRunner.StartExport(lastStratTest);
+            testRunner.StartExport(sawRequest);
         }
 
         private void RunTestEbj(ExportEdgebanderRequest input)
