@@ -251,24 +251,24 @@ namespace UI.WindowControls
             Refresh();
         }
 
-        private void Save(Sydevan.CAM.CommonExport.Entities.EdgeBanders.EdgeBander test)
+        private void Save(Sydevan.CAM.CommonExport.Entities.EdgeBanders.EdgeBander edgeBander)
         {
-            if (test == null)
+            if (edgeBander == null)
             {
                 return;
             }
             // The file name is the template name, so renaming Settings.Name saves to a different
             // file.
-            test.Save(Path.Combine(CustomSettings.Settings.TemplateFolder, test.Settings.Name + ".EBJ"));
+            edgeBander.Save(Path.Combine(CustomSettings.Settings.TemplateFolder, edgeBander.Settings.Name + ".EBJ"));
         }
 
-        private void Save(EdgeBanderInfo test)
+        private void Save(EdgeBanderInfo edgeBanderInfo)
         {
-            if (test==null)
+            if (edgeBanderInfo==null)
             {
                 return;
             }
-            test.Save();
+            edgeBanderInfo.Save();
         }
 
         private void Refresh()

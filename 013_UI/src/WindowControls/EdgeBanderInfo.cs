@@ -90,8 +90,8 @@ namespace UI.WindowControls
         {
             if (obj is EdgeBanderInfo)
             {
-                var tool = obj as EdgeBanderInfo;
-                return (obj is EdgeBanderInfo ? tool.Path?.Equals(Path ?? string.Empty) : null).GetValueOrDefault();
+                var other = obj as EdgeBanderInfo;
+                return (obj is EdgeBanderInfo ? other.Path?.Equals(Path ?? string.Empty) : null).GetValueOrDefault();
             }
             return false;
         }
