@@ -295,25 +295,25 @@ namespace UI.WindowControls
 
         private void Step_SelectionChanged(object sender, SelectedItemChangedEventArgs e)
         {
-            var ob = (CG_EB_Steps.GC_Grid.SelectedItem as Step)?.Macros;
-            if(ob!=null)
+            var macros = (CG_EB_Steps.GC_Grid.SelectedItem as Step)?.Macros;
+            if(macros!=null)
             {
                 CG_EB_Macros.IsEnabled = true;
-                var x = CB_EdgeBanders.SelectedItem as EdgeBanderInfo;
+                var selectedBander = CB_EdgeBanders.SelectedItem as EdgeBanderInfo;
                 if (TB_autoComplete.IsChecked ?? false)
                 {
                     // With autocomplete on, each header key not yet named by a macro of this step
                     // is appended as a new Macro. With headers A, B, C and an existing macro B,
                     // macros A and C are added. This changes the step's own list, not just the
                     // view.
-                    ob.AddRange(
-                        x.EdgeBander
+                    macros.AddRange(
+                        selectedBander.EdgeBander
                         .Settings.HeaderMapping.Select(x => x.Key)
-                        .Where(x => !ob.Any(m => m.Name?.Equals(x) ?? false))
+                        .Where(x => !macros.Any(m => m.Name?.Equals(x) ?? false))
                         .Select(nm=> new Macro() { Name=nm}));
                 }
 
-                CG_EB_Macros.GridContent = ob;
+                CG_EB_Macros.GridContent = macros;
             }
             else
             {
