@@ -281,22 +281,22 @@ namespace UI
             // FrameworkElement's ButtonInfo context.
             if (sender != null && sender is Button && (sender as Button).DataContext != null)
             {
-                var p = (sender as FrameworkElement).DataContext as DevExpress.Xpf.Editors.ButtonInfo;
-                var q = p is DevExpress.Xpf.Editors.ButtonInfo ? p.DataContext : null;
+                var buttonInfo = (sender as FrameworkElement).DataContext as DevExpress.Xpf.Editors.ButtonInfo;
+                var row = buttonInfo is DevExpress.Xpf.Editors.ButtonInfo ? buttonInfo.DataContext : null;
 
-                if (q != null)
+                if (row != null)
                 {
                     // Items that describe their own property grid open the simple editor, which
                     // also gets the optional parent. Every other item opens the deep-properties
                     // window.
-                    if (q is IPropertyGridVisualizer)
+                    if (row is IPropertyGridVisualizer)
                     {
-                        var type = (IPropertyGridVisualizer)q;
-                        new SimplePropertyEditor(type, true, type.ShowCategories(), parentObject).ShowDialog();
+                        var visualizer = (IPropertyGridVisualizer)row;
+                        new SimplePropertyEditor(visualizer, true, visualizer.ShowCategories(), parentObject).ShowDialog();
                         return;
                     }
 
-                    var w = new ChangeDeepPropertiesItem(q);
+                    var w = new ChangeDeepPropertiesItem(row);
                     w.ShowDialog();
                 }
             }
