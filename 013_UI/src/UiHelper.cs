@@ -622,18 +622,18 @@ namespace UI
         /// property-grid rows the value, the property itself and the parent value. After that it
         /// recurses up through Parent or VisualParent and finally falls back to the window's topic.
         /// </summary>
-        private static string GetRelevantHelpObject(object focusedControl2, Window window)
+        private static string GetRelevantHelpObject(object focusedControl, Window window)
         {
-            if (focusedControl2 is FrameworkElement &&
-                !string.IsNullOrEmpty((focusedControl2 as FrameworkElement).Tag?.ToString()))
+            if (focusedControl is FrameworkElement &&
+                !string.IsNullOrEmpty((focusedControl as FrameworkElement).Tag?.ToString()))
             {
-                return (focusedControl2 as FrameworkElement).Tag?.ToString();
+                return (focusedControl as FrameworkElement).Tag?.ToString();
             }
 
-            var dataContextPropertyInfo = focusedControl2.GetType().GetProperty(nameof(FrameworkElement.DataContext));
+            var dataContextPropertyInfo = focusedControl.GetType().GetProperty(nameof(FrameworkElement.DataContext));
             if (dataContextPropertyInfo != null)
             {
-                var dataContext = dataContextPropertyInfo.GetValue(focusedControl2);
+                var dataContext = dataContextPropertyInfo.GetValue(focusedControl);
                 if (dataContext != null)
                 {
                     var topic = GetTopic(dataContext);
@@ -666,13 +666,13 @@ namespace UI
 
             // Found by reflection because the focused element may not be a FrameworkElement. The
             // first property named Parent or VisualParent is used.
-            var parentPropertyInfo = focusedControl2.GetType().GetProperties().FirstOrDefault(x =>
+            var parentPropertyInfo = focusedControl.GetType().GetProperties().FirstOrDefault(x =>
                 x.Name?.Equals(nameof(FrameworkElement.Parent)) == true ||
                 x.Name?.Equals("VisualParent") == true);
 
             if (parentPropertyInfo != null)
             {
-                var parent = parentPropertyInfo.GetValue(focusedControl2);
+                var parent = parentPropertyInfo.GetValue(focusedControl);
                 if (parent != null)
                     return GetRelevantHelpObject(parent, window);
             }
