@@ -243,16 +243,16 @@ namespace UI.WindowControls
                 // The pattern may hold several filters separated by '|', and each filter runs as
                 // its own directory search. The query is lazy, so each Count() call searches the
                 // folders again.
-                var file = displayComponent.pattern.Split('|').SelectMany(filter => Directory.GetFiles(displayComponent.folderPath, filter.Trim(), displayComponent.CheckSubDir ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly)).Where(x => Path.GetExtension(x).Equals(selectedExtension, StringComparison.InvariantCultureIgnoreCase));
+                var componentFiles = displayComponent.pattern.Split('|').SelectMany(filter => Directory.GetFiles(displayComponent.folderPath, filter.Trim(), displayComponent.CheckSubDir ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly)).Where(x => Path.GetExtension(x).Equals(selectedExtension, StringComparison.InvariantCultureIgnoreCase));
                 int errors = 0;
-                double c = 0;
+                double started = 0;
                 UiHelper.loadProgressScreen();
-                foreach (string item in file)
+                foreach (string item in componentFiles)
                 {
                     // The fraction is the share of files already started, e.g. the third of 4
                     // files shows 2/4 = 0.5.
-                    UiHelper.updateProcessScreen(Path.GetFileName(item), c / file.Count());
-                    c++;
+                    UiHelper.updateProcessScreen(Path.GetFileName(item), started / componentFiles.Count());
+                    started++;
                     try
                     {
                         var import = ImportComponents.GenerateComponent<STKXfile>(item, Path.GetFileNameWithoutExtension(item), GetSelectedFile().fullPath, MainWindow.Registry);
@@ -273,7 +273,7 @@ namespace UI.WindowControls
                 UiHelper.closeProgressScreen();
                 // Reports successes as total minus errors, e.g. 10 files with 2 errors gives 8 and
                 // 2.
-                LocalizationService.ShowInfo("Message_ComponentsGenerated", "Title_Info", file.Count() - errors, errors);
+                LocalizationService.ShowInfo("Message_ComponentsGenerated", "Title_Info", componentFiles.Count() - errors, errors);
             }
         }
 

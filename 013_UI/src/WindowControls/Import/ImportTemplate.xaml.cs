@@ -168,7 +168,7 @@ namespace UI.WindowControls.Import
 
 			UiHelper.loadProgressScreen();
 
-			double ik = 0;
+			double started = 0;
 			foreach (var filename in files)
 			{
 				/// decode the file and extract the rules and the vars
@@ -177,23 +177,23 @@ namespace UI.WindowControls.Import
 				Log.Debug($"Filename {filename}");
 				// Progress is the share of files started before this one, so with 4 files it
 				// reports 0, 0.25, 0.5 and 0.75 and never reaches 1 inside the loop.
-				UiHelper.updateProcessScreen(Path.GetFileName(filename), ik / files.Count);
-				ik++;
+				UiHelper.updateProcessScreen(Path.GetFileName(filename), started / files.Count);
+				started++;
 
 				// A file counts as decoded only if the control is loaded and the file exists; rule
 				// extraction itself may still yield null, which the null-conditional ForEach
 				// skips.
-				if (decodeCadFile(filename, out List<Rule> fileRules2, out List<SydevanVar> sydevanVars2))
+				if (decodeCadFile(filename, out List<Rule> decodedRules, out List<SydevanVar> decodedVars))
 				{
 					/// try to add this to the list of schema items
 
 
-					fileRules2?.ForEach(x => fileRules.Add(x));
+					decodedRules?.ForEach(x => fileRules.Add(x));
 					// The flag is set on the same objects that went into the set, so the rows
 					// added below show with the new-rule highlight defined in InitFormatting.
-					fileRules2?.ForEach(x => x.isNewRule = true);
+					decodedRules?.ForEach(x => x.isNewRule = true);
 
-					sydevanVars2?.ForEach(x => sydevanVar.Add(x));
+					decodedVars?.ForEach(x => sydevanVar.Add(x));
 
 
 				}
@@ -268,9 +268,9 @@ namespace UI.WindowControls.Import
 		private void InitFormatting()
 		{
 			// Rows whose isNewRule is true get a translucent background and bold text.
-			FormatCondition formatCondition1 = new FormatCondition() { Expression = "[isNewRule]", Format = new DevExpress.Xpf.Core.ConditionalFormatting.Format() { Background = new System.Windows.Media.SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#C294CA")) { Opacity = 0.2 }, FontWeight = FontWeights.Bold }, ApplyToRow = true };
+			FormatCondition newRuleFormat = new FormatCondition() { Expression = "[isNewRule]", Format = new DevExpress.Xpf.Core.ConditionalFormatting.Format() { Background = new System.Windows.Media.SolidColorBrush((System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString("#C294CA")) { Opacity = 0.2 }, FontWeight = FontWeights.Bold }, ApplyToRow = true };
 
-			TV_ImportFiles_Rules.FormatConditions.Add(formatCondition1);
+			TV_ImportFiles_Rules.FormatConditions.Add(newRuleFormat);
 		}
 
 		#endregion
