@@ -105,13 +105,13 @@ namespace UI
                 {
                     // Only the two known request types are handled; any other subtype ends in the
                     // catch below and is reported like an import failure.
-                    if (test is SDK.Entities.Requests.ImportByFileRequest test1)
+                    if (test is SDK.Entities.Requests.ImportByFileRequest byFile)
                     {
-                        camProcessor.Value.ImportExternalFile(test1);
+                        camProcessor.Value.ImportExternalFile(byFile);
                     }
-                    else if (test is SDK.Entities.Requests.ImportByProjectRequest test2)
+                    else if (test is SDK.Entities.Requests.ImportByProjectRequest byProject)
                     {
-                        camProcessor.Value.ImportByProject(test2);
+                        camProcessor.Value.ImportByProject(byProject);
                     }
                     else
                     {

@@ -136,16 +136,16 @@ namespace UI.customControls
                     var attr = info.GetCustomAttribute(typeof(DisplayAttribute), true);
                     if (attr != null)
                     {
-                        if (attr is DisplayAttribute a1)
+                        if (attr is DisplayAttribute display)
                         {
-                            var result2 = a1.GetAutoGenerateField();
-                            if (result2 == null)
+                            var autoGenerate = display.GetAutoGenerateField();
+                            if (autoGenerate == null)
                             {
                                 result = true;
                             }
                             else
                             {
-                                result = (bool)result2;
+                                result = (bool)autoGenerate;
                             }
                         }
                     }

@@ -239,16 +239,16 @@ public partial class PGC_splitter : System.Windows.Controls.UserControl, INotify
                 if (attribute != null &&
                     attribute is System.ComponentModel.DataAnnotations.DisplayAttribute)
                 {
-                    var dis = attribute as System.ComponentModel.DataAnnotations.DisplayAttribute;
+                    var display = attribute as System.ComponentModel.DataAnnotations.DisplayAttribute;
                     // A DisplayAttribute whose AutoGenerateField is unset still allows the field.
-                    var boolTemp = dis.GetAutoGenerateField();
-                    if (boolTemp == null)
+                    var autoGenerate = display.GetAutoGenerateField();
+                    if (autoGenerate == null)
                     {
                         boolDisplay = true;
                     }
                     else
                     {
-                        boolDisplay = (bool)boolTemp;
+                        boolDisplay = (bool)autoGenerate;
                     }
                 }
                 else

@@ -58,11 +58,11 @@ namespace UI.windows
             if (obj == null) return null;
             
             // Handle ExpandoObject specially with caching
-            if (obj is ExpandoObject cBase)
+            if (obj is ExpandoObject expando)
             {
                 // Expando results are not stored in the type cache. Each call rebuilds the list
                 // from the per-key cache, so added or removed keys show up.
-                return cBase.Select(x => GetColumnInfoFromExpandoProperty(x)).ToList();
+                return expando.Select(x => GetColumnInfoFromExpandoProperty(x)).ToList();
             }
 
             return GetColumnInfos(obj.GetType(), level, prefix);

@@ -35,16 +35,16 @@ namespace UI.WindowControls.CNC.FrontEnd
             switch (current)
             {
                 case CncGuillotine c:
-                    if (info is InfoMachineGuillotine inf1)
+                    if (info is InfoMachineGuillotine guillotine)
                     {
-                        c.SetCurrentMachine(inf1);
+                        c.SetCurrentMachine(guillotine);
                         return true;
                     }
                     break;
                 case CncTs ts:
-                    if (info is InfoMachineTrueShape inf2)
+                    if (info is InfoMachineTrueShape trueShape)
                     {
-                        ts.SetCurrentMachine(inf2);
+                        ts.SetCurrentMachine(trueShape);
                         return true;
                     }
                     break;
