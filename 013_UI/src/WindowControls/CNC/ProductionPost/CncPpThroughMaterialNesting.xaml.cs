@@ -31,21 +31,21 @@ namespace UI.WindowControls.CNC.ProductionPost
             InfoProductionPost info = this.DataContext as InfoProductionPost;
             if (info != null && info.ThroughMaterialOperationNesting != null)
             {
-                GridColumn columnByFieldName = this.CG_steps.GC_Grid.Columns?.GetColumnByFieldName("EnableForOnionSkinning");
-                GridColumn columnByFieldName2 = this.CG_steps.GC_Grid.Columns?.GetColumnByFieldName("EnableForStayDown");
-                GridColumn columnByFieldName3 = this.CG_steps.GC_Grid.Columns?.GetColumnByFieldName("EnableForScrapCutting");
+                GridColumn onionSkinningColumn = this.CG_steps.GC_Grid.Columns?.GetColumnByFieldName("EnableForOnionSkinning");
+                GridColumn stayDownColumn = this.CG_steps.GC_Grid.Columns?.GetColumnByFieldName("EnableForStayDown");
+                GridColumn scrapCuttingColumn = this.CG_steps.GC_Grid.Columns?.GetColumnByFieldName("EnableForScrapCutting");
                 // The three field names are plain strings, so renaming a step property makes the
                 // lookup return null. Throwing here makes that rename fail loudly instead of
                 // leaving a column visible when it should be hidden.
-                if (columnByFieldName == null || columnByFieldName2 == null || columnByFieldName3 == null)
+                if (onionSkinningColumn == null || stayDownColumn == null || scrapCuttingColumn == null)
                 {
                     throw new Exception("Column is probably renamed.");
                 }
                 else
                 {
-                    ((BaseColumn)columnByFieldName).Visible = info.ThroughMaterialOperationNesting.OnionSkinning.Enabled;
-                    ((BaseColumn)columnByFieldName2).Visible = info.ThroughMaterialOperationNesting.StayDownNesting.Enabled;
-                    ((BaseColumn)columnByFieldName3).Visible = info.ThroughMaterialOperationNesting.skeleton.Enable && !info.ThroughMaterialOperationNesting.skeleton.UseNewVersion;
+                    ((BaseColumn)onionSkinningColumn).Visible = info.ThroughMaterialOperationNesting.OnionSkinning.Enabled;
+                    ((BaseColumn)stayDownColumn).Visible = info.ThroughMaterialOperationNesting.StayDownNesting.Enabled;
+                    ((BaseColumn)scrapCuttingColumn).Visible = info.ThroughMaterialOperationNesting.skeleton.Enable && !info.ThroughMaterialOperationNesting.skeleton.UseNewVersion;
                 }
             }
         }

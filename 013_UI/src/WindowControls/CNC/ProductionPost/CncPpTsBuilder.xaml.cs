@@ -50,16 +50,16 @@ namespace UI.WindowControls.CNC.ProductionPost
             InfoProductionPostTrueShape info = this.DataContext as InfoProductionPostTrueShape;
             if (info != null && info.ThroughMaterial != null)
             {
-                GridColumn columnByFieldName = this.CG_ThroughMaterial_Steps.GC_Grid.Columns?.GetColumnByFieldName("EnableForOnionSkinning");
-                GridColumn columnByFieldName2 = this.CG_ThroughMaterial_Steps.GC_Grid.Columns?.GetColumnByFieldName("EnableForStayDown");
-                if (columnByFieldName == null || columnByFieldName2 == null)
+                GridColumn onionSkinningColumn = this.CG_ThroughMaterial_Steps.GC_Grid.Columns?.GetColumnByFieldName("EnableForOnionSkinning");
+                GridColumn stayDownColumn = this.CG_ThroughMaterial_Steps.GC_Grid.Columns?.GetColumnByFieldName("EnableForStayDown");
+                if (onionSkinningColumn == null || stayDownColumn == null)
                 {
                     throw new Exception("Column is probably renamed.");
                 }
                 else
                 {
-                    ((BaseColumn)columnByFieldName).Visible = info.ThroughMaterial.OnionSkinning.Enabled;
-                    ((BaseColumn)columnByFieldName2).Visible = info.ThroughMaterial.StayDownNesting.Enabled;
+                    ((BaseColumn)onionSkinningColumn).Visible = info.ThroughMaterial.OnionSkinning.Enabled;
+                    ((BaseColumn)stayDownColumn).Visible = info.ThroughMaterial.StayDownNesting.Enabled;
                 }
             }
         }
