@@ -43,9 +43,9 @@ namespace UI.WindowControls.CNC.ProductionPost
                 }
                 else
                 {
-                    ((BaseColumn)onionSkinningColumn).Visible = info.ThroughMaterialOperationNesting.OnionSkinning.Enabled;
-                    ((BaseColumn)stayDownColumn).Visible = info.ThroughMaterialOperationNesting.StayDownNesting.Enabled;
-                    ((BaseColumn)scrapCuttingColumn).Visible = info.ThroughMaterialOperationNesting.skeleton.Enable && !info.ThroughMaterialOperationNesting.skeleton.UseNewVersion;
+                    onionSkinningColumn.Visible = info.ThroughMaterialOperationNesting.OnionSkinning.Enabled;
+                    stayDownColumn.Visible = info.ThroughMaterialOperationNesting.StayDownNesting.Enabled;
+                    scrapCuttingColumn.Visible = info.ThroughMaterialOperationNesting.skeleton.Enable && !info.ThroughMaterialOperationNesting.skeleton.UseNewVersion;
                 }
             }
         }

@@ -58,8 +58,8 @@ namespace UI.WindowControls.CNC.ProductionPost
                 }
                 else
                 {
-                    ((BaseColumn)onionSkinningColumn).Visible = info.ThroughMaterial.OnionSkinning.Enabled;
-                    ((BaseColumn)stayDownColumn).Visible = info.ThroughMaterial.StayDownNesting.Enabled;
+                    onionSkinningColumn.Visible = info.ThroughMaterial.OnionSkinning.Enabled;
+                    stayDownColumn.Visible = info.ThroughMaterial.StayDownNesting.Enabled;
                 }
             }
         }
