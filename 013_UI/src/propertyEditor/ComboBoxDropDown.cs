@@ -242,19 +242,19 @@ namespace UI.propertyEditor
 						if (!machinesWithoutLabels.Any())
 						{
 							ObservableCollection<InfoMachine> allMachines = InfoMachine.GetAllMachines();
-							IEnumerable<InfoMachineGuillotine> source4;
+							IEnumerable<InfoMachineGuillotine> guillotinesWithoutLabels;
 							if (allMachines == null)
 							{
-								source4 = null;
+								guillotinesWithoutLabels = null;
 							}
 							else
 							{
-								IEnumerable<InfoMachineGuillotine> enumerable = allMachines.OfType<InfoMachineGuillotine>();
+								IEnumerable<InfoMachineGuillotine> guillotines = allMachines.OfType<InfoMachineGuillotine>();
 								// Only guillotines that support labels but have part labels
 								// disabled (or no label settings) qualify.
-								source4 = ((enumerable != null) ? enumerable.Where((InfoMachineGuillotine x) => x.SupportsLabels && !(x.LabelSettings?.GetPartLabelSettings()?.Enable ?? false)) : null);
+								guillotinesWithoutLabels = ((guillotines != null) ? guillotines.Where((InfoMachineGuillotine x) => x.SupportsLabels && !(x.LabelSettings?.GetPartLabelSettings()?.Enable ?? false)) : null);
 							}
-							machinesWithoutLabels = new ObservableCollection<InfoMachineGuillotine>(source4 ?? Enumerable.Empty<InfoMachineGuillotine>());
+							machinesWithoutLabels = new ObservableCollection<InfoMachineGuillotine>(guillotinesWithoutLabels ?? Enumerable.Empty<InfoMachineGuillotine>());
 						}
 						// Machines already chosen by other rows are left out, so a machine cannot
 						// be offered twice; the list is rebuilt on every focus to reflect the
