@@ -58,10 +58,10 @@ namespace UI
             CG_Vars.ShowExtendedEdit = false;
             CG_Vars.TV_content.ShowGroupPanel = true;
             CG_Vars.TV_content.AllowGrouping = true;
-            var columns = CG_Vars.GC_Grid.Columns;
+            var variableColumns = CG_Vars.GC_Grid.Columns;
             // Columns may be null before the grid is built, hence the null-conditional call; the
             // "Actions" column is kept out of grouping.
-            columns?.ForEach(x =>
+            variableColumns?.ForEach(x =>
             {
                 if (x.Name != "Actions")
                 {
@@ -79,8 +79,8 @@ namespace UI
                 CG_Consts.ShowExtendedEdit = false;
                 CG_Consts.TV_content.ShowGroupPanel = true;
                 CG_Consts.TV_content.AllowGrouping = true;
-                var columns2 = CG_Consts.GC_Grid.Columns;
-                columns2?.ForEach(x =>
+                var constantColumns = CG_Consts.GC_Grid.Columns;
+                constantColumns?.ForEach(x =>
                 {
                     if (x.Name != "Actions")
                     {
