@@ -36,7 +36,7 @@ namespace UI.windows
         private Dictionary<string, Type> drawComponents { get; set; } = new Dictionary<string, Type>();
         private Dictionary<string, Type> CadComponents { get; set; } = new Dictionary<string, Type>();
         private ITemplate template;
-        private InfoTemplateFile fl { get; set; }
+        private InfoTemplateFile templateFile { get; set; }
 
         /// <summary>
         /// Cleared when an existing mapping is edited, so finish_Click skips the name check that
@@ -60,7 +60,7 @@ namespace UI.windows
             initDictCad(file.template);
             template = file.template;
             edit = Edit;
-            fl = file;
+            templateFile = file;
             // Both lists are sorted by key, and the lookups below use the same ordering with a
             // case-insensitive match, so a stored type name in any casing still selects its entry.
             cad_Object.ItemsSource = CadComponents.Keys.OrderBy(x => x);
@@ -103,10 +103,10 @@ namespace UI.windows
 
             // Part properties can be targets only when their type is string, int, bool, double or
             // SydevanVariables.
-            var tee = new ComboBoxEditSettings { ItemsSource = typeof(Part).GetProperties()
+            var nameColumnSettings = new ComboBoxEditSettings { ItemsSource = typeof(Part).GetProperties()
                 .Where(x => x.PropertyType == typeof(string) || x.PropertyType == typeof(int) || x.PropertyType == typeof(bool) || x.PropertyType == typeof(double) || x.PropertyType == typeof(SydevanVariables)).Select(x => x.Name).OrderBy(y => y) };
 
-            columnName.EditSettings = tee;
+            columnName.EditSettings = nameColumnSettings;
 
             var fieldEdit = getExpressionFields();
             //expression editor for condition and value
@@ -163,10 +163,10 @@ namespace UI.windows
             // column keeps its previous choices.
             if (Sydevan.CAM.R41.Entities.Operations.Draw.allTypes.TryGetValue(Sydevan_object.SelectedItem?.ToString() ?? "", out Type value))
             {
-                    var view = (this.grid.GC_Grid.Columns.FirstOrDefault(x => x.FieldName == "Name") as GridColumn);
-                    DevExpress.Xpf.Editors.Settings.ComboBoxEditSettings v = new DevExpress.Xpf.Editors.Settings.ComboBoxEditSettings { ItemsSource = value.GetProperties().Where(x => x.PropertyType == typeof(string) || x.PropertyType == typeof(int) || x.PropertyType == typeof(bool) || x.PropertyType == typeof(double) || x.PropertyType == typeof(SydevanVariables)).Select(x => x.Name).OrderBy(y => y) };
+                    var nameColumn = (this.grid.GC_Grid.Columns.FirstOrDefault(x => x.FieldName == "Name") as GridColumn);
+                    DevExpress.Xpf.Editors.Settings.ComboBoxEditSettings nameSettings = new DevExpress.Xpf.Editors.Settings.ComboBoxEditSettings { ItemsSource = value.GetProperties().Where(x => x.PropertyType == typeof(string) || x.PropertyType == typeof(int) || x.PropertyType == typeof(bool) || x.PropertyType == typeof(double) || x.PropertyType == typeof(SydevanVariables)).Select(x => x.Name).OrderBy(y => y) };
 
-                    view.EditSettings = v;
+                    nameColumn.EditSettings = nameSettings;
          
             }
         }
@@ -208,10 +208,10 @@ namespace UI.windows
 
                 // Same list as in the constructor, so SydevanVariables properties stay offered
                 // for parts after a change of draw type.
-                var tee = new ComboBoxEditSettings { ItemsSource = typeof(Part).GetProperties()
+                var nameColumnSettings = new ComboBoxEditSettings { ItemsSource = typeof(Part).GetProperties()
                 .Where(x => x.PropertyType == typeof(string) || x.PropertyType == typeof(int) || x.PropertyType == typeof(bool) || x.PropertyType == typeof(double) || x.PropertyType == typeof(SydevanVariables)).Select(x => x.Name).OrderBy(y => y) };
 
-                columnName.EditSettings = tee;
+                columnName.EditSettings = nameColumnSettings;
 
              
                 var fieldEdit = getExpressionFields();
@@ -276,7 +276,7 @@ namespace UI.windows
             ColumnInfo column = null;
 
             //Ajout du layer dans le expressionEditor
-            if (fl.template is Template_Dxf)
+            if (templateFile.template is Template_Dxf)
             {
                 column = new ColumnInfo
                 {
@@ -334,7 +334,7 @@ namespace UI.windows
             text = text.Trim();
             // A name is rejected when it matches, ignoring case and surrounding spaces, another
             // custom class of the template (the edited one excluded) or a built-in draw type.
-            if (this.fl.template.customClasses?.Except(new List<CustomClass> { this.edit }).FirstOrDefault(x => x.Name.Equals(text, StringComparison.InvariantCultureIgnoreCase)) != null ||  drawComponents.FirstOrDefault(x => x.Key.Equals(text, StringComparison.InvariantCultureIgnoreCase)).Key != null)
+            if (this.templateFile.template.customClasses?.Except(new List<CustomClass> { this.edit }).FirstOrDefault(x => x.Name.Equals(text, StringComparison.InvariantCultureIgnoreCase)) != null ||  drawComponents.FirstOrDefault(x => x.Key.Equals(text, StringComparison.InvariantCultureIgnoreCase)).Key != null)
                 return false;
             return true;
         }
@@ -351,7 +351,7 @@ namespace UI.windows
             this.gridPart.IsEnabled = en;
             this.finish.IsEnabled = en;
             this.G_override.IsEnabled = en;
-            if (!(this.fl.template is Template_MPR))
+            if (!(this.templateFile.template is Template_MPR))
                 this.extend.IsEnabled = en;
         }
 
@@ -369,7 +369,7 @@ namespace UI.windows
         {
             // Only DXF templates tie Extend to the mapping: it is allowed, and checked, only for
             // standard CAD type to draw type pairs.
-            if (this.IsLoaded && this.fl.template is Template_Dxf && this.cad_Object.SelectedIndex >= 0 && this.Sydevan_object.SelectedIndex >= 0)
+            if (this.IsLoaded && this.templateFile.template is Template_Dxf && this.cad_Object.SelectedIndex >= 0 && this.Sydevan_object.SelectedIndex >= 0)
             {
                 var CAD_type = this.cad_Object.SelectedItem.ToString();
                 var sydevan_type = this.Sydevan_object.SelectedItem.ToString();
