@@ -171,12 +171,12 @@ namespace UI.WindowControls
                 // settings enabled. True shape posts are never checked.
                 if (InfoGeneralProductionPost.AllProductionPosts.OfType<InfoProductionPost>()?.Any(post => post.ProductionStrategy.Settings.LabelSettings?.Enable ?? false) ?? false)
                 {
-                    MigrateLabelSettings isMigratedResult = new MigrateLabelSettings();
-                    isMigratedResult.ShowDialog();
+                    MigrateLabelSettings migrationDialog = new MigrateLabelSettings();
+                    migrationDialog.ShowDialog();
 
-                    if (isMigratedResult?.Mappings?.Any() == true)
+                    if (migrationDialog?.Mappings?.Any() == true)
                     {
-                        foreach (LabelMigrationMapping mapping in isMigratedResult.Mappings)
+                        foreach (LabelMigrationMapping mapping in migrationDialog.Mappings)
                         {
                             // A mapping with no machine means the labels are dropped: the post's
                             // label settings are just disabled.
@@ -275,11 +275,11 @@ namespace UI.WindowControls
                 temp = new InfoProductionPostTrueShape(p);
             }
 
-            AddNewExportEntity st = new AddNewExportEntity(temp);
-            st.ShowDialog();
+            AddNewExportEntity addDialog = new AddNewExportEntity(temp);
+            addDialog.ShowDialog();
 
             // Nothing is created if the dialog is closed without a valid entry.
-            if (st.IsValid)
+            if (addDialog.IsValid)
             {
                 temp?.Init();
 

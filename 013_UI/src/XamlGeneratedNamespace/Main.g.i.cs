@@ -149,15 +149,15 @@ namespace UI {
         {
 
             var palette = new ThemePalette("CustomPalette");
-            Color customColor = (Color)ColorConverter.ConvertFromString("#FF61B4E5"); //Changes border color (e.g. window border)
+            Color accentColor = (Color)ColorConverter.ConvertFromString("#FF61B4E5"); //Changes border color (e.g. window border)
             Color customColor1 = (Color)ColorConverter.ConvertFromString("#FFF5F5F7");
-            Color customColor2 = (Color)ColorConverter.ConvertFromString("White");
+            Color backgroundColor = (Color)ColorConverter.ConvertFromString("White");
 
-            palette.SetColor("Focused", customColor);
-            palette.SetColor("Backstage.Focused", customColor);
-            palette.SetColor("Backstage.Window.Background", customColor);
-            palette.SetColor("Window.Background", customColor2);
-            palette.SetColor("Control.Background", customColor2);
+            palette.SetColor("Focused", accentColor);
+            palette.SetColor("Backstage.Focused", accentColor);
+            palette.SetColor("Backstage.Window.Background", accentColor);
+            palette.SetColor("Window.Background", backgroundColor);
+            palette.SetColor("Control.Background", backgroundColor);
 
             var preloadTheme = Theme.CreateTheme(palette, Theme.VS2019Light);
             Theme.RegisterTheme(preloadTheme);

@@ -33,9 +33,9 @@ namespace UI.windows
             // collapsed as declared in the XAML.
             if (tool is CustomMillingTool)
             {
-                var toolo = tool as CustomMillingTool;
-                GC_LeadIn.DataContext = toolo.LeadInDefinition;
-                GC_LeadIn.GridContent = toolo.LeadInDefinition;
+                var customMillingTool = tool as CustomMillingTool;
+                GC_LeadIn.DataContext = customMillingTool.LeadInDefinition;
+                GC_LeadIn.GridContent = customMillingTool.LeadInDefinition;
                 GC_LeadIn.ButtonText = Properties.Resources.UI_Tool_ButtonText_AddNewPartDraw;
                 GC_LeadIn.GC_Grid.Columns.Where(x => x.FieldType != typeof(string)
                     && x.FieldName != "Actions").ToList().ForEach(x => x.Visible = false);
@@ -58,8 +58,8 @@ namespace UI.windows
                     }
                 });
 
-                GC_LeadOut.DataContext = toolo.LeadOutDefinition;
-                GC_LeadOut.GridContent = toolo.LeadOutDefinition;
+                GC_LeadOut.DataContext = customMillingTool.LeadOutDefinition;
+                GC_LeadOut.GridContent = customMillingTool.LeadOutDefinition;
                 GC_LeadOut.ButtonText = Properties.Resources.UI_Tool_ButtonText_AddNewPartDraw;
                 GC_LeadOut.GC_Grid.Columns.Where(x => x.FieldType != typeof(string)
                     && x.FieldName != "Actions").ToList().ForEach(x => x.Visible = false);
