@@ -8,7 +8,7 @@ using Sydevan.CAM.Utilities.Algebra;
 using Sydevan.CAM.Utilities.Geometry;
 using Sydevan.Tools.Math2D.Interfaces;
 
-namespace Sydevan.Tests.R001
+namespace Sydevan.Tests._001
 {
   // Minimal path element and milling: the plug-ins that hand these to 001 are not part of this repository.
   public abstract class FakeOperation : ISydevanOperation, IMillToolBased

@@ -10,7 +10,7 @@ using Sydevan.Tools.Polyline;
 using Sydevan.XML;
 using Xunit;
 
-namespace Sydevan.Tests.R001
+namespace Sydevan.Tests._001
 {
   public class GeometryTests
   {

@@ -15,7 +15,7 @@ using Sydevan.CAM.Common.Entities.InputOpti;
 using Sydevan.XML;
 using Xunit;
 
-namespace Sydevan.Tests.R001
+namespace Sydevan.Tests._001
 {
   public class ModelTests
   {

@@ -14,7 +14,7 @@ using Sydevan.CAM.Common.GlobalCounter;
 using Sydevan.CAM.Utilities;
 using Xunit;
 
-namespace Sydevan.Tests.R001
+namespace Sydevan.Tests._001
 {
   // The shared settings, the logger and the global counter are process-wide: their tests run one at a time.
   [CollectionDefinition("001 settings", DisableParallelization = true)]

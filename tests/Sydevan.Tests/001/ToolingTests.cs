@@ -7,7 +7,7 @@ using Sydevan.CAM.Common.Interfaces;
 using Sydevan.CAM.ExportLogic.ModelExtensions;
 using Xunit;
 
-namespace Sydevan.Tests.R001
+namespace Sydevan.Tests._001
 {
   public class ToolingTests
   {

@@ -13,7 +13,7 @@ using UI.Expressions;
 using UI.windows;
 using Xunit;
 
-namespace Sydevan.Tests.P013
+namespace Sydevan.Tests._013
 {
     public class LiquidContextGeneratorTests
     {

@@ -6,7 +6,7 @@ using UI.RoleBased;
 using UI.windows;
 using Xunit;
 
-namespace Sydevan.Tests.P013
+namespace Sydevan.Tests._013
 {
     public class RoleBasedTests
     {

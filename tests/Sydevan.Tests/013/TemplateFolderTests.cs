@@ -4,7 +4,7 @@ using Sydevan.CAM.Common.Entities.Custom;
 using UI;
 using Xunit;
 
-namespace Sydevan.Tests.P013
+namespace Sydevan.Tests._013
 {
     public class TemplateFolderTests
     {

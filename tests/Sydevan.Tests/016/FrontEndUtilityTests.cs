@@ -5,7 +5,7 @@ using Sydevan.CAM.Utilities.Processing;
 using Sydevan.Common.helper;
 using Xunit;
 
-namespace Sydevan.Tests.P016
+namespace Sydevan.Tests._016
 {
     public class FrontEndUtilityTests
     {

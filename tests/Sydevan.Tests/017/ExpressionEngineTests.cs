@@ -9,7 +9,7 @@ using Sydevan.CAM.Expressions.Engines.Javascript;
 using Sydevan.XML;
 using Xunit;
 
-namespace Sydevan.Tests.P017
+namespace Sydevan.Tests._017
 {
     public class ExpressionEngineTests
     {

@@ -11,7 +11,7 @@ using Sydevan.CAM.Generic.Saws;
 using Sydevan.CAM.Generic.Saws.Overrides;
 using Xunit;
 
-namespace Sydevan.Tests.P017
+namespace Sydevan.Tests._017
 {
     public class ImportAndSawTemplateTests : IDisposable
     {

@@ -8,7 +8,7 @@ using Sydevan.CAM.Expressions.Engines.LiquidParser.Entities;
 using Sydevan.CAM.Generic.Common.Context;
 using Xunit;
 
-namespace Sydevan.Tests.P017
+namespace Sydevan.Tests._017
 {
     public class LiquidParserTests
     {

@@ -16,7 +16,7 @@ using Sydevan.CAM.CommonExport.Entities.ProductionPosts.PreCalculation.OnionSkin
 using Sydevan.CAM.Converter.ExportEntities;
 using Xunit;
 
-namespace Sydevan.Tests.P017
+namespace Sydevan.Tests._017
 {
     public class TemplateFileTests : IDisposable
     {

@@ -4,7 +4,7 @@ using System.Dynamic;
 using Sydevan.TypeScriptConverter;
 using Xunit;
 
-namespace Sydevan.Tests.P017
+namespace Sydevan.Tests._017
 {
     public class TypeScriptConvertorTests
     {
