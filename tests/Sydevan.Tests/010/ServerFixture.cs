@@ -18,7 +18,7 @@ namespace Sydevan.Tests._010
     /// </summary>
     public class ServerFixture : IAsyncLifetime
     {
-        public string Dir { get; } = Directory.CreateTempSubdirectory("i4-010-").FullName;
+        public string Dir { get; } = Directory.CreateTempSubdirectory("cam010-").FullName;
         public HttpClient Client { get; private set; }
         private IHost host;
 

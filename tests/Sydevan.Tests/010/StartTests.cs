@@ -12,7 +12,7 @@ namespace Sydevan.Tests._010
         [Fact]
         public void Main_WithTheRefusingLicence_LogsAndExits()
         {
-            string dir = Directory.CreateTempSubdirectory("i4-010-start-").FullName;
+            string dir = Directory.CreateTempSubdirectory("cam010-start-").FullName;
             Directory.CreateDirectory(Path.Combine(dir, "TestFiles"));
             File.WriteAllText(Path.Combine(dir, "TestFiles", "generalSettings.json"),
                 JsonSerializer.Serialize(new { LogPath = Path.Combine(dir, "log"), pathToAlx = Path.Combine(dir, "none.alx") }));
