@@ -109,7 +109,7 @@ namespace SelfHost
         }
 
         /// <summary>
-        /// Method to export CAD file with Javascript4j
+        /// Method to export CAD file with the DevExpress criteria engine
         /// </summary>
         /// <param name="data"></param>
         /// <returns></returns>
@@ -160,7 +160,7 @@ namespace SelfHost
         }
 
         /// <summary>
-        /// Method to export strategy CAD file with Javascript4j
+        /// Method to export strategy CAD file with the DevExpress criteria engine
         /// </summary>
         /// <param name="data"></param>
         /// <returns></returns>
@@ -211,7 +211,7 @@ namespace SelfHost
         }
 
         /// <summary>
-        /// Method to export CAD file with Javascript4j
+        /// Method to export CAD file with the DevExpress criteria engine
         /// </summary>
         /// <param name="data"></param>
         /// <returns></returns>
