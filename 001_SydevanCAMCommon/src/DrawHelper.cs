@@ -182,7 +182,7 @@ namespace Sydevan.CAM.Common
             // Rounding to 6 decimals lets float noise such as 0.9999999 pass the exact ±1 and 0
             // checks in GetSide. This overload does not negate the vector, unlike the double
             // overload.
-            return GetSide(Math.Round((double)vector.X, 6), Math.Round((double)vector.Y, 6), Math.Round((double)vector.Z, 6));
+            return GetSide(Math.Round(vector.X, 6), Math.Round(vector.Y, 6), Math.Round(vector.Z, 6));
         }
 
         /// <summary>

@@ -27,10 +27,8 @@ namespace Sydevan.CAM.Common.Entities
         /// </summary>
         /// <param name="operation"></param>
         public InterfaceLine(ISydevanOperation operation) : this() {
-            // The casts throw InvalidCastException if the operation's points do not implement
-            // IVector2D.
-            Start = (IVector2D) operation.StartPoint;
-            End = (IVector2D) operation.EndPoint;
+            Start = operation.StartPoint;
+            End = operation.EndPoint;
             WrappedObject = operation;
         }
 
