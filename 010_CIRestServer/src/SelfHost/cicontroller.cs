@@ -335,7 +335,7 @@ namespace SelfHost
                 Log.Warning("converted CAD was empty");
             }
             else
-                success = (bool) data?.Convert(out exportPath, out errors);
+                success = data.Convert(out exportPath, out errors);
 
             ResponseObjectOptimizerConvert result = new()
             {
