@@ -465,7 +465,7 @@ namespace UI
                     // top 180°.
                     Enable = true,
                     Name = "Dowels left",
-                    Side = (Side)Side.LeftEdge,
+                    Side = Side.LeftEdge,
                     Tolerance = 50,
                     FileName = "'_Left'",
                     FileNameSetting = DowelFileNameSetting.WithNamingConvention,
@@ -477,7 +477,7 @@ namespace UI
                 {
                     Enable = true,
                     Name = "Dowels Right",
-                    Side = (Side)Side.RightEdge,
+                    Side = Side.RightEdge,
                     Tolerance = 50,
                     FileName = "'_Right'",
                     FileNameSetting = DowelFileNameSetting.WithNamingConvention,
@@ -489,7 +489,7 @@ namespace UI
                 {
                     Enable = true,
                     Name = "Dowels Bottom",
-                    Side = (Side)Side.BottomEdge,
+                    Side = Side.BottomEdge,
                     Tolerance = 50,
                     FileName = "'_Bottom'",
                     FileNameSetting = DowelFileNameSetting.WithNamingConvention,
@@ -501,7 +501,7 @@ namespace UI
                 {
                     Enable = true,
                     Name = "Dowels Top",
-                    Side = (Side)Side.TopEdge,
+                    Side = Side.TopEdge,
                     Tolerance = 50,
                     FileName = "'_Top'",
                     FileNameSetting = DowelFileNameSetting.WithNamingConvention,

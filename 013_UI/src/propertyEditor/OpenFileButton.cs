@@ -74,7 +74,7 @@ namespace UI.propertyEditor
 
                 // The grid row's FullPath is used as the property name. When no row data is
                 // present, an empty name is looked up and the property may be null.
-                var property = ((dynamic)obj)?.GetType()?.GetProperty((DataContext as RowData)?.FullPath ?? string.Empty);
+                var property = obj?.GetType()?.GetProperty((DataContext as RowData)?.FullPath ?? string.Empty);
 
                 // The filter and start folder come from the property's
                 // FileSelectorEditorAttribute. Every parenthesised group is removed from the

@@ -29,7 +29,7 @@ namespace UI.windows
         {
             // Constants come from CustomSettings once per window; later changes to them are not
             // seen by this engine.
-            engine =new DevexpressEngine().UseConstants((IEnumerable<IConstant>)CustomSettings.Settings.ConstantDefinition);
+            engine =new DevexpressEngine().UseConstants(CustomSettings.Settings.ConstantDefinition);
             InitializeComponent();
             // Parts are shown sorted by Key; FilterObject is what formulas are evaluated against.
             GC_Part.ItemsSource = pf.PartList.OrderBy(p => p.Key).Select(x => new CalculatorMappingPart() { FilterObject = x.resultOptimzer, Key = x.Key, Object = x }).ToList(); 

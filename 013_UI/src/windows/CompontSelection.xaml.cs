@@ -62,6 +62,6 @@ namespace UI.windows
         /// <summary>
         /// The flag is kept only through this handler, so it stays false unless the box is clicked.
         /// </summary>
-        private void checkSubDir_Click(object sender, RoutedEventArgs e) => CheckSubDir = (bool)((System.Windows.Controls.Primitives.ToggleButton)this.checkSubDir).IsChecked;
+        private void checkSubDir_Click(object sender, RoutedEventArgs e) => CheckSubDir = (bool)this.checkSubDir.IsChecked;
     }
 }

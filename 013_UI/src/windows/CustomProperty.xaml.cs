@@ -163,7 +163,7 @@ namespace UI.windows
             // column keeps its previous choices.
             if (Sydevan.CAM.R41.Entities.Operations.Draw.allTypes.TryGetValue(Sydevan_object.SelectedItem?.ToString() ?? "", out Type value))
             {
-                    var nameColumn = (this.grid.GC_Grid.Columns.FirstOrDefault(x => x.FieldName == "Name") as GridColumn);
+                    var nameColumn = this.grid.GC_Grid.Columns.FirstOrDefault(x => x.FieldName == "Name");
                     DevExpress.Xpf.Editors.Settings.ComboBoxEditSettings nameSettings = new DevExpress.Xpf.Editors.Settings.ComboBoxEditSettings { ItemsSource = value.GetProperties().Where(x => x.PropertyType == typeof(string) || x.PropertyType == typeof(int) || x.PropertyType == typeof(bool) || x.PropertyType == typeof(double) || x.PropertyType == typeof(SydevanVariables)).Select(x => x.Name).OrderBy(y => y) };
 
                     nameColumn.EditSettings = nameSettings;
