@@ -186,9 +186,6 @@ namespace UI
             var mjFiles = System.IO.Directory.GetFiles(folder, "*.mj");
             var tmjFiles = System.IO.Directory.GetFiles(folder, "*.tmj");
 
-            // degree is read but not passed on; each constructor starts its own background load
-            // via preloadMachine, so files still load in parallel.
-            var degree = CommonHelper.MaxDegreeParallelism;
             // Sorted by full path so the list order is stable; guillotine files come before
             // TrueShape files.
             mjFiles.OrderBy(x => x)?.ToList().ForEach(path =>

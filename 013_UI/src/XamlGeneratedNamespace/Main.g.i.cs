@@ -150,7 +150,6 @@ namespace UI {
 
             var palette = new ThemePalette("CustomPalette");
             Color accentColor = (Color)ColorConverter.ConvertFromString("#FF61B4E5"); //Changes border color (e.g. window border)
-            Color customColor1 = (Color)ColorConverter.ConvertFromString("#FFF5F5F7");
             Color backgroundColor = (Color)ColorConverter.ConvertFromString("White");
 
             palette.SetColor("Focused", accentColor);
@@ -486,8 +485,7 @@ namespace UI {
         {
             if (File.Exists(path))
             {
-                var gi = JsonSerializer.Deserialize<getInfo>(File.ReadAllText(path));
-                return gi.Header;
+                return JsonSerializer.Deserialize<getInfo>(File.ReadAllText(path)).Header;
             }
             return null;
         }

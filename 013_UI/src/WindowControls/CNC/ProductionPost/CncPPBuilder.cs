@@ -179,8 +179,7 @@ namespace UI.WindowControls.CNC.ProductionPost
         {
             if (this.IsLoaded && ReferenceEquals(e.NewSelectedItem, this.LP_prod_strat_pre_calc))
             {
-                var component = G_Pocket_layout;
-                var bindComponent = BindingOperations.GetBindingExpressionBase(component, UIElement.VisibilityProperty);
+                var bindComponent = BindingOperations.GetBindingExpressionBase(G_Pocket_layout, UIElement.VisibilityProperty);
                 bindComponent.UpdateTarget();
             }
         }
