@@ -48,7 +48,7 @@ namespace Sydevan.CAM.Common.Extensions
             // Prepare PolyLines
             polylines.ForEach(poly => poly.Vertexes.PreProcessInput(isClosed, true));
             // Remove single dots
-            polylines.RemoveAll(poly => poly.Vertexes.Count < 3 && poly.Vertexes.All(v => Math.Abs(v.Bulge) < 1e-06));
+            polylines.RemoveAll(poly => poly.Vertexes.Count < 3 && poly.Vertexes.All(v => Math.Abs(v.Bulge) < MathHelper.Tolerance));
 
             // Single-vertex or two-point straight paths were removed above because they enclose
             // nothing to offset.
@@ -117,7 +117,7 @@ namespace Sydevan.CAM.Common.Extensions
                             Start = new Vector2(p2.X, p2.Y),
                             End = new Vector2(p3.X, p3.Y),
                             Bulge = p2.Bulge
-                        }.SplitArcInTwo<InterfaceArc, Vector2>(1e-06);
+                        }.SplitArcInTwo<InterfaceArc, Vector2>(MathHelper.Tolerance);
                         p2.Bulge = arc.First().Bulge;
                         polyline.Insert(i + 1, new PolyLineVertex()
                         {
@@ -129,7 +129,7 @@ namespace Sydevan.CAM.Common.Extensions
 
                     // Points are removed only when p1 and p3 differ, so a path that doubles back
                     // on itself keeps its turning point.
-                    if (p1.AreCollinear(p2, p3) && !Vector2.Equals(new Vector2(p1), new Vector2(p3), 1e-06))
+                    if (p1.AreCollinear(p2, p3) && !Vector2.Equals(new Vector2(p1), new Vector2(p3), MathHelper.Tolerance))
                     {
                         polyline.RemoveAt(i);
                         // Stepping back re-checks the new neighbour that moved into position i.
@@ -148,8 +148,8 @@ namespace Sydevan.CAM.Common.Extensions
 
             // On a closed path an arc-carrying last vertex that lies on the first vertex but whose
             // bulge differs from it is treated as a duplicate closing vertex and removed.
-            if (isClosed && polyline.Count > 2 && Math.Abs(polyline.Last().Bulge) > 1e-06 && Math.Abs(polyline.First().Bulge - polyline.Last().Bulge) > 1e-06 &&
-                Math.Abs(polyline.First().X - polyline.Last().X) < 1e-06 && Math.Abs(polyline.First().Y - polyline.Last().Y) < 1e-06)
+            if (isClosed && polyline.Count > 2 && Math.Abs(polyline.Last().Bulge) > MathHelper.Tolerance && Math.Abs(polyline.First().Bulge - polyline.Last().Bulge) > MathHelper.Tolerance &&
+                Math.Abs(polyline.First().X - polyline.Last().X) < MathHelper.Tolerance && Math.Abs(polyline.First().Y - polyline.Last().Y) < MathHelper.Tolerance)
             {
                 polyline.RemoveAt(polyline.Count - 1);
             }
@@ -190,7 +190,7 @@ namespace Sydevan.CAM.Common.Extensions
                   output.RemoveAt(i);
                   // When p1 and p3 coincide the path returned on itself, so p1 goes too and the
                   // spike collapses to one point.
-                  if (Math.Abs(p3.X - p1.X) <= 1e-06 && Math.Abs(p3.Y - p1.Y) <= 1e-06)
+                  if (Math.Abs(p3.X - p1.X) <= MathHelper.Tolerance && Math.Abs(p3.Y - p1.Y) <= MathHelper.Tolerance)
                   {
                     output.RemoveAt(i - 1);
                   }
@@ -207,9 +207,9 @@ namespace Sydevan.CAM.Common.Extensions
             }
             // This matches an outline whose last two vertices repeat the first two with the same
             // first bulge, e.g. A,B,C,A,B; the repeated pair is removed, leaving A,B,C.
-            if (output.Count > 2 && Math.Abs(output.First().X - output.ElementAt(output.Count - 2).X) < 1e-06 && Math.Abs(output.First().Y - output.ElementAt(output.Count - 2).Y) < 1e-06 &&
-              Math.Abs(output.Skip(1).First().X - output.ElementAt(output.Count - 1).X) < 1e-06 && Math.Abs(output.Skip(1).First().Y - output.ElementAt(output.Count - 1).Y) < 1e-06 &&
-              Math.Abs(output.First().Bulge - output.ElementAt(output.Count - 2).Bulge) < 1e-06)
+            if (output.Count > 2 && Math.Abs(output.First().X - output.ElementAt(output.Count - 2).X) < MathHelper.Tolerance && Math.Abs(output.First().Y - output.ElementAt(output.Count - 2).Y) < MathHelper.Tolerance &&
+              Math.Abs(output.Skip(1).First().X - output.ElementAt(output.Count - 1).X) < MathHelper.Tolerance && Math.Abs(output.Skip(1).First().Y - output.ElementAt(output.Count - 1).Y) < MathHelper.Tolerance &&
+              Math.Abs(output.First().Bulge - output.ElementAt(output.Count - 2).Bulge) < MathHelper.Tolerance)
             {
                 Log.Error("Received invalid overlapping result from PolylineWrapper OffsetPath");
                 output.RemoveAt(output.Count - 1);
@@ -219,7 +219,7 @@ namespace Sydevan.CAM.Common.Extensions
         private static void removeSingleLines(this List<List<PolyLineVertex>> polylines)
         {
             // Remove lines that have no volume
-            polylines.RemoveAll(poly => poly.Count < 3 && Math.Abs(poly.First().Bulge) < 1e-06);
+            polylines.RemoveAll(poly => poly.Count < 3 && Math.Abs(poly.First().Bulge) < MathHelper.Tolerance);
         }
         #endregion
 
