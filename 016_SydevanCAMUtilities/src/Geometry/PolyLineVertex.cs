@@ -27,7 +27,7 @@ namespace Sydevan.CAM.Utilities.Geometry
         /// True when this vertex, next and last lie on one straight line and both segments between
         /// them are straight. A path that turns back on itself counts as collinear too.
         /// </summary>
-        public bool AreCollinear(PolyLineVertex next, PolyLineVertex last, double tolerance = 1e-06)
+        public bool AreCollinear(PolyLineVertex next, PolyLineVertex last, double tolerance = Sydevan.Tools.Math2D.MathHelper.Tolerance)
         {
             if (Math.Abs(Bulge) > tolerance || Math.Abs(next.Bulge) > tolerance)
                 return false;
