@@ -281,22 +281,22 @@ namespace UI
             // FrameworkElement's ButtonInfo context.
             if (sender != null && sender is Button && (sender as Button).DataContext != null)
             {
-                var p = (sender as FrameworkElement).DataContext as DevExpress.Xpf.Editors.ButtonInfo;
-                var q = p is DevExpress.Xpf.Editors.ButtonInfo ? p.DataContext : null;
+                var buttonInfo = (sender as FrameworkElement).DataContext as DevExpress.Xpf.Editors.ButtonInfo;
+                var row = buttonInfo is DevExpress.Xpf.Editors.ButtonInfo ? buttonInfo.DataContext : null;
 
-                if (q != null)
+                if (row != null)
                 {
                     // Items that describe their own property grid open the simple editor, which
                     // also gets the optional parent. Every other item opens the deep-properties
                     // window.
-                    if (q is IPropertyGridVisualizer)
+                    if (row is IPropertyGridVisualizer)
                     {
-                        var type = (IPropertyGridVisualizer)q;
-                        new SimplePropertyEditor(type, true, type.ShowCategories(), parentObject).ShowDialog();
+                        var visualizer = (IPropertyGridVisualizer)row;
+                        new SimplePropertyEditor(visualizer, true, visualizer.ShowCategories(), parentObject).ShowDialog();
                         return;
                     }
 
-                    var w = new ChangeDeepPropertiesItem(q);
+                    var w = new ChangeDeepPropertiesItem(row);
                     w.ShowDialog();
                 }
             }
@@ -465,7 +465,7 @@ namespace UI
                     // top 180°.
                     Enable = true,
                     Name = "Dowels left",
-                    Side = (Side)Side.LeftEdge,
+                    Side = Side.LeftEdge,
                     Tolerance = 50,
                     FileName = "'_Left'",
                     FileNameSetting = DowelFileNameSetting.WithNamingConvention,
@@ -477,7 +477,7 @@ namespace UI
                 {
                     Enable = true,
                     Name = "Dowels Right",
-                    Side = (Side)Side.RightEdge,
+                    Side = Side.RightEdge,
                     Tolerance = 50,
                     FileName = "'_Right'",
                     FileNameSetting = DowelFileNameSetting.WithNamingConvention,
@@ -489,7 +489,7 @@ namespace UI
                 {
                     Enable = true,
                     Name = "Dowels Bottom",
-                    Side = (Side)Side.BottomEdge,
+                    Side = Side.BottomEdge,
                     Tolerance = 50,
                     FileName = "'_Bottom'",
                     FileNameSetting = DowelFileNameSetting.WithNamingConvention,
@@ -501,7 +501,7 @@ namespace UI
                 {
                     Enable = true,
                     Name = "Dowels Top",
-                    Side = (Side)Side.TopEdge,
+                    Side = Side.TopEdge,
                     Tolerance = 50,
                     FileName = "'_Top'",
                     FileNameSetting = DowelFileNameSetting.WithNamingConvention,
@@ -622,18 +622,18 @@ namespace UI
         /// property-grid rows the value, the property itself and the parent value. After that it
         /// recurses up through Parent or VisualParent and finally falls back to the window's topic.
         /// </summary>
-        private static string GetRelevantHelpObject(object focusedControl2, Window window)
+        private static string GetRelevantHelpObject(object focusedControl, Window window)
         {
-            if (focusedControl2 is FrameworkElement &&
-                !string.IsNullOrEmpty((focusedControl2 as FrameworkElement).Tag?.ToString()))
+            if (focusedControl is FrameworkElement &&
+                !string.IsNullOrEmpty((focusedControl as FrameworkElement).Tag?.ToString()))
             {
-                return (focusedControl2 as FrameworkElement).Tag?.ToString();
+                return (focusedControl as FrameworkElement).Tag?.ToString();
             }
 
-            var dataContextPropertyInfo = focusedControl2.GetType().GetProperty(nameof(FrameworkElement.DataContext));
+            var dataContextPropertyInfo = focusedControl.GetType().GetProperty(nameof(FrameworkElement.DataContext));
             if (dataContextPropertyInfo != null)
             {
-                var dataContext = dataContextPropertyInfo.GetValue(focusedControl2);
+                var dataContext = dataContextPropertyInfo.GetValue(focusedControl);
                 if (dataContext != null)
                 {
                     var topic = GetTopic(dataContext);
@@ -666,13 +666,13 @@ namespace UI
 
             // Found by reflection because the focused element may not be a FrameworkElement. The
             // first property named Parent or VisualParent is used.
-            var parentPropertyInfo = focusedControl2.GetType().GetProperties().FirstOrDefault(x =>
+            var parentPropertyInfo = focusedControl.GetType().GetProperties().FirstOrDefault(x =>
                 x.Name?.Equals(nameof(FrameworkElement.Parent)) == true ||
                 x.Name?.Equals("VisualParent") == true);
 
             if (parentPropertyInfo != null)
             {
-                var parent = parentPropertyInfo.GetValue(focusedControl2);
+                var parent = parentPropertyInfo.GetValue(focusedControl);
                 if (parent != null)
                     return GetRelevantHelpObject(parent, window);
             }

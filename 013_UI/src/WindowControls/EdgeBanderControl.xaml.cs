@@ -251,24 +251,24 @@ namespace UI.WindowControls
             Refresh();
         }
 
-        private void Save(Sydevan.CAM.CommonExport.Entities.EdgeBanders.EdgeBander test)
+        private void Save(Sydevan.CAM.CommonExport.Entities.EdgeBanders.EdgeBander edgeBander)
         {
-            if (test == null)
+            if (edgeBander == null)
             {
                 return;
             }
             // The file name is the template name, so renaming Settings.Name saves to a different
             // file.
-            test.Save(Path.Combine(CustomSettings.Settings.TemplateFolder, test.Settings.Name + ".EBJ"));
+            edgeBander.Save(Path.Combine(CustomSettings.Settings.TemplateFolder, edgeBander.Settings.Name + ".EBJ"));
         }
 
-        private void Save(EdgeBanderInfo test)
+        private void Save(EdgeBanderInfo edgeBanderInfo)
         {
-            if (test==null)
+            if (edgeBanderInfo==null)
             {
                 return;
             }
-            test.Save();
+            edgeBanderInfo.Save();
         }
 
         private void Refresh()
@@ -295,25 +295,25 @@ namespace UI.WindowControls
 
         private void Step_SelectionChanged(object sender, SelectedItemChangedEventArgs e)
         {
-            var ob = (CG_EB_Steps.GC_Grid.SelectedItem as Step)?.Macros;
-            if(ob!=null)
+            var macros = (CG_EB_Steps.GC_Grid.SelectedItem as Step)?.Macros;
+            if(macros!=null)
             {
                 CG_EB_Macros.IsEnabled = true;
-                var x = CB_EdgeBanders.SelectedItem as EdgeBanderInfo;
+                var selectedBander = CB_EdgeBanders.SelectedItem as EdgeBanderInfo;
                 if (TB_autoComplete.IsChecked ?? false)
                 {
                     // With autocomplete on, each header key not yet named by a macro of this step
                     // is appended as a new Macro. With headers A, B, C and an existing macro B,
                     // macros A and C are added. This changes the step's own list, not just the
                     // view.
-                    ob.AddRange(
-                        x.EdgeBander
+                    macros.AddRange(
+                        selectedBander.EdgeBander
                         .Settings.HeaderMapping.Select(x => x.Key)
-                        .Where(x => !ob.Any(m => m.Name?.Equals(x) ?? false))
+                        .Where(x => !macros.Any(m => m.Name?.Equals(x) ?? false))
                         .Select(nm=> new Macro() { Name=nm}));
                 }
 
-                CG_EB_Macros.GridContent = ob;
+                CG_EB_Macros.GridContent = macros;
             }
             else
             {
