@@ -99,9 +99,9 @@ namespace Sydevan.Data
             }
         }
 
-        static public T GetCustomAttr<T>(this MemberInfo attr) where T : Attribute
+        static public T GetCustomAttr<T>(this MemberInfo member) where T : Attribute
         {
-            var list = attr.GetCustomAttributes(typeof(T), true);
+            var list = member.GetCustomAttributes(typeof(T), true);
             if (list != null && list.Length > 0)
             {
                 return (T)list[0];

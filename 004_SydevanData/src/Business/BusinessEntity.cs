@@ -191,8 +191,8 @@ namespace Sydevan.Data.Business
             }
             // Reference properties are ordered first so the scalar foreign key values, set
             // afterwards, are the ones that end up in place.
-            var ies = GetType().GetProperties().Where(x => x.GetCustomAttr<InversePropertyAttribute>() == null && x.GetCustomAttr<NotMappedAttribute>() == null && x.CanWrite).OrderByDescending(x => typeof(BusinessEntity).Accepts(x.PropertyType));
-            foreach (var p in ies)
+            var copiedProperties = GetType().GetProperties().Where(x => x.GetCustomAttr<InversePropertyAttribute>() == null && x.GetCustomAttr<NotMappedAttribute>() == null && x.CanWrite).OrderByDescending(x => typeof(BusinessEntity).Accepts(x.PropertyType));
+            foreach (var p in copiedProperties)
             {
                 if (typeof(BusinessEntity).Accepts(p.PropertyType))
                 {
@@ -427,18 +427,18 @@ namespace Sydevan.Data.Business
                     var prop = GetProperty(property);
                     if (prop.IsForeignKey())
                     {
-                        var refx = prop.GetReference();
-                        var a = prop.GetValue(this) as int?;
-                        var reference = (BusinessEntity)refx.GetValue(this);
+                        var referenceProperty = prop.GetReference();
+                        var keyValue = prop.GetValue(this) as int?;
+                        var reference = (BusinessEntity)referenceProperty.GetValue(this);
                         bool referenceOK = false;
-                        if (a != null)
+                        if (keyValue != null)
                         {
                             // A foreign key of 0 means a new linked record: a fresh instance
                             // replaces the reference and takes the current reference's values
                             // through Import.
-                            if (a == 0)
+                            if (keyValue == 0)
                             {
-                                var s = DynamicDbContext.GetThreadContext().Create(refx.PropertyType, false);
+                                var s = DynamicDbContext.GetThreadContext().Create(referenceProperty.PropertyType, false);
                                 if (reference != null)
                                 {
                                     s.CancelState();
@@ -450,16 +450,16 @@ namespace Sydevan.Data.Business
                                     if (s.GetProperty("Favourite") != null && s.GetValue<bool>("Favourite"))
                                         s.SetValue("Name", "");
                                 }
-                                refx.SetValue(this, s);
+                                referenceProperty.SetValue(this, s);
                             }
-                            else if (reference != null && (int)reference.GetPrimaryKey() != (int)a)
+                            else if (reference != null && (int)reference.GetPrimaryKey() != (int)keyValue)
                             {
                                 // The id changed, so the linked record is reloaded. When no row
                                 // exists the key is cleared to null so it does not point nowhere.
-                                reference = DynamicDbContext.GetThreadContext().Find(refx.PropertyType.GetTableName(), a.Value);
+                                reference = DynamicDbContext.GetThreadContext().Find(referenceProperty.PropertyType.GetTableName(), keyValue.Value);
                                 if (reference == null)
                                     prop.SetValue(this, null);
-                                refx.SetValue(this, reference);
+                                referenceProperty.SetValue(this, reference);
                                 referenceOK = true;
                             }
                             else
@@ -467,14 +467,14 @@ namespace Sydevan.Data.Business
                         }
                         else if (reference != null)
                         {
-                            refx.SetValue(this, null);
+                            referenceProperty.SetValue(this, null);
                             referenceOK = true;
                         }
                         if (referenceOK)
                         {
                             // Path properties that read through this reference are notified so
                             // bound views refresh their values.
-                            foreach (var p in GetType().GetProperties().Select(x => new { Property = x, Path = x.GetCustomAttr<PathAttribute>() }).Where(x => x.Path != null && x.Path.Path.StartsWith(refx.Name + ".")))
+                            foreach (var p in GetType().GetProperties().Select(x => new { Property = x, Path = x.GetCustomAttr<PathAttribute>() }).Where(x => x.Path != null && x.Path.Path.StartsWith(referenceProperty.Name + ".")))
                             {
                                 Notify(p.Property.Name);
                             }
@@ -484,13 +484,13 @@ namespace Sydevan.Data.Business
                     {
                         var value = GetValue<object>(property);
                         var oldValue = m_originalValues[property];
-                        var f = false;
+                        var sameText = false;
                         // Strings that differ only in surrounding whitespace count as unchanged.
                         if (value is string s1 && oldValue is string s2)
-                            f = s1.Trim().Equals(s2.Trim());
+                            sameText = s1.Trim().Equals(s2.Trim());
                         // A value put back to its original clears the change, so HasChanges can go
                         // back to false.
-                        if (f || Equals(value, oldValue))
+                        if (sameText || Equals(value, oldValue))
                         {
                             m_changes.Remove(property);
                         }
@@ -515,12 +515,12 @@ namespace Sydevan.Data.Business
 
                 if (!eventsDisabled)
                 {
-                    var breh = entity.handlers;
-                    if (breh != null)
+                    var entityHandlers = entity.handlers;
+                    if (entityHandlers != null)
                     {
                         var p = GetProperty(property);
                         if (p != null)
-                            breh(entity, new PropertyChangedEventArgs(p.Name));
+                            entityHandlers(entity, new PropertyChangedEventArgs(p.Name));
                     }
                 }
                 Context.Pulse(entity, property);
@@ -1040,17 +1040,17 @@ namespace Sydevan.Data.Business
                 if (pp == null)
                     return defaultValue;
 
-                var tmp = (BusinessEntity)pp.GetValue(entity);
-                if (tmp == null)
+                var linked = (BusinessEntity)pp.GetValue(entity);
+                if (linked == null)
                 {
                     // The cast to int assumes integer keys.
                     var key = pp.GetForeignKey().GetValue(entity, null);
                     if (key != null)
-                        tmp = CacheFactory.Get<BusinessEntity>(pp.PropertyType.GetTableName(), (int)key, false);
+                        linked = CacheFactory.Get<BusinessEntity>(pp.PropertyType.GetTableName(), (int)key, false);
                     else
                         return defaultValue;
                 }
-                entity = tmp;
+                entity = linked;
             }
             if (entity == null)
                 return defaultValue;

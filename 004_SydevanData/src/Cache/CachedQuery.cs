@@ -91,10 +91,10 @@ namespace Sydevan.Data.Cache
             {
                 // Builds a textual filter by pairing primary keys with values in order, e.g. "Id =
                 // 5". Extra keys or values beyond the shorter list are ignored.
-                var list = DynamicDbContext.GetThreadContext().SetNoInclude(this.ItemType).Where(string.Join(" And ", Pk.Zip(key, (k, v) => k.Name + " = " + (v == null ? null : v.ToString())))).FirstOrDefault<BusinessEntity>();
-                if (list != null)
+                var item = DynamicDbContext.GetThreadContext().SetNoInclude(this.ItemType).Where(string.Join(" And ", Pk.Zip(key, (k, v) => k.Name + " = " + (v == null ? null : v.ToString())))).FirstOrDefault<BusinessEntity>();
+                if (item != null)
                 {
-                    items[list.GetEntityKey()] = list;
+                    items[item.GetEntityKey()] = item;
                     OnVersionChanged();
                 }
                 else
@@ -103,7 +103,7 @@ namespace Sydevan.Data.Cache
                     // lookups reload it.
                     items.TryRemove(BusinessEntity.GetEntityKey(this.ItemType, key), out _);
                 }
-                return list;
+                return item;
             }
             finally
             {

@@ -18,12 +18,12 @@ namespace Sydevan.Data.Dynamic
             // name on T, e.g. new { Order = 3 } sets ColumnAttribute.Order to 3. A null names sets
             // no named properties.
             var properties = names?.GetType()?.GetProperties() ?? Enumerable.Empty<PropertyInfo>().ToArray();
-            var properties2 = properties.Select(x => typeof(T).GetProperty(x.Name)).ToArray();
-            var values2 = properties.Select(x => x.GetValue(names)).ToArray();
+            var targetProperties = properties.Select(x => typeof(T).GetProperty(x.Name)).ToArray();
+            var propertyValues = properties.Select(x => x.GetValue(names)).ToArray();
             // The constructor is picked by the runtime types of values, and a null value counts as
             // object. So a null argument only matches a constructor taking object in that
             // position, and any other mismatch fails here.
-            return new CustomAttributeBuilder(typeof(T).GetConstructor(values.Select(x => x?.GetType() ?? typeof(object)).ToArray()), values, properties2, values2);
+            return new CustomAttributeBuilder(typeof(T).GetConstructor(values.Select(x => x?.GetType() ?? typeof(object)).ToArray()), values, targetProperties, propertyValues);
         }
 
         private static Dictionary<string, Assembly> Assemblies = new Dictionary<string, Assembly>();
@@ -40,9 +40,9 @@ namespace Sydevan.Data.Dynamic
 
                 // The context type is defined before any entity type, and the return statement
                 // relies on it coming first from GetTypes().
-                TypeBuilder td2 = mb.DefineType("DynamicDb", TypeAttributes.Public | TypeAttributes.BeforeFieldInit, DynamicDbContext.GetBaseContextType());
+                TypeBuilder contextBuilder = mb.DefineType("DynamicDb", TypeAttributes.Public | TypeAttributes.BeforeFieldInit, DynamicDbContext.GetBaseContextType());
                 Dictionary<string, TypeBuilder> types = new Dictionary<string, TypeBuilder>();
-                types.Add("DynamicDb", td2);
+                types.Add("DynamicDb", contextBuilder);
                 // Every entity type is defined before any members are added, so navigation and
                 // collection properties can refer to types that appear later in the schema.
                 foreach (var table in schema.Tables)
@@ -118,7 +118,7 @@ namespace Sydevan.Data.Dynamic
                 // One DbSet property is added per table, named by SetName. Views get no set here.
                 foreach (var table in schema.Tables)
                 {
-                    TypeBuilder td2p = td2;
+                    TypeBuilder td2p = contextBuilder;
                     var setField = td2p.DefineField("m_Field_For" + table.SetName, typeof(DbSet<>).MakeGenericType(types[table.Name]), FieldAttributes.Private);
                     var setProp = td2p.DefineProperty(table.SetName, PropertyAttributes.None, setField.FieldType, Type.EmptyTypes);
                     MethodAttributes flags = MethodAttributes.HideBySig | MethodAttributes.SpecialName | MethodAttributes.Virtual | MethodAttributes.Public;

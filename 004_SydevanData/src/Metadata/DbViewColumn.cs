@@ -101,67 +101,67 @@ namespace Sydevan.Data.Metadata
         public void SetType(string typeDef)
         {
             this.AllowNull = !DbColumn.IsNotNullMatch.IsMatch(typeDef);
-            var match = DbColumn.TypeExtractor.Match(typeDef).Groups["type"].Value;
+            var typeName = DbColumn.TypeExtractor.Match(typeDef).Groups["type"].Value;
 
             // "char" also catches varchar, nchar and nvarchar; "text" also catches ntext.
-            if (match.IndexOf("char", StringComparison.InvariantCultureIgnoreCase) >= 0 ||
-                match.IndexOf("text", StringComparison.InvariantCultureIgnoreCase) >= 0 ||
-                match.IndexOf("sysname", StringComparison.InvariantCultureIgnoreCase) >= 0)
+            if (typeName.IndexOf("char", StringComparison.InvariantCultureIgnoreCase) >= 0 ||
+                typeName.IndexOf("text", StringComparison.InvariantCultureIgnoreCase) >= 0 ||
+                typeName.IndexOf("sysname", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
                 this.DataType = typeof(string);
             }
-            else if (match.IndexOf("bit", StringComparison.InvariantCultureIgnoreCase) >= 0)
+            else if (typeName.IndexOf("bit", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
                 this.DataType = typeof(bool);
             }
-            else if (match.IndexOf("smallint", StringComparison.InvariantCultureIgnoreCase) >= 0)
+            else if (typeName.IndexOf("smallint", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
                 this.DataType = typeof(Int16);
             }
-            else if (match.IndexOf("bigint", StringComparison.InvariantCultureIgnoreCase) >= 0)
+            else if (typeName.IndexOf("bigint", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
                 this.DataType = typeof(Int64);
             }
-            else if (match.IndexOf("tinyint", StringComparison.InvariantCultureIgnoreCase) >= 0)
+            else if (typeName.IndexOf("tinyint", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
                 this.DataType = typeof(Byte);
             }
-            else if (match.IndexOf("int", StringComparison.InvariantCultureIgnoreCase) >= 0)
+            else if (typeName.IndexOf("int", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
                 this.DataType = typeof(Int32);
             }
-            else if (match.IndexOf("date", StringComparison.InvariantCultureIgnoreCase) >= 0)
+            else if (typeName.IndexOf("date", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
                 this.DataType = typeof(DateTime);
             }
-            else if (match.IndexOf("timestamp", StringComparison.InvariantCultureIgnoreCase) >= 0)
+            else if (typeName.IndexOf("timestamp", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
                 this.DataType = typeof(Byte[]);
             }
-            else if (match.IndexOf("time", StringComparison.InvariantCultureIgnoreCase) >= 0)
+            else if (typeName.IndexOf("time", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
                 this.DataType = typeof(TimeSpan);
             }
-            else if (match.IndexOf("float", StringComparison.InvariantCultureIgnoreCase) >= 0)
+            else if (typeName.IndexOf("float", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
                 this.DataType = typeof(double);
             }
-            else if (match.IndexOf("real", StringComparison.InvariantCultureIgnoreCase) >= 0)
+            else if (typeName.IndexOf("real", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
                 this.DataType = typeof(float);
             }
-            else if (match.IndexOf("uniqueidentifier", StringComparison.InvariantCultureIgnoreCase) >= 0)
+            else if (typeName.IndexOf("uniqueidentifier", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
                 this.DataType = typeof(Guid);
             }
-            else if (match.IndexOf("decimal", StringComparison.InvariantCultureIgnoreCase) >= 0 ||
-                     match.IndexOf("numeric", StringComparison.InvariantCultureIgnoreCase) >= 0 ||
-                     match.IndexOf("money", StringComparison.InvariantCultureIgnoreCase) >= 0)
+            else if (typeName.IndexOf("decimal", StringComparison.InvariantCultureIgnoreCase) >= 0 ||
+                     typeName.IndexOf("numeric", StringComparison.InvariantCultureIgnoreCase) >= 0 ||
+                     typeName.IndexOf("money", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
                 this.DataType = typeof(decimal);
             }
-            else if (match.IndexOf("image", StringComparison.InvariantCultureIgnoreCase) >= 0 ||
-                     match.IndexOf("binary", StringComparison.InvariantCultureIgnoreCase) >= 0)
+            else if (typeName.IndexOf("image", StringComparison.InvariantCultureIgnoreCase) >= 0 ||
+                     typeName.IndexOf("binary", StringComparison.InvariantCultureIgnoreCase) >= 0)
             {
                 this.DataType = typeof(Byte[]);
             }
