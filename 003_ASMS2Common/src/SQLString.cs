@@ -719,12 +719,12 @@ namespace ASMS2.Common
             if (tc != null && tc.HasFields)
             {
                 Add(tc.FieldList);
-                SQLStringTable cej = new SQLStringTable(tc.schemaname, tc.tablename);
-                cej.alias = tc.alias;
-                cej.AddField(SQLTableField(this.TableName, fieldname), SQLTableField(tc.alias, refcolname));
+                SQLStringTable joinTable = new SQLStringTable(tc.schemaname, tc.tablename);
+                joinTable.alias = tc.alias;
+                joinTable.AddField(SQLTableField(this.TableName, fieldname), SQLTableField(tc.alias, refcolname));
                 // Each joined table adds its join clause plus its own nested joins to the suffix,
                 // which From then places after this table's name.
-                this.suffix = this.suffix + cej.Join(jointype) + tc.suffix;
+                this.suffix = this.suffix + joinTable.Join(jointype) + tc.suffix;
             }
         }
 
@@ -908,23 +908,23 @@ namespace ASMS2.Common
     public class SQLStringFunction : SQLString
 
     {
-        public string tablename { get; set; }
+        public string functionname { get; set; }
         public SQLStringFunction(string functionname)
             : base(true)
         {
-            this.tablename = functionname;
+            this.functionname = functionname;
         }
         public SQLStringFunction(string schemaname, string functionname)
             : base(true)
         {
-            this.tablename = SQLString.SQLName(schemaname, functionname);
+            this.functionname = SQLString.SQLName(schemaname, functionname);
         }
         public override string ToString()
         {
-            return SQLString.SELECT + tablename + this.FieldsBetweenBrackets;
+            return SQLString.SELECT + functionname + this.FieldsBetweenBrackets;
         }
 
-        public string Scalar { get { return this.tablename + this.FieldsBetweenBrackets; } }
+        public string Scalar { get { return this.functionname + this.FieldsBetweenBrackets; } }
 
     }
 
