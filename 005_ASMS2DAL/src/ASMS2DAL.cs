@@ -1119,16 +1119,16 @@ namespace ASMS2.DAL
         public bool UpdateCustomSPFunctions()
 		{
 			bool b = true;
-			b &= DLL_GetBC();
+			b &= DDL_GetBC();
 			b &= DDL_GetLocationIDbyBC();
 			b &= DDL_GetProductIDbyBC();
 			b &= DDL_GetItemIDbyBC();
-			b &= DLL_AddItemLocation();
-			b &= DLL_MoveContainerToLocation();
+			b &= DDL_AddItemLocation();
+			b &= DDL_MoveContainerToLocation();
 			return b;
 		}
 
-		private bool DLL_AddItemLocation()
+		private bool DDL_AddItemLocation()
 		{
 			string cBC = PS_ColumnName(table_Item, table_BC);
 			string cProduct = PS_ColumnName(table_Item, table_Product);
@@ -1197,7 +1197,7 @@ END
 ");
         }
         
-        private bool DLL_GetBC()
+        private bool DDL_GetBC()
 		{
 			string cId = PS_ColumnName(table_BC, "Barcode");
 			return SQLUpdateFunction(SchemaName, "Get_BC",  @"
@@ -1218,7 +1218,7 @@ END
 ");
 		}
 
-		private bool DLL_MoveContainerToLocation()
+		private bool DDL_MoveContainerToLocation()
 		{
 			  return SQLUpdateProcedure(SchemaName, sp_MoveContainerToLocation, @"
 -- =============================================
@@ -3081,11 +3081,11 @@ inner join {0}.{6} vl on a.{3} = vl.{8}
 			if (p.ReferencedPropertySetId > 0)
 				sqlt.AddFieldByParam(col_ReferencedPropertySetId, p.ReferencedPropertySetId);
 
-			var sqlt2 = sqlt.ToSqlCommand();
+			var sqlCommand = sqlt.ToSqlCommand();
 			if (sqlt.IsInsert)
 			{
 				long i = 0;
-				if (SQLInsertExec(sqlt2, out i))
+				if (SQLInsertExec(sqlCommand, out i))
 				{
 					p.Id = (int)i;
 					return true;
@@ -3093,7 +3093,7 @@ inner join {0}.{6} vl on a.{3} = vl.{8}
 				return false;
 			}
 			else
-				return IsExecOK(SQLExec(sqlt2));
+				return IsExecOK(SQLExec(sqlCommand));
 		}
 
 		private int GetPropertyIdByName(string propname, int propsetid)
