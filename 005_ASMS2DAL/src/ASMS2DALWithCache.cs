@@ -200,26 +200,26 @@ namespace ASMS2.DAL
         {
             // The key combines the id and both flags, e.g. id 5 with derived and base types gives
             // "5_True_True".
-            string obj = $"{propertySetId}_{bDerivedTypes}_{bBaseTypes}";
-            object obj2 = FindCacheByKey(obj.ToString());
+            string key = $"{propertySetId}_{bDerivedTypes}_{bBaseTypes}";
+            object cached = FindCacheByKey(key.ToString());
             PropertySet result;
-            if (obj2 == null)
+            if (cached == null)
             {
                 Logger.Debug($"Property set {propertySetId} not found in cache!");
                 result = base.ReadPropertySet(propertySetId, bDerivedTypes, bBaseTypes);
                 // Only a null result for id 0 with both flags set is left uncached; any other null
                 // is stored, and a stored null reads back as a miss, so it is fetched again next
                 // time.
-                if (obj == "0_True_True" && result == null)
+                if (key == "0_True_True" && result == null)
                 {
                     return null;
                 }
-                CacheByKey[obj.ToString()] = result;
+                CacheByKey[key.ToString()] = result;
             }
             else
             {
                 Logger.Debug($"Property set {propertySetId} found in cache!");
-                result = (PropertySet)obj2;
+                result = (PropertySet)cached;
             }
             return result;
         }

@@ -59,10 +59,10 @@ namespace ASMS2.DAL
                     }
                     else
                     {
-                        var rowl = ASMS2DAL.GetLocationType(PropSetId);
-                        if (rowl != null)
+                        var locationTypeRow = ASMS2DAL.GetLocationType(PropSetId);
+                        if (locationTypeRow != null)
                         {
-                            LocationType lt = new LocationType(new BindingRow(rowl));
+                            LocationType lt = new LocationType(new BindingRow(locationTypeRow));
                             if (lt.LocationTypeParentId > 0)
                                 return GetLabelSettings(lt.LocationTypeParentId, true);
                         }
@@ -141,7 +141,7 @@ namespace ASMS2.DAL
                     LsIds.Add(id);
                 }
                 reader.Close();
-                bool ply = false;
+                bool swapped = false;
                 // Moving up from the first place or down from the last place does nothing and
                 // returns false.
                 if (Up && idxMoved > 0)
@@ -149,16 +149,16 @@ namespace ASMS2.DAL
                     var id = LsIds[idxMoved];
                     LsIds[idxMoved] = LsIds[idxMoved - 1];
                     LsIds[idxMoved - 1] = id;
-                    ply = true;
+                    swapped = true;
                 }
                 if (!Up && idxMoved < LsIds.Count - 1)
                 {
                     var id = LsIds[idxMoved + 1];
                     LsIds[idxMoved + 1] = LsIds[idxMoved];
                     LsIds[idxMoved] = id;
-                    ply = true;
+                    swapped = true;
                 }
-                if (ply)
+                if (swapped)
                 {
                     // Example: ids [7,9,4] with 9 moved up become [9,7,4] and are written as
                     // positions 1, 2 and 3.

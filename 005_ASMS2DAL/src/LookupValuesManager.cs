@@ -110,16 +110,15 @@ namespace ASMS2.DAL
         {
             var lookupTable = Asms2Database.Default.LookupTables.Find(lookupTableId);
             var dt = GetLookupTableItemsCache();
-            // Despite its name, this list holds the columns to keep; Code and Translation_ columns
-            // are removed when the lookup table does not use them.
-            var exclude = dt.Columns.Select(x => x.Name).ToList();
-            if (!lookupTable.HasCode) exclude.RemoveAll(x => string.Equals(ColumnNames.Code, x, StringComparison.InvariantCultureIgnoreCase));
-            if (!lookupTable.AllowTranslations) exclude.RemoveAll(x => x.StartsWith(ColumnNames.Translation_Prefix, StringComparison.InvariantCultureIgnoreCase));
+            // Code and Translation_ columns are removed when the lookup table does not use them.
+            var keptColumns = dt.Columns.Select(x => x.Name).ToList();
+            if (!lookupTable.HasCode) keptColumns.RemoveAll(x => string.Equals(ColumnNames.Code, x, StringComparison.InvariantCultureIgnoreCase));
+            if (!lookupTable.AllowTranslations) keptColumns.RemoveAll(x => x.StartsWith(ColumnNames.Translation_Prefix, StringComparison.InvariantCultureIgnoreCase));
             
             // Rows are filtered by lookup table id and sorted by Label before copying.
-            var dt1 = new System.Data.DataView(dt, $"{ColumnNames.LookupTableId}={lookupTableId}", ColumnNames.Label, DataViewRowState.CurrentRows).ToTable(false,exclude.ToArray());
+            var dt1 = new System.Data.DataView(dt, $"{ColumnNames.LookupTableId}={lookupTableId}", ColumnNames.Label, DataViewRowState.CurrentRows).ToTable(false,keptColumns.ToArray());
             var result = new ExtendedDataTable() { TableName = "LookupTableItems" };
-            foreach (var item in exclude)
+            foreach (var item in keptColumns)
             {
                 result.EnsureColumn(item, dt.GetColumn(item).Column.DataType);
             }

@@ -114,9 +114,9 @@ namespace ASMS2.DAL
             }
             // Only input parameters are listed, so the output @RowIdentity in the upsert never
             // becomes a column.
-            string cmd1 = string.Join(",\r\n\t", insertCommand.Parameters.Cast<SqlParameter>().Where(x => x.Direction == ParameterDirection.Input).Select(x => x.ParameterName));
-            string cmd2 = string.Join(",\r\n\t", insertCommand.Parameters.Cast<SqlParameter>().Where(x => x.Direction == ParameterDirection.Input).Select(x => "@" + x.ParameterName));
-            insertCommand.CommandText = $"INSERT INTO [{tableName}] ({cmd1}) VALUES({cmd2})\r\n" +
+            string columnList = string.Join(",\r\n\t", insertCommand.Parameters.Cast<SqlParameter>().Where(x => x.Direction == ParameterDirection.Input).Select(x => x.ParameterName));
+            string valueList = string.Join(",\r\n\t", insertCommand.Parameters.Cast<SqlParameter>().Where(x => x.Direction == ParameterDirection.Input).Select(x => "@" + x.ParameterName));
+            insertCommand.CommandText = $"INSERT INTO [{tableName}] ({columnList}) VALUES({valueList})\r\n" +
                 $"SELECT * FROM [{tableName}] WHERE Id = scope_identity()\r\n";
 
             insertCommand.Transaction = transaction;
@@ -132,10 +132,10 @@ namespace ASMS2.DAL
                     updateCommand.Parameters.Add(new SqlParameter() { ParameterName = info.Key });
             }
 
-            string cmd1 = string.Join(",\r\n\t", updateCommand.Parameters.Cast<SqlParameter>().Where(x => x.Direction == ParameterDirection.Input).Select(x => $"{x.ParameterName} = @{x.ParameterName}"));
+            string assignments = string.Join(",\r\n\t", updateCommand.Parameters.Cast<SqlParameter>().Where(x => x.Direction == ParameterDirection.Input).Select(x => $"{x.ParameterName} = @{x.ParameterName}"));
             // The UPDATE is followed by a SELECT of the same row so TryExecuteAndAccept can copy
             // back values the database computed.
-            updateCommand.CommandText = $"UPDATE [{tableName}] SET {cmd1} WHERE Id = @Original_Id\r\n" +
+            updateCommand.CommandText = $"UPDATE [{tableName}] SET {assignments} WHERE Id = @Original_Id\r\n" +
                 $"SELECT * FROM [{tableName}] WHERE Id = @Original_Id\r\n";
 
             updateCommand.Parameters.Add(new SqlParameter("Original_Id", SqlDbType.Int));
@@ -153,20 +153,20 @@ namespace ASMS2.DAL
                     command.Parameters.Add(new SqlParameter() { ParameterName = info.Key });
             }
 
-            string cmd1 = string.Join(",\r\n\t", command.Parameters.Cast<SqlParameter>().Where(x => x.Direction == ParameterDirection.Input).Select(x => x.ParameterName));
-            string cmd2 = string.Join(",\r\n\t", command.Parameters.Cast<SqlParameter>().Where(x => x.Direction == ParameterDirection.Input).Select(x => "@" + x.ParameterName));
+            string columnList = string.Join(",\r\n\t", command.Parameters.Cast<SqlParameter>().Where(x => x.Direction == ParameterDirection.Input).Select(x => x.ParameterName));
+            string valueList = string.Join(",\r\n\t", command.Parameters.Cast<SqlParameter>().Where(x => x.Direction == ParameterDirection.Input).Select(x => "@" + x.ParameterName));
             command.Parameters.Add(new SqlParameter() { ParameterName = "Original_Id" });
             // The candidate values are turned into XML with the table's own column names and types
             // (the TOP 0 branch fixes the types) and hashed by dbo.GetRowIdentity; a row with the
             // same identity is reused instead of inserting a duplicate.
             command.CommandText = "SELECT @RowIdentity = dbo.GetRowIdentity(\r\n" +
-                "(\r\n\tSELECT * FROM (SELECT TOP 0 " + cmd1 + $" FROM [{tableName}]" +
-                "\r\n\tUNION ALL\r\n\tSELECT " + cmd2 + ") a\r\n" +
+                "(\r\n\tSELECT * FROM (SELECT TOP 0 " + columnList + $" FROM [{tableName}]" +
+                "\r\n\tUNION ALL\r\n\tSELECT " + valueList + ") a\r\n" +
                 "\tFOR XML PATH('Row')\r\n))\r\n" +
                 $"DECLARE @existing int\r\nSELECT @existing = Id FROM [{tableName}] WHERE RowIdentity = @RowIdentity Order By Id\r\n" +
                 "IF @existing Is Null\r\n" +
                 "BEGIN\r\n\t" +
-                $"INSERT INTO [{tableName}] (" + cmd1 + ", RowIdentity) values(" + cmd2 + ", @RowIdentity)\r\n" +
+                $"INSERT INTO [{tableName}] (" + columnList + ", RowIdentity) values(" + valueList + ", @RowIdentity)\r\n" +
                 "    SELECT * FROM [" + tableName + "] WHERE Id = scope_identity()\r\n" +
                 "END\r\n" +
                 "ELSE\r\n" +
