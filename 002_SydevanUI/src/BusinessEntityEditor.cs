@@ -183,15 +183,15 @@ namespace Sydevan.UI
 					(currentGroup ?? this).Children.Add(new LayoutItem() { Content = new LayoutControl() { Padding = new Thickness(), Children = { targetGroup } } });
 				}
 
-				var aprop = pitem.Property;
+				var property = pitem.Property;
 				// Read-only comes from the editor as a whole, from the property itself, or from
 				// the property stored in the target group's Tag by a header lookup.
-				var propertyIsReadOnly = IsReadOnly || aprop.IsReadOnly() ||
+				var propertyIsReadOnly = IsReadOnly || property.IsReadOnly() ||
 					(targetGroup.Tag is PropertyInfo && (targetGroup.Tag as PropertyInfo).IsReadOnly());
 
 				var container = new LayoutItem() { Label = name };
-				var metadata = Rules.GetMetadata(aprop.Name);
-				var control = CreateEditor(aprop, propertyIsReadOnly, metadata);
+				var metadata = Rules.GetMetadata(property.Name);
+				var control = CreateEditor(property, propertyIsReadOnly, metadata);
 
 				if (control is ButtonEdit editor)
 				{
@@ -209,7 +209,7 @@ namespace Sydevan.UI
 					}
 					else
 					{
-						if (aprop.GetCustomAttr<AcceptNullAttribute>() != null)
+						if (property.GetCustomAttr<AcceptNullAttribute>() != null)
 						{
 							// The clear button exists only for properties marked AcceptNull and is
 							// visible only while a value is present.
@@ -222,7 +222,7 @@ namespace Sydevan.UI
 							// Each converter receives the target element and property as a
 							// parameter. Read-only, edit mode and button visibility then follow
 							// the bound value's state, not just this editor's flag.
-							var x = new Binding("DataContext." + aprop.Name);
+							var x = new Binding("DataContext." + property.Name);
 							x.Source = this;
 							x.Converter = OneWayConverters.TrueWhenReadOnlyConverter;
 							x.ConverterParameter = Tuple.Create(editor as FrameworkElement, BaseEdit.IsReadOnlyProperty);
@@ -230,7 +230,7 @@ namespace Sydevan.UI
 						}
 
 						{
-							var x = new Binding("DataContext." + aprop.Name);
+							var x = new Binding("DataContext." + property.Name);
 							x.Source = this;
 							x.Converter = OneWayConverters.InlineInactiveWhenReadOnlyConverter;
 							x.ConverterParameter = Tuple.Create(editor as FrameworkElement, BaseEdit.EditModeProperty);
@@ -239,7 +239,7 @@ namespace Sydevan.UI
 
 						foreach (var btn in editor.Buttons)
 						{
-							var x = new Binding("DataContext." + aprop.Name);
+							var x = new Binding("DataContext." + property.Name);
 							x.Source = this;
 							x.Converter = OneWayConverters.VisibleWhenEditableConverter;
 							x.ConverterParameter = Tuple.Create(editor as FrameworkElement, BaseEdit.EditModeProperty);
@@ -250,7 +250,7 @@ namespace Sydevan.UI
 						// which keeps multiline editors without a button.
 						if (editor.AllowDefaultButton != false)
 						{
-							var x = new Binding("DataContext." + aprop.Name);
+							var x = new Binding("DataContext." + property.Name);
 							x.Source = this;
 							x.Converter = OneWayConverters.TrueWhenEditableConverter;
 							x.ConverterParameter = Tuple.Create(editor as FrameworkElement, BaseEdit.EditModeProperty);
@@ -260,14 +260,14 @@ namespace Sydevan.UI
 
 					editor.AllowNullInput = true;
 
-					var bind = new Binding("DataContext." + aprop.Name);
+					var bind = new Binding("DataContext." + property.Name);
 					// Read-only fields never write back. Editable ones write on every change so
 					// validation runs immediately.
 					bind.Mode = propertyIsReadOnly ? BindingMode.OneWay : BindingMode.TwoWay;
 					bind.Source = this;
 					// Used while DataContext is null or the path cannot resolve, so value-type
 					// editors still show their type's default.
-					bind.FallbackValue = DataTypes.GetDefaultValue(aprop.PropertyType);
+					bind.FallbackValue = DataTypes.GetDefaultValue(property.PropertyType);
 					bind.ValidatesOnDataErrors = true;
 					bind.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
 
@@ -294,10 +294,10 @@ namespace Sydevan.UI
 					{
 						container.Label = groupName;
 						targetGroup.Header = container;
-						targetGroup.Tag = aprop;
+						targetGroup.Tag = property;
 
 						var label = new System.Windows.Controls.Label();
-						var bindText = new Binding("DataContext." + aprop.GetReference().Name + ".DefaultName");
+						var bindText = new Binding("DataContext." + property.GetReference().Name + ".DefaultName");
 						bindText.Source = this;
 						bindText.FallbackValue = "(none)";
 						bindText.Mode = BindingMode.OneWay;
@@ -305,7 +305,7 @@ namespace Sydevan.UI
 						container.Content = label;
 
 						{
-							var x = new Binding("DataContext." + aprop.Name);
+							var x = new Binding("DataContext." + property.Name);
 							x.Source = this;
 							x.Converter = OneWayConverters.VisibleWhenBrowsableConverter;
 							// Climbs from the group through its LayoutControl to the wrapping
@@ -330,7 +330,7 @@ namespace Sydevan.UI
 					{
 
 						{
-							var x = new Binding("DataContext." + aprop.Name);
+							var x = new Binding("DataContext." + property.Name);
 							x.Source = this;
 							x.Converter = OneWayConverters.VisibleWhenBrowsableConverter;
 							x.ConverterParameter = Tuple.Create(container as FrameworkElement, UIElement.VisibilityProperty);
@@ -349,7 +349,7 @@ namespace Sydevan.UI
 				}
 				else if (control is System.Windows.Controls.Image)
 				{
-					var x = new Binding("DataContext." + aprop.Name);
+					var x = new Binding("DataContext." + property.Name);
 					x.Mode = BindingMode.OneWay;
 					x.Source = this;
 					x.Converter = OneWayConverters.Base64EMFToImageSourceConverter;
@@ -362,7 +362,7 @@ namespace Sydevan.UI
 				}
 				else if (control is MultiGridEditor)
 				{
-					var x = new Binding("DataContext." + aprop.Name);
+					var x = new Binding("DataContext." + property.Name);
 					x.Mode = BindingMode.OneWay;
 					x.Source = this;
 					control.SetBinding(MultiGridEditor.FactoryProperty, x);
@@ -388,7 +388,7 @@ namespace Sydevan.UI
 
 					{
 						// Hiding the property hides the whole grid group.
-						x = new Binding("DataContext." + aprop.Name);
+						x = new Binding("DataContext." + property.Name);
 						x.Source = this;
 						x.Converter = OneWayConverters.VisibleWhenBrowsableConverter;
 						x.ConverterParameter = Tuple.Create(targetGroup as FrameworkElement, UIElement.VisibilityProperty);
@@ -397,7 +397,7 @@ namespace Sydevan.UI
 				}
 				else if (control is GridEditor)
 				{
-					var x = new Binding("DataContext." + aprop.Name);
+					var x = new Binding("DataContext." + property.Name);
 					x.Mode = BindingMode.OneWay;
 					x.Source = this;
 					control.SetBinding(DevExpress.Xpf.Grid.DataControlBase.ItemsSourceProperty, x);
@@ -419,7 +419,7 @@ namespace Sydevan.UI
 					targetGroup.Children.Add(container);
 
 					{
-						x = new Binding("DataContext." + aprop.Name);
+						x = new Binding("DataContext." + property.Name);
 						x.Source = this;
 						x.Converter = OneWayConverters.VisibleWhenBrowsableConverter;
 						x.ConverterParameter = Tuple.Create(targetGroup as FrameworkElement, UIElement.VisibilityProperty);
@@ -430,7 +430,7 @@ namespace Sydevan.UI
 				{
 					// Editors that are not ButtonEdit, such as ObjectEdit, receive the property
 					// value as their DataContext and occupy a full row without a label.
-					var x = new Binding("DataContext." + aprop.Name);
+					var x = new Binding("DataContext." + property.Name);
 					x.Mode = BindingMode.OneWay;
 					x.Source = this;
 					control.SetBinding(FrameworkElement.DataContextProperty, x);

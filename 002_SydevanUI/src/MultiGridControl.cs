@@ -210,29 +210,29 @@ namespace Sydevan.UI
                 AllowFloat = false,
                 Caption = caption
             };
-            GridControl gridBatch = new GridControl();
+            GridControl gridControl = new GridControl();
             if (selectMultiple)
             {
-                gridBatch.SelectionMode = MultiSelectMode.Row;
+                gridControl.SelectionMode = MultiSelectMode.Row;
             }
             if (!String.IsNullOrWhiteSpace(gridKey))
             {
-                gridBatch.Name = gridKey;
-                gridBatch.Unloaded += Grid_Unloaded;
+                gridControl.Name = gridKey;
+                gridControl.Unloaded += Grid_Unloaded;
             }
-            gridBatch.CurrentItemChanged += Grid_CurrentItemChanged;
-            gridBatch.AutoGenerateColumns = AutoGenerateColumnsMode.AddNew;
-            gridBatch.ShowLoadingPanel = true;
-            gridBatch.View = new TableView { AllowEditing = false, ShowGroupPanel = false };
+            gridControl.CurrentItemChanged += Grid_CurrentItemChanged;
+            gridControl.AutoGenerateColumns = AutoGenerateColumnsMode.AddNew;
+            gridControl.ShowLoadingPanel = true;
+            gridControl.View = new TableView { AllowEditing = false, ShowGroupPanel = false };
 
             // The view is only configured locally and is never assigned to the grid.
             TableView view = new TableView();
-            MultiGridEditor.AddTotalsContextMenu(gridBatch);
+            MultiGridEditor.AddTotalsContextMenu(gridControl);
             view.ShowAutoFilterRow = true;
 
-            UIConfigurationOptions.IntializeGridOptions(gridBatch);
+            UIConfigurationOptions.IntializeGridOptions(gridControl);
 
-            doc.Content = gridBatch;
+            doc.Content = gridControl;
             doc.Tag = fn;
             doc.TabIndex = documentGroup.Items.Count;
             documentGroup.Items.Add(doc);
@@ -319,12 +319,12 @@ namespace Sydevan.UI
         /// </summary>
         public void changeTab(string caption)
         {
-            DocumentPanel packingDoc = documentGroup.Items.OfType<DocumentPanel>().Where(x => x.ActualCaption == caption).FirstOrDefault();
-            DocumentPanel oldPackingDoc = documentGroup.Items.OfType<DocumentPanel>().Where(x => x.IsActive).FirstOrDefault();
-            documentGroup.SelectedTabIndex = packingDoc.TabIndex;
-            oldPackingDoc.IsActive = false;
-            packingDoc.IsActive = true;
-            DocumentGroup_SelectedItemChanged(null, new SelectedItemChangedEventArgs(packingDoc, oldPackingDoc));
+            DocumentPanel targetPanel = documentGroup.Items.OfType<DocumentPanel>().Where(x => x.ActualCaption == caption).FirstOrDefault();
+            DocumentPanel previousPanel = documentGroup.Items.OfType<DocumentPanel>().Where(x => x.IsActive).FirstOrDefault();
+            documentGroup.SelectedTabIndex = targetPanel.TabIndex;
+            previousPanel.IsActive = false;
+            targetPanel.IsActive = true;
+            DocumentGroup_SelectedItemChanged(null, new SelectedItemChangedEventArgs(targetPanel, previousPanel));
         }
 
         private void DocumentGroup_SelectedItemChanged(object sender, SelectedItemChangedEventArgs e)

@@ -1697,10 +1697,10 @@ namespace Sydevan.UI
                                     // sets both.
                                     if (!string.IsNullOrWhiteSpace(Filter) && Filter.IndexOf('=') > 0)
                                     {
-                                        var temp = Filter.Split('=');
-                                        if (temp.Length == 2)
+                                        var filterParts = Filter.Split('=');
+                                        if (filterParts.Length == 2)
                                         {
-                                            r.TrySetValue(temp[0].Trim(), temp[1].Trim());
+                                            r.TrySetValue(filterParts[0].Trim(), filterParts[1].Trim());
                                         }
                                         else
                                         {
@@ -1725,10 +1725,10 @@ namespace Sydevan.UI
                                     }
                                     if (!string.IsNullOrWhiteSpace(Filter) && Filter.IndexOf('=') > 0)
                                     {
-                                        var temp = Filter.Split('=');
-                                        if (temp.Length == 2)
+                                        var filterParts = Filter.Split('=');
+                                        if (filterParts.Length == 2)
                                         {
-                                            r.TrySetValue(temp[0].Trim(), temp[1].Trim());
+                                            r.TrySetValue(filterParts[0].Trim(), filterParts[1].Trim());
                                         }
                                         else
                                         {
@@ -1863,12 +1863,12 @@ namespace Sydevan.UI
 
             AddTotalsContextMenu(grid);
 
-            var mi1 = new BarCheckItem();
-            mi1.Content = "Total Time";
+            var totalTimeItem = new BarCheckItem();
+            totalTimeItem.Content = "Total Time";
 
-            mi1.ItemClick += (s, e) =>
+            totalTimeItem.ItemClick += (s, e) =>
             {
-                var column = mi1.Tag as ColumnBase;
+                var column = totalTimeItem.Tag as ColumnBase;
                 var cs = grid.TotalSummary.OfType<GridSummaryItem>().FirstOrDefault(x => x.SummaryType == DevExpress.Data.SummaryItemType.Custom && column.FieldName.Equals(x.FieldName, StringComparison.OrdinalIgnoreCase));
                 if (cs == null)
                 {
@@ -1879,28 +1879,28 @@ namespace Sydevan.UI
                     grid.TotalSummary.Remove(cs);
                 }
             };
-            grid.View.TotalSummaryMenuCustomizations.Add(mi1);
+            grid.View.TotalSummaryMenuCustomizations.Add(totalTimeItem);
 
             grid.View.ShowGridMenu += (s, e) =>
             {
-                mi1.IsEnabled = (e.MenuInfo.Column?.FieldType == typeof(TimeSpan) || e.MenuInfo.Column?.FieldType == typeof(TimeSpan?));
-                if (mi1.IsEnabled)
+                totalTimeItem.IsEnabled = (e.MenuInfo.Column?.FieldType == typeof(TimeSpan) || e.MenuInfo.Column?.FieldType == typeof(TimeSpan?));
+                if (totalTimeItem.IsEnabled)
                 {
-                    mi1.Tag = e.MenuInfo.Column;
+                    totalTimeItem.Tag = e.MenuInfo.Column;
                     var cs = grid.TotalSummary.OfType<GridSummaryItem>().FirstOrDefault(x => x.SummaryType == DevExpress.Data.SummaryItemType.Custom && e.MenuInfo.Column.FieldName.Equals(x.FieldName, StringComparison.OrdinalIgnoreCase));
-                    mi1.IsChecked = cs != null;
+                    totalTimeItem.IsChecked = cs != null;
                 }
                 else
                 {
-                    mi1.IsChecked = false;
+                    totalTimeItem.IsChecked = false;
                 }
             };
-            var mi2 = new BarCheckItem();
-            mi2.Content = "Group Time";
+            var groupTimeItem = new BarCheckItem();
+            groupTimeItem.Content = "Group Time";
 
-            mi2.ItemClick += (s, e) =>
+            groupTimeItem.ItemClick += (s, e) =>
             {
-                var column = mi2.Tag as ColumnBase;
+                var column = groupTimeItem.Tag as ColumnBase;
                 var cs = grid.GroupSummary.OfType<GridSummaryItem>().FirstOrDefault(x => x.SummaryType == DevExpress.Data.SummaryItemType.Custom && column.FieldName.Equals(x.FieldName, StringComparison.OrdinalIgnoreCase));
                 if (cs == null)
                 {
@@ -1911,21 +1911,21 @@ namespace Sydevan.UI
                     grid.GroupSummary.Remove(cs);
                 }
             };
-            grid.View.ColumnMenuCustomizations.Add(mi2);
+            grid.View.ColumnMenuCustomizations.Add(groupTimeItem);
 
             grid.View.ShowGridMenu += (s, e) =>
             {
-                mi2.IsEnabled = grid.GroupCount > 0 && (e.MenuInfo.Column?.FieldType == typeof(TimeSpan) || e.MenuInfo.Column?.FieldType == typeof(TimeSpan?));
-                if (mi2.IsEnabled)
+                groupTimeItem.IsEnabled = grid.GroupCount > 0 && (e.MenuInfo.Column?.FieldType == typeof(TimeSpan) || e.MenuInfo.Column?.FieldType == typeof(TimeSpan?));
+                if (groupTimeItem.IsEnabled)
                 {
-                    mi2.Tag = e.MenuInfo.Column;
+                    groupTimeItem.Tag = e.MenuInfo.Column;
 
                     var cs = grid.GroupSummary.OfType<GridSummaryItem>().FirstOrDefault(x => x.SummaryType == DevExpress.Data.SummaryItemType.Custom && e.MenuInfo.Column.FieldName.Equals(x.FieldName, StringComparison.OrdinalIgnoreCase));
-                    mi2.IsChecked = cs != null;
+                    groupTimeItem.IsChecked = cs != null;
                 }
                 else
                 {
-                    mi2.IsChecked = false;
+                    groupTimeItem.IsChecked = false;
                 }
             };
         }
@@ -2376,15 +2376,15 @@ namespace Sydevan.UI
             grid.View.ColumnMenuCustomizations.Add(new BarItemSeparator());
             {
                 AddFilterRowToggle(grid);
-                var item = new BarCheckItem()
+                var autoRefreshItem = new BarCheckItem()
                 {
                     Content = Languages.GetLocalizedString("autoRefresh", "Auto Refresh...")
                 };
                 // The auto refresh delay comes from the saved layouts, so every grid sharing this
                 // layouts key refreshes at the same rate.
                 AutoRefreshDelay = GridViewLayouts.AutoRefreshDelay;
-                item.IsChecked = AutoRefreshDelay > TimeSpan.Zero;
-                item.ItemClick += (s, e) =>
+                autoRefreshItem.IsChecked = AutoRefreshDelay > TimeSpan.Zero;
+                autoRefreshItem.ItemClick += (s, e) =>
                 {
                     AutoRefresh auto = Context.Create<AutoRefresh>();
                     auto.AutoRefreshDelay = this.AutoRefreshDelay;
@@ -2393,30 +2393,30 @@ namespace Sydevan.UI
                         var all = GridViewLayouts;
                         all.AutoRefreshDelay = this.AutoRefreshDelay = auto.AutoRefreshDelay;
                         all.Save(GridViewLayoutsKey);
-                        item.IsChecked = AutoRefreshDelay > TimeSpan.Zero;
+                        autoRefreshItem.IsChecked = AutoRefreshDelay > TimeSpan.Zero;
                     }
                 };
-                grid.View.ColumnMenuCustomizations.Add(item);
+                grid.View.ColumnMenuCustomizations.Add(autoRefreshItem);
 
-                var item2 = new BarCheckItem()
+                var applyDefaultFilterItem = new BarCheckItem()
                 {
                     Content = Languages.GetLocalizedString("defaultFilter", "Apply default filter")
                 };
-                item2.IsChecked = ApplyDefaultFilter;
-                item2.ItemClick += (s, e) =>
+                applyDefaultFilterItem.IsChecked = ApplyDefaultFilter;
+                applyDefaultFilterItem.ItemClick += (s, e) =>
                 {
                     // This flips the default server filter on or off and reloads, because the
                     // filter is applied in the query, not in the grid.
-                    item2.IsChecked = ApplyDefaultFilter = !ApplyDefaultFilter;
+                    applyDefaultFilterItem.IsChecked = ApplyDefaultFilter = !ApplyDefaultFilter;
                     RefreshData();
                 };
-                grid.View.ColumnMenuCustomizations.Add(item2);
+                grid.View.ColumnMenuCustomizations.Add(applyDefaultFilterItem);
 
-                var item1 = new BarButtonItem()
+                var defaultFilterItem = new BarButtonItem()
                 {
                     Content = Languages.GetLocalizedString("defaultFilter", "Default Filter...")
                 };
-                item1.ItemClick += (s, e) =>
+                defaultFilterItem.ItemClick += (s, e) =>
                 {
                     var edit = new ButtonEdit();
                     edit.Tag = grid.Columns.ToDictionary(x => x.FieldName, x => x.FieldType);
@@ -2429,13 +2429,13 @@ namespace Sydevan.UI
                         RefreshData();
                     }
                 };
-                grid.View.ColumnMenuCustomizations.Add(item1);
+                grid.View.ColumnMenuCustomizations.Add(defaultFilterItem);
 
-                var item3 = new BarButtonItem()
+                var colorsItem = new BarButtonItem()
                 {
                     Content = Languages.GetLocalizedString("manageColors", "Colors...")
                 };
-                item3.ItemClick += (s, e) =>
+                colorsItem.ItemClick += (s, e) =>
                 {
                     var layouts = GridViewLayouts;
                     var colors = new List<GridColor>();
@@ -2473,17 +2473,17 @@ namespace Sydevan.UI
                         m_layoutsComboBox.EditValue = ((IEnumerable<GridViewLayout>)viewsSettings.ItemsSource).FirstOrDefault(x => x.Name == currentLayout.Name);
                         SetCurrentGridLayout();
                     }
-                }; grid.View.ColumnMenuCustomizations.Add(item3);
+                }; grid.View.ColumnMenuCustomizations.Add(colorsItem);
 
-                var item0 = new BarButtonItem()
+                var revertItem = new BarButtonItem()
                 {
                     Content = Languages.GetLocalizedString("revertBack", "")
                 };
-                item0.ItemClick += (s, e) =>
+                revertItem.ItemClick += (s, e) =>
                 {
                     UIConfigurationOptions.RevertToOriginalLayout(grid);
                 };
-                grid.View.ColumnMenuCustomizations.Add(item0);
+                grid.View.ColumnMenuCustomizations.Add(revertItem);
             }
         }
 

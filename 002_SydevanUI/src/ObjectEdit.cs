@@ -145,23 +145,23 @@ namespace Sydevan.UI
                 Data.Business.BusinessEntity target = e.NewValue as Data.Business.BusinessEntity;
                 // Saves the entity state before it is bound to the editor.
                 target.SaveState();
-                Type eot = target.GetConstrainedType();
+                Type entityType = target.GetConstrainedType();
                 Data.Business.BusinessEntityRules rules = Data.Business.Context.GetRules(target);
 
-                if (!m_editors.TryGetValue(eot, out BusinessEntityEditor editor))
+                if (!m_editors.TryGetValue(entityType, out BusinessEntityEditor editor))
                 {
-                    m_editors[eot] = editor = BusinessEntityEditor.CreateEditor(rules, IsReadOnly, TranslationsAllowed);
+                    m_editors[entityType] = editor = BusinessEntityEditor.CreateEditor(rules, IsReadOnly, TranslationsAllowed);
                 }
 
                 // At most one editor is kept in the grid; the previous one is detached from its
                 // record before removal so it no longer binds to it.
-                var ocurrent = grid.Children.OfType<BusinessEntityEditor>().FirstOrDefault();
-                if (ocurrent != editor)
+                var currentEditor = grid.Children.OfType<BusinessEntityEditor>().FirstOrDefault();
+                if (currentEditor != editor)
                 {
-                    if (ocurrent != null)
+                    if (currentEditor != null)
                     {
-                        ocurrent.DataContext = DBNull.Value;
-                        grid.Children.Remove(ocurrent);
+                        currentEditor.DataContext = DBNull.Value;
+                        grid.Children.Remove(currentEditor);
                     }
                     grid.Children.Add(editor);
                 }

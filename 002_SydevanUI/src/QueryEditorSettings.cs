@@ -82,27 +82,27 @@ namespace Sydevan.UI
 
         protected override void AssignToEditCore(IBaseEdit edit)
         {
-            var obj = (QueryEdit)edit;
+            var queryEdit = (QueryEdit)edit;
             // Assigned only on change, because setting DataSource resets the version and marks the
             // popup for rebuild.
-            if (obj.DataSource != this.DataSource)
+            if (queryEdit.DataSource != this.DataSource)
             {
-                obj.DataSource = this.DataSource;
+                queryEdit.DataSource = this.DataSource;
             }
 
-            obj.QueryGridColumns = this.QueryGridColumns;
-            obj.NullValueButtonPlacement = this.NullValueButtonPlacement;
-            obj.DisplayMember = base.DisplayMember;
-            obj.ImmediatePopup = false;
-            obj.AllowSpinOnMouseWheel = false;
-            obj.AllowRecreatePopupContent = false;
-            obj.TreeParentColumn = this.TreeParentColumn;
-            obj.QueryNewValueMember = this.QueryNewValueMember;
+            queryEdit.QueryGridColumns = this.QueryGridColumns;
+            queryEdit.NullValueButtonPlacement = this.NullValueButtonPlacement;
+            queryEdit.DisplayMember = base.DisplayMember;
+            queryEdit.ImmediatePopup = false;
+            queryEdit.AllowSpinOnMouseWheel = false;
+            queryEdit.AllowRecreatePopupContent = false;
+            queryEdit.TreeParentColumn = this.TreeParentColumn;
+            queryEdit.QueryNewValueMember = this.QueryNewValueMember;
             // An ellipsis method alone is enough to show the navigation button.
-            obj.HasEllipsis = HasEllipsis || EllipsisMethod != null;
-            obj.EllipsisMethod = EllipsisMethod;
-            obj.AllowNullInput = AllowNullInput;
-            obj.QueryHasPopupBottons = this.QueryHasPopupButtons;
+            queryEdit.HasEllipsis = HasEllipsis || EllipsisMethod != null;
+            queryEdit.EllipsisMethod = EllipsisMethod;
+            queryEdit.AllowNullInput = AllowNullInput;
+            queryEdit.QueryHasPopupBottons = this.QueryHasPopupButtons;
         }
 
     }

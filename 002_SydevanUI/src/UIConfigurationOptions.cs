@@ -122,10 +122,10 @@ namespace Sydevan.UI
                 }
                 else
                 {
-                    var json = ConfigurationSettings.GetLayoutSettings(name, ConfigManager.UserName);
-                    if (!string.IsNullOrWhiteSpace(json))
+                    var layout = ConfigurationSettings.GetLayoutSettings(name, ConfigManager.UserName);
+                    if (!string.IsNullOrWhiteSpace(layout))
                     {
-                        var stream = new MemoryStream(Encoding.UTF8.GetBytes(json));
+                        var stream = new MemoryStream(Encoding.UTF8.GetBytes(layout));
                         dockMgr.RestoreLayoutFromStream(stream);
                     }
                 }
@@ -146,10 +146,10 @@ namespace Sydevan.UI
                 return;
             try
             {
-                var json = ConfigurationSettings.GetDefaultConfigurationSettingForLayoutWithName(dockMgr.Name);
-                if (!string.IsNullOrWhiteSpace(json))
+                var layout = ConfigurationSettings.GetDefaultConfigurationSettingForLayoutWithName(dockMgr.Name);
+                if (!string.IsNullOrWhiteSpace(layout))
                 {
-                    var stream = new MemoryStream(Encoding.UTF8.GetBytes(json));
+                    var stream = new MemoryStream(Encoding.UTF8.GetBytes(layout));
                     dockMgr.RestoreLayoutFromStream(stream);
                 }
             }
@@ -178,15 +178,15 @@ namespace Sydevan.UI
                 ApplyUISettings(dockManager, false);
             };
 
-            var menurRvertOriginalLayout = new BarButtonItem { Content = Languages.GetLocalizedString("revertUIBack", "") };
-            menurRvertOriginalLayout.ItemClick += (s, e) =>
+            var menuRevertOriginalLayout = new BarButtonItem { Content = Languages.GetLocalizedString("revertUIBack", "") };
+            menuRevertOriginalLayout.ItemClick += (s, e) =>
             {
                 RevertToOriginalLayout(dockManager);
             };
 
             dockManager.ContextMenuCustomizations.Add(menuSaveLayout);
             dockManager.ContextMenuCustomizations.Add(menuRestoreLayout);
-            dockManager.ContextMenuCustomizations.Add(menurRvertOriginalLayout);
+            dockManager.ContextMenuCustomizations.Add(menuRevertOriginalLayout);
 
             // The default is applied first and the user's layout second, so personal settings
             // override the shared default. Any part the user never saved falls back to the
@@ -265,34 +265,34 @@ namespace Sydevan.UI
                 }
                 else
                 {
-                    var json = ConfigurationSettings.GetGridSettings(name);
+                    var gridLayout = ConfigurationSettings.GetGridSettings(name);
 
-                    if (json != null)
+                    if (gridLayout != null)
                     {
-                        if (json.UnboundColumns != null)
+                        if (gridLayout.UnboundColumns != null)
                         {
                             // The unbound columns must exist before RestoreLayoutFromStream, so
                             // their layout entries can attach to them. If the columns are already
                             // on the grid, they are not added a second time.
-                            foreach (var item in json.UnboundColumns)
+                            foreach (var item in gridLayout.UnboundColumns)
                             {
                                 if (grid.Columns.Any(c => c.Name == item.Name))
                                     continue;
-                                GridColumn boundColumn1 = new GridColumn();
-                                boundColumn1.Header = item.Header;
-                                boundColumn1.Name = item.Name;
-                                boundColumn1.FieldName = item.Name;
-                                boundColumn1.UnboundType = (UnboundColumnType)item.Type;
-                                boundColumn1.ReadOnly = true;
-                                boundColumn1.AllowUnboundExpressionEditor = true;
-                                boundColumn1.UnboundExpression = item.Expression;
-                                grid.Columns.Add(boundColumn1);
+                                GridColumn unboundColumn = new GridColumn();
+                                unboundColumn.Header = item.Header;
+                                unboundColumn.Name = item.Name;
+                                unboundColumn.FieldName = item.Name;
+                                unboundColumn.UnboundType = (UnboundColumnType)item.Type;
+                                unboundColumn.ReadOnly = true;
+                                unboundColumn.AllowUnboundExpressionEditor = true;
+                                unboundColumn.UnboundExpression = item.Expression;
+                                grid.Columns.Add(unboundColumn);
                             }
                         }
 
-                        var stream = new MemoryStream(Encoding.UTF8.GetBytes(json.Layout));
+                        var stream = new MemoryStream(Encoding.UTF8.GetBytes(gridLayout.Layout));
                         grid.RestoreLayoutFromStream(stream);
-                        if (json.ShowSearch)
+                        if (gridLayout.ShowSearch)
                         {
                             grid.View.ShowSearchPanel(true);
                             // Opening the search panel clears any text already in it, so a
@@ -305,8 +305,8 @@ namespace Sydevan.UI
                         }
                         if (grid.View is TableView)
                         {
-                            (grid.View as TableView).ShowAutoFilterRow = json.ShowFilter;
-                            (grid.View as TableView).ShowTotalSummary = json.ShowSummaries;
+                            (grid.View as TableView).ShowAutoFilterRow = gridLayout.ShowFilter;
+                            (grid.View as TableView).ShowTotalSummary = gridLayout.ShowSummaries;
                         }
                     }
                     else
@@ -447,13 +447,13 @@ namespace Sydevan.UI
                 }
                 else
                 {
-                    var json = ConfigurationSettings.GetDefaultConfigurationSettingForGridWithName(grid.Name);
+                    var gridLayout = ConfigurationSettings.GetDefaultConfigurationSettingForGridWithName(grid.Name);
 
-                    if (json != null)
+                    if (gridLayout != null)
                     {
-                        var stream = new MemoryStream(Encoding.UTF8.GetBytes(json.Layout));
+                        var stream = new MemoryStream(Encoding.UTF8.GetBytes(gridLayout.Layout));
                         grid.RestoreLayoutFromStream(stream);
-                        if (json.ShowSearch)
+                        if (gridLayout.ShowSearch)
                         {
                             grid.View.ShowSearchPanel(true);
                             grid.View.SearchString = "";
@@ -463,7 +463,7 @@ namespace Sydevan.UI
                             grid.View.HideSearchPanel();
                         }
                         if (grid.View is TableView)
-                            (grid.View as TableView).ShowAutoFilterRow = json.ShowFilter;
+                            (grid.View as TableView).ShowAutoFilterRow = gridLayout.ShowFilter;
                     }
                 }
             }
@@ -504,13 +504,13 @@ namespace Sydevan.UI
             };
 
             grid.View.ColumnMenuCustomizations.Add(menuRestoreLayout);
-            var menurRvertOriginalLayout = new BarButtonItem { Content = Languages.GetLocalizedString("revertBack", "") };
-            menurRvertOriginalLayout.ItemClick += (s, e) =>
+            var menuRevertOriginalLayout = new BarButtonItem { Content = Languages.GetLocalizedString("revertBack", "") };
+            menuRevertOriginalLayout.ItemClick += (s, e) =>
             {
                 RevertToOriginalLayout(grid);
             };
 
-            grid.View.ColumnMenuCustomizations.Add(menurRvertOriginalLayout);
+            grid.View.ColumnMenuCustomizations.Add(menuRevertOriginalLayout);
         }
     }
 }

@@ -190,9 +190,9 @@ namespace Sydevan.UI.Modal
             {
                 // The initial text is pushed into the inner TextEdit after load, because the
                 // expression control's visual tree only exists once the dialog is shown.
-                var test = editor.dxeditor.FindChild<TextEdit>();
-                if (test != null)
-                    test.EditValue = edit.EditValue;
+                var textEdit = editor.dxeditor.FindChild<TextEdit>();
+                if (textEdit != null)
+                    textEdit.EditValue = edit.EditValue;
             };
 
             editor.AddButton(Languages.GetLocalizedString("okButton"), async x =>

@@ -126,9 +126,9 @@ namespace Sydevan.UI.Modal
 				statusBar.BarItemHorizontalIndent = 10;
 			}
 
-			var buttonDialBut = new BarButtonDialogButton(caption, handler, this);
-			statusBar.Items.Add(buttonDialBut);
-			return buttonDialBut;
+			var button = new BarButtonDialogButton(caption, handler, this);
+			statusBar.Items.Add(button);
+			return button;
 		}
 
 		public BarButtonItem AddButton(string caption, Func<Dialog, bool?> handler)
@@ -140,9 +140,9 @@ namespace Sydevan.UI.Modal
 				statusBar.BarItemHorizontalIndent = 10;
 			}
 
-			var buttonDialBut = new BarButtonDialogButton(caption, handler, this);
-			statusBar.Items.Add(buttonDialBut);
-			return buttonDialBut;
+			var button = new BarButtonDialogButton(caption, handler, this);
+			statusBar.Items.Add(button);
+			return button;
 		}
 
 		public BarButtonItem AddButton(BarButtonItem button)
@@ -656,19 +656,19 @@ namespace Sydevan.UI.Modal
 			tabs.Items.Add(tabCode);
 			tabCode.Header = "Script Json";
 			
-			var pp = new TextEditor()
+			var codeEditor = new TextEditor()
 			{
 				SyntaxHighlighting = new HighlightingDefinitionTypeConverter()
 					.ConvertFromString("JavaScript") as IHighlightingDefinition,
 				Text = JsonConvert.SerializeObject(JsonConvert.DeserializeObject(value ?? "[]"), Newtonsoft.Json.Formatting.Indented)
 			};
-			tabCode.Content = pp;
+			tabCode.Content = codeEditor;
 
 			DXTabItem tabBrowser = new DXTabItem();
 			tabBrowser.Header = "Script Editor";
 
-			pp.HorizontalAlignment = HorizontalAlignment.Stretch;
-			pp.VerticalAlignment = VerticalAlignment.Stretch;
+			codeEditor.HorizontalAlignment = HorizontalAlignment.Stretch;
+			codeEditor.VerticalAlignment = VerticalAlignment.Stretch;
 
 			var browser = new Microsoft.Web.WebView2.Wpf.WebView2();
 
@@ -678,7 +678,7 @@ namespace Sydevan.UI.Modal
 				{
 					// Reparsing and reserializing produces a compact JSON literal. It is embedded
 					// straight into the script call as an argument.
-					var json = JsonConvert.SerializeObject(JsonConvert.DeserializeObject(pp.Text));
+					var json = JsonConvert.SerializeObject(JsonConvert.DeserializeObject(codeEditor.Text));
 					await browser.ExecuteScriptAsync($"loadWorkflow({json})");
 				}
 				catch (Exception ex) { WpfHelpers.ProcessException(ex); }
@@ -703,7 +703,7 @@ namespace Sydevan.UI.Modal
 				 {
 					 try
 					 {
-						 JsonConvert.DeserializeObject(pp.Text);
+						 JsonConvert.DeserializeObject(codeEditor.Text);
 						 ok = true;
 						 // The first visit has no CoreWebView2 yet, so only the page is navigated.
 						 // The page then calls the host object's Loaded, which runs setwf once the
@@ -733,7 +733,7 @@ namespace Sydevan.UI.Modal
 							 // reindents it.
 							 string ss = JsonConvert.DeserializeObject<string>(await browser.CoreWebView2.ExecuteScriptAsync("getWorkflowAsString()"));
 							 if (ss != null)
-								 pp.Text = JsonConvert.SerializeObject(JsonConvert.DeserializeObject(ss), Newtonsoft.Json.Formatting.Indented);
+								 codeEditor.Text = JsonConvert.SerializeObject(JsonConvert.DeserializeObject(ss), Newtonsoft.Json.Formatting.Indented);
 						 }
 						 catch (Exception ex) { WpfHelpers.ProcessException(ex); }
 					 }
@@ -747,11 +747,11 @@ namespace Sydevan.UI.Modal
 				if (tabs.SelectedItem == tabBrowser)
 				{
 					var js = JsonConvert.DeserializeObject<string>(await browser.CoreWebView2.ExecuteScriptAsync("getWorkflowAsString()"));
-					pp.Text = JsonConvert.SerializeObject(JsonConvert.DeserializeObject(js), Newtonsoft.Json.Formatting.Indented);
+					codeEditor.Text = JsonConvert.SerializeObject(JsonConvert.DeserializeObject(js), Newtonsoft.Json.Formatting.Indented);
 				}
 				// The result is compacted to a single line. If the text is invalid JSON, this
 				// throws to the caller.
-				return JsonConvert.SerializeObject(JsonConvert.DeserializeObject(pp.Text), Newtonsoft.Json.Formatting.None);
+				return JsonConvert.SerializeObject(JsonConvert.DeserializeObject(codeEditor.Text), Newtonsoft.Json.Formatting.None);
 			}
 			return null;
 		}
