@@ -72,8 +72,7 @@ namespace Sydevan.Data.Business
 
     public PropertyInfo GetProperty(string name)
     {
-      PropertyInfo pi = EntityType.GetCachedProperty(name, true);
-      return pi;
+      return EntityType.GetCachedProperty(name, true);
     }
 
     private bool IsDefined(string name)

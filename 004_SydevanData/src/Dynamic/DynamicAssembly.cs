@@ -118,17 +118,16 @@ namespace Sydevan.Data.Dynamic
                 // One DbSet property is added per table, named by SetName. Views get no set here.
                 foreach (var table in schema.Tables)
                 {
-                    TypeBuilder td2p = contextBuilder;
-                    var setField = td2p.DefineField("m_Field_For" + table.SetName, typeof(DbSet<>).MakeGenericType(types[table.Name]), FieldAttributes.Private);
-                    var setProp = td2p.DefineProperty(table.SetName, PropertyAttributes.None, setField.FieldType, Type.EmptyTypes);
+                    var setField = contextBuilder.DefineField("m_Field_For" + table.SetName, typeof(DbSet<>).MakeGenericType(types[table.Name]), FieldAttributes.Private);
+                    var setProp = contextBuilder.DefineProperty(table.SetName, PropertyAttributes.None, setField.FieldType, Type.EmptyTypes);
                     MethodAttributes flags = MethodAttributes.HideBySig | MethodAttributes.SpecialName | MethodAttributes.Virtual | MethodAttributes.Public;
-                    var getDB = td2p.DefineMethod("get_" + setProp.Name, flags, setProp.PropertyType, Type.EmptyTypes);
+                    var getDB = contextBuilder.DefineMethod("get_" + setProp.Name, flags, setProp.PropertyType, Type.EmptyTypes);
                     ILGenerator g = getDB.GetILGenerator();
                     g.Emit(OpCodes.Ldarg_0);
                     g.Emit(OpCodes.Ldfld, setField);
                     g.Emit(OpCodes.Ret);
                     setProp.SetGetMethod(getDB);
-                    var setDB = td2p.DefineMethod("set_" + setProp.Name, flags, null, new Type[] { setProp.PropertyType });
+                    var setDB = contextBuilder.DefineMethod("set_" + setProp.Name, flags, null, new Type[] { setProp.PropertyType });
                     ILGenerator s = setDB.GetILGenerator();
                     s.Emit(OpCodes.Ldarg_0);
                     s.Emit(OpCodes.Ldarg_1);

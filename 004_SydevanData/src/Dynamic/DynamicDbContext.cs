@@ -333,7 +333,7 @@ namespace Sydevan.Data.Dynamic
 
 			var customAttribute = type.GetCustomAttr<TableAttribute>();
 						
-			IQueryable result = (IQueryable)Set(GetEntityType(customAttribute.Name));
+			IQueryable result = Set(GetEntityType(customAttribute.Name));
 
 			// Every mapped property whose type is a business entity is included, one level deep.
 			foreach (var prop in result.ElementType.GetProperties().Where(x => x.GetCustomAttr<NotMappedAttribute>() == null
@@ -426,7 +426,7 @@ namespace Sydevan.Data.Dynamic
 			var entity = Create<TEntity>();
 			if (entity is BusinessEntity)
 			{
-				((BusinessEntity) entity).RulesEnabled = false;
+				entity.RulesEnabled = false;
 			}
 
 			Entry(entity).State = EntityState.Added;

@@ -59,8 +59,7 @@ namespace Sydevan.Data.Dynamic
         public static PropertyInfo GetForeignKey(this PropertyInfo refProp)
         {
             var clientType = refProp.DeclaringType;
-            var others = clientType.GetProperties().Single(x => x.GetCustomAttr<ForeignKeyAttribute>() != null && x.GetCustomAttr<ForeignKeyAttribute>().Name.Equals(refProp.Name, System.StringComparison.InvariantCultureIgnoreCase));
-            return others;
+            return clientType.GetProperties().Single(x => x.GetCustomAttr<ForeignKeyAttribute>() != null && x.GetCustomAttr<ForeignKeyAttribute>().Name.Equals(refProp.Name, System.StringComparison.InvariantCultureIgnoreCase));
         }
 
         public static IEnumerable<PropertyInfo> GetPersistedProperties(this Type type)
