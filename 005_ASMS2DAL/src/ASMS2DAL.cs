@@ -1515,9 +1515,8 @@ END
 
 		public string GetPropertySetCollapsedState(int id)
 		{
-			string stateAfter = CacheFactory.Get<ASMS2ConfigurationSetting>()
+			return CacheFactory.Get<ASMS2ConfigurationSetting>()
 				.Where(x => x.SettingType.Eq("PropSetUI") && x.SettingName == id.ToString() && Environment.UserName.Eq(x.UserId)).Select(x => x.Settings).FirstOrDefault();
-			return stateAfter;
 		}
 
 
@@ -3018,8 +3017,7 @@ inner join {0}.{6} vl on a.{3} = vl.{8}
 
 		public virtual PropertySet GetMetaData(string propsetname, ps_type propset_type)
 		{
-			int nid = GetPropertySetIdByNameAndType(propsetname, propset_type);
-			return this.GetMetaData(nid);
+			return this.GetMetaData(GetPropertySetIdByNameAndType(propsetname, propset_type));
 		}
 
 		/// <summary>
@@ -3311,11 +3309,9 @@ inner join {0}.{6} vl on a.{3} = vl.{8}
 			if (sps != null
 				&& sps.SetBinding(oldValue, newValue, null))
 			{
-				bool bsave = sps.Save();
-				if (bsave)
+				if (sps.Save())
 				{
-					int nid = (int)sps.PK;
-					return nid;
+					return (int)sps.PK;
 				}
 				if (sps.ErrorCode == 0)
 					return (int)sps.PK;
@@ -3348,8 +3344,7 @@ inner join {0}.{6} vl on a.{3} = vl.{8}
 
 		public List<LookupTable> GetLookupTables()
 		{
-			var dt = Asms2Database.Default.LookupTables.ToList();
-			return dt;
+			return Asms2Database.Default.LookupTables.ToList();
 		}
 
 		public ExtendedDataTable GetLookupTableItems(int lookupTableId)

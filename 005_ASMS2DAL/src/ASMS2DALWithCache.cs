@@ -201,7 +201,7 @@ namespace ASMS2.DAL
             // The key combines the id and both flags, e.g. id 5 with derived and base types gives
             // "5_True_True".
             string key = $"{propertySetId}_{bDerivedTypes}_{bBaseTypes}";
-            object cached = FindCacheByKey(key.ToString());
+            object cached = FindCacheByKey(key);
             PropertySet result;
             if (cached == null)
             {
@@ -214,7 +214,7 @@ namespace ASMS2.DAL
                 {
                     return null;
                 }
-                CacheByKey[key.ToString()] = result;
+                CacheByKey[key] = result;
             }
             else
             {

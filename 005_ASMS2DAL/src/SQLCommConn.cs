@@ -326,7 +326,7 @@ namespace ASMS2.DAL
             // its default.
             if (!sdr.IsDBNull(sdr.GetOrdinal("LookupTableId")))
             {
-                property.LookupTableId = (int)sdr["LookupTableId"].Int();
+                property.LookupTableId = sdr["LookupTableId"].Int();
             }
 
 

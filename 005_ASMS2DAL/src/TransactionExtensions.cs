@@ -306,7 +306,7 @@ namespace ASMS2.DAL
                 bool empty = true;
                 // A row counts as empty when every column outside non_valued_columns is null,
                 // DBNull or whitespace; deleted rows are never checked.
-                foreach (DataColumn col in row.Table.Columns.Cast<DataColumn>())
+                foreach (DataColumn col in row.Table.Columns)
                 {
                     if (row.RowState != DataRowState.Deleted && !non_valued_columns.Contains(col.ColumnName))
                     {
