@@ -2563,7 +2563,7 @@ inner join {0}.{6} vl on a.{3} = vl.{8}
                     //Read requested and default info about this PropertySet
                     this.ReadPropertySetProperties(ps);
 
-                    ps.Relations = this.ReadRelatedPropertySets(propertySetId, 1, 0, false, false, true);
+                    ps.Relations = this.ReadRelatedPropertySets(propertySetId, PropSetRelatedTypeCode, 0, false, false, true);
                     if (ps.IsLocationType || ps.IsProductType)
                     {
                         if (bBaseTypes)
