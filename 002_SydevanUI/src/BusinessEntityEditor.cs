@@ -88,7 +88,6 @@ namespace Sydevan.UI
 			var items = Rules.GetVisibleProperties()
 				.Select(x =>
 				{
-					var dp = x;
 					var ed = Asms2Property.GetCustomProperty(x.Name);
 					var cfg = x.GetCustomAttr<DisplayAttribute>();
 
@@ -99,7 +98,7 @@ namespace Sydevan.UI
 						cfg.Name = x.Name;
 					}
 
-					return new { Property = dp, CustomProp = ed, Display = cfg };
+					return new { Property = x, CustomProp = ed, Display = cfg };
 				})
 				.Where(x => x.Property.PropertyType != typeof(object))
 				.Select(x => new
@@ -497,9 +496,8 @@ namespace Sydevan.UI
 			var btn = new ButtonInfo();
 			btn.GlyphKind = glyph;
 			btn.Click += click;
-			var res = btn;
 			editor.Buttons.Add(btn);
-			return res;
+			return btn;
 		}
 
 
@@ -547,8 +545,7 @@ namespace Sydevan.UI
 				cbo.IsTextEditable = false;
 				cbo.ImmediatePopup = true;
 
-				editor = cbo;
-				return editor;
+				return cbo;
 			}
 
 			else if (DataTypes.Accepts<int>(property.PropertyType) && (prop = Asms2Property.GetCustomProperty(property.Name)) != null)
@@ -603,8 +600,7 @@ namespace Sydevan.UI
 
 					qe.DataSource = QueryDataSource.Get(typeof(LookupTableItem).GetTableName(), query, filter);
 
-					editor = qe;
-					return editor;
+					return qe;
 				}
 			}
 
@@ -673,8 +669,7 @@ namespace Sydevan.UI
 			{
 				if (editorKind == PropertyEditor.Color)
 				{
-					var res = new PopupColorEdit();
-					return editor = res;
+					return new PopupColorEdit();
 				}
 				else if (editorKind == PropertyEditor.Image)
 				{

@@ -115,16 +115,16 @@ namespace Sydevan.UI
                         // navigator; any other case collapses the minimum height and hides them.
                         if (rows != null && !rows.IsReadOnly && gridControl is GridEditor)
                         {
-                            ((TableView)view).NewItemRowPosition = DevExpress.Xpf.Grid.NewItemRowPosition.Bottom;
-                            ((TableView)view).ShowDataNavigator = true;
-                            ((TableView)view).DataNavigatorButtons = NavigatorButtonType.Append;
+                            view.NewItemRowPosition = DevExpress.Xpf.Grid.NewItemRowPosition.Bottom;
+                            view.ShowDataNavigator = true;
+                            view.DataNavigatorButtons = NavigatorButtonType.Append;
                         }
                         else
                         {
                             gridControl.MinHeight = 0;
-                            ((TableView)view).NewItemRowPosition = DevExpress.Xpf.Grid.NewItemRowPosition.None;
-                            ((TableView)view).ShowDataNavigator = false;
-                            ((TableView)view).DataNavigatorButtons = NavigatorButtonType.Append;
+                            view.NewItemRowPosition = DevExpress.Xpf.Grid.NewItemRowPosition.None;
+                            view.ShowDataNavigator = false;
+                            view.DataNavigatorButtons = NavigatorButtonType.Append;
                         }
                     }
                     // The element type T of ICollection<T> decides which rules and visible

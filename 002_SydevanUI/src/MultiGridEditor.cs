@@ -568,11 +568,11 @@ namespace Sydevan.UI
                 view.ColumnMenuCustomizations.Add(bbi);
                 bbi.ItemClick += (s, e) =>
                 {
-                    view.ShowTotalSummary = !((TableView)view).ShowTotalSummary;
+                    view.ShowTotalSummary = !view.ShowTotalSummary;
                 };
                 view.ShowGridMenu += (s, e) =>
                 {
-                    bbi.Content = $"{(((TableView)view).ShowTotalSummary ? "Hide" : "Show")} Total Summary";
+                    bbi.Content = $"{(view.ShowTotalSummary ? "Hide" : "Show")} Total Summary";
                 };
             }
         }
@@ -1355,7 +1355,7 @@ namespace Sydevan.UI
                     return;
                 }
 
-                if ((x.Content as GridControl) is GridControl g && g.GroupCount > 0)
+                if (x.Content is GridControl g && g.GroupCount > 0)
                 {
                     if (expanded != null && expanded.ContainsKey(g))
                     {
@@ -1458,7 +1458,7 @@ namespace Sydevan.UI
 
                         tag.SearchId = searchId;
                         var newItems = new List<object>();
-                        var waiter2 = this.grid.BeginLoading("Searching " + grid.View.SearchControl.SearchText);
+                        this.grid.BeginLoading("Searching " + grid.View.SearchControl.SearchText);
                         await Task.Run(() =>
                         {
                             var e = new DevExpress.Data.Filtering.Helpers.ExpressionEvaluator(TypeDescriptor.GetProperties(originalItems[0]), DevExpress.Data.Filtering.CriteriaOperator.Parse(newfilter));
@@ -1557,12 +1557,12 @@ namespace Sydevan.UI
                                         // case-insensitively through Lower on both sides.
                                         if (Int32.TryParse(item, out int _))
                                         {
-                                            fields.Add((string)$"Contains({property.Name}, '{item}')");
+                                            fields.Add($"Contains({property.Name}, '{item}')");
                                             e.Highlighting.Add(new FieldAndHighlightingString(property.Name, item));
                                         }
                                         else if (property.PropertyType == typeof(string))
                                         {
-                                            fields.Add((string)$"Contains(Lower({property.Name}), '{item.ToLower()}')");
+                                            fields.Add($"Contains(Lower({property.Name}), '{item.ToLower()}')");
                                             e.Highlighting.Add(new FieldAndHighlightingString(property.Name, item));
                                         }
                                     }
@@ -1575,7 +1575,7 @@ namespace Sydevan.UI
                                         var label = ItemType.GetProperty(field + "_Label");
                                         if (label != null)
                                         {
-                                            fields.Add((string)$"Contains(Lower({label.Name}), '{item.ToLower()}')");
+                                            fields.Add($"Contains(Lower({label.Name}), '{item.ToLower()}')");
                                             e.Highlighting.Add(new FieldAndHighlightingString(property.Name, item));
                                         }
                                     }
@@ -2292,7 +2292,6 @@ namespace Sydevan.UI
                     }
                     else if (metadata != null && metadata.Editor == PropertyEditor.Workflow)
                     {
-                        var c = column;
                         var editSettings = new ButtonEditSettings
                         {
                             IsTextEditable = false,
@@ -2306,10 +2305,10 @@ namespace Sydevan.UI
                      {
                          try
                          {
-                             var commandText = await Dialog.EditWorkflow((string)grid.GetFocusedRowCellValue(c.FieldName));
+                             var commandText = await Dialog.EditWorkflow((string)grid.GetFocusedRowCellValue(column.FieldName));
                              if (!string.IsNullOrWhiteSpace(commandText))
                              {
-                                 grid.SetFocusedRowCellValue(c.FieldName, commandText);
+                                 grid.SetFocusedRowCellValue(column.FieldName, commandText);
                                  grid.RefreshRow(grid.View.FocusedRowHandle);
                              }
                          }
@@ -2840,7 +2839,7 @@ namespace Sydevan.UI
             {
                 // Copies are added to the lists in the finally block, so rows copied before a
                 // failure still appear.
-                foreach (var b in newItems.Cast<BusinessEntity>())
+                foreach (var b in newItems)
                 {
                     if (allPanels.ContainsKey(0))
                     {

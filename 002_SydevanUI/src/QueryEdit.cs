@@ -348,7 +348,7 @@ namespace Sydevan.UI
                     }
                 }
 
-                ((GridColumn)grid.Columns[0]).SortIndex = 0;
+                grid.Columns[0].SortIndex = 0;
 
                 // Closing and reopening makes the popup show the newly built view; the early
                 // return skips row setup, which the reopen then performs.
@@ -381,8 +381,8 @@ namespace Sydevan.UI
             else
                 panel.RowDefinitions[2].Height = new GridLength(0);
 
-            ((DataControlBase)grid).ItemsSource = DataSource.PopupItems;
-            ((DataControlBase)grid).SelectedItem = null;
+            grid.ItemsSource = DataSource.PopupItems;
+            grid.SelectedItem = null;
 
             // Selection is cleared first, so a value that is not in the list leaves no row
             // selected and no scroll happens.

@@ -2,7 +2,6 @@ using Sydevan.Data;
 using Sydevan.Data.Business;
 
 using System;
-using System.Diagnostics;
 using System.Linq.Expressions;
 
 namespace Sydevan.UI
@@ -53,7 +52,7 @@ namespace Sydevan.UI
         {
             // The continuation ignores its entity argument and always hands this wizard to the
             // callback, which builds and returns the next step.
-            Continuation = x => nextWizard((Wizard<T>)this);
+            Continuation = x => nextWizard(this);
 
             return this;
         }
@@ -86,8 +85,6 @@ namespace Sydevan.UI
         {
             Wizard result = null;
 
-            var sw = Stopwatch.StartNew();
-
             if (Continuation != null)
             {
                 var nextWizard = Continuation;
@@ -111,8 +108,6 @@ namespace Sydevan.UI
                     result = this;
                 }
             }
-
-            var x = sw.ElapsedMilliseconds;
 
             return result;
         }

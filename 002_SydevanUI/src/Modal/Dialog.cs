@@ -54,7 +54,7 @@ namespace Sydevan.UI.Modal
 			{
 				// Escape and Return act only when nothing is focused or focus sits directly in a
 				// Grid or EditorControl. Inside other editors these keys keep their own meaning.
-				var focusedElement = FocusManager.GetFocusedElement((DependencyObject)this) as DependencyObject;
+				var focusedElement = FocusManager.GetFocusedElement(this) as DependencyObject;
                 DependencyObject par = new DependencyObject();
                 if (focusedElement != null)
                 {
@@ -69,7 +69,7 @@ namespace Sydevan.UI.Modal
 
 			if (e.Key == Key.Return && acceptButton != null)
 			{
-				var focusedElement = FocusManager.GetFocusedElement((DependencyObject)this) as DependencyObject;
+				var focusedElement = FocusManager.GetFocusedElement(this) as DependencyObject;
                 DependencyObject par = new DependencyObject();
                 if (focusedElement != null)
                 {
@@ -610,16 +610,14 @@ namespace Sydevan.UI.Modal
 				   Owner = Application.Current.MainWindow, Title = caption
 			   };
 
-			FrameworkElement cont = content;
-
-			dialog.grid.Children.Add(cont);
+			dialog.grid.Children.Add(content);
 
 			dialog.Width = 600;
 
 			if (fixedHeight)
         	    dialog.SizeToContent = SizeToContent.Height;
 			else
-            	cont.VerticalAlignment = VerticalAlignment.Stretch;
+            	content.VerticalAlignment = VerticalAlignment.Stretch;
 
 			dialog.AddButton("OK", x=> true);
 			var cancelButton = dialog.AddButton(Languages.GetLocalizedString("cancelButton"), x =>
