@@ -41,7 +41,7 @@ namespace Sydevan.Reports.Converter
         script = script[..^1] + "Report = new Label();";
         script = script.Replace("(this._resourceString)", $"(\"{resourceValue}\")");
         SerializedReport serializedReport = new SerializedReport();
-        ScriptState<object> state = CSharpScript.RunAsync(script, scriptOptions, serializedReport).GetAwaiter().GetResult();
+        CSharpScript.RunAsync(script, scriptOptions, serializedReport).GetAwaiter().GetResult();
         using var outputStream = new MemoryStream();
         serializedReport.Report.SaveLayoutToXml(outputStream);
         Console.WriteLine(Convert.ToBase64String(outputStream.ToArray()));
