@@ -88,7 +88,6 @@ namespace Sydevan.UI
 			var items = Rules.GetVisibleProperties()
 				.Select(x =>
 				{
-					var dp = x;
 					var ed = Asms2Property.GetCustomProperty(x.Name);
 					var cfg = x.GetCustomAttr<DisplayAttribute>();
 
@@ -99,7 +98,7 @@ namespace Sydevan.UI
 						cfg.Name = x.Name;
 					}
 
-					return new { Property = dp, CustomProp = ed, Display = cfg };
+					return new { Property = x, CustomProp = ed, Display = cfg };
 				})
 				.Where(x => x.Property.PropertyType != typeof(object))
 				.Select(x => new
@@ -183,15 +182,15 @@ namespace Sydevan.UI
 					(currentGroup ?? this).Children.Add(new LayoutItem() { Content = new LayoutControl() { Padding = new Thickness(), Children = { targetGroup } } });
 				}
 
-				var aprop = pitem.Property;
+				var property = pitem.Property;
 				// Read-only comes from the editor as a whole, from the property itself, or from
 				// the property stored in the target group's Tag by a header lookup.
-				var propertyIsReadOnly = IsReadOnly || aprop.IsReadOnly() ||
+				var propertyIsReadOnly = IsReadOnly || property.IsReadOnly() ||
 					(targetGroup.Tag is PropertyInfo && (targetGroup.Tag as PropertyInfo).IsReadOnly());
 
 				var container = new LayoutItem() { Label = name };
-				var metadata = Rules.GetMetadata(aprop.Name);
-				var control = CreateEditor(aprop, propertyIsReadOnly, metadata);
+				var metadata = Rules.GetMetadata(property.Name);
+				var control = CreateEditor(property, propertyIsReadOnly, metadata);
 
 				if (control is ButtonEdit editor)
 				{
@@ -209,7 +208,7 @@ namespace Sydevan.UI
 					}
 					else
 					{
-						if (aprop.GetCustomAttr<AcceptNullAttribute>() != null)
+						if (property.GetCustomAttr<AcceptNullAttribute>() != null)
 						{
 							// The clear button exists only for properties marked AcceptNull and is
 							// visible only while a value is present.
@@ -222,7 +221,7 @@ namespace Sydevan.UI
 							// Each converter receives the target element and property as a
 							// parameter. Read-only, edit mode and button visibility then follow
 							// the bound value's state, not just this editor's flag.
-							var x = new Binding("DataContext." + aprop.Name);
+							var x = new Binding("DataContext." + property.Name);
 							x.Source = this;
 							x.Converter = OneWayConverters.TrueWhenReadOnlyConverter;
 							x.ConverterParameter = Tuple.Create(editor as FrameworkElement, BaseEdit.IsReadOnlyProperty);
@@ -230,7 +229,7 @@ namespace Sydevan.UI
 						}
 
 						{
-							var x = new Binding("DataContext." + aprop.Name);
+							var x = new Binding("DataContext." + property.Name);
 							x.Source = this;
 							x.Converter = OneWayConverters.InlineInactiveWhenReadOnlyConverter;
 							x.ConverterParameter = Tuple.Create(editor as FrameworkElement, BaseEdit.EditModeProperty);
@@ -239,7 +238,7 @@ namespace Sydevan.UI
 
 						foreach (var btn in editor.Buttons)
 						{
-							var x = new Binding("DataContext." + aprop.Name);
+							var x = new Binding("DataContext." + property.Name);
 							x.Source = this;
 							x.Converter = OneWayConverters.VisibleWhenEditableConverter;
 							x.ConverterParameter = Tuple.Create(editor as FrameworkElement, BaseEdit.EditModeProperty);
@@ -250,7 +249,7 @@ namespace Sydevan.UI
 						// which keeps multiline editors without a button.
 						if (editor.AllowDefaultButton != false)
 						{
-							var x = new Binding("DataContext." + aprop.Name);
+							var x = new Binding("DataContext." + property.Name);
 							x.Source = this;
 							x.Converter = OneWayConverters.TrueWhenEditableConverter;
 							x.ConverterParameter = Tuple.Create(editor as FrameworkElement, BaseEdit.EditModeProperty);
@@ -260,14 +259,14 @@ namespace Sydevan.UI
 
 					editor.AllowNullInput = true;
 
-					var bind = new Binding("DataContext." + aprop.Name);
+					var bind = new Binding("DataContext." + property.Name);
 					// Read-only fields never write back. Editable ones write on every change so
 					// validation runs immediately.
 					bind.Mode = propertyIsReadOnly ? BindingMode.OneWay : BindingMode.TwoWay;
 					bind.Source = this;
 					// Used while DataContext is null or the path cannot resolve, so value-type
 					// editors still show their type's default.
-					bind.FallbackValue = DataTypes.GetDefaultValue(aprop.PropertyType);
+					bind.FallbackValue = DataTypes.GetDefaultValue(property.PropertyType);
 					bind.ValidatesOnDataErrors = true;
 					bind.UpdateSourceTrigger = UpdateSourceTrigger.PropertyChanged;
 
@@ -294,10 +293,10 @@ namespace Sydevan.UI
 					{
 						container.Label = groupName;
 						targetGroup.Header = container;
-						targetGroup.Tag = aprop;
+						targetGroup.Tag = property;
 
 						var label = new System.Windows.Controls.Label();
-						var bindText = new Binding("DataContext." + aprop.GetReference().Name + ".DefaultName");
+						var bindText = new Binding("DataContext." + property.GetReference().Name + ".DefaultName");
 						bindText.Source = this;
 						bindText.FallbackValue = "(none)";
 						bindText.Mode = BindingMode.OneWay;
@@ -305,7 +304,7 @@ namespace Sydevan.UI
 						container.Content = label;
 
 						{
-							var x = new Binding("DataContext." + aprop.Name);
+							var x = new Binding("DataContext." + property.Name);
 							x.Source = this;
 							x.Converter = OneWayConverters.VisibleWhenBrowsableConverter;
 							// Climbs from the group through its LayoutControl to the wrapping
@@ -330,7 +329,7 @@ namespace Sydevan.UI
 					{
 
 						{
-							var x = new Binding("DataContext." + aprop.Name);
+							var x = new Binding("DataContext." + property.Name);
 							x.Source = this;
 							x.Converter = OneWayConverters.VisibleWhenBrowsableConverter;
 							x.ConverterParameter = Tuple.Create(container as FrameworkElement, UIElement.VisibilityProperty);
@@ -349,7 +348,7 @@ namespace Sydevan.UI
 				}
 				else if (control is System.Windows.Controls.Image)
 				{
-					var x = new Binding("DataContext." + aprop.Name);
+					var x = new Binding("DataContext." + property.Name);
 					x.Mode = BindingMode.OneWay;
 					x.Source = this;
 					x.Converter = OneWayConverters.Base64EMFToImageSourceConverter;
@@ -362,7 +361,7 @@ namespace Sydevan.UI
 				}
 				else if (control is MultiGridEditor)
 				{
-					var x = new Binding("DataContext." + aprop.Name);
+					var x = new Binding("DataContext." + property.Name);
 					x.Mode = BindingMode.OneWay;
 					x.Source = this;
 					control.SetBinding(MultiGridEditor.FactoryProperty, x);
@@ -388,7 +387,7 @@ namespace Sydevan.UI
 
 					{
 						// Hiding the property hides the whole grid group.
-						x = new Binding("DataContext." + aprop.Name);
+						x = new Binding("DataContext." + property.Name);
 						x.Source = this;
 						x.Converter = OneWayConverters.VisibleWhenBrowsableConverter;
 						x.ConverterParameter = Tuple.Create(targetGroup as FrameworkElement, UIElement.VisibilityProperty);
@@ -397,7 +396,7 @@ namespace Sydevan.UI
 				}
 				else if (control is GridEditor)
 				{
-					var x = new Binding("DataContext." + aprop.Name);
+					var x = new Binding("DataContext." + property.Name);
 					x.Mode = BindingMode.OneWay;
 					x.Source = this;
 					control.SetBinding(DevExpress.Xpf.Grid.DataControlBase.ItemsSourceProperty, x);
@@ -419,7 +418,7 @@ namespace Sydevan.UI
 					targetGroup.Children.Add(container);
 
 					{
-						x = new Binding("DataContext." + aprop.Name);
+						x = new Binding("DataContext." + property.Name);
 						x.Source = this;
 						x.Converter = OneWayConverters.VisibleWhenBrowsableConverter;
 						x.ConverterParameter = Tuple.Create(targetGroup as FrameworkElement, UIElement.VisibilityProperty);
@@ -430,7 +429,7 @@ namespace Sydevan.UI
 				{
 					// Editors that are not ButtonEdit, such as ObjectEdit, receive the property
 					// value as their DataContext and occupy a full row without a label.
-					var x = new Binding("DataContext." + aprop.Name);
+					var x = new Binding("DataContext." + property.Name);
 					x.Mode = BindingMode.OneWay;
 					x.Source = this;
 					control.SetBinding(FrameworkElement.DataContextProperty, x);
@@ -497,9 +496,8 @@ namespace Sydevan.UI
 			var btn = new ButtonInfo();
 			btn.GlyphKind = glyph;
 			btn.Click += click;
-			var res = btn;
 			editor.Buttons.Add(btn);
-			return res;
+			return btn;
 		}
 
 
@@ -547,8 +545,7 @@ namespace Sydevan.UI
 				cbo.IsTextEditable = false;
 				cbo.ImmediatePopup = true;
 
-				editor = cbo;
-				return editor;
+				return cbo;
 			}
 
 			else if (DataTypes.Accepts<int>(property.PropertyType) && (prop = Asms2Property.GetCustomProperty(property.Name)) != null)
@@ -603,8 +600,7 @@ namespace Sydevan.UI
 
 					qe.DataSource = QueryDataSource.Get(typeof(LookupTableItem).GetTableName(), query, filter);
 
-					editor = qe;
-					return editor;
+					return qe;
 				}
 			}
 
@@ -673,8 +669,7 @@ namespace Sydevan.UI
 			{
 				if (editorKind == PropertyEditor.Color)
 				{
-					var res = new PopupColorEdit();
-					return editor = res;
+					return new PopupColorEdit();
 				}
 				else if (editorKind == PropertyEditor.Image)
 				{

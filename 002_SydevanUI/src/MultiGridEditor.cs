@@ -568,11 +568,11 @@ namespace Sydevan.UI
                 view.ColumnMenuCustomizations.Add(bbi);
                 bbi.ItemClick += (s, e) =>
                 {
-                    view.ShowTotalSummary = !((TableView)view).ShowTotalSummary;
+                    view.ShowTotalSummary = !view.ShowTotalSummary;
                 };
                 view.ShowGridMenu += (s, e) =>
                 {
-                    bbi.Content = $"{(((TableView)view).ShowTotalSummary ? "Hide" : "Show")} Total Summary";
+                    bbi.Content = $"{(view.ShowTotalSummary ? "Hide" : "Show")} Total Summary";
                 };
             }
         }
@@ -1355,7 +1355,7 @@ namespace Sydevan.UI
                     return;
                 }
 
-                if ((x.Content as GridControl) is GridControl g && g.GroupCount > 0)
+                if (x.Content is GridControl g && g.GroupCount > 0)
                 {
                     if (expanded != null && expanded.ContainsKey(g))
                     {
@@ -1458,7 +1458,7 @@ namespace Sydevan.UI
 
                         tag.SearchId = searchId;
                         var newItems = new List<object>();
-                        var waiter2 = this.grid.BeginLoading("Searching " + grid.View.SearchControl.SearchText);
+                        this.grid.BeginLoading("Searching " + grid.View.SearchControl.SearchText);
                         await Task.Run(() =>
                         {
                             var e = new DevExpress.Data.Filtering.Helpers.ExpressionEvaluator(TypeDescriptor.GetProperties(originalItems[0]), DevExpress.Data.Filtering.CriteriaOperator.Parse(newfilter));
@@ -1557,12 +1557,12 @@ namespace Sydevan.UI
                                         // case-insensitively through Lower on both sides.
                                         if (Int32.TryParse(item, out int _))
                                         {
-                                            fields.Add((string)$"Contains({property.Name}, '{item}')");
+                                            fields.Add($"Contains({property.Name}, '{item}')");
                                             e.Highlighting.Add(new FieldAndHighlightingString(property.Name, item));
                                         }
                                         else if (property.PropertyType == typeof(string))
                                         {
-                                            fields.Add((string)$"Contains(Lower({property.Name}), '{item.ToLower()}')");
+                                            fields.Add($"Contains(Lower({property.Name}), '{item.ToLower()}')");
                                             e.Highlighting.Add(new FieldAndHighlightingString(property.Name, item));
                                         }
                                     }
@@ -1575,7 +1575,7 @@ namespace Sydevan.UI
                                         var label = ItemType.GetProperty(field + "_Label");
                                         if (label != null)
                                         {
-                                            fields.Add((string)$"Contains(Lower({label.Name}), '{item.ToLower()}')");
+                                            fields.Add($"Contains(Lower({label.Name}), '{item.ToLower()}')");
                                             e.Highlighting.Add(new FieldAndHighlightingString(property.Name, item));
                                         }
                                     }
@@ -1697,10 +1697,10 @@ namespace Sydevan.UI
                                     // sets both.
                                     if (!string.IsNullOrWhiteSpace(Filter) && Filter.IndexOf('=') > 0)
                                     {
-                                        var temp = Filter.Split('=');
-                                        if (temp.Length == 2)
+                                        var filterParts = Filter.Split('=');
+                                        if (filterParts.Length == 2)
                                         {
-                                            r.TrySetValue(temp[0].Trim(), temp[1].Trim());
+                                            r.TrySetValue(filterParts[0].Trim(), filterParts[1].Trim());
                                         }
                                         else
                                         {
@@ -1725,10 +1725,10 @@ namespace Sydevan.UI
                                     }
                                     if (!string.IsNullOrWhiteSpace(Filter) && Filter.IndexOf('=') > 0)
                                     {
-                                        var temp = Filter.Split('=');
-                                        if (temp.Length == 2)
+                                        var filterParts = Filter.Split('=');
+                                        if (filterParts.Length == 2)
                                         {
-                                            r.TrySetValue(temp[0].Trim(), temp[1].Trim());
+                                            r.TrySetValue(filterParts[0].Trim(), filterParts[1].Trim());
                                         }
                                         else
                                         {
@@ -1863,12 +1863,12 @@ namespace Sydevan.UI
 
             AddTotalsContextMenu(grid);
 
-            var mi1 = new BarCheckItem();
-            mi1.Content = "Total Time";
+            var totalTimeItem = new BarCheckItem();
+            totalTimeItem.Content = "Total Time";
 
-            mi1.ItemClick += (s, e) =>
+            totalTimeItem.ItemClick += (s, e) =>
             {
-                var column = mi1.Tag as ColumnBase;
+                var column = totalTimeItem.Tag as ColumnBase;
                 var cs = grid.TotalSummary.OfType<GridSummaryItem>().FirstOrDefault(x => x.SummaryType == DevExpress.Data.SummaryItemType.Custom && column.FieldName.Equals(x.FieldName, StringComparison.OrdinalIgnoreCase));
                 if (cs == null)
                 {
@@ -1879,28 +1879,28 @@ namespace Sydevan.UI
                     grid.TotalSummary.Remove(cs);
                 }
             };
-            grid.View.TotalSummaryMenuCustomizations.Add(mi1);
+            grid.View.TotalSummaryMenuCustomizations.Add(totalTimeItem);
 
             grid.View.ShowGridMenu += (s, e) =>
             {
-                mi1.IsEnabled = (e.MenuInfo.Column?.FieldType == typeof(TimeSpan) || e.MenuInfo.Column?.FieldType == typeof(TimeSpan?));
-                if (mi1.IsEnabled)
+                totalTimeItem.IsEnabled = (e.MenuInfo.Column?.FieldType == typeof(TimeSpan) || e.MenuInfo.Column?.FieldType == typeof(TimeSpan?));
+                if (totalTimeItem.IsEnabled)
                 {
-                    mi1.Tag = e.MenuInfo.Column;
+                    totalTimeItem.Tag = e.MenuInfo.Column;
                     var cs = grid.TotalSummary.OfType<GridSummaryItem>().FirstOrDefault(x => x.SummaryType == DevExpress.Data.SummaryItemType.Custom && e.MenuInfo.Column.FieldName.Equals(x.FieldName, StringComparison.OrdinalIgnoreCase));
-                    mi1.IsChecked = cs != null;
+                    totalTimeItem.IsChecked = cs != null;
                 }
                 else
                 {
-                    mi1.IsChecked = false;
+                    totalTimeItem.IsChecked = false;
                 }
             };
-            var mi2 = new BarCheckItem();
-            mi2.Content = "Group Time";
+            var groupTimeItem = new BarCheckItem();
+            groupTimeItem.Content = "Group Time";
 
-            mi2.ItemClick += (s, e) =>
+            groupTimeItem.ItemClick += (s, e) =>
             {
-                var column = mi2.Tag as ColumnBase;
+                var column = groupTimeItem.Tag as ColumnBase;
                 var cs = grid.GroupSummary.OfType<GridSummaryItem>().FirstOrDefault(x => x.SummaryType == DevExpress.Data.SummaryItemType.Custom && column.FieldName.Equals(x.FieldName, StringComparison.OrdinalIgnoreCase));
                 if (cs == null)
                 {
@@ -1911,21 +1911,21 @@ namespace Sydevan.UI
                     grid.GroupSummary.Remove(cs);
                 }
             };
-            grid.View.ColumnMenuCustomizations.Add(mi2);
+            grid.View.ColumnMenuCustomizations.Add(groupTimeItem);
 
             grid.View.ShowGridMenu += (s, e) =>
             {
-                mi2.IsEnabled = grid.GroupCount > 0 && (e.MenuInfo.Column?.FieldType == typeof(TimeSpan) || e.MenuInfo.Column?.FieldType == typeof(TimeSpan?));
-                if (mi2.IsEnabled)
+                groupTimeItem.IsEnabled = grid.GroupCount > 0 && (e.MenuInfo.Column?.FieldType == typeof(TimeSpan) || e.MenuInfo.Column?.FieldType == typeof(TimeSpan?));
+                if (groupTimeItem.IsEnabled)
                 {
-                    mi2.Tag = e.MenuInfo.Column;
+                    groupTimeItem.Tag = e.MenuInfo.Column;
 
                     var cs = grid.GroupSummary.OfType<GridSummaryItem>().FirstOrDefault(x => x.SummaryType == DevExpress.Data.SummaryItemType.Custom && e.MenuInfo.Column.FieldName.Equals(x.FieldName, StringComparison.OrdinalIgnoreCase));
-                    mi2.IsChecked = cs != null;
+                    groupTimeItem.IsChecked = cs != null;
                 }
                 else
                 {
-                    mi2.IsChecked = false;
+                    groupTimeItem.IsChecked = false;
                 }
             };
         }
@@ -2292,7 +2292,6 @@ namespace Sydevan.UI
                     }
                     else if (metadata != null && metadata.Editor == PropertyEditor.Workflow)
                     {
-                        var c = column;
                         var editSettings = new ButtonEditSettings
                         {
                             IsTextEditable = false,
@@ -2306,10 +2305,10 @@ namespace Sydevan.UI
                      {
                          try
                          {
-                             var commandText = await Dialog.EditWorkflow((string)grid.GetFocusedRowCellValue(c.FieldName));
+                             var commandText = await Dialog.EditWorkflow((string)grid.GetFocusedRowCellValue(column.FieldName));
                              if (!string.IsNullOrWhiteSpace(commandText))
                              {
-                                 grid.SetFocusedRowCellValue(c.FieldName, commandText);
+                                 grid.SetFocusedRowCellValue(column.FieldName, commandText);
                                  grid.RefreshRow(grid.View.FocusedRowHandle);
                              }
                          }
@@ -2376,15 +2375,15 @@ namespace Sydevan.UI
             grid.View.ColumnMenuCustomizations.Add(new BarItemSeparator());
             {
                 AddFilterRowToggle(grid);
-                var item = new BarCheckItem()
+                var autoRefreshItem = new BarCheckItem()
                 {
                     Content = Languages.GetLocalizedString("autoRefresh", "Auto Refresh...")
                 };
                 // The auto refresh delay comes from the saved layouts, so every grid sharing this
                 // layouts key refreshes at the same rate.
                 AutoRefreshDelay = GridViewLayouts.AutoRefreshDelay;
-                item.IsChecked = AutoRefreshDelay > TimeSpan.Zero;
-                item.ItemClick += (s, e) =>
+                autoRefreshItem.IsChecked = AutoRefreshDelay > TimeSpan.Zero;
+                autoRefreshItem.ItemClick += (s, e) =>
                 {
                     AutoRefresh auto = Context.Create<AutoRefresh>();
                     auto.AutoRefreshDelay = this.AutoRefreshDelay;
@@ -2393,30 +2392,30 @@ namespace Sydevan.UI
                         var all = GridViewLayouts;
                         all.AutoRefreshDelay = this.AutoRefreshDelay = auto.AutoRefreshDelay;
                         all.Save(GridViewLayoutsKey);
-                        item.IsChecked = AutoRefreshDelay > TimeSpan.Zero;
+                        autoRefreshItem.IsChecked = AutoRefreshDelay > TimeSpan.Zero;
                     }
                 };
-                grid.View.ColumnMenuCustomizations.Add(item);
+                grid.View.ColumnMenuCustomizations.Add(autoRefreshItem);
 
-                var item2 = new BarCheckItem()
+                var applyDefaultFilterItem = new BarCheckItem()
                 {
                     Content = Languages.GetLocalizedString("defaultFilter", "Apply default filter")
                 };
-                item2.IsChecked = ApplyDefaultFilter;
-                item2.ItemClick += (s, e) =>
+                applyDefaultFilterItem.IsChecked = ApplyDefaultFilter;
+                applyDefaultFilterItem.ItemClick += (s, e) =>
                 {
                     // This flips the default server filter on or off and reloads, because the
                     // filter is applied in the query, not in the grid.
-                    item2.IsChecked = ApplyDefaultFilter = !ApplyDefaultFilter;
+                    applyDefaultFilterItem.IsChecked = ApplyDefaultFilter = !ApplyDefaultFilter;
                     RefreshData();
                 };
-                grid.View.ColumnMenuCustomizations.Add(item2);
+                grid.View.ColumnMenuCustomizations.Add(applyDefaultFilterItem);
 
-                var item1 = new BarButtonItem()
+                var defaultFilterItem = new BarButtonItem()
                 {
                     Content = Languages.GetLocalizedString("defaultFilter", "Default Filter...")
                 };
-                item1.ItemClick += (s, e) =>
+                defaultFilterItem.ItemClick += (s, e) =>
                 {
                     var edit = new ButtonEdit();
                     edit.Tag = grid.Columns.ToDictionary(x => x.FieldName, x => x.FieldType);
@@ -2429,13 +2428,13 @@ namespace Sydevan.UI
                         RefreshData();
                     }
                 };
-                grid.View.ColumnMenuCustomizations.Add(item1);
+                grid.View.ColumnMenuCustomizations.Add(defaultFilterItem);
 
-                var item3 = new BarButtonItem()
+                var colorsItem = new BarButtonItem()
                 {
                     Content = Languages.GetLocalizedString("manageColors", "Colors...")
                 };
-                item3.ItemClick += (s, e) =>
+                colorsItem.ItemClick += (s, e) =>
                 {
                     var layouts = GridViewLayouts;
                     var colors = new List<GridColor>();
@@ -2473,17 +2472,17 @@ namespace Sydevan.UI
                         m_layoutsComboBox.EditValue = ((IEnumerable<GridViewLayout>)viewsSettings.ItemsSource).FirstOrDefault(x => x.Name == currentLayout.Name);
                         SetCurrentGridLayout();
                     }
-                }; grid.View.ColumnMenuCustomizations.Add(item3);
+                }; grid.View.ColumnMenuCustomizations.Add(colorsItem);
 
-                var item0 = new BarButtonItem()
+                var revertItem = new BarButtonItem()
                 {
                     Content = Languages.GetLocalizedString("revertBack", "")
                 };
-                item0.ItemClick += (s, e) =>
+                revertItem.ItemClick += (s, e) =>
                 {
                     UIConfigurationOptions.RevertToOriginalLayout(grid);
                 };
-                grid.View.ColumnMenuCustomizations.Add(item0);
+                grid.View.ColumnMenuCustomizations.Add(revertItem);
             }
         }
 
@@ -2840,7 +2839,7 @@ namespace Sydevan.UI
             {
                 // Copies are added to the lists in the finally block, so rows copied before a
                 // failure still appear.
-                foreach (var b in newItems.Cast<BusinessEntity>())
+                foreach (var b in newItems)
                 {
                     if (allPanels.ContainsKey(0))
                     {

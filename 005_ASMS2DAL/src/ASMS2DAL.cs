@@ -1119,16 +1119,16 @@ namespace ASMS2.DAL
         public bool UpdateCustomSPFunctions()
 		{
 			bool b = true;
-			b &= DLL_GetBC();
+			b &= DDL_GetBC();
 			b &= DDL_GetLocationIDbyBC();
 			b &= DDL_GetProductIDbyBC();
 			b &= DDL_GetItemIDbyBC();
-			b &= DLL_AddItemLocation();
-			b &= DLL_MoveContainerToLocation();
+			b &= DDL_AddItemLocation();
+			b &= DDL_MoveContainerToLocation();
 			return b;
 		}
 
-		private bool DLL_AddItemLocation()
+		private bool DDL_AddItemLocation()
 		{
 			string cBC = PS_ColumnName(table_Item, table_BC);
 			string cProduct = PS_ColumnName(table_Item, table_Product);
@@ -1197,7 +1197,7 @@ END
 ");
         }
         
-        private bool DLL_GetBC()
+        private bool DDL_GetBC()
 		{
 			string cId = PS_ColumnName(table_BC, "Barcode");
 			return SQLUpdateFunction(SchemaName, "Get_BC",  @"
@@ -1218,7 +1218,7 @@ END
 ");
 		}
 
-		private bool DLL_MoveContainerToLocation()
+		private bool DDL_MoveContainerToLocation()
 		{
 			  return SQLUpdateProcedure(SchemaName, sp_MoveContainerToLocation, @"
 -- =============================================
@@ -1515,9 +1515,8 @@ END
 
 		public string GetPropertySetCollapsedState(int id)
 		{
-			string stateAfter = CacheFactory.Get<ASMS2ConfigurationSetting>()
+			return CacheFactory.Get<ASMS2ConfigurationSetting>()
 				.Where(x => x.SettingType.Eq("PropSetUI") && x.SettingName == id.ToString() && Environment.UserName.Eq(x.UserId)).Select(x => x.Settings).FirstOrDefault();
-			return stateAfter;
 		}
 
 
@@ -2564,7 +2563,7 @@ inner join {0}.{6} vl on a.{3} = vl.{8}
                     //Read requested and default info about this PropertySet
                     this.ReadPropertySetProperties(ps);
 
-                    ps.Relations = this.ReadRelatedPropertySets(propertySetId, 1, 0, false, false, true);
+                    ps.Relations = this.ReadRelatedPropertySets(propertySetId, PropSetRelatedTypeCode, 0, false, false, true);
                     if (ps.IsLocationType || ps.IsProductType)
                     {
                         if (bBaseTypes)
@@ -3018,8 +3017,7 @@ inner join {0}.{6} vl on a.{3} = vl.{8}
 
 		public virtual PropertySet GetMetaData(string propsetname, ps_type propset_type)
 		{
-			int nid = GetPropertySetIdByNameAndType(propsetname, propset_type);
-			return this.GetMetaData(nid);
+			return this.GetMetaData(GetPropertySetIdByNameAndType(propsetname, propset_type));
 		}
 
 		/// <summary>
@@ -3081,11 +3079,11 @@ inner join {0}.{6} vl on a.{3} = vl.{8}
 			if (p.ReferencedPropertySetId > 0)
 				sqlt.AddFieldByParam(col_ReferencedPropertySetId, p.ReferencedPropertySetId);
 
-			var sqlt2 = sqlt.ToSqlCommand();
+			var sqlCommand = sqlt.ToSqlCommand();
 			if (sqlt.IsInsert)
 			{
 				long i = 0;
-				if (SQLInsertExec(sqlt2, out i))
+				if (SQLInsertExec(sqlCommand, out i))
 				{
 					p.Id = (int)i;
 					return true;
@@ -3093,7 +3091,7 @@ inner join {0}.{6} vl on a.{3} = vl.{8}
 				return false;
 			}
 			else
-				return IsExecOK(SQLExec(sqlt2));
+				return IsExecOK(SQLExec(sqlCommand));
 		}
 
 		private int GetPropertyIdByName(string propname, int propsetid)
@@ -3311,11 +3309,9 @@ inner join {0}.{6} vl on a.{3} = vl.{8}
 			if (sps != null
 				&& sps.SetBinding(oldValue, newValue, null))
 			{
-				bool bsave = sps.Save();
-				if (bsave)
+				if (sps.Save())
 				{
-					int nid = (int)sps.PK;
-					return nid;
+					return (int)sps.PK;
 				}
 				if (sps.ErrorCode == 0)
 					return (int)sps.PK;
@@ -3348,8 +3344,7 @@ inner join {0}.{6} vl on a.{3} = vl.{8}
 
 		public List<LookupTable> GetLookupTables()
 		{
-			var dt = Asms2Database.Default.LookupTables.ToList();
-			return dt;
+			return Asms2Database.Default.LookupTables.ToList();
 		}
 
 		public ExtendedDataTable GetLookupTableItems(int lookupTableId)

@@ -54,7 +54,7 @@ namespace Sydevan.UI.Modal
 			{
 				// Escape and Return act only when nothing is focused or focus sits directly in a
 				// Grid or EditorControl. Inside other editors these keys keep their own meaning.
-				var focusedElement = FocusManager.GetFocusedElement((DependencyObject)this) as DependencyObject;
+				var focusedElement = FocusManager.GetFocusedElement(this) as DependencyObject;
                 DependencyObject par = new DependencyObject();
                 if (focusedElement != null)
                 {
@@ -69,7 +69,7 @@ namespace Sydevan.UI.Modal
 
 			if (e.Key == Key.Return && acceptButton != null)
 			{
-				var focusedElement = FocusManager.GetFocusedElement((DependencyObject)this) as DependencyObject;
+				var focusedElement = FocusManager.GetFocusedElement(this) as DependencyObject;
                 DependencyObject par = new DependencyObject();
                 if (focusedElement != null)
                 {
@@ -126,9 +126,9 @@ namespace Sydevan.UI.Modal
 				statusBar.BarItemHorizontalIndent = 10;
 			}
 
-			var buttonDialBut = new BarButtonDialogButton(caption, handler, this);
-			statusBar.Items.Add(buttonDialBut);
-			return buttonDialBut;
+			var button = new BarButtonDialogButton(caption, handler, this);
+			statusBar.Items.Add(button);
+			return button;
 		}
 
 		public BarButtonItem AddButton(string caption, Func<Dialog, bool?> handler)
@@ -140,9 +140,9 @@ namespace Sydevan.UI.Modal
 				statusBar.BarItemHorizontalIndent = 10;
 			}
 
-			var buttonDialBut = new BarButtonDialogButton(caption, handler, this);
-			statusBar.Items.Add(buttonDialBut);
-			return buttonDialBut;
+			var button = new BarButtonDialogButton(caption, handler, this);
+			statusBar.Items.Add(button);
+			return button;
 		}
 
 		public BarButtonItem AddButton(BarButtonItem button)
@@ -610,16 +610,14 @@ namespace Sydevan.UI.Modal
 				   Owner = Application.Current.MainWindow, Title = caption
 			   };
 
-			FrameworkElement cont = content;
-
-			dialog.grid.Children.Add(cont);
+			dialog.grid.Children.Add(content);
 
 			dialog.Width = 600;
 
 			if (fixedHeight)
         	    dialog.SizeToContent = SizeToContent.Height;
 			else
-            	cont.VerticalAlignment = VerticalAlignment.Stretch;
+            	content.VerticalAlignment = VerticalAlignment.Stretch;
 
 			dialog.AddButton("OK", x=> true);
 			var cancelButton = dialog.AddButton(Languages.GetLocalizedString("cancelButton"), x =>
@@ -656,19 +654,19 @@ namespace Sydevan.UI.Modal
 			tabs.Items.Add(tabCode);
 			tabCode.Header = "Script Json";
 			
-			var pp = new TextEditor()
+			var codeEditor = new TextEditor()
 			{
 				SyntaxHighlighting = new HighlightingDefinitionTypeConverter()
 					.ConvertFromString("JavaScript") as IHighlightingDefinition,
 				Text = JsonConvert.SerializeObject(JsonConvert.DeserializeObject(value ?? "[]"), Newtonsoft.Json.Formatting.Indented)
 			};
-			tabCode.Content = pp;
+			tabCode.Content = codeEditor;
 
 			DXTabItem tabBrowser = new DXTabItem();
 			tabBrowser.Header = "Script Editor";
 
-			pp.HorizontalAlignment = HorizontalAlignment.Stretch;
-			pp.VerticalAlignment = VerticalAlignment.Stretch;
+			codeEditor.HorizontalAlignment = HorizontalAlignment.Stretch;
+			codeEditor.VerticalAlignment = VerticalAlignment.Stretch;
 
 			var browser = new Microsoft.Web.WebView2.Wpf.WebView2();
 
@@ -678,7 +676,7 @@ namespace Sydevan.UI.Modal
 				{
 					// Reparsing and reserializing produces a compact JSON literal. It is embedded
 					// straight into the script call as an argument.
-					var json = JsonConvert.SerializeObject(JsonConvert.DeserializeObject(pp.Text));
+					var json = JsonConvert.SerializeObject(JsonConvert.DeserializeObject(codeEditor.Text));
 					await browser.ExecuteScriptAsync($"loadWorkflow({json})");
 				}
 				catch (Exception ex) { WpfHelpers.ProcessException(ex); }
@@ -703,7 +701,7 @@ namespace Sydevan.UI.Modal
 				 {
 					 try
 					 {
-						 JsonConvert.DeserializeObject(pp.Text);
+						 JsonConvert.DeserializeObject(codeEditor.Text);
 						 ok = true;
 						 // The first visit has no CoreWebView2 yet, so only the page is navigated.
 						 // The page then calls the host object's Loaded, which runs setwf once the
@@ -733,7 +731,7 @@ namespace Sydevan.UI.Modal
 							 // reindents it.
 							 string ss = JsonConvert.DeserializeObject<string>(await browser.CoreWebView2.ExecuteScriptAsync("getWorkflowAsString()"));
 							 if (ss != null)
-								 pp.Text = JsonConvert.SerializeObject(JsonConvert.DeserializeObject(ss), Newtonsoft.Json.Formatting.Indented);
+								 codeEditor.Text = JsonConvert.SerializeObject(JsonConvert.DeserializeObject(ss), Newtonsoft.Json.Formatting.Indented);
 						 }
 						 catch (Exception ex) { WpfHelpers.ProcessException(ex); }
 					 }
@@ -747,11 +745,11 @@ namespace Sydevan.UI.Modal
 				if (tabs.SelectedItem == tabBrowser)
 				{
 					var js = JsonConvert.DeserializeObject<string>(await browser.CoreWebView2.ExecuteScriptAsync("getWorkflowAsString()"));
-					pp.Text = JsonConvert.SerializeObject(JsonConvert.DeserializeObject(js), Newtonsoft.Json.Formatting.Indented);
+					codeEditor.Text = JsonConvert.SerializeObject(JsonConvert.DeserializeObject(js), Newtonsoft.Json.Formatting.Indented);
 				}
 				// The result is compacted to a single line. If the text is invalid JSON, this
 				// throws to the caller.
-				return JsonConvert.SerializeObject(JsonConvert.DeserializeObject(pp.Text), Newtonsoft.Json.Formatting.None);
+				return JsonConvert.SerializeObject(JsonConvert.DeserializeObject(codeEditor.Text), Newtonsoft.Json.Formatting.None);
 			}
 			return null;
 		}
