@@ -33,7 +33,7 @@ namespace Sydevan.Asms2
         /// name.
         /// </summary>
         public static System.Collections.IEnumerable PrimitivesLookupItems =
-            Primitives.Select(x => new d<string, string>(x, x)).ToList();
+            Primitives.Select(x => new DropDownItem<string, string>(x, x)).ToList();
         /// <summary>
         /// Excludes the property set, product, location and lookup table families, because those
         /// are listed per row from the database instead of as one type. The result is sorted by
@@ -100,7 +100,7 @@ namespace Sydevan.Asms2
         {
             return DynamicDbContext.CurrentSchema.Views
                 .Select(x => Context.GetPersistentType(x.Id))
-                .Select(x => new d<string, string>(x.GetTableName(), x.GetTableName()));
+                .Select(x => new DropDownItem<string, string>(x.GetTableName(), x.GetTableName()));
         }
 
         /// <summary>
@@ -114,28 +114,28 @@ namespace Sydevan.Asms2
             // "...LookupTableItem[it.LookupTableId = 3]", and the display text is
             // "LookupTable(name)".
             var lookupTables = Asms2DbContext.GetThreadContext().Set<LookupTable>().ToList()
-                .Select(x => new d<string, string>(typeof(LookupTableItem).FullName + "[it.LookupTableId = " + x.Id.ToString() + "]", "LookupTable(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(typeof(LookupTableItem).FullName + "[it.LookupTableId = " + x.Id.ToString() + "]", "LookupTable(" + x.Name + ")")).ToList();
             var propertySets = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 0)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "PropertySet(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "PropertySet(" + x.Name + ")")).ToList();
             var products = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 1)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "Product(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Product(" + x.Name + ")")).ToList();
             var locations = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 2)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "Location(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Location(" + x.Name + ")")).ToList();
             // In this list order keys are the bare type name with no id, so each type 4 row adds
             // an identical entry.
             var salesOrders = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 4)
-                .Select(x => new d<string, string>(typeof(SalesOrder).FullName, typeof(SalesOrder).Name)).ToList();
+                .Select(x => new DropDownItem<string, string>(typeof(SalesOrder).FullName, typeof(SalesOrder).Name)).ToList();
             // Type 5 rows are treated the same way, with the bare ProductionOrder key.
             var productionOrders = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 5)
-                .Select(x => new d<string, string>(typeof(ProductionOrder).FullName, typeof(ProductionOrder).Name)).ToList();
+                .Select(x => new DropDownItem<string, string>(typeof(ProductionOrder).FullName, typeof(ProductionOrder).Name)).ToList();
 
             var Items =
-                Primitives.Select(x => new d<string, string>(x, x))
+                Primitives.Select(x => new DropDownItem<string, string>(x, x))
                 .Concat(lookupTables)
                 .Concat(propertySets)
                 .Concat(products)
@@ -155,23 +155,23 @@ namespace Sydevan.Asms2
         {
             var products = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 1)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "Product(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Product(" + x.Name + ")")).ToList();
             var locations = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 2)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "Location(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Location(" + x.Name + ")")).ToList();
             // Type 6 rows are components and type 7 rows are operations.
             var components = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 6)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "Component(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Component(" + x.Name + ")")).ToList();
             var operations = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 7)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "Operation(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Operation(" + x.Name + ")")).ToList();
             var salesOrders = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 4)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "SalesOrder")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "SalesOrder")).ToList();
             var productionOrders = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 5)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "ProductionOrder")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "ProductionOrder")).ToList();
 
             var Items =
                 products
@@ -190,28 +190,28 @@ namespace Sydevan.Asms2
         public static System.Collections.IEnumerable GetAllEntityTypesForExport()
         {
             var lookupTables = Asms2DbContext.GetThreadContext().Set<LookupTable>().ToList()
-                .Select(x => new d<string, string>(typeof(LookupTableItem).FullName + "[it.LookupTableId = " + x.Id.ToString() + "]", "LookupTable(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(typeof(LookupTableItem).FullName + "[it.LookupTableId = " + x.Id.ToString() + "]", "LookupTable(" + x.Name + ")")).ToList();
             var propertySets = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 0)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "PropertySet(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "PropertySet(" + x.Name + ")")).ToList();
             var products = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 1)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "Product(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Product(" + x.Name + ")")).ToList();
             var locations = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 2)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "Location(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Location(" + x.Name + ")")).ToList();
             var components = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 6)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "Component(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Component(" + x.Name + ")")).ToList();
             var operations = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 7)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "Operation(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Operation(" + x.Name + ")")).ToList();
             var salesOrders = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 4)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "SalesOrder")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "SalesOrder")).ToList();
             var productionOrders = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 5)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "ProductionOrder")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "ProductionOrder")).ToList();
 
             // Fixed entries are keyed by full name so that ParseDataType's exact-match branches
             // resolve them. A new fixed entry needs a matching branch there, or it falls through
@@ -227,16 +227,16 @@ namespace Sydevan.Asms2
                 .Concat(productionOrders)
                 .Concat(new[]
                     {
-                        new d<string, string>(typeof(ComponentItemView).FullName, typeof(ComponentItemView).Name),
-                        new d<string, string>(typeof(LayoutView).FullName, typeof(LayoutView).Name),
-                        new d<string, string>(typeof(Optimizer.SheetsView).FullName, typeof(Optimizer.SheetsView).Name)
+                        new DropDownItem<string, string>(typeof(ComponentItemView).FullName, typeof(ComponentItemView).Name),
+                        new DropDownItem<string, string>(typeof(LayoutView).FullName, typeof(LayoutView).Name),
+                        new DropDownItem<string, string>(typeof(Optimizer.SheetsView).FullName, typeof(Optimizer.SheetsView).Name)
                     })
-                .Concat(new[] { new d<string, string>(typeof(Layout).FullName, typeof(Layout).Name) })
-                .Concat(new[] { new d<string, string>(typeof(Views.Stock).FullName, typeof(Views.Stock).Name) })
-                .Concat(new[] { new d<string, string>(typeof(Reservations.ProductReservation).FullName, typeof(Reservations.ProductReservation).Name) })
-                .Concat(new[] { new d<string, string>(typeof(Views.ProjectReservation).FullName, typeof(Views.ProjectReservation).Name) })
-                .Concat(new[] { new d<string, string>(typeof(ComponentItem).FullName, typeof(ComponentItem).Name) })
-                .Concat(new[] { new d<string, string>(typeof(ProductionOrderComponent).FullName, typeof(ProductionOrderComponent).Name) })
+                .Concat(new[] { new DropDownItem<string, string>(typeof(Layout).FullName, typeof(Layout).Name) })
+                .Concat(new[] { new DropDownItem<string, string>(typeof(Views.Stock).FullName, typeof(Views.Stock).Name) })
+                .Concat(new[] { new DropDownItem<string, string>(typeof(Reservations.ProductReservation).FullName, typeof(Reservations.ProductReservation).Name) })
+                .Concat(new[] { new DropDownItem<string, string>(typeof(Views.ProjectReservation).FullName, typeof(Views.ProjectReservation).Name) })
+                .Concat(new[] { new DropDownItem<string, string>(typeof(ComponentItem).FullName, typeof(ComponentItem).Name) })
+                .Concat(new[] { new DropDownItem<string, string>(typeof(ProductionOrderComponent).FullName, typeof(ProductionOrderComponent).Name) })
                 .Concat((from x in DynamicDbContext.CurrentSchema.Views
                          select Context.GetPersistentType(x.Id))
                                             .Select(x => new
@@ -245,7 +245,7 @@ namespace Sydevan.Asms2
                                                 tableName = x.GetTableName()
                                             })
                                             .Select(it =>
-                                                new d<string, string>(it.typeName, it.tableName)))
+                                                new DropDownItem<string, string>(it.typeName, it.tableName)))
                 ;
 
             return Items;
@@ -258,28 +258,28 @@ namespace Sydevan.Asms2
         public static System.Collections.IEnumerable GetAllEntityTypes()
         {
             var lookupTables = Asms2DbContext.GetThreadContext().Set<LookupTable>().ToList()
-                .Select(x => new d<string, string>(typeof(LookupTableItem).FullName + "[it.LookupTableId = " + x.Id.ToString() + "]", "LookupTable(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(typeof(LookupTableItem).FullName + "[it.LookupTableId = " + x.Id.ToString() + "]", "LookupTable(" + x.Name + ")")).ToList();
             var propertySets = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 0)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "PropertySet(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "PropertySet(" + x.Name + ")")).ToList();
             var products = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 1)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "Product(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Product(" + x.Name + ")")).ToList();
             var locations = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 2)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "Location(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Location(" + x.Name + ")")).ToList();
             var components = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 6)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "Component(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Component(" + x.Name + ")")).ToList();
             var operations = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 7)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "Operation(" + x.Name + ")")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Operation(" + x.Name + ")")).ToList();
             var salesOrders = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 4)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "SalesOrder")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "SalesOrder")).ToList();
             var productionOrders = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
                 .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 5)
-                .Select(x => new d<string, string>(GetPropertySetStringKey(x), "ProductionOrder")).ToList();
+                .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "ProductionOrder")).ToList();
 
             var Items =
                 lookupTables
@@ -292,17 +292,17 @@ namespace Sydevan.Asms2
                 .Concat(productionOrders)
                 .Concat(new[]
                             {
-                                new d<string, string>(typeof(ComponentItemView).FullName, typeof(ComponentItemView).Name),
-                                new d<string, string>(typeof(LayoutView).FullName, typeof(LayoutView).Name),
-                                new d<string, string>(typeof(Optimizer.SheetsView).FullName, typeof(Optimizer.SheetsView).Name)
+                                new DropDownItem<string, string>(typeof(ComponentItemView).FullName, typeof(ComponentItemView).Name),
+                                new DropDownItem<string, string>(typeof(LayoutView).FullName, typeof(LayoutView).Name),
+                                new DropDownItem<string, string>(typeof(Optimizer.SheetsView).FullName, typeof(Optimizer.SheetsView).Name)
                             })
-                .Concat(new[] { new d<string, string>(typeof(Layout).FullName, typeof(Layout).Name) })
-                .Concat(new[] { new d<string, string>(typeof(Views.Stock).FullName, typeof(Views.Stock).Name) })
-                .Concat(new[] { new d<string, string>(typeof(Reservations.ProductReservation).FullName, typeof(Reservations.ProductReservation).Name) })
-                .Concat(new[] { new d<string, string>(typeof(Views.ProjectReservation).FullName, typeof(Views.ProjectReservation).Name) })
-                .Concat(new[] { new d<string, string>(typeof(ComponentItem).FullName, typeof(ComponentItem).Name) })
-                .Concat(new[] { new d<string, string>(typeof(ProductionOrderComponent).FullName, typeof(ProductionOrderComponent).Name) })
-                .Concat(new[] { new d<string, string>(typeof(Asms2Reception.ReceptionEntity).FullName, typeof(Asms2Reception.ReceptionEntity).Name) });
+                .Concat(new[] { new DropDownItem<string, string>(typeof(Layout).FullName, typeof(Layout).Name) })
+                .Concat(new[] { new DropDownItem<string, string>(typeof(Views.Stock).FullName, typeof(Views.Stock).Name) })
+                .Concat(new[] { new DropDownItem<string, string>(typeof(Reservations.ProductReservation).FullName, typeof(Reservations.ProductReservation).Name) })
+                .Concat(new[] { new DropDownItem<string, string>(typeof(Views.ProjectReservation).FullName, typeof(Views.ProjectReservation).Name) })
+                .Concat(new[] { new DropDownItem<string, string>(typeof(ComponentItem).FullName, typeof(ComponentItem).Name) })
+                .Concat(new[] { new DropDownItem<string, string>(typeof(ProductionOrderComponent).FullName, typeof(ProductionOrderComponent).Name) })
+                .Concat(new[] { new DropDownItem<string, string>(typeof(Asms2Reception.ReceptionEntity).FullName, typeof(Asms2Reception.ReceptionEntity).Name) });
             return Items;
         }
 

@@ -4,9 +4,9 @@ namespace Sydevan.Asms2
     /// A key and its display text for the drop-downs that Metadata fills; editors bind Id as the
     /// value and Name as the text.
     /// </summary>
-    public class d<TKey, TText>
+    public class DropDownItem<TKey, TText>
     {
-        public d(TKey key, TText text)
+        public DropDownItem(TKey key, TText text)
         {
             Id = key;
             Name = text;
