@@ -46,19 +46,19 @@ namespace Sydevan.Asms2
 
                     if (m_IncludeColumns != null && m_IncludeColumns.Any() && !nativeQuery.ElementType.Name.StartsWith("DynamicType_"))
                     {
-                        var blackList = nativeQuery.ElementType
+                        var selectedProperties = nativeQuery.ElementType
                             .GetProperties()
                             .Where(x => x.GetSetMethod() != null
                                         && x.GetCustomAttr<NotMappedAttribute>() == null
                                         && x.GetCustomAttr<InversePropertyAttribute>() == null
                                         && !x.PropertyType.IsSubclassOf(typeof(BusinessEntity)))
                             .ToList();
-                        blackList.AddRange(m_IncludeColumns.Select(x => nativeQuery.ElementType.GetProperty(x)).Where(x => x != null && !blackList.Contains(x)).Distinct().ToList());
+                        selectedProperties.AddRange(m_IncludeColumns.Select(x => nativeQuery.ElementType.GetProperty(x)).Where(x => x != null && !selectedProperties.Contains(x)).Distinct().ToList());
 
                         m_EntityType = nativeQuery.ElementType;
-                        var projegt = nativeQuery.Select(blackList.ToDictionary(x => x.Name, x => x.Name), null);
-                        nameMapping = blackList.ToDictionary(x => projegt.ElementType.GetProperty(x.Name), x => x);
-                        nativeQuery = projegt;
+                        var projection = nativeQuery.Select(selectedProperties.ToDictionary(x => x.Name, x => x.Name), null);
+                        nameMapping = selectedProperties.ToDictionary(x => projection.ElementType.GetProperty(x.Name), x => x);
+                        nativeQuery = projection;
                     }
 
                     if (nativeQuery.ElementType.GetProperty("Id",
@@ -87,16 +87,16 @@ namespace Sydevan.Asms2
 
                         if (nameMapping.Count > 0)
                         {
-                            var result2 = (BusinessEntity)Activator.CreateInstance(m_EntityType);
+                            var entity = (BusinessEntity)Activator.CreateInstance(m_EntityType);
                             foreach (var mapping in nameMapping)
                             {
                                 if (mapping.Value.GetSetMethod() != null)
                                 {
-                                    mapping.Value.SetValue(result2, mapping.Key.GetValue(item, null), null);
+                                    mapping.Value.SetValue(entity, mapping.Key.GetValue(item, null), null);
                                 }
                             }
 
-                            item = result2;
+                            item = entity;
                         }
                         result.Add(item);
                     }
