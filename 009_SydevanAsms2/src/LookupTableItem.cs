@@ -233,12 +233,12 @@ namespace Sydevan.Asms2 {
         /// </summary>
         public override int Save()
         {
-            HashSet<BusinessEntity> lassies = null;
+            HashSet<BusinessEntity> dependents = null;
             if (!IsNew && !NoChildUpdate) 
             {
-                lassies = GetAllChildren<BusinessEntity>();
+                dependents = GetAllChildren<BusinessEntity>();
                 // Iterates over a copy because entries are removed from the set inside the loop.
-                foreach (var child in lassies.ToList())
+                foreach (var child in dependents.ToList())
                 {
                     var cps = child as Asms2PropertySet;
                     if(cps!=null)
@@ -248,7 +248,7 @@ namespace Sydevan.Asms2 {
                         // others had their state saved but are not saved again.
                         if(!cps.HasDefaultName)
                         {
-                            lassies.Remove(cps);
+                            dependents.Remove(cps);
                         }
                     }
                     else
@@ -259,9 +259,9 @@ namespace Sydevan.Asms2 {
                     
             }
             var res= base.Save();
-            if(lassies!=null)
+            if(dependents!=null)
             {
-                foreach (var child in lassies)
+                foreach (var child in dependents)
                 {
                     // Marks a property as changed so that the following Save is not skipped for a
                     // child whose own fields did not change.
