@@ -200,9 +200,9 @@ namespace Sydevan.Asms2
     /// </summary>
     protected override object FindExistingId()
     {
-      var scrableIdentity = GetRowIdentity();
+      var currentIdentity = GetRowIdentity();
 
-      if( RowIdentity != scrableIdentity ) {
+      if( RowIdentity != currentIdentity ) {
         // A changed identity on a save that is not an update turns the row into a new insert,
         // leaving the old row to its references.
         if( SaveAction != SaveActionType.Update && !IsNew ) {
@@ -210,7 +210,7 @@ namespace Sydevan.Asms2
           Id = 0;
         }
         else
-          RowIdentity = scrableIdentity;
+          RowIdentity = currentIdentity;
       }
 
       // check the scrable doc id
@@ -223,7 +223,7 @@ namespace Sydevan.Asms2
       var queryForExistingName = (IQueryable<Asms2PropertySet>)Asms2DbContext.GetThreadContext().SetNoInclude(GetType());
 		
       var currEntityWithSameIdentityOrName = queryForExistingName
-        .Where( x => (x.RowIdentity == scrableIdentity) || (x.Name == existingName))
+        .Where( x => (x.RowIdentity == currentIdentity) || (x.Name == existingName))
         .Where( x => x.Id != Id )
         .FirstOrDefault();
 		
@@ -242,7 +242,7 @@ namespace Sydevan.Asms2
 
         IsNew = false;
         Id = currEntityWithSameIdentityOrName.Id;
-        RowIdentity = scrableIdentity;
+        RowIdentity = currentIdentity;
 
         return null;
       }
