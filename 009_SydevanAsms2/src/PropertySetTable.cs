@@ -551,13 +551,13 @@ namespace Sydevan.Asms2
                         {
                             // Properties of the referenced set are flattened one level as
                             // "P{id}x{refId}_{name}", for example "P12x40_Color".
-                            foreach (var xx in CacheFactory.Get<Asms2Property>().Where(x => x.PropertySetId == prop.ReferencedPropertySetId.Value && x.Type.ToLower() != "fk"))
+                            foreach (var referencedProperty in CacheFactory.Get<Asms2Property>().Where(x => x.PropertySetId == prop.ReferencedPropertySetId.Value && x.Type.ToLower() != "fk"))
                             {
-                                res.Add("P" + prop.Id + "x" + xx.Id + "_" + xx.Name);
-                                if (xx.Type.ToLower() == "lk")
+                                res.Add("P" + prop.Id + "x" + referencedProperty.Id + "_" + referencedProperty.Name);
+                                if (referencedProperty.Type.ToLower() == "lk")
                                 {
-                                    res.Add("P" + prop.Id + "x" + xx.Id + "_" + xx.Name + "_Label");
-                                    res.Add("P" + prop.Id + "x" + xx.Id + "_" + xx.Name + "_Code");
+                                    res.Add("P" + prop.Id + "x" + referencedProperty.Id + "_" + referencedProperty.Name + "_Label");
+                                    res.Add("P" + prop.Id + "x" + referencedProperty.Id + "_" + referencedProperty.Name + "_Code");
                                 }
                             }
                         }
