@@ -45,8 +45,8 @@ LEFT JOIN ").Append(productTable.Id).Append(" AS t0 ON ts.Id = t0.Id");
                 // A reference to PropertySets only adds its name as TypeName; custom references
                 // are expanded like the project views.
                 var isKnownReference = column.Referee.Id.Equals("PropertySets", StringComparison.OrdinalIgnoreCase);
-                var customTrip = CustomColumnMatch.Match(column.Id);
-                if (isKnownReference || customTrip.Success)
+                var customReference = CustomColumnMatch.Match(column.Id);
+                if (isKnownReference || customReference.Success)
                 {
                     subQueryCount++;
                     subQuerySql.AppendLine()
@@ -72,7 +72,7 @@ LEFT JOIN ").Append(productTable.Id).Append(" AS t0 ON ts.Id = t0.Id");
                             var projectProperty = CustomColumnMatch.Match(p.Id);
                             if (projectProperty.Success)
                             {
-                                var columnName = "P" + customTrip.Groups["id"].Value + "x" +
+                                var columnName = "P" + customReference.Groups["id"].Value + "x" +
                                                  projectProperty.Groups["id"].Value + "_" +
                                                  projectProperty.Groups["name"].Value;
                                 columnDefinitions.Add($"t{baseAlias}.{p.Id} AS {columnName}");
