@@ -50,11 +50,11 @@ namespace Sydevan.Asms2.Reservations
             {
                 var dprops = new List<KeyValuePair<string, string>>();
                 // Narrows the extra columns to properties defined for this product type.
-                var flg = PropertySetTable.GetDefinedProperties(typeId);
+                var definedProperties = PropertySetTable.GetDefinedProperties(typeId);
 
                 foreach (var prodProp in Context.GetPersistentType<Product>().GetPersistedProperties())
                 {
-                    if (flg.Contains(prodProp.Name) && Regex.IsMatch(prodProp.Name, @"P\d+_", RegexOptions.IgnoreCase))
+                    if (definedProperties.Contains(prodProp.Name) && Regex.IsMatch(prodProp.Name, @"P\d+_", RegexOptions.IgnoreCase))
                     {
                         dprops.Add(new KeyValuePair<string, string>(prodProp.Name, "ProductId." + prodProp.Name));
                     }
