@@ -145,31 +145,31 @@ namespace Sydevan.Asms2.Audit
                         record.ProductName = prod.Name;
                     }
 
-                    var his = entity.Entity as Sydevan.Asms2.ItemLocation.ItemLocation;
+                    var itemLocation = entity.Entity as Sydevan.Asms2.ItemLocation.ItemLocation;
 
                     // Stock rows are enriched through item and product lookups; the location and
                     // item must be present, and an item without PS10_Product gets no product
                     // details.
-                    if (his != null)
+                    if (itemLocation != null)
                     {
-                        record.Quantity = his.Quantity;
-                        record.LocationId = his.Location;
+                        record.Quantity = itemLocation.Quantity;
+                        record.LocationId = itemLocation.Location;
 
                         // to improve the performance of tracking
-                        var loc = Sydevan.Data.Cache.CacheFactory.Get<Location>(his.Location.Value, false);
+                        var loc = Sydevan.Data.Cache.CacheFactory.Get<Location>(itemLocation.Location.Value, false);
                         record.LocationName = loc.Name;
 
-                        var itm = Sydevan.Data.Cache.CacheFactory.Get<Sydevan.Asms2.ItemLocation.Item>(his.ItemId.Value, false);
+                        var itm = Sydevan.Data.Cache.CacheFactory.Get<Sydevan.Asms2.ItemLocation.Item>(itemLocation.ItemId.Value, false);
                         record.ProductId = itm.PS10_Product;
 
                         if (record.ProductId.HasValue)
                         {
                             // to improve the performance of tracking
-                            var product2 = Sydevan.Data.Cache.CacheFactory.Get<Product>(record.ProductId.Value, false);
+                            var itemProduct = Sydevan.Data.Cache.CacheFactory.Get<Product>(record.ProductId.Value, false);
 
-                            record.ProductTypeId = product2.TypeId;
-                            record.ProductTypeName = product2.TypeName;
-                            record.ProductName = product2.Name;
+                            record.ProductTypeId = itemProduct.TypeId;
+                            record.ProductTypeName = itemProduct.TypeName;
+                            record.ProductName = itemProduct.Name;
                         }
                     }
 
