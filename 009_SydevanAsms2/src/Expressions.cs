@@ -19,10 +19,10 @@ namespace Sydevan.Asms2
     {
         public static Expression MakeSetAccess<T>(this Expression expr) where T : BusinessEntity
         {
-            var ptype2 = typeof(IEnumerable<T>);
+            var collectionType = typeof(IEnumerable<T>);
             // Exactly one property of the type must accept IEnumerable<T>; if none or several do,
             // Single throws.
-            var prop = expr.Type.GetProperties().Single(x => ptype2.Accepts(x.PropertyType));
+            var prop = expr.Type.GetProperties().Single(x => collectionType.Accepts(x.PropertyType));
             return Expression.MakeMemberAccess(expr, prop);
         }
         /// <summary>
