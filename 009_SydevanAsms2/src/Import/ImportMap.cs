@@ -306,9 +306,9 @@ namespace Sydevan.Asms2.Import {
         /// parses and refers to known names, not that it gives a valid value for real data.
         /// </summary>
         bool ValidateSourceColumnExpression() {
-            var colv = Columns.Distinct().ToDictionary(x => x, x => (object)null);
-            var nc1 = Context.Evaluator(SourceColumn, colv);
-            return !Context.InvalidExpression.Equals(nc1);
+            var parameters = Columns.Distinct().ToDictionary(x => x, x => (object)null);
+            var value = Context.Evaluator(SourceColumn, parameters);
+            return !Context.InvalidExpression.Equals(value);
         }
         public static ImportMapping Create(string target,string type, string expression, IEnumerable<string> columns) {
             var ret = Context.Create<ImportMapping>();
