@@ -58,8 +58,8 @@ namespace Sydevan.Asms2
 		protected virtual Guid? GetRowIdentity()
 		{
 			var table = this.GetType().GetTableName();
-			var cols = new StringBuilder();
-			var cols2 = new StringBuilder();
+			var parameterList = new StringBuilder();
+			var selectList = new StringBuilder();
 			var parameters = new List<object>();
 
 			foreach (var property in this.GetType().GetProperties().Where(x => IsRowIdentityColumn(x)).OrderBy(x => x.Name.ToLower()))
@@ -72,17 +72,17 @@ namespace Sydevan.Asms2
 				if (value is string && value.ToString().Trim().Length == 0)
 					continue;
 
-				if (cols.Length > 0)
-					cols.Append(", ");
+				if (parameterList.Length > 0)
+					parameterList.Append(", ");
 
-				cols.Append("@" + property.Name);
+				parameterList.Append("@" + property.Name);
 
-				if (cols2.Length > 0)
-					cols2.Append(", ");
+				if (selectList.Length > 0)
+					selectList.Append(", ");
 
 				// Names without an underscore get one appended, so "Code" is selected AS "Code_"
 				// while "P12_Size" keeps its name.
-				cols2.Append(property.Name + " AS " + (property.Name.Contains("_")
+				selectList.Append(property.Name + " AS " + (property.Name.Contains("_")
 					? property.Name
 					: property.Name + "_"));
 
@@ -99,10 +99,10 @@ namespace Sydevan.Asms2
 
 					// With no usable column the SELECT list would be empty and the SQL invalid, so
 					// a single empty-string column stands in.
-					if (cols2.Length == 0)
+					if (selectList.Length == 0)
 					{
-						cols2.Append("'' as Id");
-						cols.Append("''");
+						selectList.Append("'' as Id");
+						parameterList.Append("''");
 					}
 					// "TOP 0 ... FROM table" contributes no rows but fixes the column types from
 					// the table, so the UNION ALL row of parameters takes those types.
@@ -114,7 +114,7 @@ namespace Sydevan.Asms2
 
     SELECT {2}) a
     FOR XML PATH('Row')
-))) as MyColumn", cols2, table, cols);
+))) as MyColumn", selectList, table, parameterList);
 					cmd.Parameters.AddRange(parameters.ToArray());
 					var result = cmd.ExecuteScalar();
 					trans.Commit();
