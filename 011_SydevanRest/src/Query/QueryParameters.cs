@@ -43,7 +43,7 @@ namespace Sydevan.Rest.Query
             var type = query.ElementType;           
             // Stays false until the first field is sorted, so the first field uses OrderBy and
             // later ones ThenBy.
-            var first = false;
+            var anySorted = false;
             foreach (var element in OrderBy.Split(','))
             {
                 var param = Expression.Parameter(type);
@@ -54,25 +54,25 @@ namespace Sydevan.Rest.Query
                 // x.Owner.Name descending.
                 foreach (var part in element.Trim().Split('.'))
                 {
-                    var part2 = part;
+                    var propertyName = part;
                     // Only a suffix on the last segment really matters; a suffix on an earlier
                     // segment is stripped but its flag is overwritten by later segments.
                     if (part.EndsWith(" desc", StringComparison.InvariantCultureIgnoreCase))
                     {
                         descending = true;
-                        part2 = part.Substring(0, part.Length - " desc".Length);
+                        propertyName = part.Substring(0, part.Length - " desc".Length);
                     }
                     if (part.EndsWith(" asc", StringComparison.InvariantCultureIgnoreCase))
                     {
                         descending = false;
-                        part2 = part.Substring(0, part.Length - " asc".Length);
+                        propertyName = part.Substring(0, part.Length - " asc".Length);
                     }
-                    var prop = expr.Type.GetCachedProperty(part2, true);
+                    var prop = expr.Type.GetCachedProperty(propertyName, true);
                     expr = Expression.Property(expr, prop);
                     itemType = expr.Type;
                 }
                 var lambda = Expression.Lambda(expr, param);
-                var methodName = first ? nameof(Queryable.ThenBy) : nameof(Queryable.OrderBy);
+                var methodName = anySorted ? nameof(Queryable.ThenBy) : nameof(Queryable.OrderBy);
                 if (descending)
                 {
                     methodName += "Descending";
@@ -82,7 +82,7 @@ namespace Sydevan.Rest.Query
                 var method = typeof(Queryable).GetMethods().Where(x => x.Name == methodName).First();
                 var generic = method.MakeGenericMethod(new Type[] { type, itemType });
                 query = (IQueryable)generic.Invoke(null, new object[] { query, lambda });
-                first = true;
+                anySorted = true;
             }
             return query;
         }
