@@ -25,10 +25,10 @@ namespace Sydevan.Rest.Query
         public void Execute()
         {           
             var ctx = DynamicDbContext.GetThreadContext();
-            var params2 = (QueryParameters)Parameters;
+            var queryParameters = (QueryParameters)Parameters;
             var query = ctx.Set(TableName);
             // Result stays a query and is not run here.
-            Result = params2.Apply(query);
+            Result = queryParameters.Apply(query);
         }
     }
 }
