@@ -237,13 +237,13 @@ namespace Sydevan.Rest
                             }
 
                             var itemType = list.GetType().GetGenericArguments().Single();
-                            List<PropertyInfo> propertyTypes = null;
+                            List<PropertyInfo> columnProperties = null;
 
                             foreach (var row in format.Parse(body))
                             {
-                                if (propertyTypes == null)
+                                if (columnProperties == null)
                                 {
-                                    propertyTypes = row.Select(x => itemType.GetCachedProperty(x, true)).ToList();
+                                    columnProperties = row.Select(x => itemType.GetCachedProperty(x, true)).ToList();
                                 }
                                 else
                                 {
@@ -251,7 +251,7 @@ namespace Sydevan.Rest
 
                                     for (int i = 0; i < row.Count; i++)
                                     {
-                                        if (propertyTypes[i] != null) propertyTypes[i].Set(item, row[i]);
+                                        if (columnProperties[i] != null) columnProperties[i].Set(item, row[i]);
                                     }
 
                                     list.Add(item);
@@ -483,11 +483,11 @@ namespace Sydevan.Rest
                 if (accept.IndexOf("xml", StringComparison.InvariantCultureIgnoreCase) >= 0)
                 {
                     var option = new JsonSerializerSettings { NullValueHandling = NullValueHandling.Include };
-                    var ds = Newtonsoft.Json.JsonConvert.SerializeObject(data, option);
+                    var json = Newtonsoft.Json.JsonConvert.SerializeObject(data, option);
 
                     context.Response.ContentType = "text/xml";
 
-                    var xDoc = Newtonsoft.Json.JsonConvert.DeserializeXNode(ds);
+                    var xDoc = Newtonsoft.Json.JsonConvert.DeserializeXNode(json);
 
                     try
                     {
