@@ -389,12 +389,12 @@ namespace ASMS2.BL
         /// </summary>
         public static bool IgnoreScanIfRepeated(string text)
         {
-            var hashPfix = BCHandler.GetPrefixFromConfig(BarcodeASMS.PARAM_BCRINDEX_NAME);
+            var indexPrefix = BCHandler.GetPrefixFromConfig(BarcodeASMS.PARAM_BCRINDEX_NAME);
             // If the index prefix setting is null, StartsWith throws; an empty prefix matches
             // every text.
-            if (text.StartsWith(hashPfix, StringComparison.OrdinalIgnoreCase))
+            if (text.StartsWith(indexPrefix, StringComparison.OrdinalIgnoreCase))
             {
-                var rest = text.Substring(hashPfix.Length);
+                var rest = text.Substring(indexPrefix.Length);
                 var idx = rest.IndexOf(ConfigManager.BarcodeHashPrefix);
                 return (idx > 0 && idx < rest.Length - 1);
             }
