@@ -224,28 +224,28 @@ namespace ASMS2.BL
                 // through to later handlers.
                 if (bc.StartsWith(this.prefix))
                 {
-                    var tmp = bc.Substring(this.prefix.Length);
+                    var data = bc.Substring(this.prefix.Length);
                     // strip other prefixes
-                    int index = tmp.IndexOf(this.prefix[0]);
+                    int index = data.IndexOf(this.prefix[0]);
                     if (index >= 0)
                     {
-                        tmp = tmp.Remove(index);
+                        data = data.Remove(index);
                     }
                     // acomodarea de ce e mai sus
                     if (prefix.StartsWith(BCHandler.GetPrefixFromConfig(PARAM_BCRINDEX_NAME)))
                     {
                         // prelucrarea barcode-urilor cu prefix
-                        var hph = ASMS2.Common.ConfigManager.BarcodeHashPrefix;
-                        if (!string.IsNullOrWhiteSpace(hph))
+                        var hashPrefix = ASMS2.Common.ConfigManager.BarcodeHashPrefix;
+                        if (!string.IsNullOrWhiteSpace(hashPrefix))
                         {
-                            int index2 = tmp.IndexOf(hph);
-                            if (index2 > 0)
+                            int hashIndex = data.IndexOf(hashPrefix);
+                            if (hashIndex > 0)
                             {
-                                tmp = tmp.Remove(index2);
+                                data = data.Remove(hashIndex);
                             }
                         }
                     }
-                    return this.del(tmp, this.prefix);
+                    return this.del(data, this.prefix);
                 }
                 return false;
             }
