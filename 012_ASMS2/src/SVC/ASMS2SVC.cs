@@ -250,7 +250,7 @@ namespace ASMS2.SVC {
       using (Context.CreateEventSourceScope(AuditEventSource.BARCODE_SCANNER.ToString()))
       {
 
-        BarcodeASMS first = null;
+        BarcodeASMS lastScan = null;
         string[] textArray = bctext.Split('&');
 
         foreach (var txt in textArray)
@@ -259,9 +259,9 @@ namespace ASMS2.SVC {
 
           if (dal.Insert_Barcode(data))
           {
-            first = new BarcodeASMS(data);
-            first.ProcessBarcode(scanner);
-            if (first.HasError)
+            lastScan = new BarcodeASMS(data);
+            lastScan.ProcessBarcode(scanner);
+            if (lastScan.HasError)
               break;
           }
 
@@ -272,7 +272,7 @@ namespace ASMS2.SVC {
 
         }
 
-        return first;
+        return lastScan;
       }
     }
 
