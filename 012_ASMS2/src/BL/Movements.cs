@@ -248,10 +248,10 @@ namespace ASMS2.BL
 
         /// <summary>
         /// Codes here are "+" for in, "-" for out, anything else for a transfer. LocationId is the
-        /// source or target location, and lowercase locationId is the transfer target. No audit
+        /// source or target location, and targetLocationId is the transfer target. No audit
         /// entry is written on this path.
         /// </summary>
-        public static void RegisterProductLocationMovements(string InOutMovement, int productId, int LocationId, string userId, float quantity, string orderRef, int locationId)
+        public static void RegisterProductLocationMovements(string InOutMovement, int productId, int LocationId, string userId, float quantity, string orderRef, int targetLocationId)
         {
             if (string.IsNullOrWhiteSpace(InOutMovement))
                 throw new Exception("Error");
@@ -293,7 +293,7 @@ namespace ASMS2.BL
                 try
                 {
                     var projectId = Sydevan.Asms2.Reservations.Project.ParseProjectId(orderRef);
-                    ItemLocationView.Move(LocationId, item, (int)quantity, locationId, userId, projectId, false, false, false);
+                    ItemLocationView.Move(LocationId, item, (int)quantity, targetLocationId, userId, projectId, false, false, false);
                 }
                 catch (Exception ex)
                 {
