@@ -326,8 +326,8 @@ namespace ASMS2.ClientSVC
                 throw new ArgumentNullException("user");
             }
 
-            var renderSW = new Stopwatch();
-            renderSW.Start();
+            var stopwatch = new Stopwatch();
+            stopwatch.Start();
             var list = GetDataList("ConfigurationSettings", user);
             var results = new List<ConfigurationSetting>();
             foreach (BindingRow br in list)
@@ -340,28 +340,28 @@ namespace ASMS2.ClientSVC
                     results.Add(cs);
                 }
             }
-            renderSW.Stop();
-            Logger.Debug("GetConfigurationSettingsForUser(" + user + ")=>" + renderSW.ElapsedMilliseconds.ToString() + "ms");
+            stopwatch.Stop();
+            Logger.Debug("GetConfigurationSettingsForUser(" + user + ")=>" + stopwatch.ElapsedMilliseconds.ToString() + "ms");
             return results;
         }
         public static string GetPropertySetCollapsedState(int id)
         {
-            var renderSW = new Stopwatch();
-            renderSW.Start();
-            var list = BL.ConfigurationSettings.GetPropertySetCollapsedState(id);
-            renderSW.Stop();
-            Logger.Debug("GetConfigurationSettings(" + id.ToString() + ")=>" + renderSW.ElapsedMilliseconds.ToString() + "ms");
-            return list;
+            var stopwatch = new Stopwatch();
+            stopwatch.Start();
+            var state = BL.ConfigurationSettings.GetPropertySetCollapsedState(id);
+            stopwatch.Stop();
+            Logger.Debug("GetConfigurationSettings(" + id.ToString() + ")=>" + stopwatch.ElapsedMilliseconds.ToString() + "ms");
+            return state;
         }
 
 
         public static BindingList GetProductLocations(int locationId)
         {
-            var renderSW = new Stopwatch();
-            renderSW.Start();
+            var stopwatch = new Stopwatch();
+            stopwatch.Start();
             var list = BindingList.Load(svc.GetProductLocations(locationId));
-            renderSW.Stop();
-            Logger.Debug("GetProductLocations(" + locationId.ToString() + ")=>" + renderSW.ElapsedMilliseconds.ToString() + "ms");
+            stopwatch.Stop();
+            Logger.Debug("GetProductLocations(" + locationId.ToString() + ")=>" + stopwatch.ElapsedMilliseconds.ToString() + "ms");
 
             return list;
         }
@@ -384,8 +384,8 @@ namespace ASMS2.ClientSVC
 
         public static BO.BindingList GetDataByIds(string view, string keyName, int[] IDs)
         {
-            var renderSW = new Stopwatch();
-            renderSW.Start();
+            var stopwatch = new Stopwatch();
+            stopwatch.Start();
             var data = svc.GetDataByIds(view, keyName, IDs);
             BO.BindingList result = new BO.BindingList();
             foreach (var row in data)
@@ -393,8 +393,8 @@ namespace ASMS2.ClientSVC
                 var br = new BO.BindingRow(row);
                 result.Add(br);
             }
-            renderSW.Stop();
-            Logger.Debug("GetDataByIds(" + string.Join(",", IDs.Select(x => x.ToString()).ToArray()) + ")=>" + renderSW.ElapsedMilliseconds.ToString() + "ms");
+            stopwatch.Stop();
+            Logger.Debug("GetDataByIds(" + string.Join(",", IDs.Select(x => x.ToString()).ToArray()) + ")=>" + stopwatch.ElapsedMilliseconds.ToString() + "ms");
 
             return result;
         }
@@ -414,10 +414,10 @@ namespace ASMS2.ClientSVC
 
         public static BO.BindingRow GetPropertySetValue(string namePropertySet, int id)
         {
-            var dt = svc.GetPropertySetValue(namePropertySet, id);
-            if (dt != null)
+            var values = svc.GetPropertySetValue(namePropertySet, id);
+            if (values != null)
             {
-                var br = new BO.BindingRow(dt);
+                var br = new BO.BindingRow(values);
                 return br;
             }
             else
