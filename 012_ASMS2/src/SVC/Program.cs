@@ -21,7 +21,7 @@ namespace ASMS2.SVC
 {
     public class BarcodeElementState
     {
-        protected string v;
+        protected string rawValue;
         protected string data;
         public bool required;
         public string defval = string.Empty;
@@ -44,11 +44,11 @@ namespace ASMS2.SVC
         public string Display { get => StringValue(required ? "?" : defval); }
         public virtual string StringValue(string defaults)
         {
-            if (string.IsNullOrEmpty(v) || IsTimeOut()) return defaults;
-            return SF.NZ(v);
+            if (string.IsNullOrEmpty(rawValue) || IsTimeOut()) return defaults;
+            return SF.NZ(rawValue);
         }
-        public int IntValue { get => SF.Int(v); }
-        public string Value { get => StringValue(defval); set => v = value; }
+        public int IntValue { get => SF.Int(rawValue); }
+        public string Value { get => StringValue(defval); set => rawValue = value; }
         public bool HasValue { get => !string.IsNullOrEmpty(Value); }
         /// <summary>
         /// Fields that are not required always count as valid.
@@ -79,7 +79,7 @@ namespace ASMS2.SVC
         }
         public void InitValue()
         {
-            v = null;
+            rawValue = null;
             appMessage = null;
             data = null;
             TimeStamp = DateTime.MinValue;
@@ -128,9 +128,9 @@ namespace ASMS2.SVC
         }
         public override string StringValue(string defaults)
         {
-            if (string.IsNullOrEmpty(v) || IsTimeOut()) return defaults;
+            if (string.IsNullOrEmpty(rawValue) || IsTimeOut()) return defaults;
             // For locations, Data is appended to the live value.
-            return SF.NZ(v) + Data;
+            return SF.NZ(rawValue) + Data;
         }
     }
 
