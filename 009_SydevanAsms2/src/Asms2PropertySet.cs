@@ -45,7 +45,7 @@ namespace Sydevan.Asms2
       get
       {
         var tableName = GetType().GetTableName();
-        return CacheFactory.Get<PropertySetTable>().Single(x => (x.Type == 0)
+        return CacheFactory.Get<PropertySetTable>().Single(x => (x.Type == PropertySetTable.EntityTypes.PROPERTYSET)
           && x.Name.Equals(tableName,StringComparison.InvariantCultureIgnoreCase));
       }
     }    

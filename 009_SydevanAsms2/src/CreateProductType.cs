@@ -21,7 +21,7 @@ namespace Sydevan.Asms2
     public IEnumerable<LookupItem> ParentProducts {
       get {
         return Asms2DbContext.GetThreadContext().Set<PropertySetTable>()
-          .Where(x => x.Type == 1).Select(x => new LookupItem() { Id = x.Id, Name = x.Name}).ToList();
+          .Where(x => x.Type == PropertySetTable.EntityTypes.PRODUCT).Select(x => new LookupItem() { Id = x.Id, Name = x.Name}).ToList();
       }
     }
 

@@ -58,13 +58,13 @@ namespace Sydevan.Asms2
         public static System.Collections.Generic.IEnumerable<string> ProductTypes =
             new[] { 0 }.SelectMany(_ =>
              from type in Asms2DbContext.GetThreadContext().Set<PropertySetTable>()
-                where (type.ViewName ?? "").Length == 0 && type.Type == 1
+                where (type.ViewName ?? "").Length == 0 && type.Type == PropertySetTable.EntityTypes.PRODUCT
                 orderby type.Name
                 select type.Name);
         public static System.Collections.Generic.IEnumerable<string> LocationTypes =
             new[] { 0 }.SelectMany(_ =>
              from type in Asms2DbContext.GetThreadContext().Set<PropertySetTable>()
-             where (type.ViewName ?? "").Length == 0 && type.Type == 2
+             where (type.ViewName ?? "").Length == 0 && type.Type == PropertySetTable.EntityTypes.LOCATION
              orderby type.Name
              select type.Name);
         public static System.Collections.Generic.IEnumerable<string> LookupTables =
@@ -116,22 +116,22 @@ namespace Sydevan.Asms2
             var lookupTables = Asms2DbContext.GetThreadContext().Set<LookupTable>().ToList()
                 .Select(x => new DropDownItem<string, string>(typeof(LookupTableItem).FullName + "[it.LookupTableId = " + x.Id.ToString() + "]", "LookupTable(" + x.Name + ")")).ToList();
             var propertySets = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 0)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.PROPERTYSET)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "PropertySet(" + x.Name + ")")).ToList();
             var products = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 1)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.PRODUCT)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Product(" + x.Name + ")")).ToList();
             var locations = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 2)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.LOCATION)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Location(" + x.Name + ")")).ToList();
             // In this list order keys are the bare type name with no id, so each type 4 row adds
             // an identical entry.
             var salesOrders = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 4)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.SALESORDER)
                 .Select(x => new DropDownItem<string, string>(typeof(SalesOrder).FullName, typeof(SalesOrder).Name)).ToList();
             // Type 5 rows are treated the same way, with the bare ProductionOrder key.
             var productionOrders = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 5)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.PRODUCTIONORDER)
                 .Select(x => new DropDownItem<string, string>(typeof(ProductionOrder).FullName, typeof(ProductionOrder).Name)).ToList();
 
             var Items =
@@ -154,23 +154,23 @@ namespace Sydevan.Asms2
         public static System.Collections.IEnumerable GetCustomEntityTypes()
         {
             var products = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 1)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.PRODUCT)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Product(" + x.Name + ")")).ToList();
             var locations = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 2)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.LOCATION)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Location(" + x.Name + ")")).ToList();
             // Type 6 rows are components and type 7 rows are operations.
             var components = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 6)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.COMPONENTTYPE)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Component(" + x.Name + ")")).ToList();
             var operations = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 7)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.OPERATIONTYPE)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Operation(" + x.Name + ")")).ToList();
             var salesOrders = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 4)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.SALESORDER)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "SalesOrder")).ToList();
             var productionOrders = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 5)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.PRODUCTIONORDER)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "ProductionOrder")).ToList();
 
             var Items =
@@ -192,25 +192,25 @@ namespace Sydevan.Asms2
             var lookupTables = Asms2DbContext.GetThreadContext().Set<LookupTable>().ToList()
                 .Select(x => new DropDownItem<string, string>(typeof(LookupTableItem).FullName + "[it.LookupTableId = " + x.Id.ToString() + "]", "LookupTable(" + x.Name + ")")).ToList();
             var propertySets = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 0)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.PROPERTYSET)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "PropertySet(" + x.Name + ")")).ToList();
             var products = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 1)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.PRODUCT)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Product(" + x.Name + ")")).ToList();
             var locations = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 2)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.LOCATION)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Location(" + x.Name + ")")).ToList();
             var components = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 6)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.COMPONENTTYPE)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Component(" + x.Name + ")")).ToList();
             var operations = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 7)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.OPERATIONTYPE)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Operation(" + x.Name + ")")).ToList();
             var salesOrders = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 4)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.SALESORDER)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "SalesOrder")).ToList();
             var productionOrders = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 5)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.PRODUCTIONORDER)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "ProductionOrder")).ToList();
 
             // Fixed entries are keyed by full name so that ParseDataType's exact-match branches
@@ -260,25 +260,25 @@ namespace Sydevan.Asms2
             var lookupTables = Asms2DbContext.GetThreadContext().Set<LookupTable>().ToList()
                 .Select(x => new DropDownItem<string, string>(typeof(LookupTableItem).FullName + "[it.LookupTableId = " + x.Id.ToString() + "]", "LookupTable(" + x.Name + ")")).ToList();
             var propertySets = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 0)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.PROPERTYSET)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "PropertySet(" + x.Name + ")")).ToList();
             var products = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 1)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.PRODUCT)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Product(" + x.Name + ")")).ToList();
             var locations = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 2)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.LOCATION)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Location(" + x.Name + ")")).ToList();
             var components = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 6)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.COMPONENTTYPE)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Component(" + x.Name + ")")).ToList();
             var operations = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 7)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.OPERATIONTYPE)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "Operation(" + x.Name + ")")).ToList();
             var salesOrders = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 4)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.SALESORDER)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "SalesOrder")).ToList();
             var productionOrders = Asms2DbContext.GetThreadContext().Set<PropertySetTable>().ToList()
-                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == 5)
+                .Where(x => (x.ViewName ?? "").Length == 0 && x.Type == PropertySetTable.EntityTypes.PRODUCTIONORDER)
                 .Select(x => new DropDownItem<string, string>(GetPropertySetStringKey(x), "ProductionOrder")).ToList();
 
             var Items =
@@ -406,7 +406,7 @@ namespace Sydevan.Asms2
                 // First throws InvalidOperationException if the cache holds no row with this id
                 // and matching Type. Each kind of key is checked against its own Type code: 0
                 // here, then 1, 2, 4, 5, 9, 7 and 6 below.
-                return CacheFactory.Get<PropertySetTable>().First(x => x.Id == id && x.Type == 0).GetEntityType();
+                return CacheFactory.Get<PropertySetTable>().First(x => x.Id == id && x.Type == PropertySetTable.EntityTypes.PROPERTYSET).GetEntityType();
             }
             else if (typeName.StartsWith(typeof(Product).FullName + "["))
             {
@@ -414,37 +414,37 @@ namespace Sydevan.Asms2
                 // for the same reason as in ParseDataTypeId. The same rule applies to each
                 // bracketed branch below.
                 int id = int.Parse(NonDigit.Replace(typeName.Substring(typeof(Product).FullName.Length), ""));
-                return CacheFactory.Get<PropertySetTable>().First(x => x.Id == id && x.Type == 1).GetEntityType();
+                return CacheFactory.Get<PropertySetTable>().First(x => x.Id == id && x.Type == PropertySetTable.EntityTypes.PRODUCT).GetEntityType();
             }
             else if (typeName.StartsWith(typeof(Location).FullName + "["))
             {
                 int id = int.Parse(NonDigit.Replace(typeName.Substring(typeof(Location).FullName.Length), ""));
-                return CacheFactory.Get<PropertySetTable>().First(x => x.Id == id && x.Type == 2).GetEntityType();
+                return CacheFactory.Get<PropertySetTable>().First(x => x.Id == id && x.Type == PropertySetTable.EntityTypes.LOCATION).GetEntityType();
             }
             else if (typeName.StartsWith(typeof(SalesOrder).FullName + "["))
             {
                 int id = int.Parse(NonDigit.Replace(typeName.Substring(typeof(SalesOrder).FullName.Length), ""));
-                return CacheFactory.Get<PropertySetTable>().First(x => x.Id == id && x.Type == 4).GetEntityType();
+                return CacheFactory.Get<PropertySetTable>().First(x => x.Id == id && x.Type == PropertySetTable.EntityTypes.SALESORDER).GetEntityType();
             }
             else if (typeName.StartsWith(typeof(ProductionOrder).FullName + "["))
             {
                 int id = int.Parse(NonDigit.Replace(typeName.Substring(typeof(ProductionOrder).FullName.Length), ""));
-                return CacheFactory.Get<PropertySetTable>().First(x => x.Id == id && x.Type == 5).GetEntityType();
+                return CacheFactory.Get<PropertySetTable>().First(x => x.Id == id && x.Type == PropertySetTable.EntityTypes.PRODUCTIONORDER).GetEntityType();
             }
             else if (typeName.StartsWith(typeof(Layout).FullName + "["))
             {
                 int id = int.Parse(NonDigit.Replace(typeName.Substring(typeof(Layout).FullName.Length), ""));
-                return CacheFactory.Get<PropertySetTable>().First(x => x.Id == id && x.Type == 9).GetEntityType();
+                return CacheFactory.Get<PropertySetTable>().First(x => x.Id == id && x.Type == PropertySetTable.EntityTypes.LAYOUT).GetEntityType();
             }
             else if (typeName.StartsWith(typeof(Operation).FullName + "["))
             {
                 int id = int.Parse(NonDigit.Replace(typeName.Substring(typeof(Operation).FullName.Length), ""));
-                return CacheFactory.Get<PropertySetTable>().First(x => x.Id == id && x.Type == 7).GetEntityType();
+                return CacheFactory.Get<PropertySetTable>().First(x => x.Id == id && x.Type == PropertySetTable.EntityTypes.OPERATIONTYPE).GetEntityType();
             }
             else if (typeName.StartsWith(typeof(Component).FullName + "["))
             {
                 int id = int.Parse(NonDigit.Replace(typeName.Substring(typeof(Component).FullName.Length), ""));
-                return CacheFactory.Get<PropertySetTable>().First(x => x.Id == id && x.Type == 6).GetEntityType();
+                return CacheFactory.Get<PropertySetTable>().First(x => x.Id == id && x.Type == PropertySetTable.EntityTypes.COMPONENTTYPE).GetEntityType();
             }
             else if (typeName.StartsWith(typeof(LookupTableItem).FullName + "["))
             {
@@ -475,35 +475,35 @@ namespace Sydevan.Asms2
         /// </summary>
         internal static string GetPropertySetStringKey(PropertySetTable ps)
         {
-            if (ps.Type == 0)
+            if (ps.Type == PropertySetTable.EntityTypes.PROPERTYSET)
             {
                 return "PropertySet(" + ps.Id.ToString() + ")";
             }
-            else if (ps.Type == 1)
+            else if (ps.Type == PropertySetTable.EntityTypes.PRODUCT)
             {
                 return typeof(Product).FullName + "[it.TypeId = " + ps.Id.ToString() + "]";
             }
-            else if (ps.Type == 2)
+            else if (ps.Type == PropertySetTable.EntityTypes.LOCATION)
             {
                 return typeof(Location).FullName + "[it.TypeId = " + ps.Id.ToString() + "]";
             }
-            else if (ps.Type == 6)
+            else if (ps.Type == PropertySetTable.EntityTypes.COMPONENTTYPE)
             {
                 return typeof(Component).FullName + "[it.TypeId = " + ps.Id.ToString() + "]";
             }
-            else if (ps.Type == 7)
+            else if (ps.Type == PropertySetTable.EntityTypes.OPERATIONTYPE)
             {
                 return typeof(Operation).FullName + "[it.TypeId = " + ps.Id.ToString() + "]";
             }
-            else if (ps.Type == 4)
+            else if (ps.Type == PropertySetTable.EntityTypes.SALESORDER)
             {
                 return typeof(SalesOrder).FullName + "[it.TypeId = " + ps.Id.ToString() + "]";
             }
-            else if (ps.Type == 5)
+            else if (ps.Type == PropertySetTable.EntityTypes.PRODUCTIONORDER)
             {
                 return typeof(ProductionOrder).FullName + "[it.TypeId = " + ps.Id.ToString() + "]";
             }
-            else if (ps.Type == 9)
+            else if (ps.Type == PropertySetTable.EntityTypes.LAYOUT)
             {
                 return typeof(Layout).FullName + "[it.TypeId = " + ps.Id.ToString() + "]";
             }

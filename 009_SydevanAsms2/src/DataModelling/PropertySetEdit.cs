@@ -37,10 +37,10 @@ namespace Sydevan.Asms2.DataModelling
         static PropertySetEdit()
         {
             // These options only apply to sets of Type 0 and are hidden for every other type.
-            Context.AddVisibilityRule<PropertySetEdit>(x => x.AllowUsersToEditValues, x => x.Type == 0);
-            Context.AddVisibilityRule<PropertySetEdit>(x => x.AllowUsersToDeleteValues, x => x.Type == 0);
-            Context.AddVisibilityRule<PropertySetEdit>(x => x.AllowCustomValues, x => x.Type == 0);
-            Context.AddVisibilityRule<PropertySetEdit>(x => x.HasName, x => x.Type == 0);
+            Context.AddVisibilityRule<PropertySetEdit>(x => x.AllowUsersToEditValues, x => x.Type == PropertySetTable.EntityTypes.PROPERTYSET);
+            Context.AddVisibilityRule<PropertySetEdit>(x => x.AllowUsersToDeleteValues, x => x.Type == PropertySetTable.EntityTypes.PROPERTYSET);
+            Context.AddVisibilityRule<PropertySetEdit>(x => x.AllowCustomValues, x => x.Type == PropertySetTable.EntityTypes.PROPERTYSET);
+            Context.AddVisibilityRule<PropertySetEdit>(x => x.HasName, x => x.Type == PropertySetTable.EntityTypes.PROPERTYSET);
             Context.AddVisibilityRule<PropertySetEdit>(x => x.NameFormula, x => x.HasName ?? false);
 
             Context.AddReadOnlyRule<PropertySetEdit>(x => x.AllowUsersToEditValues, x => !(x.HasName ?? false));
@@ -196,7 +196,7 @@ namespace Sydevan.Asms2.DataModelling
                 dbps.RowValidationCondition = this.RowValidationCondition;
                 dbps.HasName = this.HasName;
 
-                if (this.forceSaveName && dbps.Type == 0 && !String.IsNullOrEmpty(dbps.NameFormula))
+                if (this.forceSaveName && dbps.Type == PropertySetTable.EntityTypes.PROPERTYSET && !String.IsNullOrEmpty(dbps.NameFormula))
                 {
                     // Evaluates the formula on every row of the table called Name and
                     // groups the results; for example rows 4 and 9 both producing "A" stop
@@ -220,11 +220,11 @@ namespace Sydevan.Asms2.DataModelling
                 if (this.forceSaveName)
                 {
 
-                    if (dbps.Type == 0)
+                    if (dbps.Type == PropertySetTable.EntityTypes.PROPERTYSET)
                     {
                         ctx.UpdatePropertySetNames(ctx, dbps.GetEntityType());
                     }
-                    else if (dbps.Type == 1)
+                    else if (dbps.Type == PropertySetTable.EntityTypes.PRODUCT)
                     {
                         ctx.UpdateProductTypeNames(ctx, dbps.Id, dbps.NameFormula);
                     }
@@ -232,7 +232,7 @@ namespace Sydevan.Asms2.DataModelling
 
                 result = ctx.SaveChanges();
 
-                if (dbps.Type == 0)
+                if (dbps.Type == PropertySetTable.EntityTypes.PROPERTYSET)
                 {
                     // Only Type 0 sets have a cache keyed by the set name.
                     CacheFactory.Invalidate(dbps.Name);

@@ -103,17 +103,17 @@ namespace Sydevan.Asms2.Delete
                 if (id > 0)
                 {
                     var pst = Asms2DbContext.GetThreadContext().Find<PropertySetTable>(id);
-                    if (pst.Type == 0)
+                    if (pst.Type == PropertySetTable.EntityTypes.PROPERTYSET)
                     {
                         q = Asms2DbContext.GetThreadContext().Set(pst.Name);
                     }
-                    else if (pst.Type == 1)
+                    else if (pst.Type == PropertySetTable.EntityTypes.PRODUCT)
                     {
                         q = Asms2DbContext.GetThreadContext().Set<Product>()
                         .Where(x => x.TypeId == id)
                         .Rewrite();
                     }
-                    else if (pst.Type == 2)
+                    else if (pst.Type == PropertySetTable.EntityTypes.LOCATION)
                     {
                         q = Asms2DbContext.GetThreadContext().Set<Location>()
                         .Where(x => x.TypeId == id)

@@ -133,15 +133,15 @@ namespace Sydevan.Asms2.ImportExport
                     // Type 0 is queried by table name. Types 1 and 2 are products and locations
                     // narrowed to this data type id. Any other value must match one of the
                     // production entity types, or the method throws.
-                    if (ptt.Type == 0)
+                    if (ptt.Type == PropertySetTable.EntityTypes.PROPERTYSET)
                     {
                         data = Asms2DbContext.GetThreadContext().Set(ptt.Name);
                     }
-                    else if (ptt.Type == 1)
+                    else if (ptt.Type == PropertySetTable.EntityTypes.PRODUCT)
                     {
                         data = Asms2DbContext.GetThreadContext().Set<Product>().Where(x => x.TypeId == dataTypeId).Rewrite();
                     }
-                    else if (ptt.Type == 2)
+                    else if (ptt.Type == PropertySetTable.EntityTypes.LOCATION)
                     {
                         data = Asms2DbContext.GetThreadContext().Set<Location>().Where(x => x.TypeId == dataTypeId).Rewrite();
                     }

@@ -268,7 +268,7 @@ DELETE FROM Layouts where IdPO = {0};
         public override PropertySetTable PropertySet
         {
             // Single throws unless exactly one cached property set has this type.
-            get { return CacheFactory.Get<PropertySetTable>().Single(x => x.Type == 5); }
+            get { return CacheFactory.Get<PropertySetTable>().Single(x => x.Type == PropertySetTable.EntityTypes.PRODUCTIONORDER); }
         }
 
         #endregion

@@ -68,7 +68,7 @@ namespace Sydevan.Asms2.Production
 
         public override PropertySetTable PropertySet
         {
-            get { return CacheFactory.Get<PropertySetTable>().Single(x => x.Type == 4); }
+            get { return CacheFactory.Get<PropertySetTable>().Single(x => x.Type == PropertySetTable.EntityTypes.SALESORDER); }
         }
 
         #endregion
@@ -109,7 +109,7 @@ delete from Components where IdProject={0}
 
         public class Metadata
         {
-            public static string SalesOrder { get { return Languages.Translate("PropertySet", CacheFactory.Get<PropertySetTable>().Single(x => x.Type == 4).Id); } }
+            public static string SalesOrder { get { return Languages.Translate("PropertySet", CacheFactory.Get<PropertySetTable>().Single(x => x.Type == PropertySetTable.EntityTypes.SALESORDER).Id); } }
         }
 
         #endregion

@@ -43,13 +43,13 @@ namespace Sydevan.Asms2.Reports
             // Property set type 1 means product report, 2 location report, as compared below; a
             // missing set is neither.
             var ps = CacheFactory.Get<PropertySetTable>(PropSetId ?? 0);
-            return ps != null && ps.Type == 1;
+            return ps != null && ps.Type == PropertySetTable.EntityTypes.PRODUCT;
         }
 
         public bool IsLocationReport()
         {
             var ps = CacheFactory.Get<PropertySetTable>(PropSetId ?? 0);
-            return ps != null && ps.Type == 2;
+            return ps != null && ps.Type == PropertySetTable.EntityTypes.LOCATION;
         }
 
         [NotMapped]
