@@ -1094,7 +1094,7 @@ namespace ASMS2.SVC
                     ShortMsg = Languages.GetLocalizedString("quantity") + "?";
                 }
             }
-            else if (NeedsConfirm && ReceptionState == 4)
+            else if (NeedsConfirm && ReceptionState == (int)any_action.input)
             {
                 Msg = Languages.GetLocalizedString("quantity") + "?";
                 ShortMsg = Languages.GetLocalizedString("quantity") + "?";
