@@ -512,7 +512,7 @@ namespace Sydevan.Rest
                     }
                     catch (Exception ex)
                     {
-                        context.Response.StatusCode = 500;
+                        context.Response.StatusCode = (int)HttpStatusCode.InternalServerError;
                         while (ex.InnerException != null)
                         {
                             ex = ex.InnerException;
