@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using Sydevan.Data;
@@ -35,7 +34,6 @@ namespace Sydevan.Asms2
                 var query = m_Factory();
                 IEnumerator enumerator = null;
 
-                Stopwatch stopwatch = Stopwatch.StartNew();
                 var nameMapping = new Dictionary<PropertyInfo, PropertyInfo>();
 
                 if (query is IQueryable)

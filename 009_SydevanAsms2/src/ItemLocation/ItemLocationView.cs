@@ -240,7 +240,6 @@ namespace Sydevan.Asms2.ItemLocation
 
 			using (var context = Asms2DbContext.CreateContext())
 			{
-				System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();
                 using (var transaction = context.Database.BeginTransaction(System.Data.IsolationLevel.ReadCommitted))
                 {
                     if (srcLocationId != null)

@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.DataAnnotations;
 using System.ComponentModel.DataAnnotations.Schema;
-using System.Diagnostics;
 using System.Linq;
 using static ASMS2.Common.Logger;
 using System.Collections.Concurrent;
@@ -1232,8 +1231,6 @@ namespace Sydevan.Asms2.Sync
                     {
                         try
                         {
-                            Stopwatch sw = Stopwatch.StartNew();
-
                             SyncNow(next.Id);
 
                             Info("Synced Profile Id: " + next.Id);
