@@ -172,10 +172,7 @@ namespace Sydevan.Asms2
 
 		public override BusinessEntity Copy()
 		{
-			var copy = base.Copy();
-
-
-			return copy;
+			return base.Copy();
 		}
 	}
 }

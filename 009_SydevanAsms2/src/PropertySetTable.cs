@@ -438,8 +438,7 @@ namespace Sydevan.Asms2
             {
                 var type = Metadata.ParseDataType(typeName);
                 var entityRules = Context.GetRules(type);
-                var x = entityRules.GetVisibleProperties().Select(x => x.Name).Union(GetDefinedProperties(entityRules.EntityType, moduleName));
-                return x;
+                return entityRules.GetVisibleProperties().Select(x => x.Name).Union(GetDefinedProperties(entityRules.EntityType, moduleName));
             }
 
             // Lookup item type names carry the lookup table id; only Label is always shown, Code

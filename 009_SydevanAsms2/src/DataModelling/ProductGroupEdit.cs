@@ -80,8 +80,7 @@ namespace Sydevan.Asms2.DataModelling
                     newLabel.FKId = Id;
                 }
 
-                var result = context.SaveChanges();
-                return result;
+                return context.SaveChanges();
             }
         }
     }

@@ -253,9 +253,7 @@ namespace Sydevan.Asms2.Export
                         prop.Expression = item.Value;
                     }
 
-                    int res = db.SaveChanges();
-
-                    return res;
+                    return db.SaveChanges();
                 }
                 catch
                 {

@@ -79,8 +79,7 @@ namespace Sydevan.Asms2.Export
                 // before the count is returned.
                 using (var writer = new StreamWriter(File.Create(FileName), System.Text.Encoding.UTF8))
                 {
-                    var count = Format.Save(writer, this.Items);
-                    return count;
+                    return Format.Save(writer, this.Items);
                 }
             }
             else

@@ -106,8 +106,7 @@ namespace Sydevan.Asms2.Reservations
             get
             {
                 // Counts each product once, however many reservation rows it has.
-                var l = ReservationView.CreateQuery().Where(x => x.ProjectId == Id).Select(x => x.ProductId).Distinct().Count();
-                return l;
+                return ReservationView.CreateQuery().Where(x => x.ProjectId == Id).Select(x => x.ProductId).Distinct().Count();
             }
         }
         [NotMapped]
@@ -116,8 +115,7 @@ namespace Sydevan.Asms2.Reservations
             get
             {
                 // Sum yields null when the project has no rows, reported as 0.
-                var l = ReservationView.CreateQuery().Where(x => x.ProjectId == Id).Sum(x => (int?)x.Quantity) ?? 0;
-                return l;
+                return ReservationView.CreateQuery().Where(x => x.ProjectId == Id).Sum(x => (int?)x.Quantity) ?? 0;
             }
         }
 

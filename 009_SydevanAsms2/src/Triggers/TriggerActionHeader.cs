@@ -147,9 +147,7 @@ namespace Sydevan.Asms2.Triggers
                         mapping.Expression = item.Value;
                     }
 
-                    var result = db.SaveChanges();
-
-                    return result;
+                    return db.SaveChanges();
                 }
                 catch
                 {

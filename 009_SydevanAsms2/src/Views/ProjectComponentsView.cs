@@ -154,8 +154,7 @@ public abstract class ProjectComponentsView : BusinessEntityView
 
         // Column list first, then the FROM and every join gathered above, in the order they were
         // appended.
-        var sqlQuery = "SELECT " + string.Join("\r\n, ", columnDefinitions) + subQuerySql;
-        return sqlQuery;
+        return "SELECT " + string.Join("\r\n, ", columnDefinitions) + subQuerySql;
     }
 
     [Key]

@@ -116,8 +116,7 @@ group by a.ProductId) tr ON ts.Id = tr.ProductId");
         // gives 6; it can go negative.
         columnDefinitions.Add($"ts.LocationId, tl.Name as LocationName, tl.ParentId as ParentLocationId, ts.Quantity, IsNull(tr.Quantity, 0) as TotalReservedQuantity, ts.Quantity - IsNull(tr.Quantity, 0) as AvailableQuantity");
 
-        var sqlQuery = "SELECT " + string.Join("\r\n, ", columnDefinitions) + subQuerySql;
-        return sqlQuery;
+        return "SELECT " + string.Join("\r\n, ", columnDefinitions) + subQuerySql;
     }
 
     /// <summary>

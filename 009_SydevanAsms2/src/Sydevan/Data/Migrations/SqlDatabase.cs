@@ -200,8 +200,7 @@ namespace Sydevan.Data.Migrations
                     {
                         using (var command = connection.CreateCommand())
                         {
-                            T result = fn(command);
-                            return result;
+                            return fn(command);
                         }
                     }
                 }

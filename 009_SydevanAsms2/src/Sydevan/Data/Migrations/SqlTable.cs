@@ -106,9 +106,7 @@ namespace Sydevan.Data.Migrations
         public SqlTable Clone()
         {
             var sql = JsonConvert.SerializeObject(this);
-            var t = JsonConvert.DeserializeObject<SqlTable>(sql);
-
-            return t;
+            return JsonConvert.DeserializeObject<SqlTable>(sql);
         }
 
         public bool IsMatch(string name, string schema = null)
