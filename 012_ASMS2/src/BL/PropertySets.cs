@@ -30,9 +30,7 @@ namespace ASMS2.BL
         {
             var _Return = dal.DeletePropertyOfPropertySet(PropSetId, PropertyId);
 
-            var x = new { PropertySetId = PropSetId, PropertyId = PropertyId, Result = _Return };
-
-            Audit.AddAsync(BO.EF.AuditEntryType.PropertyDeleted, x);
+            Audit.AddAsync(BO.EF.AuditEntryType.PropertyDeleted, new { PropertySetId = PropSetId, PropertyId = PropertyId, Result = _Return });
             
             return _Return;
         }
@@ -45,8 +43,7 @@ namespace ASMS2.BL
             // The cache entry is cleared before the update is written.
             InvalidateCachedPropertySet(PropSetId);
             var _Return = dal.UpdatePropertyOfPropertySet(PropSetId, Prop);
-            var x = new { PropertySetId = PropSetId, Property = Prop, Result = _Return };
-            Audit.AddAsync(BO.EF.AuditEntryType.PropertyUpdated, x);
+            Audit.AddAsync(BO.EF.AuditEntryType.PropertyUpdated, new { PropertySetId = PropSetId, Property = Prop, Result = _Return });
 
             return _Return;
         }
