@@ -157,8 +157,7 @@ namespace ASMS2.ClientSVC
             var list = new BO.BindingList();
             foreach (var dic in data)
             {
-                var br = new BO.BindingRow(dic);
-                list.Add(br);
+                list.Add(new BO.BindingRow(dic));
             }
             return list;
         }
@@ -248,8 +247,7 @@ namespace ASMS2.ClientSVC
             var list = new BO.BindingList();
             foreach (var dic in data)
             {
-                var br = new BO.BindingRow(dic);
-                list.Add(br);
+                list.Add(new BO.BindingRow(dic));
             }
 
             return new BO.Locations(list);
@@ -390,8 +388,7 @@ namespace ASMS2.ClientSVC
             BO.BindingList result = new BO.BindingList();
             foreach (var row in data)
             {
-                var br = new BO.BindingRow(row);
-                result.Add(br);
+                result.Add(new BO.BindingRow(row));
             }
             stopwatch.Stop();
             Logger.Debug("GetDataByIds(" + string.Join(",", IDs.Select(x => x.ToString()).ToArray()) + ")=>" + stopwatch.ElapsedMilliseconds.ToString() + "ms");
@@ -405,8 +402,7 @@ namespace ASMS2.ClientSVC
             var result = new BO.BindingList();
             foreach (var row in data)
             {
-                var br = new BO.BindingRow(row);
-                result.Add(br);
+                result.Add(new BO.BindingRow(row));
             }
 
             return result;
@@ -417,8 +413,7 @@ namespace ASMS2.ClientSVC
             var values = svc.GetPropertySetValue(namePropertySet, id);
             if (values != null)
             {
-                var br = new BO.BindingRow(values);
-                return br;
+                return new BO.BindingRow(values);
             }
             else
             {
