@@ -224,28 +224,28 @@ namespace ASMS2.BL
                 // through to later handlers.
                 if (bc.StartsWith(this.prefix))
                 {
-                    var tmp = bc.Substring(this.prefix.Length);
+                    var data = bc.Substring(this.prefix.Length);
                     // strip other prefixes
-                    int index = tmp.IndexOf(this.prefix[0]);
+                    int index = data.IndexOf(this.prefix[0]);
                     if (index >= 0)
                     {
-                        tmp = tmp.Remove(index);
+                        data = data.Remove(index);
                     }
                     // acomodarea de ce e mai sus
                     if (prefix.StartsWith(BCHandler.GetPrefixFromConfig(PARAM_BCRINDEX_NAME)))
                     {
                         // prelucrarea barcode-urilor cu prefix
-                        var hph = ASMS2.Common.ConfigManager.BarcodeHashPrefix;
-                        if (!string.IsNullOrWhiteSpace(hph))
+                        var hashPrefix = ASMS2.Common.ConfigManager.BarcodeHashPrefix;
+                        if (!string.IsNullOrWhiteSpace(hashPrefix))
                         {
-                            int index2 = tmp.IndexOf(hph);
-                            if (index2 > 0)
+                            int hashIndex = data.IndexOf(hashPrefix);
+                            if (hashIndex > 0)
                             {
-                                tmp = tmp.Remove(index2);
+                                data = data.Remove(hashIndex);
                             }
                         }
                     }
-                    return this.del(tmp, this.prefix);
+                    return this.del(data, this.prefix);
                 }
                 return false;
             }
@@ -389,12 +389,12 @@ namespace ASMS2.BL
         /// </summary>
         public static bool IgnoreScanIfRepeated(string text)
         {
-            var hashPfix = BCHandler.GetPrefixFromConfig(BarcodeASMS.PARAM_BCRINDEX_NAME);
+            var indexPrefix = BCHandler.GetPrefixFromConfig(BarcodeASMS.PARAM_BCRINDEX_NAME);
             // If the index prefix setting is null, StartsWith throws; an empty prefix matches
             // every text.
-            if (text.StartsWith(hashPfix, StringComparison.OrdinalIgnoreCase))
+            if (text.StartsWith(indexPrefix, StringComparison.OrdinalIgnoreCase))
             {
-                var rest = text.Substring(hashPfix.Length);
+                var rest = text.Substring(indexPrefix.Length);
                 var idx = rest.IndexOf(ConfigManager.BarcodeHashPrefix);
                 return (idx > 0 && idx < rest.Length - 1);
             }
