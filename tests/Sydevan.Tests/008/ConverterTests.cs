@@ -6,7 +6,7 @@ using System.Text;
 using System.Xml.Linq;
 using Xunit;
 
-namespace Sydevan.Tests.R008
+namespace Sydevan.Tests._008
 {
   [Collection("Console")]
   public class ConverterTests
