@@ -15,8 +15,6 @@ namespace ASMS2.Common
 
         private readonly BlockingCollection<T> queue;
 
-        private bool complete = false;
-
         public int Count 
         {
             get { 
@@ -46,7 +44,6 @@ namespace ASMS2.Common
 
         public void Complete()
         {
-            complete = true;
             queue.CompleteAdding();
         }
     }
