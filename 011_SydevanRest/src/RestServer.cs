@@ -49,7 +49,8 @@ namespace Sydevan.Rest
 
             app.Use(ProcessRequest);
 
-            app.StartAsync();
+            // Waits until the server listens, so a port that cannot be bound fails Start.
+            app.StartAsync().GetAwaiter().GetResult();
         }
 
         static List<Tuple<PathString, Func<HttpContext, IAction>>> handlers = new List<Tuple<PathString, Func<HttpContext, IAction>>>();
@@ -175,7 +176,14 @@ namespace Sydevan.Rest
 
         private static void ProcessAction(HttpContext context, IAction action)
         {
-            var fileName = context.Request.Query["fileName"];
+            string fileName = context.Request.Query["fileName"];
+
+            // The copy is written only inside the working folder; a name that leads out of it is
+            // ignored.
+            if (!String.IsNullOrWhiteSpace(fileName) && !Path.GetFullPath(fileName).StartsWith(Path.GetFullPath("." + Path.DirectorySeparatorChar), StringComparison.OrdinalIgnoreCase))
+            {
+                fileName = null;
+            }
 
             string accept = context.Request.Query["accept"].ToString();
 
@@ -194,6 +202,7 @@ namespace Sydevan.Rest
             var sw = Stopwatch.StartNew();
 
             object data = null;
+            string error = null;
 
             try
             {
@@ -330,6 +339,8 @@ namespace Sydevan.Rest
 
                 Logger?.Invoke(ex);
 
+                context.Response.StatusCode = (int)HttpStatusCode.InternalServerError;
+                error = ex.Message;
                 data =
                     new[]
                     {
@@ -348,7 +359,7 @@ namespace Sydevan.Rest
 
                 using (var writer = new StreamWriter(context.Response.Body, Encoding.UTF8))
                 {
-                    writer.Write(data.ToString());
+                    writer.Write(error ?? data?.ToString());
                 }
 
                 return;

@@ -26,6 +26,7 @@ namespace Sydevan.Tests.SydevanRest
     {
         public string Name { get; set; }
         public decimal? Limit { get; set; }
+        public string FileName { get; set; }
         public List<Row> Body { get; set; }
     }
 
@@ -60,6 +61,8 @@ namespace Sydevan.Tests.SydevanRest
             RestServer.AddActionsHandler("/body", rest => new TestAction { Run = a => a.Body });
             RestServer.AddActionsHandler("/html", rest => new TestAction { ContentType = "text/html", Run = a => "<p>" + a.Name + "</p>" });
             RestServer.AddActionsHandler("/fail", rest => new TestAction { Run = a => throw new InvalidOperationException("boom", new Exception("inner boom")) });
+            RestServer.AddActionsHandler("/htmlfail", rest => new TestAction { ContentType = "text/html", Run = a => throw new InvalidOperationException("html boom") });
+            RestServer.AddActionsHandler("/htmlnone", rest => new TestAction { ContentType = "text/html", Run = a => null });
             // Request logging would go to the console, which other tests capture.
             Environment.SetEnvironmentVariable("Logging__LogLevel__Default", "Warning");
             RestServer.Start(port);
@@ -174,6 +177,14 @@ namespace Sydevan.Tests.SydevanRest
             var error = Data("fail?accept=json").Single();
             Assert.True((bool)error["Error"]);
             Assert.Equal("inner boom", (string)error["Message"]);
+            Assert.Equal(HttpStatusCode.InternalServerError, Send("fail?accept=json").StatusCode);
+
+            var raw = Send("htmlfail");
+            Assert.Equal(HttpStatusCode.InternalServerError, raw.StatusCode);
+            Assert.Equal("html boom", raw.Content.ReadAsStringAsync().Result);
+            raw = Send("htmlnone");
+            Assert.Equal(HttpStatusCode.OK, raw.StatusCode);
+            Assert.Equal("", raw.Content.ReadAsStringAsync().Result);
 
             RestServer.ValidLicense = () => false;
             try
@@ -186,6 +197,31 @@ namespace Sydevan.Tests.SydevanRest
             {
                 RestServer.ValidLicense = null;
             }
+        }
+
+        [Fact]
+        public void AnswerCopyIsWrittenOnlyInsideTheWorkingFolder()
+        {
+            var inside = "copy-" + Guid.NewGuid().ToString("N") + ".json";
+            var outside = System.IO.Path.Combine(System.IO.Path.GetTempPath(), inside);
+            try
+            {
+                Assert.Equal("n1", (string)Data("args?Name=n1&accept=json&fileName=" + inside)["Name"]);
+                Assert.Contains("n1", System.IO.File.ReadAllText(inside));
+                Assert.Equal("n1", (string)Data("args?Name=n1&accept=json&fileName=" + Uri.EscapeDataString(outside))["Name"]);
+                Assert.False(System.IO.File.Exists(outside));
+            }
+            finally
+            {
+                System.IO.File.Delete(inside);
+                System.IO.File.Delete(outside);
+            }
+        }
+
+        [Fact]
+        public void StartFailsWhenThePortIsTaken()
+        {
+            Assert.ThrowsAny<Exception>(() => RestServer.Start(client.BaseAddress.Port));
         }
     }
 
