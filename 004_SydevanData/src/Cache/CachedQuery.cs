@@ -89,9 +89,9 @@ namespace Sydevan.Data.Cache
             this.OnBusyChanged();
             try
             {
-                // Builds a textual filter by pairing primary keys with values in order, e.g. "Id =
-                // 5". Extra keys or values beyond the shorter list are ignored.
-                var item = DynamicDbContext.GetThreadContext().SetNoInclude(this.ItemType).Where(string.Join(" And ", Pk.Zip(key, (k, v) => k.Name + " = " + (v == null ? null : v.ToString())))).FirstOrDefault<BusinessEntity>();
+                // Builds a filter by pairing primary keys with values in order, e.g. "Id = ?" with 5
+                // as its parameter. Extra keys or values beyond the shorter list are ignored.
+                var item = DynamicDbContext.GetThreadContext().SetNoInclude(this.ItemType).Where(string.Join(" And ", Pk.Zip(key, (k, v) => k.Name + " = ?")), key.Take(Pk.Length).ToArray()).FirstOrDefault<BusinessEntity>();
                 if (item != null)
                 {
                     items[item.GetEntityKey()] = item;

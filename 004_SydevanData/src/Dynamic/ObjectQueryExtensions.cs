@@ -36,15 +36,15 @@ namespace Sydevan.Data.Dynamic
         }
 
         /// <summary>
-        /// Appends the parsed criteria as a Where clause; a null, empty or whitespace filter leaves
-        /// the query unchanged.
+        /// Appends the parsed criteria as a Where clause, with parameters for its ? marks; a null,
+        /// empty or whitespace filter leaves the query unchanged.
         /// </summary>
-        public static IQueryable Where(this IQueryable query, string filter)
+        public static IQueryable Where(this IQueryable query, string filter, params object[] parameters)
         {
             if (!string.IsNullOrWhiteSpace(filter))
             {
                 var converter = new CriteriaToEFExpressionConverter();
-                query = CriteriaToQueryableExtender.AppendWhere(query, converter, CriteriaOperator.Parse(filter));
+                query = CriteriaToQueryableExtender.AppendWhere(query, converter, CriteriaOperator.Parse(filter, parameters));
             }
             return query;
         }

@@ -277,6 +277,8 @@ namespace Sydevan.Data.Formats
             }
             var count = 0;
             var first = this.ColumnsInFirstRow;
+            // A parser made for a custom separator writes that separator, as Parse splits on it.
+            var split = String.IsNullOrEmpty(this.Separator) ? this.ColumnSplitChar.ToString() : this.Separator;
 
             foreach (var item in items)
             {
@@ -304,7 +306,7 @@ namespace Sydevan.Data.Formats
                     {
                         if (i > 0)
                         {
-                            writer.Write(this.ColumnSplitChar);
+                            writer.Write(split);
                         }
                         writer.Write(Stringify(columns[i]));
                     }
@@ -319,7 +321,7 @@ namespace Sydevan.Data.Formats
                     {
                         if (i > 0)
                         {
-                            writer.Write(this.ColumnSplitChar);
+                            writer.Write(split);
                         }
                         writer.Write(Stringify(dict[columns[i]]));
                     }
@@ -331,7 +333,7 @@ namespace Sydevan.Data.Formats
                     {
                         if (i > 0)
                         {
-                            writer.Write(this.ColumnSplitChar);
+                            writer.Write(split);
                         }
                         writer.Write(Stringify(item.GetType().GetCachedProperty(columns[i], true).GetValue(item)));
                     }
@@ -355,9 +357,9 @@ namespace Sydevan.Data.Formats
         {
             if (this.ColumnQualifier != null)
             {
-                // A value is quoted only when it contains the quote character, which is doubled
-                // inside, so a"b becomes "a""b".
-                if (value.Contains(ColumnQualifier.Value))
+                // A value is quoted when it contains the quote character, the column separator or
+                // a line break; quotes are doubled inside, so a"b becomes "a""b".
+                if (value.Contains(ColumnQualifier.Value) || value.Contains(ColumnSplitChar) || value.IndexOfAny(RowSplitChars.ToCharArray()) >= 0)
                 {
                     value = value.Replace(ColumnQualifier.Value.ToString(), ColumnQualifier.Value.ToString() + ColumnQualifier.Value.ToString());
                     value = ColumnQualifier + value + ColumnQualifier;

@@ -44,6 +44,14 @@ namespace Sydevan.Tests.SydevanData
                 Assert.Equal(1, count);
                 Assert.Equal("Name;Qty\r\n\"x\"\"y\";\r\n", writer.ToString());
 
+                // Separators and line breaks in a value, and a custom separator, read back as written.
+                writer = new StringWriter();
+                FlatFileParser.CsvDelimited.Save(writer, new[] { new Dictionary<string, object> { { "Name", "a,b\r\nc" }, { "Qty", 1 } } });
+                Assert.Equal(new[] { "a,b\r\nc", "1" }, FlatFileParser.CsvDelimited.Parse(writer.ToString()).Last());
+                writer = new StringWriter();
+                FlatFileParser.GetParser("|").Save(writer, new[] { new Dictionary<string, object> { { "A", "x" }, { "B", "y" } } });
+                Assert.Equal(new[] { "x", "y" }, FlatFileParser.GetParser("|").Parse(writer.ToString()).Single());
+
                 Assert.Equal(new[] { "a", "b" }, FlatFileParser.GetParser("|").Parse(" a|b \n").Single());
                 Assert.Same(FlatFileParser.SemicolonDelimited, FlatFileParser.Autodetect("a;b;c,d", null));
                 Assert.Null(FlatFileParser.GetParser("application/json"));
