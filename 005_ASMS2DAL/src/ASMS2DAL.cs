@@ -522,7 +522,7 @@ namespace ASMS2.DAL
 						{
 							using (var dc = Asms2DbContext.CreateContext())
 							{
-								var id = (int)newValue[col_Id];
+								var id = SF.Int(newValue[col_Id]);
 								dc.Database.ExecuteSqlCommand($"update {(ps.IsProductType ? table_Product : table_Location)} set {col_Name} = {col_Id} where {col_Id} = {{0}}", id);
 								newValue[col_Name] = id.ToString();
 							}
@@ -2332,9 +2332,9 @@ inner join {0}.{6} vl on a.{3} = vl.{8}
 						AddCommandParameter(cmd, "@validationtype", DbType.String, "script");
 						AddCommandParameter(cmd, "@scriptcontent", DbType.String, ((ScriptValidator)v).Script);
 					}
-					InvalidateCachedTable(table_ValidationRules);
 					cmd.ExecuteNonQuery();
 				}
+				InvalidateCachedTable(table_ValidationRules);
 				conn.Close();
 			}
 		}
@@ -2514,7 +2514,7 @@ inner join {0}.{6} vl on a.{3} = vl.{8}
 				{
 					prop.PossibleValues = new List<string>();
 					string sep_Options = "__##__";
-					var options = ruletext.Split(sep_Options.ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
+					var options = ruletext.Split(sep_Options, StringSplitOptions.RemoveEmptyEntries);
 					prop.PossibleValues.AddRange(options);
 				}
 				if ("hide".Eq(validationtype))
@@ -3288,6 +3288,7 @@ inner join {0}.{6} vl on a.{3} = vl.{8}
 						{
 							throw new InvalidOperationException(String.Format("The '{0}' with Id={1}\r\ncould not be deleted because it's used.", table, id));
 						}
+						throw;
 					}
 				}
 			}
