@@ -103,6 +103,8 @@ namespace TCP2COWIN {
 			string data = Encoding.UTF8.GetString(dataArray, 0, ilen);
 					OnDataReceived?.Invoke(this, new StringEventArgs(data));
 		    }
+		    // A read that returns no bytes means the peer closed the connection; that ends the reader thread.
+		    else break;
 		}
 	    }
 	    }
@@ -118,7 +120,8 @@ namespace TCP2COWIN {
 	    if (client.Connected && OnDataReceived!=null) {
 	    if (readthread == null) {
 		ParameterizedThreadStart st = new ParameterizedThreadStart(Reading);
-		readthread = new Thread(st);
+		// A background thread, so a reader still waiting for a reply does not keep the process alive.
+		readthread = new Thread(st) { IsBackground = true };
 		readthread.Start(this);
 	    }
 	    }

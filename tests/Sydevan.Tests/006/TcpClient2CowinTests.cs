@@ -47,6 +47,23 @@ namespace Sydevan.Tests._006
 		}
 
 		[Fact]
+		public void Reader_ends_when_the_optimizer_closes_the_connection()
+		{
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			var client = new TcpClient2Cowin("127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port);
+			client.OnDataReceived += (s, e) => { };
+			Assert.True(client.SendCmd("optimize"), client.LastErrorMessage);
+			var reader = (Thread)typeof(TcpClient2Cowin).GetField("readthread", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
+			// A reader still waiting does not keep the process from ending.
+			Assert.True(reader.IsBackground);
+			listener.AcceptTcpClient().Close();
+			Assert.True(reader.Join(5000));
+			client.Close();
+			listener.Stop();
+		}
+
+		[Fact]
 		public void Address_is_host_and_port_or_a_port_on_this_machine()
 		{
 			var c = new TcpClient2Cowin("optimizer:5001");
