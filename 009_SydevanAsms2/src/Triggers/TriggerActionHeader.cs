@@ -147,12 +147,14 @@ namespace Sydevan.Asms2.Triggers
                         mapping.Expression = item.Value;
                     }
 
-                    return db.SaveChanges();
+                    var result = db.SaveChanges();
+                    // do this in order to indicate that the object is not new anymore
+                    ProfileId = Profile.Id;
+                    return result;
                 }
                 catch
                 {
-                    // do this in order to indicate that the object is not new anymore
-                    ProfileId = Profile.Id;
+                    // A failed save keeps the profile and the user's edits, so it can be saved again.
                     throw;
                 }
             }
