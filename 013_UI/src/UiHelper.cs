@@ -83,10 +83,16 @@ namespace UI
                 sv.FileName = item.Name;
                 sv.InitialDirectory = Path.GetDirectoryName(item.Path);
 
-                // The machine saves to its own location; the chosen file name is not applied to
-                // the item here.
+                // The machine saves to the template folder; the file name picked in the dialog,
+                // without extension, becomes the machine name.
                 if (sv.ShowDialog() == true)
+                {
+                    if (item is InfoMachineGuillotine guillotine)
+                        guillotine.machine.settings.Name = Path.GetFileNameWithoutExtension(sv.FileName);
+                    else if (item is InfoMachineTrueShape trueShape)
+                        trueShape.machine.Settings.GeneralSettings.Name = Path.GetFileNameWithoutExtension(sv.FileName);
                     item.Save();
+                }
             }
 
             return true;

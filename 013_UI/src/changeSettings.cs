@@ -99,14 +99,12 @@ namespace UI
         #region Private
         private void Accept_Click(object sender, RoutedEventArgs e)
         {
-            // success is set before validation, so it stays true even when the warning is shown
-            // and the window remains open.
-            success = true;
             var missingSettings = ProcHelper.ValidateUserInput(newSet);
-            // Only a null result closes the window; an empty list is treated as a failure and
-            // shows an empty warning.
+            // Only a null result accepts and closes the window; an empty list is treated as a
+            // failure and shows an empty warning.
             if (missingSettings == null)
             {
+                success = true;
                 this.Close();
             }
             else
