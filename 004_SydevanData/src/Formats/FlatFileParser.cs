@@ -359,7 +359,7 @@ namespace Sydevan.Data.Formats
             {
                 // A value is quoted when it contains the quote character, the column separator or
                 // a line break; quotes are doubled inside, so a"b becomes "a""b".
-                if (value.Contains(ColumnQualifier.Value) || value.Contains(ColumnSplitChar) || value.IndexOfAny(RowSplitChars.ToCharArray()) >= 0)
+                if (value.Contains(ColumnQualifier.Value) || value.Contains(ColumnSplitChar) || value.AsSpan().IndexOfAny(RowSplitChars) >= 0)
                 {
                     value = value.Replace(ColumnQualifier.Value.ToString(), ColumnQualifier.Value.ToString() + ColumnQualifier.Value.ToString());
                     value = ColumnQualifier + value + ColumnQualifier;
